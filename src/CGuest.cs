@@ -1,0 +1,7 @@
+using LitJson;
+using UnityEngine;
+
+
+public class CGuest : DataControllerBase
+{
+}

@@ -1,0 +1,5 @@
+public class CIMstConfig : TableBase<CIMstConfig>
+{
+    public string key;
+    public string value;
+}

@@ -1,0 +1,5 @@
+public class CIMstFirstName : TableBase<CIMstFirstName>
+{
+    public int id;
+    public string name;
+}

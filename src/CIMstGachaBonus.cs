@@ -1,0 +1,6 @@
+public class CIMstGachaBonus : TableBase<CIMstGachaBonus>
+{
+    public int bonus_id;
+    public int count;
+    public int present_id;
+}

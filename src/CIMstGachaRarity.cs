@@ -1,0 +1,6 @@
+public class CIMstGachaRarity : TableBase<CIMstGachaRarity>
+{
+    public int id;
+    public int rarity;
+    public int rate;
+}

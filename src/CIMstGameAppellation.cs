@@ -1,0 +1,6 @@
+public class CIMstGameAppellation : TableBase<CIMstGameAppellation>
+{
+    public int id;
+    public int unit_value;
+    public string name;
+}

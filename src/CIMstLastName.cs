@@ -1,0 +1,5 @@
+public class CIMstLastName : TableBase<CIMstLastName>
+{
+    public int id;
+    public string name;
+}

@@ -1,0 +1,5 @@
+public class CIMstLoginGrade : TableBase<CIMstLoginGrade>
+{
+    public int grade_id;
+    public string name;
+}

@@ -1,0 +1,6 @@
+public class CIMstScenarioInfo : TableBase<CIMstScenarioInfo>
+{
+    public int episode_info_id;
+    public int type;
+    public int value;
+}

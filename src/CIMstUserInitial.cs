@@ -1,0 +1,7 @@
+public class CIMstUserInitial : InterfaceBase<CIMstUserInitial>
+{
+    public int category;
+    public int type;
+    public int id;
+    public int value;
+}

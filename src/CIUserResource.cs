@@ -1,0 +1,8 @@
+public class CIUserResource : TableBase<CIUserResource>
+{
+    public int revision;
+    public string file_name;
+    public int type;
+    public int story_flag;
+    public int load_flag;
+}

@@ -1,0 +1,12 @@
+/*
+ * Task states Init, Running, Done, Cancelled and Error, valued 0 to 4.
+ */
+namespace CielaSpike {
+  public enum TaskState {
+    Init,
+    Running,
+    Done,
+    Cancelled,
+    Error,
+  }
+}

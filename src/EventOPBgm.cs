@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EventOPBgm : MonoBehaviour
+{
+	public string EventOpBgmId=null;
+}

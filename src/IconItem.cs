@@ -1,0 +1,11 @@
+using UnityEngine;
+public class IconItem : MonoBehaviour {
+
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+using UniRx;
+public class MessageWait : ICommand, IPreCommand {
+	
+	bool isEnd = true;
+	public string Tag{
+		get{ return "messagewait"; }
+	}
+	public bool IsEnd{
+		get{return isEnd;}
+	}
+	
+	public void PreCommand(Dictionary<string, string> command)
+	{
+		isEnd = true;
+	}
+	
+	public void Command(Dictionary<string, string> command){
+		isEnd = false;
+		Observable
+			.EveryUpdate()
+			.Where (_ => {
+				bool flag = ScenarioManager.instance.UI.StoryMessage.isShow();
+				if(flag)
+				{
+					ScenarioManager.instance.TapAction = delegate{
+						ScenarioManager.instance.UI.StoryMessage.Next (null); 
+					};
+				}
+				return !flag;
+			})
+			.Take(1)
+			.Subscribe (__ =>{
+				isEnd = true;
+			});
+	}
+	
+}

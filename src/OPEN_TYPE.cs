@@ -1,0 +1,32 @@
+/// <summary>
+/// Targets an open action can name: URLs, news, scenes, the store, shop and gacha pages, event
+/// pages and purchase pages; NONE is 0 and OPEN_BUY_BEGINNER_ITEM is 25.
+/// </summary>
+public enum OPEN_TYPE { 
+  NONE, 
+  OPEN_URL, 
+  OPEN_NEWS, 
+  OPEN_SCENE, 
+  OPEN_STORE, 
+  OPEN_SHOP_TOP, 
+  OPEN_SHOP_STORY_TICKET, 
+  OPEN_SHOP_JEVEL, 
+  OPEN_SHOP_INTERIOR, 
+  OPEN_SHOP_AVATAR, 
+  OPEN_SHOP_ITEM, 
+  OPEN_GACHA_TOP, 
+  OPEN_GACHA, 
+  OPEN_GAME_TOP, 
+  OPEN_TALK_TOP, 
+  OPEN_ROOM_TOP, 
+  OPEN_CLOSET_TOP, 
+  OPEN_SUPPORT_TOP, 
+  OPEN_EVENT, 
+  OPEN_EVENT_SHOP, 
+  OPEN_EVENT_LETTER, 
+  OPEN_EVENT_BUY_EPISODE, 
+  OPEN_EVENT_TITLE_MOVIE_EVENT, 
+  OPEN_SHOP_MONTHLY_FEE, 
+  OPEN_SHOP_FULL_VOICE_STORY, 
+  OPEN_BUY_BEGINNER_ITEM, 
+} 

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+public class SpriteContainer : MonoBehaviour {
+
+	public Sprite[] Sprites;
+}

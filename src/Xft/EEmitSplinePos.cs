@@ -1,0 +1,10 @@
+/*
+ * Spline emit positions: start point, random, or uniformly spaced.
+ */
+namespace Xft {
+  public enum EEmitSplinePos {
+    StartPoint,
+    Random,
+    Uniformly,
+  }
+}

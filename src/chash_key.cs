@@ -1,0 +1,37 @@
+/// <summary>
+/// Keys for cached local settings and flags, such as download and tutorial flags, last login,
+/// option volumes and toggles, purchase data and title state; values run from NONE = 0 without
+/// gaps.
+/// </summary>
+public enum chash_key { 
+  NONE, 
+  DL_TDB_FLAG, 
+  DL_MDB_FLAG, 
+  PROLOGUE_CLEAR_FLAG, 
+  USER_REGIST_FLAG, 
+  PREV_SCENE, 
+  LASTLOGIN, 
+  NEW_INFO_FLAG, 
+  NEW_RESOURCES_FLAG, 
+  NEW_LOGIN_FLAG, 
+  OPTION_BGM_VOLUME, 
+  OPTION_SE_VOLUME, 
+  OPTION_VOICE_VOLUME, 
+  OPTION_VIBRATION, 
+  OPTION_MY_PAGE_MENU, 
+  OPTION_PUSH_MSG, 
+  OPTION_MY_PAGE_TYPE, 
+  OPTION_STILL_ID, 
+  MY_PAGE_CHARA_RATE, 
+  PURCHASE_DATA, 
+  MOVIE_PLAY_FLAG, 
+  TUTORIAL_POPUP_FLAG, 
+  AVATER_MISSION_ID, 
+  CLOSET_HASH_KEY_SET_AVATAR, 
+  CLOSET_START_MALE_AVATAR, 
+  USER_REVIEW_INTERVAL, 
+  USER_REVIEW_VERSION, 
+  TITLE_VOCAL_BGM, 
+  TITLE_MOVIE_EVENTID, 
+  TITLE_POPUP, 
+} 

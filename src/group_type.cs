@@ -1,0 +1,24 @@
+/// <summary>
+/// Clothing groups take 1 to 9 and then jump: CLOTHING_GROUP_010 is 51, so 011 to 017 are 52 to 58,
+/// and 10 to 50 name no group.
+/// </summary>
+public enum group_type { 
+  NONE, 
+  CLOTHING_GROUP_001, 
+  CLOTHING_GROUP_002, 
+  CLOTHING_GROUP_003, 
+  CLOTHING_GROUP_004, 
+  CLOTHING_GROUP_005, 
+  CLOTHING_GROUP_006, 
+  CLOTHING_GROUP_007, 
+  CLOTHING_GROUP_008, 
+  CLOTHING_GROUP_009, 
+  CLOTHING_GROUP_010 = 51, 
+  CLOTHING_GROUP_011, 
+  CLOTHING_GROUP_012, 
+  CLOTHING_GROUP_013, 
+  CLOTHING_GROUP_014, 
+  CLOTHING_GROUP_015, 
+  CLOTHING_GROUP_016, 
+  CLOTHING_GROUP_017, 
+} 

@@ -1,0 +1,20 @@
+using UnityEngine;
+using Core.Atlas.sheetListMasterItem;
+using Core.Scene;
+using Core.Base;
+using Core.Sound;
+using Core;
+
+public class shop_btn_interior : MonoBehaviour {
+
+	/***********************
+	 * メソッドActionイベント *
+	 ***********************/
+	public 	void Button_Click()
+	{
+
+		CachedMonoSingleton<SceneManager>.instance.ChangeScene (SceneList.eScene._ShopInterior, ChangeSceneManager.eChangeType.Fade, SceneManager.ChangeType.ALLDestory,true,0);
+	}
+
+
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using Core.Atlas.sheetListMasterItem;
+using Core.Scene;
+using Core.Base;
+using Core.Sound;
+using Core;
+
+public class shop_btn_item : MonoBehaviour {
+
+	/***********************
+	 * メソッドActionイベント *
+	 ***********************/
+	public 	void Button_Click()
+	{
+
+		CachedMonoSingleton<SceneManager>.instance.ChangeScene (SceneList.eScene._ShopItem, ChangeSceneManager.eChangeType.Fade, SceneManager.ChangeType.ALLDestory,true,0);
+	}
+}
