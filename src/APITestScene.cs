@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Star;
 public class APITestScene : SceneBase {
 
 	public override string mSceneName {

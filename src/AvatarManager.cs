@@ -6,7 +6,6 @@ using CielaSpike;
 using Core;
 using Core.Base;
 using Core.Scene;
-using DG.Tweening;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;

@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Core.Base;
 using Core.Atlas;
-using Core.Master;
 
 public class BuyStory : PopupContentBase
 {

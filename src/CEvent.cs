@@ -663,9 +663,9 @@ public class CEvent : DataControllerBase
         string strNowStatus = null;
         int DefVital = 0;
 
-        if (Core.Base.CachedMonoSingleton<DataManager.DataStorage>.instance.IsInit)
+        if (Core.Base.CachedMonoSingleton<DataStorage>.instance.IsInit)
         {
-            int eventId = Core.Base.CachedMonoSingleton<EventActivity.EventManager>.instance.NowEntryEvent;
+            int eventId = Core.Base.CachedMonoSingleton<EventManager>.instance.NowEntryEvent;
             GetEventUser(null, eventId, (CIUserEvent res) =>
             {
                 if (res != null)
@@ -1541,7 +1541,7 @@ public class CEvent : DataControllerBase
     /// <param name="OptionType"></param>
     /// <param name="EventOption"></param>
     /// <returns></returns>
-    public bool CheckEventOption(EventActivity.EventCore.EVENT_OPTION_TYPEB OptionType, string EventOption)
+    public bool CheckEventOption(EVENT_OPTION_TYPEB OptionType, string EventOption)
     {
         if(int.Parse(EventOption) == 0)
         {

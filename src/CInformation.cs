@@ -55,7 +55,7 @@ public class CInformation : DataControllerBase
         DateTime nowTime = DataCommon.GetNowDateTime();
         returnValues.RemoveAll(a =>
         {
-            if (a.type == (int)Constants.ENUM_TYPE.ENUM_INFORMATION_TYPE.BEGINNER_BANNER) return true;
+            if (a.type == (int)information_type.BEGINNER_ITEM) return true;
 
             DateTime from = DateTime.Parse(a.date_from);
             DateTime to = DateTime.Parse(a.date_to);
@@ -97,7 +97,7 @@ public class CInformation : DataControllerBase
 				if (dt.AddDays(7).CompareTo(nowDate) >= 0)
 		        {
 
-					string queryWhere = "type = " + (int)Constants.ENUM_TYPE.ENUM_INFORMATION_TYPE.BEGINNER_BANNER;
+					string queryWhere = "type = " + (int)information_type.BEGINNER_ITEM;
 					List<MstInformation> dataSet = userInfo.FindAll(queryWhere, null, "ASC");
 					
 					dataSet.ForEach(obj =>

@@ -128,14 +128,14 @@ public class CItemManager : MonoBehaviour
 				MaleAllCount = UserItemManager.ReadMaleAvatar();
 				this.FemaleAllCount = this.UserItemManager.AvatarStatusList.Count;
 
-				if(Core.Base.CachedMonoSingleton<Core.Scene.SceneManager>.instance.PopChangeSceneParam("CLOSET_FROM_GAME"))
+				if(Core.Base.CachedMonoSingleton<SceneManager>.instance.PopChangeSceneParam("CLOSET_FROM_GAME"))
 				{
 					ChangeButtonManager.SetFinishButtonText("Gameに戻る");
-					ChangeButtonManager.SetReturnScene(Core.Scene.SceneList.eScene._MiniGame_Top);
+					ChangeButtonManager.SetReturnScene(SceneList.eScene._MiniGame_Top);
 				}
 
 			} else {
-				Core.Base.CachedMonoSingleton<Core.Scene.SceneManager>.instance.EndScreenEffect();
+				Core.Base.CachedMonoSingleton<SceneManager>.instance.EndScreenEffect();
 			}
 		}
 		PageEdit();
@@ -185,7 +185,7 @@ public class CItemManager : MonoBehaviour
 			yield return null;
 		}
 		this.ChangeAvatar (AvatarData, delegate {
-			Core.Base.CachedMonoSingleton<Core.Scene.SceneManager>.instance.EndScreenEffect ();
+			Core.Base.CachedMonoSingleton<SceneManager>.instance.EndScreenEffect ();
 			CHash.Del (chash_key.AVATER_MISSION_ID);
 		});
 	}
@@ -208,7 +208,7 @@ public class CItemManager : MonoBehaviour
 			if (AvatarData.group_id < 51) 
 			{
 				this.ChangeAvatar (AvatarData, delegate {
-					Core.Base.CachedMonoSingleton<Core.Scene.SceneManager>.instance.EndScreenEffect ();
+					Core.Base.CachedMonoSingleton<SceneManager>.instance.EndScreenEffect ();
 					CHash.Del (chash_key.AVATER_MISSION_ID);
 				});
 			} 
@@ -246,13 +246,13 @@ public class CItemManager : MonoBehaviour
 
 			
 			StartCoroutine(ChangeAvatarLists(ItemList, delegate {
-				Core.Base.CachedMonoSingleton<Core.Scene.SceneManager>.instance.EndScreenEffect ();
+				Core.Base.CachedMonoSingleton<SceneManager>.instance.EndScreenEffect ();
 				CHash.Del (chash_key.CLOSET_HASH_KEY_SET_AVATAR);
 			}));
 		} 
 		else 
 		{
-			Core.Base.CachedMonoSingleton<Core.Scene.SceneManager>.instance.EndScreenEffect ();
+			Core.Base.CachedMonoSingleton<SceneManager>.instance.EndScreenEffect ();
 		}
 	}
 
@@ -644,15 +644,15 @@ public class CItemManager : MonoBehaviour
 		if( mAvatarMissionItems == null )
 		{
 			mAvatarMissionItems = new List<int>();
-			var scenarioMaster = new ScenarioMaster.ModMasterScenarioInfo();
-			var shopMaster = new ShopMaster.ModMasterShop();
+			var scenarioMaster = new ModMasterScenarioInfo();
+			var shopMaster = new ModMasterShop();
 			var shopInfos = shopMaster.FindAll();
 			foreach( var scenario in scenarioMaster.FindAll() )
 			{
 				switch( scenario.type )
 				{
-				case (int) ScenarioMaster.scenario_info_type.MISSION_AVATAR_NORMAL:
-				case (int) ScenarioMaster.scenario_info_type.MISSION_AVATAR_SPECIAL:
+				case (int) scenario_info_type.MISSION_AVATAR_NORMAL:
+				case (int) scenario_info_type.MISSION_AVATAR_SPECIAL:
 					foreach( var shop in shopInfos )
 					{
 						if( shop.shop_id == scenario.value )
@@ -705,14 +705,14 @@ public class CItemManager : MonoBehaviour
 				{
 					StartCoroutine(AvatarObj.transform.GetComponent<AvatarInfo>().StartChange(
 						()=>{
-							Core.Base.MonoSingleton<Core.AvatarManager>.instance.ChangeAvatar(ItemStatus.id.ToString(), Core.AvatarManager.eBaseType.female,AvatarObj,()=>{
+							Core.Base.MonoSingleton<AvatarManager>.instance.ChangeAvatar(ItemStatus.id.ToString(), AvatarManager.eBaseType.female,AvatarObj,()=>{
 								AvatarObj.transform.GetComponent<AvatarInfo>().EndChange();
 							});
 						}));
 				} else {
 					StartCoroutine(AvatarObj.transform.GetComponent<AvatarInfo>().StartChange(
 						()=>{
-							Core.Base.MonoSingleton<Core.AvatarManager>.instance.ChangeAvatar(ItemStatus.id.ToString(), Core.AvatarManager.eBaseType.male,AvatarObj,()=>{
+							Core.Base.MonoSingleton<AvatarManager>.instance.ChangeAvatar(ItemStatus.id.ToString(), AvatarManager.eBaseType.male,AvatarObj,()=>{
 								AvatarObj.transform.GetComponent<AvatarInfo>().EndChange();
 							});
 						}));
@@ -746,7 +746,7 @@ public class CItemManager : MonoBehaviour
 			{
 				StartCoroutine(this.AvatarFeildManager.FemaleAvatar.transform.GetComponent<AvatarInfo>().StartChange(
 					() => {
-						Core.Base.MonoSingleton<Core.AvatarManager>.instance.ChangeAvatar(obj.id.ToString(), Core.AvatarManager.eBaseType.female,this.AvatarFeildManager.FemaleAvatar, () => {
+						Core.Base.MonoSingleton<AvatarManager>.instance.ChangeAvatar(obj.id.ToString(), AvatarManager.eBaseType.female,this.AvatarFeildManager.FemaleAvatar, () => {
 								ChangeCount ++;
 							});
 					}));
@@ -754,7 +754,7 @@ public class CItemManager : MonoBehaviour
 			{
 				StartCoroutine(this.AvatarFeildManager.MaleAvatar.transform.GetComponent<AvatarInfo>().StartChange(
 					() => {
-						Core.Base.MonoSingleton<Core.AvatarManager>.instance.ChangeAvatar(obj.id.ToString(), Core.AvatarManager.eBaseType.male,this.AvatarFeildManager.MaleAvatar, () => {
+						Core.Base.MonoSingleton<AvatarManager>.instance.ChangeAvatar(obj.id.ToString(), AvatarManager.eBaseType.male,this.AvatarFeildManager.MaleAvatar, () => {
 							ChangeCount ++;
 						});
 					}));
@@ -793,14 +793,14 @@ public class CItemManager : MonoBehaviour
 				{
 					StartCoroutine(AvatarObj.transform.GetComponent<AvatarInfo>().StartChange(
 						()=>{
-							Core.Base.MonoSingleton<Core.AvatarManager>.instance.CastOffAvatar(ItemStatus.id.ToString(), ItemStatus.type, AvatarObj,()=>{
+							Core.Base.MonoSingleton<AvatarManager>.instance.CastOffAvatar(ItemStatus.id.ToString(), ItemStatus.type, AvatarObj,()=>{
 								AvatarObj.transform.GetComponent<AvatarInfo>().EndChange();
 							});
 						}));
 				} else {
 					StartCoroutine(AvatarObj.transform.GetComponent<AvatarInfo>().StartChange(
 						()=>{
-							Core.Base.MonoSingleton<Core.AvatarManager>.instance.CastOffAvatar(ItemStatus.id.ToString(), ItemStatus.type,AvatarObj,()=>{
+							Core.Base.MonoSingleton<AvatarManager>.instance.CastOffAvatar(ItemStatus.id.ToString(), ItemStatus.type,AvatarObj,()=>{
 								AvatarObj.transform.GetComponent<AvatarInfo>().EndChange();
 							});
 						}));

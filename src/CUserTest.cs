@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MiniJSON;
-using Star;
-using P31RestKit;
 using System.Security.Cryptography;
 
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Core.Master;
-using Core.User;
 using PopupManager;
 
 public class ClearAvatarMission : MonoBehaviour {
@@ -70,7 +68,7 @@ public class ClearAvatarMission : MonoBehaviour {
         var bonusData = DataControllerBase.GetMasterEpisode(bonuscharaid);
         if (bonusData.Count > 0)
         {
-            var albumDB = new Core.User.ModUserAlbum();
+            var albumDB = new ModUserAlbum();
             var albumData = albumDB.FindAll(bonuscharaid, null, "ASC");
             if (albumData.Count > 0)
             {

@@ -1,5 +1,4 @@
 using Core.Base;
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Core.Base;
-using P31RestKit;
 
 public class CommonUtils 
 {

@@ -9,7 +9,6 @@
 using UnityEngine;
 using Core;
 using Core.Base;
-using Core.Controller;
 using Core.Scene;
 using System;
 using System.Collections.Generic;

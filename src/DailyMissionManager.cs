@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using MISSION = TsunaguDataDefine.DailyMission;
 
 public class DailyMissionManager : Core.Base.CachedMonoSingleton<DailyMissionManager>
 {
@@ -11,7 +10,7 @@ public class DailyMissionManager : Core.Base.CachedMonoSingleton<DailyMissionMan
 	public float DefaultWaitTime = 0.5f;
 
 	List<CIUserDailyMission> TodayDailyMissionData;                                	// 今日のミッションのデータ
-	MISSION.TYPE m_PrevMissionType = MISSION.TYPE.NONE;                             // 始まる前のミッションタイプ
+	MISSION_TYPE m_PrevMissionType = MISSION_TYPE.NONE;                             // 始まる前のミッションタイプ
 	int m_PrevUserMissionClear = 0;					                              // 始まる前の、クリア状態
 	bool m_CheckAppliStart = false;                                               // 進捗確認場
 
@@ -95,7 +94,7 @@ public class DailyMissionManager : Core.Base.CachedMonoSingleton<DailyMissionMan
 	/// 取得出来なかったらnullを返す
 	/// </summary>
 	/// <param name="type">Type.</param>
-	public IEnumerator GetMissionFromType(MISSION.TYPE type, System.Action<CIUserDailyMission> EndAction)
+	public IEnumerator GetMissionFromType(MISSION_TYPE type, System.Action<CIUserDailyMission> EndAction)
 	{
 		// 保持しているか確認
 		if (CheckTodayMissionSet())
@@ -159,7 +158,7 @@ public class DailyMissionManager : Core.Base.CachedMonoSingleton<DailyMissionMan
 	/// ミッションのタイプによってClearFlgがどう変化したかを保持する
 	/// </summary>
 	/// <param name="type">変化させるミッションのタイプ</param>
-	public void SetPrevUserMissionCount(MISSION.TYPE type, System.Action end)
+	public void SetPrevUserMissionCount(MISSION_TYPE type, System.Action end)
 	{
 		if (CheckTodayMissionSet())
 		{
@@ -215,12 +214,12 @@ public class DailyMissionManager : Core.Base.CachedMonoSingleton<DailyMissionMan
 	/// 指定したミッションのタイプがクリアしているかどうかを調べる
 	/// </summary>
 	/// <param name="type">Type.</param>
-	public void CheckUserMissionComplete(MISSION.TYPE type, System.Action<bool> end)
+	public void CheckUserMissionComplete(MISSION_TYPE type, System.Action<bool> end)
 	{
 		Debug.Log("直前のミッションタイプ : " + m_PrevMissionType.ToString());
 		Debug.Log("今回のミッションタイプ : " + type.ToString());
 		Debug.Log("直前のclear_flag : " + m_PrevUserMissionClear.ToString());
-		if( m_PrevMissionType == MISSION.TYPE.NONE || 
+		if( m_PrevMissionType == MISSION_TYPE.NONE || 
 			m_PrevMissionType != type ||
 		    m_PrevUserMissionClear > 0)
 		{
@@ -236,7 +235,7 @@ public class DailyMissionManager : Core.Base.CachedMonoSingleton<DailyMissionMan
 				int ClearIndex = TodayDailyMissionData.FindIndex((x) => x.mission_type == (int)m_PrevMissionType);
 				if (ClearIndex >= 0)
 				{
-					m_PrevMissionType = MISSION.TYPE.NONE;
+					m_PrevMissionType = MISSION_TYPE.NONE;
 					m_PrevUserMissionClear = 0;
 					Debug.Log("ミッション内容 : " + TodayDailyMissionData[ClearIndex].description + "\nクリア状態 : " + m_PrevUserMissionClear.ToString());
 					if (TodayDailyMissionData[ClearIndex].clear_flag > 0)
@@ -270,7 +269,7 @@ public class DailyMissionManager : Core.Base.CachedMonoSingleton<DailyMissionMan
 						int ClearIndex = TodayDailyMissionData.FindIndex((x) => x.mission_type == (int)m_PrevMissionType);
 						if (ClearIndex >= 0)
 						{
-							m_PrevMissionType = MISSION.TYPE.NONE;
+							m_PrevMissionType = MISSION_TYPE.NONE;
 							m_PrevUserMissionClear = 0;
 							Debug.Log("ミッション内容 : " + TodayDailyMissionData[ClearIndex].description + "\nクリア状態 : " + m_PrevUserMissionClear.ToString());
 							if (TodayDailyMissionData[ClearIndex].clear_flag > 0)

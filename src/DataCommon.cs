@@ -1,12 +1,10 @@
 using System;
 using UnityEngine; 
-using Parse;
 using System.Security.Cryptography;
 using System.Collections.Generic;
 using LitJson;
 using UniRx;
 using CielaSpike;
-using P31RestKit;
 
 public static class DataCommon {
 	public enum POINT_RECOVERY_TIME{

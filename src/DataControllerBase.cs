@@ -41,6 +41,8 @@ public abstract class DataControllerBase
 	
 	public struct APIStatus
 	{
+		public const API_RESPONSE_CODE Success = API_RESPONSE_CODE.NONE, OK = API_RESPONSE_CODE.NONE;
+		public static class State { public const API_RESPONSE_CODE SUCCESS = API_RESPONSE_CODE.NONE; }
 		public API_RESPONSE_CODE	m_State;
 		public string		m_data;
 		public ErrorInfo	m_errInfo;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using App;
-using Model;
 using LitJson;
 
 public class DebugRoomManager : Core.Base.CachedMonoSingleton<DebugRoomManager> {

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Core.Base;
-using Core.UI;
-using Core.NCMB;
 
 public class Debug_ShareDebuglog : MonoBehaviour {
 

@@ -1,5 +1,4 @@
 using Core.Base;
-using Core.MVC;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,7 +5,6 @@ using UniRx;
 using System;
 using System.Linq;
 using Core.Base;
-using Core.UserDefaultsPlus;
 using Core.Scene;
 using Core.Sound;
 using Core.Atlas;

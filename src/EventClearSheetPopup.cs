@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using Core.Master;
 using Core.Base;
 
 public class EventClearSheetPopup : EventPopupUI

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Core;
-using Core.Unity;
 using Core.Base;
 using Core.Sound;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Core;
-using Core.Unity;
 using Core.Base;
 
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Core;
-using Core.Unity;
 using Core.Base;
 using Core.Sound;
 using UnityEngine.UI;

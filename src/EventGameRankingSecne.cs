@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using Core.Sound;
 using Core.Base;
-using Core.Unity;
 
 
 /// <summary>

@@ -579,14 +579,14 @@ public class EventGameResult_2 : MonoBehaviour {
 	private void StartGameCheck(){
 		cEvent.StartEventGame(this,CachedMonoSingleton<EventManager>.instance.NowEntryEvent,CachedMonoSingleton<EventManager>.instance.GetMainCharacterID(),(CIGameStartInfo result) => {
 			if(result!= null){
-				if((int)result.result_code == (int)Constants.gameGetCodeType.YOURGAMESTART){
+				if((int)result.result_code == (int)Constants.API_RESULT_CODE.OK){
 					EventGameGlobalValue.FEVER_DETAIL = new BonusManager.FEVER_STRUCT();
 					CachedMonoSingleton<BonusManager>.instance.CheckGameFever(
 						(BonusManager.FEVER_STRUCT res)=>{
 							if(res.span.TotalSeconds > 0){
 								EventGameGlobalValue.FEVER_DETAIL.campaign = res.campaign;
 							}else{
-								EventGameGlobalValue.FEVER_DETAIL.campaign.type = (int)Constants.CAMPAIGN_TYPE.NONE;
+								EventGameGlobalValue.FEVER_DETAIL.campaign.type = (int)CimlGlobalParams.CAMPAIGN_TYPE.NONE;
 							}
 						},
 						CachedMonoSingleton<EventManager>.instance.NowEntryEvent);

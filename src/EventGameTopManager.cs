@@ -547,7 +547,7 @@ public class EventGameTopManager : EventSceneManagerBase
             CachedMonoSingleton<EventManager>.instance.GetMainCharacterID(),
             result => {
                 if (result != null) {
-                    if (result.result_code == EVENT_GAME_RESULT_CODE.SUCCESS) {
+                    if (result.result_code == Constants.API_RESULT_CODE.OK) {
                         var ne = new UINetworkPopup();
                         ne.OnNetworkConnectionStart();
                         EventGameGlobalValue.GAME_KEY = result.game_key;

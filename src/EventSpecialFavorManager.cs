@@ -4,11 +4,9 @@ using Core.Scene;
 using Core.Sound;
 using System.Collections.Generic;
 using LitJson;
-using P31RestKit;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Define;
 
 public class EventSpecialFavorManager : EventSceneManagerBase
 {

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using P31RestKit;
 using Core.Scene;
 using Core.Base;
 using Core.Sound;

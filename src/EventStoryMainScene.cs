@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using TypeDefine;
-using StoryDefine;
 using Core.Base;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Core.Base;
 using Core.Sound;
-using Core.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = System.Random;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Core.Base;
-using Core.DataIO;
 using Core.Extension;
 using Core.Scene;
 using Core.Sound;

@@ -12,12 +12,10 @@ using Core.Sound;
 using Core.Prefab;
 using Drasavio;
 
-using P31RestKit;
 
 using System.Linq;
 
-using EventTextResource;
-using DialogResource;
+using static EventTextResource;
 
 public class EventTumuTumuManager : CachedMonoSingleton<EventTumuTumuManager>
 {

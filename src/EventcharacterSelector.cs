@@ -5,7 +5,6 @@ using Core.Sound;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
-using UserData;
 
 public class EventcharacterSelector : EventSceneManagerBase
 {

@@ -50,12 +50,12 @@ public class FirstPlayerName : PopupContentBase {
 				FirstNameInput.text =  mes.Substring(0,MaxFirstNameInput);
 			}
 		});
-		var masterlastName = DataController.GetMasterLastName(this);
+		var masterlastName = DataControllerBase.GetMasterLastName(this);
 		LastNames = new List<string>();
 		foreach(var name in masterlastName){
 			LastNames.Add( name.name);
 		}
-		var masterfirstName = DataController.GetMasterFirstName(this);
+		var masterfirstName = DataControllerBase.GetMasterFirstName(this);
 		FirstNames = new List<string>();
 		foreach(var name in masterfirstName){
 			FirstNames.Add (name.name);

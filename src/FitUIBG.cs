@@ -19,7 +19,7 @@ public class FitUIBG : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if( Core.Base.SceneManager.instance.getNowScene() == null )
+		if( SceneManager.instance.getNowScene() == null )
 		{
 			return;
 		}
@@ -28,7 +28,7 @@ public class FitUIBG : MonoBehaviour {
 		{
 			if( CanvasRec == null )
 			{
-				CanvasRec = Core.Base.SceneManager.instance.getNowScene().UI.FindChild("Canvas").GetComponent<RectTransform>();
+				CanvasRec = SceneManager.instance.getNowScene().UI.FindChild("Canvas").GetComponent<RectTransform>();
 			}
 
 			if( CanvasRec == null )

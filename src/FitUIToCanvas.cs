@@ -22,7 +22,7 @@ public class FitUIToCanvas : MonoBehaviour
 
 	//Canvasサイズに合わせて scaleを調整 .
 	private void Fit () {
-		if( Core.Base.SceneManager.instance.getNowScene() == null )
+		if( SceneManager.instance.getNowScene() == null )
 		{
 			return;
 		}
@@ -31,7 +31,7 @@ public class FitUIToCanvas : MonoBehaviour
 		{
 			if( CanvasRec == null )
 			{
-				CanvasRec = Core.Base.SceneManager.instance.getNowScene().UI.FindChild("Canvas").GetComponent<RectTransform>();
+				CanvasRec = SceneManager.instance.getNowScene().UI.FindChild("Canvas").GetComponent<RectTransform>();
 			}
 
 			if( CanvasRec == null )

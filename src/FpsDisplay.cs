@@ -7,7 +7,6 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using Core.Base;
-using Core.FileManager;
 
 /// <summary>
 /// FPSの表示処理

@@ -129,7 +129,7 @@ public class GachaManager : MonoBehaviour {
 			{	// 期間内かチェック
 				List<CIMstEvent> masterEvent = DataControllerBase.GetMasterEvent(this, "id = " + Gacha.GachaGlobalValue.GACHA_INFO.event_id.ToString());
 
-				if(masterEvent.Count > 0 && masterEvent[0].type == (int)EVENT_TYPE.GACHA)
+				if(masterEvent.Count > 0 && masterEvent[0].type == (int)event_type.GACHA)
 				{
 					if(!Drasavio.Mathematics.CheckDate(masterEvent[0].date_from, masterEvent[0].date_to))
 					{	

@@ -1,10 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Core.Master;
-using Core.User;
 using Core;
-using Core.Command;
-using Core.Command.Api;
 using PopupManager;
 
 public class GameMission : MonoBehaviour

@@ -1,5 +1,4 @@
 using CielaSpike;
-using P31RestKit;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,10 +1,8 @@
 using Constants;
 using Core.Base;
-using Core.Tracker;
 using Core.Utility;
 using Core.Sound;
 using Core.Atlas;
-using Core.UI;
 using LitJson;
 using System.Collections;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
-using GameParameter;
 using Core.Base;
 
 public class LocalNotificationManager : MonoSingleton<LocalNotificationManager>

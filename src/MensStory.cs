@@ -13,7 +13,6 @@ using UnityEngine.UI;
 using Core.Base;
 using System.Collections.Generic;
 using System;
-using Core.Master;
 using Core.Atlas;
 
 public class MensStory : MonoBehaviour

@@ -3,9 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Text.RegularExpressions;
 using Core.Base;
-using Core.File;
 using Core.Network;
-using Core.Network.Http.Parameter;
 using UniRx;
 
 public class MessageBase : CachedMonoBehaviour

@@ -3,10 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
-using Core.Local;
 using Core.Sound;
-using Core.Log;
-using Core.Communication;
 
 public class MiniGameRanking : MonoBehaviour {
 	public class LoadStruct {

@@ -9,7 +9,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Core.Assets;
 
 /// <summary>
 /// ミニゲームのランキング報酬アイテムをロード・表示させる

@@ -4,7 +4,6 @@
  * which lets MiniGameRankingItem wait for every row.
  */
 using UnityEngine;
-using Core.Assets;
 using Core.Base;
 using UnityEngine.UI;
 

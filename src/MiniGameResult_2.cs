@@ -790,7 +790,7 @@ public class MiniGameResult_2 : MonoBehaviour
 						{
 							MiniGameGlobalValue.FEVER_DETAIL.campaign = res.campaign;
 						} else {
-							MiniGameGlobalValue.FEVER_DETAIL.campaign.type = CampaignManager.CAMPAIGN_TYPE.NONE;
+							MiniGameGlobalValue.FEVER_DETAIL.campaign.type = (int)CimlGlobalParams.CAMPAIGN_TYPE.NONE;
 						}
 					},0);
 					

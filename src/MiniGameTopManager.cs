@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.IO;
 using Core.Scene;
-using Core.UI;
 using Core.Sound;
 using Drasavio;
 using Core.Base;

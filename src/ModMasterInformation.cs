@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using QSCode;
-using QSDatabase;
 using LitJson;
 
 public class ModMasterInformation : ModMasterBase<MstInformation>

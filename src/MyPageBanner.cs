@@ -4,7 +4,6 @@ using UnityEngine.EventSystems;
 using System;
 using UnityEngine.UI;
 using Core.Base;
-using Core.Constant;
 using Core.Extension;
 
 [RequireComponent(typeof(InfiniteScroll))]

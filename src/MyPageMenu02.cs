@@ -1,6 +1,5 @@
 using UnityEngine;
 using Core.Base;
-using Core.Constant;
 
 public class MyPageMenu02 : CachedMonoBehaviour
 {

@@ -4,15 +4,12 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using Object = UnityEngine.Object;
-using GameDataEnum;
 using Core;
 using Core.Scene;
 using System.IO;
-using Core.File;
 using Core.Sound;
 using Core.Base;
 using Core.Extension;
-using Cute.SimpleJSON;
 using Core.Network;
 using UniRx;
 using LitJson;
@@ -278,7 +275,7 @@ public class MyPageScene : SceneBase
         }
 
         CachedMonoSingleton<SceneAccessoryManager>.instance.ShowConnecting(-1f);
-        PurchaseManager.instance.CheckMonthlyFee(GameDataEnum.store_type.MONTHLY_FEE_TICKET, (bool result) =>
+        PurchaseManager.instance.CheckMonthlyFee(store_type.MONTHLY_FEE_TICKET, (bool result) =>
          {
              MonthlyFreeFlg = result;
              MonthlyFreeCheckEndFlg = true;

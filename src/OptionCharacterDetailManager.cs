@@ -1,7 +1,6 @@
 using UnityEngine;
 using Core.Base;
 using Core.Scene;
-using Core.UI;
 
 public class OptionCharacterDetailManager : MonoBehaviour 
 {

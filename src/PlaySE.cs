@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Core.Sound.Extension;
 using Core.Sound;
 
 public class PlaySE : ICommand, IPreCommand {

@@ -4,7 +4,6 @@
  * drops an answer that arrives after the object is destroyed.
  */
 using UnityEngine;
-using Core.Master;
 
 public class PresentBoxCount : MonoBehaviour {
 

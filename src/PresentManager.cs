@@ -118,7 +118,7 @@ public class PresentManager : MonoBehaviour
 		PresentUpdate(true);
 
 		// 光るアニメーション
-		Core.FlashButton.Create(_all_get_button.transform, Core.FlashButton.Type.GLOSS);
+		FlashButton.Create(_all_get_button.transform, FlashButton.Type.GLOSS);
 
     }
 

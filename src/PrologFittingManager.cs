@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using P31RestKit;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using Core.Base;

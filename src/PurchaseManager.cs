@@ -3,7 +3,6 @@ using VisEncRyption;
 using Core.Base;
 using Core.Scene;
 using LitJson;
-using P31RestKit;
 using Prime31;
 
 using System;

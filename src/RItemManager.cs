@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic; 
 using UnityEngine.UI; 
 using Core.Scene;
-using Core.Resource;
 using Core.Base;
 using Core.Atlas;
 

@@ -9,7 +9,6 @@ using Core.Scene;
 using Core.Base;
 using Core.Sound;
 
-using RoomInteriorData = ItemList.RoomInteriorData;
 
 /// <summary>
 /// ルーム画面

@@ -4,8 +4,6 @@ using UnityEngine.UI;
 using LitJson;
 using System;
 using System.IO;
-using P31RestKit;
-using iBoardGame;
 using Core.Base;
 using Core.Atlas;
 using Core.Extension;

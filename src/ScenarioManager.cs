@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine.UI;
-using CommonProc;
 using System;
 using System.IO;
 
@@ -13,7 +12,6 @@ using Core.Scene;
 using Core.Sound;
 using UniRx;
 
-using Core.Script;
 
 public class ScenarioManager : CachedMonoSingleton<ScenarioManager> {
 

@@ -6,8 +6,6 @@ using System.Security.Cryptography;
 using Core.Atlas;
 using Core.Base;
 using Core.Scene;
-using P31RestKit;
-using MiniJSON;
 using Debug = UnityEngine.Debug;
 
 /// <summary>

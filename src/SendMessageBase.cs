@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Core.Base;
-using Core.File;
 using Core.Network;
-using Core.Network.Http.Parameter;
 
 public class SendMessageBase : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using WebAPIRequest;
 using LitJson;
 /// <summary>
 /// 主人公名入力ポップアップフォーム処理

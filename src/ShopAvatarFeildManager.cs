@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Core.Atlas.sheetListMasterItem;
 using System;
 using Core.Sound;
 using Core.Atlas;

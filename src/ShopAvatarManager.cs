@@ -1,6 +1,5 @@
 using UnityEngine;
 using Core.Atlas;
-using Core.Atlas.sheetListMasterItem;
 
 using Core;
 using Core.Scene;

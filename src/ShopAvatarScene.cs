@@ -10,8 +10,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Core.Base;
 using Core.Scene;
-using Core.Scene.State;
-using Core.Hash;
 
 public class ShopAvatarScene : SceneBase
 {

@@ -1,10 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Core.Scene;
-using Core.Scene.State;
-using Core.Scene.StandardEffect;
-using SDCS;
-using SDCS.Text;
 
 //ショップアバターページで使用するテキスト
 public class ShopAvatarTextManager : MonoBehaviour {

@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using P31.NetworkDefine;
 
-using Core.CameraDevice;
 using Core.Scene;
 
 using System;

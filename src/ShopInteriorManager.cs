@@ -3,7 +3,6 @@ using UnityEngine.SceneManagement;
 using Core.Base;
 using Core.Scene;
 using Core;
-using Star;
 public class ShopInteriorManager : MonoBehaviour
 {
     void Awake()

@@ -1,12 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using P31.NetworkDefine;
 using System.Collections.Generic;
 
-using Core.Scene.Base;
 
-using Core.CameraDevice;
 using Core.Scene;
 using Core.Base;
 using Core.Sound;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 using Core.Base;
-using Core.UI.UserWindow;
 
 /// <summary>
 /// ショップ右メニュー表示

@@ -9,7 +9,6 @@ using Core.Base;
 using Core;
 using UnityEngine.UI;
 
-using Core.Atlas.sheetListMasterItem;
 
 public class ShopMain : MonoBehaviour {
 	

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Core;
 using Core.Atlas;
-using Core.Atlas.sheetListMasterItem;
 using Core.Scene;
 using Core.Base;
 using Core.Sound;

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Core;
 using Core.Atlas;
 using Core.Scene;
-using Core.Atlas.sheetListMasterItem;
 using Core.Base;
 using Core.Sound;
 

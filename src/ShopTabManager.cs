@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine.UI;
 using Core.Base;
 
-using Core.ResourceManager;
 
 public class ShopTabManager : MonoBehaviour {
 	private const float TabSizeAvatar = 145f;

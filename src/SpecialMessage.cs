@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Core.Base;
-using Core.Master;
 using Core.Atlas;
 
 public class SpecialMessage : MonoBehaviour

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Core.Master;
-using Core.User;
 using PopupManager;
 
 /// <summary>

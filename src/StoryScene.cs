@@ -7,7 +7,6 @@ using System;
 using Core.Base;
 using Core.Sound;
 using UniRx;
-using Core.Story;
 
 /// <summary>
 /// ストーリーシーン.ここからストーリーの再生を行う

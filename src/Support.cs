@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using WebAPIRequest;
 using LitJson;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -12,7 +12,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Core.Base;
 using System.Collections.Generic;
-using Core.Master;
 using Core.Atlas;
 
 public class TackComp : MonoBehaviour

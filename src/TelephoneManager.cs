@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using Core.Atlas;
 using Core.Sound;
-using Core.Story;
 
 
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Text.RegularExpressions;
 using UnityEngine.UI;
 using System;
-using Core.Story;
 
 /// <summary>
 /// 文章表示コントローラー

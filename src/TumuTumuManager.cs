@@ -213,7 +213,7 @@ public class TumuTumuManager : CachedMonoSingleton<TumuTumuManager> {
 		            //RectTransformを取得
 		            m_CanvasTransform = canvas.GetComponent<RectTransform>();
 
-		            if (MiniGameGlobalValue.FEVER_DETAIL.campaign.type == (int)MiniGameGlobalValue.CAMPAIGN_TYPE.RARE)
+		            if (MiniGameGlobalValue.FEVER_DETAIL.campaign.type == (int)CimlGlobalParams.CAMPAIGN_TYPE.GAME_FEVER)
 		            {
 		                if (_fever_font != null)
 		                {
@@ -463,7 +463,7 @@ public class TumuTumuManager : CachedMonoSingleton<TumuTumuManager> {
 	{
 		int char_id = 0;
 
-		if(MiniGameGlobalValue.FEVER_DETAIL == null || MiniGameGlobalValue.FEVER_DETAIL.campaign.type == (int)MiniGameGlobalValue.CAMPAIGN_TYPE.NORMAL)
+		if(MiniGameGlobalValue.FEVER_DETAIL == null || MiniGameGlobalValue.FEVER_DETAIL.campaign.type == (int)CimlGlobalParams.CAMPAIGN_TYPE.NONE)
 		{
 			char_id = UnityEngine.Random.Range(0,images.Length);
 		}else{

@@ -4,9 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Core.Sound;
-using OneNet;
-using Wizard;
-using Awesome;
 
 /// <summary>
 /// イベントのヘッダーの処理まとめ

@@ -211,7 +211,7 @@ public class UIHeader : UIPartsBase
         BackButton.GetComponent<Button>().onClick.RemoveAllListeners();
         BackButton.GetComponent<Button>().onClick.AddListener(() =>
 		{
-			Core.Base.MonoSingleton<Core.Sound.SoundManager>.instance.sePlay(Core.Sound.SEID.BUTTON_OK,false,0,1f);          
+			Core.Base.MonoSingleton<Core.Sound.SoundManager>.instance.sePlay(SEID.BUTTON_OK,false,0,1f);          
 		});
         BackButton.GetComponent<Button>().onClick.AddListener(call); 
         SetShowBackButton = true;

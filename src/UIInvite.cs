@@ -1,7 +1,6 @@
 using System;
 using Core.Atlas;
 using Core.Base;
-using Core.DebugUtility;
 using Core.Utility;
 using UnityEngine;
 using UnityEngine.UI;

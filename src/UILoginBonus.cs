@@ -3,15 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using GarbageEnum;
-using Core.Animation.Effect;
 using Core.Scene;
-using Core.Script;
-using Core.Debug;
 using Core.Base;
 using Core.Extension;
 using NetworkTemplate;
-using NetworkConnector.MasterData;
 
 public class UILoginBonus : UIPartsBase {
 	public int TestDay;

@@ -11,7 +11,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Core.Local;
 using Core.Scene;
 
 public class UIPartsManager : Core.Base.CachedMonoSingleton<UIPartsManager> {

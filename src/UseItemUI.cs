@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Core.Atlas.Command;
 
 public class UseItemUI : PopupContentBase
 {

@@ -5,9 +5,7 @@ using Core;
 
 using System.IO;
 using LitJson;
-using NorrovoSdk.DataModel;
 using System.Security.Cryptography;
-using Core.Constraint;
 
 //共通で使用する汎用関数はまとめてある
 //転用しやすいようになるべくstaticで

@@ -3,7 +3,6 @@ using System.Collections;
 using Core.Base;
 using Core.Scene;
 using DeviceIdentifier = Core.Scene.SceneAccessoryManager.DeviceIdentifier;
-using Core.UI;
 
 public class closet_btn_cancel : MonoBehaviour {
 

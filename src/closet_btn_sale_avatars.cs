@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System;
 using DeviceIdentifier = Core.Scene.SceneAccessoryManager.DeviceIdentifier;
 using Core.Scene;
-using Core.UI;
 
 public class closet_btn_sale_avatars : MonoBehaviour {
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using PointItemUseAPI = CommunicationPointItemUse.ServerAPI<CommunicationPointItemUse.PointItemUseSet>;
 
 public class item_btn_close : MonoBehaviour
 {

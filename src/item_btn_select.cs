@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
-using PointItemUseAPI = CommunicationPointItemUse.ServerAPI<CommunicationPointItemUse.PointItemUseSet>;
 using UnityEngine.EventSystems;
 
 public class item_btn_select : MonoBehaviour , IPointerDownHandler , IPointerUpHandler
@@ -30,7 +29,7 @@ public class item_btn_select : MonoBehaviour , IPointerDownHandler , IPointerUpH
 	private bool MissionModeFlg;
 	void Start()
 	{
-		if (Core.Base.CachedMonoSingleton<Core.Scene.SceneManager>.instance.getNowScene().name == ("07_Item"))
+		if (Core.Base.CachedMonoSingleton<SceneManager>.instance.getNowScene().name == ("07_Item"))
 		{
 			ItemListM = GameObject.Find ("ScrollBase").GetComponent<ItemListManager> ();
 		}

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 
 using Core;
 using Core.Atlas;
-using Core.Atlas.sheetListMasterItem;
 using Core.Scene;
 using Core.Base;
 using Core.Sound;

@@ -5,10 +5,8 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Core.Scene.Mission;
 using Core.Base;
 using Core.Atlas;
-using Core.Master;
 
 public class mypage_btn_daily : MonoBehaviour {
 

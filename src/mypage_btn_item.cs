@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Core.Base;
 using Core.Atlas;
-using Core.Master;
 
 public class mypage_btn_item : MonoBehaviour {
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31.NetworkDefine;
 
 public class shop_btn_Buy : MonoBehaviour {
 

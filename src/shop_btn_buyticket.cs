@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Core.Base;
-using Core.UI.UserWindow;
 using Core.Atlas;
 using Core.Scene;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Core.Base;
 
-using Core.ResourceManager;
 
 public class shop_btn_decide_avatar : MonoBehaviour {
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Core.Atlas.sheetListMasterItem;
 using Core.Scene;
 using Core.Base;
 using Core.Sound;

@@ -1,0 +1,6 @@
+// Positions in the int[] of DataCommon.getGameCurrentData: vitality first.
+namespace Constants {
+  public enum GAME_VITAL_DATA_INDEX {
+    VITAL,
+  }
+}

@@ -1,0 +1,6 @@
+using Core.Base;
+
+// UIPartsManagerが読み込むUIパーツのルートに付くスクリプト.
+public class UIPartsBase : CachedMonoBehaviour
+{
+}

@@ -1,0 +1,94 @@
+// Stands in for the screen and the touch input of the device: prints the live UI, taps, types, calls wired handlers.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public static partial class Engine
+    {
+        /// <summary>The active objects of the loaded scenes as an indented tree, with the text each Text shows;
+        /// unless all, only objects that show text or take input (and their parents).</summary>
+        public static string ScreenText(bool all = false)
+        {
+            var sb = new StringBuilder();
+            foreach (var r in Roots().Where(g => g.activeInHierarchy)) Print(r, 0, all, sb);
+            return sb.ToString();
+        }
+        static bool Print(GameObject g, int depth, bool all, StringBuilder sb)
+        {
+            var line = new StringBuilder(new string(' ', depth * 2) + g.name);
+            bool shown = all || depth == 0;
+            foreach (var c in g.components)
+            {
+                var text = c as UI.Text;
+                if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) { line.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"'); shown = true; }
+                if (c is UI.InputField) { line.Append(" [input]"); shown = true; }
+            }
+            if (g.components.Any(c => c is IPointerClickHandler || c is IPointerDownHandler || c is IPointerUpHandler) && !(g.components.Any(c => c is UI.InputField))) { line.Append(" [tap]"); shown = true; }
+            var sub = new StringBuilder();
+            foreach (var ch in g.transform.children.ToArray()) if (ch.gameObject.activeInHierarchy) shown |= Print(ch.gameObject, depth + 1, all, sub);
+            if (shown) sb.Append(line).Append('\n').Append(sub);
+            return shown;
+        }
+
+        static GameObject Named(string name, Func<GameObject, bool> prefer)
+        {
+            var found = SceneObjects().Where(g => g.activeInHierarchy && (g.name == name || (name.Contains("/") && ("/" + Path(g)).EndsWith("/" + name.TrimStart('/'))))).ToArray();
+            return found.FirstOrDefault(prefer) ?? found.FirstOrDefault();
+        }
+        static string Path(GameObject g) { return g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name; }
+
+        /// <summary>A tap on the named object: pointer down, up and click as the EventSystem sends them. False if nothing took it.</summary>
+        public static bool Tap(string name)
+        {
+            var go = Named(name, g => ExecuteEvents.GetEventHandler<IPointerClickHandler>(g) != null);
+            if (go == null) { Debug.LogWarning("Tap: no active object named " + name); return false; }
+            return PointerInput.Tap(go);
+        }
+
+        /// <summary>Typing into the named InputField: its text is set (raising onValueChanged), then editing ends (onEndEdit).</summary>
+        public static bool Type(string name, string text)
+        {
+            var go = Named(name, g => g.GetComponent<UI.InputField>() != null);
+            var field = go == null ? null : go.GetComponent<UI.InputField>();
+            if (field == null) { Debug.LogWarning("Type: no active InputField named " + name); return false; }
+            field.text = text;
+            field.onEndEdit.Invoke(field.text);
+            return true;
+        }
+
+        /// <summary>Calls "Type.Method" on the live component of that type, as a button wired to it in a scene file would;
+        /// arg is converted to the method's parameter (an object's name for GameObject or component parameters).</summary>
+        public static bool Call(string typeAndMethod, string arg = null)
+        {
+            int dot = typeAndMethod.LastIndexOf('.');
+            if (dot < 0) { Debug.LogWarning("Call: expected Type.Method"); return false; }
+            string typeName = typeAndMethod.Substring(0, dot), methodName = typeAndMethod.Substring(dot + 1);
+            var comps = SceneObjects().OrderBy(g => g.activeInHierarchy ? 0 : 1).SelectMany(g => g.components)
+                .Where(c => c.GetType().Name == typeName || c.GetType().FullName == typeName).ToArray();
+            foreach (var c in comps)
+            {
+                var m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                    .Where(x => x.Name == methodName && x.GetParameters().Length == (arg == null ? 0 : 1)).FirstOrDefault();
+                if (m == null) continue;
+                try { m.Invoke(c, arg == null ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) }); }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+                return true;
+            }
+            Debug.LogWarning("Call: no live " + typeName + " with a public " + methodName + (arg == null ? "()" : "(arg)"));
+            return false;
+        }
+        static object Convert(string arg, Type t)
+        {
+            if (t == typeof(string)) return arg;
+            if (t.IsEnum) return Enum.Parse(t, arg, true);
+            if (t == typeof(GameObject)) return Named(arg, g => true);
+            if (typeof(Component).IsAssignableFrom(t)) { var g = Named(arg, x => x.GetComponent(t) != null); return g == null ? null : g.GetComponent(t); }
+            return System.Convert.ChangeType(arg, t, CultureInfo.InvariantCulture);
+        }
+    }
+}
