@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Core.Sound;
 
 /// <summary>
 /// AlbumVolumeのコントロールを行う

@@ -5,6 +5,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class CAlbum: DataControllerBase {
+	// user_album.type: カレ目線(エピソード)
+	public enum AlbumType { KAREME = OBJECT_TYPE.EPISODE }
+
 	private ModUserAlbum modUserAlbum;
 	private ModMasterStill modMasterStill;
 	private ModMasterEpisode modMasterEpisode;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
-using DataTable;
 
 /// <summary>
 /// This WebAPI only develop on editor mode

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
-using DataTable;
 
 public class CEpisode : DataControllerBase
 {
@@ -13,6 +12,12 @@ public class CEpisode : DataControllerBase
     private static APIStatus apiResultStatus;
 
     #endregion Members
+
+    // マスターのepisode.type
+    public enum TYPE { MEN = episode_type.CLEAR_BONUS, TACKC = episode_type.COMP_BONUS, TALK = episode_type.SIDE_STORY }
+    public enum EpisodeType { TalkEpisode = episode_type.SIDE_STORY, Prologue = episode_type.PROLOG, PrologueEvent = episode_type.EVENT_PROLOG, EventTutorial = episode_type.EVENT_GUIDE, PrologueEvent2 = episode_type.EVENT_END_BRANCH_EXPLAIN }
+    // story_progress: 本編完了
+    public enum ScenarioType { Ending = 75 }
 
     // ################################################################################
     public CEpisode()

@@ -7,6 +7,9 @@ using UnityEngine.UI;
 
 public class CItemManager : MonoBehaviour
 {
+	// user_clothing.status: 0 = 未着用, 1 = 着用中
+	public enum DefineItem { NOTUSE = 0, PUTON = 1 }
+
 #region Header
 	public GameObject ItemsPrefab;
 	public ClosetItemUI SaleOnAvatarPrefab;

@@ -8,6 +8,8 @@ using Drasavio;
 
 public class CShop : DataControllerBase {
 	static APIStatus apiResultStatus;
+	// shop.money_type (STONE: ジュエル)
+	public enum MONEY_TYPE { STONE = money_type.JEWEL }
 
 	ModMasterShop gameShop;
 	ModMasterStore appStore;

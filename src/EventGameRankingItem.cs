@@ -30,11 +30,11 @@ public class EventGameRankingItem : MonoBehaviour {
 		#region 得点獲得報酬のリスト生成
 		List<CIMstGameRankReward> ci_rank_reward = new List<CIMstGameRankReward>();
 		List<CIMstReward> ci_reward = new List<CIMstReward>();
-		ci_rank_reward = rankItemElement.GetMasterGameRankReward();
+		ci_rank_reward = DataControllerBase.GetMasterGameRankReward(rankItemElement);
 		for (int i = 0 ; i < ci_rank_reward.Count ; i++) {
 			List<CIMstPresent> ci_present = new List<CIMstPresent> ();
-			ci_present = rankItemElement.GetMasterPresent ("present_id = " + ci_rank_reward[i].present_id.ToString());
-			ci_reward = rankItemElement.GetMasterReward ("reward_id = " + ci_present[0].reward_id.ToString());
+			ci_present = DataControllerBase.GetMasterPresent(rankItemElement, "present_id = " + ci_rank_reward[i].present_id.ToString());
+			ci_reward = DataControllerBase.GetMasterReward(rankItemElement, "reward_id = " + ci_present[0].reward_id.ToString());
 
 			if( ci_rank_reward.Count <= m_show_scroll_num ){
 				_scroll_bar.gameObject.SetActive(false);
@@ -46,21 +46,21 @@ public class EventGameRankingItem : MonoBehaviour {
 			switch ( ci_reward[0].type ) {
 				 case 1: 
 					List<CIMstClothing> ci_Clothing = new List<CIMstClothing>();
-					ci_Clothing = rankItemElement.GetMasterClothing("id = " + ci_reward[0].id);
+					ci_Clothing = DataControllerBase.GetMasterClothing(rankItemElement, "id = " + ci_reward[0].id);
 					iName = ci_Clothing[0].name;
 				voice_id = 0;
 					value = string.Format("x {0}個",ci_reward[0].value );
 					break;
 				case 2: 
 					List<CIMstFurniture> ci_Furniture = new List<CIMstFurniture>();
-					ci_Furniture = rankItemElement.GetMasterFurniture("id = " + ci_reward[0].id);
+					ci_Furniture = DataControllerBase.GetMasterFurniture(rankItemElement, "id = " + ci_reward[0].id);
 					iName = ci_Furniture[0].name;
 				voice_id = 0;
 					value = string.Format("x {0}個",ci_reward[0].value );
 					break;
 				case 3: 
 					List<CIMstVoice> ci_Voice = new List<CIMstVoice>();
-					ci_Voice = rankItemElement.GetMasterVoice("id = " + ci_reward[0].id);
+					ci_Voice = DataControllerBase.GetMasterVoice(rankItemElement, "id = " + ci_reward[0].id);
 					iName = ci_Voice[0].name;
 					value = string.Format("x {0}個",ci_reward[0].value );
 					break;
@@ -72,13 +72,13 @@ public class EventGameRankingItem : MonoBehaviour {
 					break;
 				 case 5:
 					List<CIMstStill> ci_Still = new List<CIMstStill>();
-					ci_Still = rankItemElement.GetMasterStill("id = " + ci_reward[0].id);
+					ci_Still = DataControllerBase.GetMasterStill(rankItemElement, "id = " + ci_reward[0].id);
 					iName = ci_Still[0].name;
 				voice_id = 0;
 					break;
 				case 6: 
 					List<CIMstItem> ci_Item = new List<CIMstItem>();
-					ci_Item = rankItemElement.GetMasterItem("id = " + ci_reward[0].id);
+					ci_Item = DataControllerBase.GetMasterItem(rankItemElement, "id = " + ci_reward[0].id);
 					iName = ci_Item[0].name;
 				voice_id = 0;
 					value = string.Format("x {0}個",ci_reward[0].value );

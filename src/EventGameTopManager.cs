@@ -432,7 +432,7 @@ public class EventGameTopManager : EventSceneManagerBase
                                                 cEvent.GetEventEpisodeList(
                                                 this,
                                                 CachedMonoSingleton<EventManager>.instance.GetMainCharacterID(),
-                                                (int)EventManager.EPISODE_TYPE.EVENT_GAME,
+                                                (int)episode_type.EVENT_MAIN,
                                                 CachedMonoSingleton<EventManager>.instance.NowEntryEvent,
                                                 resultList => {
                                                     episode_list = resultList;

@@ -17,6 +17,15 @@ public class EventManagerTypeB : CachedMonoSingleton<EventManagerTypeB>
 		Letter
 	}
 
+	// NotEnoughStone の背景index (ジュエル不足)
+	public enum PriceType { JULE = 0 }
+
+	// GetMasterShopSetReward の SendIndex (0: 全件)
+	public enum SetRewardSortType { PARAM2_ASC = 0 }
+
+	// GetUserShopCondition の Status (1: 1回限り)
+	public enum ShopConditionType { ONCE = 1 }
+
 	public class EventPopupClass
 	{
 		public int PopupIndex;

@@ -5,7 +5,7 @@ public class EventPanelBase : MonoBehaviour
 {
 
 	#region member
-	protected const float		m_scaling_frame	= 0.1f;	
+	protected readonly float	m_scaling_frame	= 0.1f;	
 	protected const float		m_max_size       = 3.0f;
 	protected const float		m_std_size       = 2.0f;	
 	protected const float		m_min_size       = 1.5f;

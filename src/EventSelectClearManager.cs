@@ -352,7 +352,7 @@ public class EventSelectClearManager : EventSceneManagerBase
                                             money = (profile.free_stone + profile.paid_stone);
                                             if (shopItem.money * value > money)
                                             {
-                                                var popup = UIPopupWindow.EventOpenTemplate(UIPopupWindow.Type.CLOSE, title, m_TextList[(int)TEXT_ID.LACK_JEWEL].text);
+                                                var popup = UIPopupWindow.EventOpenTemplate(UIPopupWindow.Type.CLOSE, title, m_TextList[(int)TEXT_ID.LACK_JEWEL].text, true);
                                                 var button = popup.addOKButton(m_TextList[(int)TEXT_ID.BUY_JEWEL].text, 0, 0, () =>
                                                 {
                                                     Core.Base.CachedMonoSingleton<AppManager>.instance.menu_btn_shop_jevel();
@@ -422,7 +422,7 @@ public class EventSelectClearManager : EventSceneManagerBase
                                                                 content.SetUseResult(money, CheckMoney, AddMessage, 0, userMain.game_total_point, AftermainChara.game_total_point
                                                                     , m_TextList[(int)TEXT_ID.TOTAL_SCORE].text, (shopItem.money_type == (int)item_sale_type.JEWEL) 
                                                                     ? m_TextList[(int)TEXT_ID.JEWEL].text : m_TextList[(int)TEXT_ID.STAR].text);
-                                                                content.CheckResult();
+                                                                content.CheckResult(false);
 
                                                                 GameObject info = Instantiate(InfoPop) as GameObject;
                                                                 info.GetComponent<EventShopInfoPop>().SetStatus("お得なアイテム購入はこちら", () =>

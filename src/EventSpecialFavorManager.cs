@@ -309,7 +309,7 @@ public class EventSpecialFavorManager : EventSceneManagerBase
 			{
 				TryBGId = BGId;
 			}
-			if(!AvatarManager.instance.CheckAvatarFace(IdList, TryBGId, AvatarManager.eBaseType.female))
+			if(!AvatarManager.instance.CheckAvatarFace(IdList, TryBGId, AvatarManager.eBaseType.female, false))
 			{
 				SceneAccessoryManager.instance.ShowConnecting();
 			}

@@ -71,7 +71,7 @@ public class EventStoryMissionClearManager : MonoBehaviour
                 _CEvent.GetEventEpisodeList(this, mainChara.character_id, 12, Core.Base.CachedMonoSingleton<EventManager>.instance.NowEntryEvent, delegate(List<CIMstEpisode> result)
                 {
                     episodes = result;
-                }, -1);
+                });
                 episodes.Sort((CIMstEpisode a, CIMstEpisode b) => a.episode_progress - b.episode_progress);
                 int count = 0;
                 for (int i = 0; i < ciepisode.episode_progress - 1; i++)

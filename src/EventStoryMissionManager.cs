@@ -1412,7 +1412,7 @@ public class EventStoryMissionManager : EventSceneManagerBase
 																        contentUI2.SetUseResult(money, nowMoney, Str, 0, userMain.game_total_point, AftermainChara.game_total_point, "Event累計スコア",
                                                                                                 shopItem.money_type != 2 ? m_TextList[(int)TEXT_ID.MONEY].text : m_TextList[(int)TEXT_ID.JEWEL].text );
 
-															        contentUI2.CheckResult();
+															        contentUI2.CheckResult(false);
 																    // The info block is attached under the popup
 																    // content. Its action closes the popup and moves to
 																    // the event shop top.

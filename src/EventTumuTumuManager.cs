@@ -804,7 +804,7 @@ public class EventTumuTumuManager : CachedMonoSingleton<EventTumuTumuManager>
 									PauseMenuPrefab
 									);
 		//ポーズウィンドウに閉じるボタンを追加する
-		m_PauseWindow.addCloseButton(onClick: () =>
+		m_PauseWindow.addCloseButton(pushAction: () =>
 		{
 			closePush = true;
 			IsPause = false;

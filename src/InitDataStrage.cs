@@ -69,11 +69,11 @@ public class InitDataStrage
 
         InitDataBasePopUp popup = new InitDataBasePopUp();
         bool Init_T = true, Init_M = true;
-        if (CHash.isExistKey(chash_key.DL_TDB_FLAG) && CHash.Get<int>(chash_key.DL_TDB_FLAG, 0) == 1)
+        if (CHash.isExistKey(chash_key.DL_TDB_FLAG) && CHash.Get<int>(chash_key.DL_TDB_FLAG) == 1)
         {
             Init_T = false;
         }
-        if (CHash.isExistKey(chash_key.DL_MDB_FLAG) && CHash.Get<int>(chash_key.DL_MDB_FLAG, 0) == 1)
+        if (CHash.isExistKey(chash_key.DL_MDB_FLAG) && CHash.Get<int>(chash_key.DL_MDB_FLAG) == 1)
         {
             Init_M = false;
         }
@@ -247,7 +247,7 @@ public class InitDataStrage
                 }
                 popup.AddCount();
                 bool Download2 = true;
-                if (Core.Base.MonoSingleton<TutorialManager>.instance.NowState() < TutorialManager.TutorialState.CHANGE_TEXT_ROOM)
+                if (Core.Base.MonoSingleton<TutorialManager>.instance.NowState() < TutorialManager.eTutorialSate.CHARACTER_SELECT)
                 {
                     Download2 = false;
                 }
@@ -278,7 +278,7 @@ public class InitDataStrage
             else
             {
                 bool Download2 = true;
-                if (Core.Base.MonoSingleton<TutorialManager>.instance.NowState() < TutorialManager.TutorialState.CHANGE_TEXT_ROOM)
+                if (Core.Base.MonoSingleton<TutorialManager>.instance.NowState() < TutorialManager.eTutorialSate.CHARACTER_SELECT)
                 {
                     Download2 = false;
                 }

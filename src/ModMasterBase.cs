@@ -245,6 +245,11 @@ public class ModMasterBase<T> : DataModelBase where T : new()
         }
     }
 
+    protected void AddList<T1>(List<T1> pList)
+    {
+        AddList((List<T>)(object)pList);
+    }
+
     //Find
     protected T Find(string where = null)
     {

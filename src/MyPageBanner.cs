@@ -238,7 +238,7 @@ public class MyPageBanner : MonoBehaviour
                 break;
             case event_type.MYPAGE_BANNER_SCENE:
                 {
-                    CachedMonoSingleton<SceneManager>.instance.ChangeScene(view.option);
+                    CachedMonoSingleton<SceneManager>.instance.ChangeScene(view.option, Core.Scene.ChangeSceneManager.eChangeType.Fade);
                 }
                 break;
             case event_type.MYPAGE_BANNER_STORE:

@@ -550,10 +550,7 @@ public class MyPageBannerManager : MonoBehaviour
                 break;
             case event_type.MYPAGE_BANNER_STORE:
                 { 
-                    if (Utiles.OpenPlatformStore() == false)
-                    {
-                        return ;
-                    }
+                    Utiles.OpenPlatformStore();
                     return ;
                 }
 

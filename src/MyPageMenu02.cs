@@ -71,7 +71,7 @@ public class MyPageMenu02 : CachedMonoBehaviour
         {
             return;
         }
-        CachedMonoSingleton<SceneManager>.instance.ChangeScene(SceneList.eScene._Room);
+        CachedMonoSingleton<SceneManager>.instance.ChangeScene(SceneList.eScene._Room, Core.Scene.ChangeSceneManager.eChangeType.Fade);
         ChangeState();
     }
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Core.Base;
 using System.Collections.Generic;
-using CommonUtils = Common.Util.Utils;
 using Drasavio;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataTable;
 using Core.Base;
 using Core.Extension.Private;
 

@@ -169,7 +169,7 @@ public class ScriptCheckScene : SceneBase
         });
 
         /// @note クローズボタン
-        popup.addCloseButton(offset: offSet++);
+        popup.addCloseButton(index: offSet++);
     }
 #endregion
 

@@ -101,7 +101,7 @@ public class ShopAvatarFeildManager : MonoBehaviour {
 	
 	public void SwitchAvatar(shop_btn_changeavatar.ShowAvatarType Type)
 	{
-		if(Type == shop_btn_changeavatar.ShowAvatarType.FavoriteFemale)
+		if(Type == shop_btn_changeavatar.ShowAvatarType.Female)
 		{
 			MaleAvatar.transform.localPosition = MSidePosition;
 			FemaleAvatar.transform.localPosition   = FMainPosition;
@@ -124,7 +124,7 @@ public class ShopAvatarFeildManager : MonoBehaviour {
 
 	public void ReSetAvatar(shop_btn_changeavatar.ShowAvatarType Type,GameObject AvatarObj)
 	{
-		if(Type == shop_btn_changeavatar.ShowAvatarType.FavoriteFemale)
+		if(Type == shop_btn_changeavatar.ShowAvatarType.Female)
 		{
 			FemaleAvatar = AvatarObj;
 		}
@@ -136,7 +136,7 @@ public class ShopAvatarFeildManager : MonoBehaviour {
 
 	public GameObject GetNowAvatar()
 	{
-		if(ChangeAvatar.NowAvatar == shop_btn_changeavatar.ShowAvatarType.FavoriteFemale)
+		if(ChangeAvatar.NowAvatar == shop_btn_changeavatar.ShowAvatarType.Female)
 		{
 			return FemaleAvatar;
 		}

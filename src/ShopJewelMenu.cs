@@ -300,7 +300,7 @@ public class ShopJewelMenu : MonoBehaviour {
         {
             MonoSingleton<PurchaseManager>.instance.Purchase(ShopItemStatus, (PurchaseManager.ePurchaseResult type, string str, CIMstStore result2) =>
             {
-                if (type == PurchaseManager.ePurchaseResult.Success)
+                if (type == PurchaseManager.ePurchaseResult.OK)
                 {
                     // ヘッダー取得
                     UIHeader _header = (UIHeader)CachedMonoSingleton<UIPartsManager>.instance.LoadUIParts(UIPartsList.eUIParts.UIHeader, UIPartsManager.GrobalType.Normal, null);

@@ -310,7 +310,7 @@ public class ShopMain : MonoBehaviour {
 		{
 			MonoSingleton<PurchaseManager>.instance.Purchase(ShopItemStatus, (type, str, result2)=>
 			                                                 {
-				if(type == PurchaseManager.ePurchaseResult.Success)
+				if(type == PurchaseManager.ePurchaseResult.OK)
 				{
 					CachedMonoSingleton<UIPartsManager>.instance.LoadUIParts(UIPartsList.eUIParts.UIHeader,UIPartsManager.GrobalType.Normal).Reload();
 					result();

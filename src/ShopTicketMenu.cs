@@ -341,7 +341,7 @@ public class ShopTicketMenu : MonoBehaviour
 				ShopItemStatus
 				, (PurchaseManager.ePurchaseResult type, string str, CIMstStore res) =>
 				{
-					if (type == PurchaseManager.ePurchaseResult.Success)
+					if (type == PurchaseManager.ePurchaseResult.OK)
 					{
 						result();
 	

@@ -52,31 +52,31 @@ public class StartSidestory : ICommand, IPreCommand {
 		                                                     seResource);
 
 
-		UniRx.IObservable<string> StoryEnd = Observable
+		IObservable<string> StoryEnd = Observable
 			.EveryUpdate()
 				.Where(_ => SceneManager.instance.getNowScene() != null)
 				.Select(_ => SceneManager.instance.getNowScene().mSceneName)
 				.Where (a => a == "04_Story")
 				.Skip (1);
 
-		UniRx.IObservable<string> SideStoryStart = Observable
+		IObservable<string> SideStoryStart = Observable
 			.EveryUpdate()
 				.Where(_ => SceneManager.instance.getNowScene() != null)
 				.Select(_ => SceneManager.instance.getNowScene().mSceneName)
 				.Where (a => a == "04_StorySidestory");
 
-		UniRx.IObservable<long> endChangeScene = Observable
+		IObservable<long> endChangeScene = Observable
 			.EveryUpdate()
 				.Where (_ => ChangeSceneManager.instance.IsUse == false)
 				.Skip (1);
 
 
-		UniRx.IObservable<ValuePair<string, long>> StoryAsObservable =
+		IObservable<ValuePair<string, long>> StoryAsObservable =
 			Observable.Zip (StoryEnd,
 			                endChangeScene,
 			                (p1, p2) => new ValuePair<string, long> (p1, p2));
 
-		UniRx.IObservable<ValuePair<string, long>> SideStoryAsObservable =
+		IObservable<ValuePair<string, long>> SideStoryAsObservable =
 			Observable.Zip (SideStoryStart,
 			                endChangeScene,
 			                (p1, p2) => new ValuePair<string, long> (p1, p2));

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Core.Atlas;
-using DataTable;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -56,7 +56,7 @@ public class StoryMissionClearScene : SceneBase
 
     public override IEnumerator Wait_Action()
     {
-        SoundManager.instance.bgmPlay(BGMID.MENU, 1, fadeTime: 0.8f);
+        SoundManager.instance.bgmPlay(BGMID.MENU, 1, fade: 0.8f);
 
         yield return 0;
     }
@@ -86,7 +86,7 @@ public class StoryMissionClearScene : SceneBase
                     }
                 }
 
-                if (type == EpisodeManager.eMissionType.none)
+                if (type == EpisodeManager.eMissionType.None)
                 {
                     Debug.LogError("MissionTypeError.");
                     Core.Base.CachedMonoSingleton<SceneManager>.instance.EndScreenEffect();

@@ -11,6 +11,12 @@ public class UICommonButton : CachedMonoBehaviour
     /// </summary>
     public delegate bool ButtonAction();
 
+    // 2ボタン(CANCEL_OK等)の並び順: キャンセル, OK
+    public enum ButtonType { NATIVE, POSITIVE }
+
+    // ボタン行の色(行index)
+    public enum COLOR { RED }
+
     public Sprite Atlas;
 
     private Button m_button;

@@ -126,7 +126,7 @@ public class UIEventHeader : UIPartsBase
 
         if (CachedMonoSingleton<SceneManager>.instance.getNowScene().name == "21_EventTop")
         {
-          if (CachedMonoSingleton<EventManager>.instance.NowState() < EventState.State.START_OPEN)
+          if (CachedMonoSingleton<EventManager>.instance.NowState() < EventManager.eTutorialSate.End)
           {
             Ev_Content.SetActiveEventTop();
           }
@@ -260,7 +260,7 @@ public class UIEventHeader : UIPartsBase
   {
     iTween.Stop(BackButton.gameObject);
     // iTween移動
-    BackButton.MoveTo(new Vector2(10.0f, -180.0f), SUBTITLE_MOVE_SPEED, iTween.EaseType.easeInOutSine, true);
+    iTweenCommon.MoveTo(BackButton, new Vector2(10.0f, -180.0f), SUBTITLE_MOVE_SPEED, iTween.EaseType.easeInOutSine, true);
   }
 
   /// <summary>
@@ -270,7 +270,7 @@ public class UIEventHeader : UIPartsBase
   {
     iTween.Stop(BackButton.gameObject);
     // iTween移動
-    BackButton.MoveTo(new Vector2(-200.0f, -180.0f), SUBTITLE_MOVE_SPEED, iTween.EaseType.easeInOutSine, true);
+    iTweenCommon.MoveTo(BackButton, new Vector2(-200.0f, -180.0f), SUBTITLE_MOVE_SPEED, iTween.EaseType.easeInOutSine, true);
   }
 
   void Update()
@@ -437,7 +437,7 @@ public class UIEventHeader : UIPartsBase
   {
     iTween.Stop(SubTitle.gameObject);
     // iTween移動
-    SubTitle.MoveTo(new Vector2(0.0f, -83.0f), SUBTITLE_MOVE_SPEED, iTween.EaseType.easeInOutSine, true);
+    iTweenCommon.MoveTo(SubTitle, new Vector2(0.0f, -83.0f), SUBTITLE_MOVE_SPEED, iTween.EaseType.easeInOutSine, true);
   }
 
   /// <summary>
@@ -447,7 +447,7 @@ public class UIEventHeader : UIPartsBase
   {
     iTween.Stop(SubTitle.gameObject);
     // iTween移動
-    SubTitle.MoveTo(new Vector2(500.0f, -83.0f), SUBTITLE_MOVE_SPEED, iTween.EaseType.easeInOutSine, true);
+    iTweenCommon.MoveTo(SubTitle, new Vector2(500.0f, -83.0f), SUBTITLE_MOVE_SPEED, iTween.EaseType.easeInOutSine, true);
 
   }
 

@@ -68,7 +68,7 @@ public class UIPopupWindow : Core.Base.CachedMonoBehaviour
     /// <summary>
     /// テンプレートタイプ指定のポップアップを開く. コールバックが不要な場合はnullを指定.
     /// </summary>
-    public static UIPopupWindow OpenTemplate(Type type, string title, string message, PopupContentBase content = null,
+    public static UIPopupWindow OpenTemplate(Type type, string title, string message = null, PopupContentBase content = null,
                                                 UICommonButton.ButtonAction buttonOKAction = null, UICommonButton.ButtonAction buttonCancelAction = null)
     {
         UIPopupWindow popup = setup(title);
@@ -657,7 +657,7 @@ public class UIPopupWindow : Core.Base.CachedMonoBehaviour
         string scene_name = Core.Base.CachedMonoSingleton<SceneManager>.instance.getNowScene().name;
         int EventId = Core.Base.CachedMonoSingleton<SceneManager>.instance.LastEventId;
 
-        if (Core.Base.MonoSingleton<TutorialManager>.instance.NowState() < TutorialManager.eState.TutorialDone)
+        if (Core.Base.MonoSingleton<TutorialManager>.instance.NowState() < TutorialManager.eTutorialSate.End)
         {
             layerGameObject.GetComponent<LayoutElement>().minWidth = 500;
         }

@@ -1,6 +1,5 @@
 using System.Collections.Generic; 
 using Core.Extension;
-using Core.Atlas.AtlasTable;
 using Core.Base;
 
 public class UseGuidManager : MonoSingleton<UseGuidManager>

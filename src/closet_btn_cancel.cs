@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Core.Base;
 using Core.Scene;
-using DeviceIdentifier = Core.Scene.SceneAccessoryManager.DeviceIdentifier;
 
 public class closet_btn_cancel : MonoBehaviour {
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
-using DeviceIdentifier = Core.Scene.SceneAccessoryManager.DeviceIdentifier;
 using Core.Scene;
 
 public class closet_btn_sale_avatars : MonoBehaviour {

@@ -24,7 +24,7 @@ public sealed class iTweenCommon : MonoBehaviour
 	/// <param name="easetype">移動イージング</param>
 	/// <param name="islocal">localスペースであるか</param>
 	/// <param name="loopType">ループタイプ</param>
-	public static void MoveTo(RectTransform rect, Vector2 to, float time, iTween.EaseType easetype, bool islocal, iTween.LoopType loopType = iTween.LoopType.none)
+	public static void MoveTo(RectTransform rect, Vector2 to, float time, iTween.EaseType easetype, bool islocal = true, iTween.LoopType loopType = iTween.LoopType.none)
 	{
         // いったん姑息的な処理で
         // 本来ならiTweenに座標用の関数を追加するほうがスマートだが。。

@@ -195,6 +195,8 @@ namespace GameServer
 			JsonObject ep;
 			if (ev == 0)
 			{
+				if (m.Rows("m_episode").Any(r => J.L(r, "character_id") == st[0] && J.L(r, "event_id") == 0 && J.L(r, "type") == 1 && J.L(r, "episode_progress") > st[1]))
+					throw new ApiError(36001, "the story has episodes left before its ending");
 				status = st[2] != 0 ? st[2] : st[3] >= J.L(m.Find("m_character", "id", st[0]), "happy_favorability") ? 2 : 1;
 				ep = m.Rows("m_episode").FirstOrDefault(r => J.L(r, "character_id") == st[0] && J.L(r, "event_id") == 0 && J.L(r, "type") == (status == 2 ? 3 : 2));
 			}

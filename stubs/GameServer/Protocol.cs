@@ -251,7 +251,7 @@ namespace GameServer
 			return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(s))).ToLower();
 		}
 
-		/// <summary>GET /resource/{name}: the files of the m_resource list, built from their rows in the data file.</summary>
+		/// <summary>GET /resource/{name}: asset bundles (any *.unity3d) and the zip archives of the m_resource list, built from the data file.</summary>
 		public IResult Resource(string name)
 		{
 			string file = name.StartsWith("android_") ? name.Substring("android_".Length) : name;
@@ -273,7 +273,6 @@ namespace GameServer
 				return Results.Bytes(ms.ToArray(), "application/zip");
 			}
 			if (file.EndsWith(".unity3d")) return Results.Bytes(Bundle(file), "application/octet-stream");
-			if (row != null && row["text"] != null) return Results.Text(J.S(row, "text"));
 			return Results.NotFound();
 		}
 

@@ -1,24 +1,19 @@
 // Stand-in for Unity's Input and Screen: input state that the player (or a test) sets between frames; a 640x1136 portrait screen.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
     public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-    public enum TouchType { Direct = 0, Indirect = 1, Stylus = 2 }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
         public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
-        public TouchType type { get; set; }
     }
 
     public enum KeyCode
@@ -38,14 +33,10 @@ namespace UnityEngine
         static readonly Dictionary<KeyCode, bool> held = new Dictionary<KeyCode, bool>();
         static readonly Dictionary<KeyCode, int> changed = new Dictionary<KeyCode, int>();
 
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
         public static Vector3 mousePosition { get { return mouse; } }
         public static int touchCount { get { return touchList.Length; } }
         public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
         public static Touch GetTouch(int index) { return touchList[index]; }
-        public static bool touchSupported { get { return true; } }
-        public static bool anyKey { get { return held.Values.Any(v => v); } }
 
         static bool Held(KeyCode k) { bool v; return held.TryGetValue(k, out v) && v; }
         static bool ChangedNow(KeyCode k) { int f; return changed.TryGetValue(k, out f) && f == Time.frameCount; }
@@ -76,28 +67,18 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    public struct Resolution
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-        public int refreshRate { get; set; }
-    }
-
     public static class Screen
     {
         static int w = 640, h = 1136;
         public static int width { get { return w; } }
         public static int height { get { return h; } }
         public static float dpi { get { return 326f; } }
-        public static bool fullScreen { get; set; } = true;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
         public static bool autorotateToPortrait { get; set; } = true;
         public static bool autorotateToPortraitUpsideDown { get; set; } = true;
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static Resolution currentResolution { get { return new Resolution { width = w, height = h, refreshRate = 60 }; } }
-        public static void SetResolution(int width, int height, bool fullscreen) { w = width; h = height; fullScreen = fullscreen; }
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
+        public static void SetResolution(int width, int height, bool fullscreen) { w = width; h = height; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's device and platform types: SystemInfo, QualitySettings, Handheld, AssetBundle, Caching, Profiler, Android bridge, navigation and network components.
+// Stand-in for Unity's device and platform types: SystemInfo, Handheld, AssetBundle, Caching, Profiler, Android bridge, navigation and network components.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,7 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
     public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
     public enum FullScreenMovieScalingMode { None = 0, AspectFit = 1, AspectFill = 2, Fill = 3 }
 
@@ -31,28 +30,8 @@ namespace UnityEngine
             }
         }
         public static string deviceModel { get { return Environment.MachineName; } }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static DeviceType deviceType { get { return DeviceType.Handheld; } }
         public static string operatingSystem { get { return Environment.OSVersion.VersionString; } }
         public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static string processorType { get { return System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture.ToString(); } }
-        public static int graphicsMemorySize { get { return 0; } }
-        public static string graphicsDeviceName { get { return "Null Device"; } }
-        public static bool supportsVibration { get { return false; } }
-    }
-
-    public static class QualitySettings
-    {
-        public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
-        static int level = 3;
-        public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int index) { level = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
-        public static int vSyncCount { get; set; } = 1;
-        public static int antiAliasing { get; set; }
-        public static int pixelLightCount { get; set; } = 1;
-        public static int masterTextureLimit { get; set; }
     }
 
     public static class Handheld
@@ -61,49 +40,24 @@ namespace UnityEngine
         // no vibrator here: counted only
         public static void Vibrate() { VibrateCount++; }
         // no movie player here: returns at once, as when the movie has ended
-        public static bool PlayFullScreenMovie(string path) { return PlayFullScreenMovie(path, Color.black, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit); }
-        public static bool PlayFullScreenMovie(string path, Color bgColor) { return PlayFullScreenMovie(path, bgColor, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit); }
-        public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return PlayFullScreenMovie(path, bgColor, controlMode, FullScreenMovieScalingMode.AspectFit); }
         public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
         {
             Debug.Log("PlayFullScreenMovie: " + path);
             return true;
         }
-        public static void SetActivityIndicatorStyle(int style) { }
-        public static void StartActivityIndicator() { }
-        public static void StopActivityIndicator() { }
     }
 
     public static class Profiler
     {
-        public static bool enabled { get; set; }
         public static uint usedHeapSize { get { return (uint)Math.Min(uint.MaxValue, GC.GetTotalMemory(false)); } }
-        public static long usedHeapSizeLong { get { return GC.GetTotalMemory(false); } }
-        public static void BeginSample(string name) { }
-        public static void EndSample() { }
     }
 
-    public struct Hash128
-    {
-        readonly string hex;
-        Hash128(string hex) { this.hex = hex; }
-        public static Hash128 Parse(string hashString) { return new Hash128((hashString ?? "").ToLowerInvariant()); }
-        public bool isValid { get { return !string.IsNullOrEmpty(hex) && hex.Any(c => c != '0'); } }
-        public override string ToString() { return hex ?? "00000000000000000000000000000000"; }
-    }
+    public struct Hash128 { }
 
     // The download cache for asset bundles; this stand-in loads bundles straight from their bytes and keeps none.
     public static class Caching
     {
-        public static bool enabled { get { return true; } }
-        public static bool ready { get { return true; } }
-        public static long maximumAvailableDiskSpace { get; set; } = long.MaxValue;
-        public static long spaceOccupied { get { return 0; } }
-        public static long spaceFree { get { return maximumAvailableDiskSpace; } }
-        public static int expirationDelay { get; set; } = 150 * 24 * 3600;
         public static bool CleanCache() { return true; }
-        public static bool IsVersionCached(string url, int version) { return false; }
-        public static bool IsVersionCached(string url, Hash128 hash) { return false; }
     }
 
     // An asset bundle here is a zip archive of named files: text files become TextAssets, PNG/JPEG images Texture2Ds or
@@ -113,12 +67,9 @@ namespace UnityEngine
         static readonly List<AssetBundle> loaded = new List<AssetBundle>();
         readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, Object> made = new Dictionary<string, Object>();
-        public Object mainAsset { get { return null; } }
-        public bool isStreamedSceneAssetBundle { get { return false; } }
 
         AssetBundle() { }
-        public static AssetBundle LoadFromMemory(byte[] binary) { return LoadFromMemory(binary, 0); }
-        public static AssetBundle LoadFromMemory(byte[] binary, uint crc)
+        public static AssetBundle LoadFromMemory(byte[] binary)
         {
             if (binary == null) return null;
             var ab = new AssetBundle();
@@ -132,13 +83,9 @@ namespace UnityEngine
             loaded.Add(ab);
             return ab;
         }
-        [Obsolete] public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return LoadFromMemory(binary); }
         public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? LoadFromMemory(File.ReadAllBytes(path)) : null; }
-        public static AssetBundle LoadFromFile(string path, uint crc) { return LoadFromFile(path); }
         public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return AssetBundleCreateRequest.Of(LoadFromMemory(binary)); }
         public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return AssetBundleCreateRequest.Of(LoadFromFile(path)); }
-        [Obsolete] public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return LoadFromMemoryAsync(binary); }
-        public static AssetBundle[] GetAllLoadedAssetBundles() { return loaded.ToArray(); }
 
         KeyValuePair<string, byte[]> Find(string name)
         {
@@ -146,8 +93,6 @@ namespace UnityEngine
             return files.FirstOrDefault(f => string.Equals(f.Key, n, StringComparison.OrdinalIgnoreCase)
                 || string.Equals(Path.GetFileNameWithoutExtension(f.Key), Path.GetFileNameWithoutExtension(n), StringComparison.OrdinalIgnoreCase));
         }
-        public bool Contains(string name) { return Find(name).Value != null; }
-        public string[] GetAllAssetNames() { return files.Keys.ToArray(); }
 
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
@@ -186,15 +131,9 @@ namespace UnityEngine
         public Object[] LoadAllAssets() { return LoadAllAssets(typeof(Object)); }
         public T[] LoadAllAssets<T>() where T : Object { return LoadAllAssets(typeof(T)).Cast<T>().ToArray(); }
         public Object[] LoadAllAssets(Type type) { return files.Keys.Select(k => LoadAsset(k, type)).Where(o => o != null).ToArray(); }
-        public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
         public AssetBundleRequest LoadAssetAsync(string name, Type type) { return AssetBundleRequest.Of(new[] { LoadAsset(name, type) }); }
-        public AssetBundleRequest LoadAllAssetsAsync() { return AssetBundleRequest.Of(LoadAllAssets()); }
-        [Obsolete] public Object Load(string name) { return LoadAsset(name); }
         [Obsolete] public Object Load(string name, Type type) { return LoadAsset(name, type); }
         [Obsolete] public AssetBundleRequest LoadAsync(string name, Type type) { return LoadAssetAsync(name, type); }
-        [Obsolete] public Object[] LoadAll() { return LoadAllAssets(); }
-        [Obsolete] public Object[] LoadAll(Type type) { return LoadAllAssets(type); }
         public void Unload(bool unloadAllLoadedObjects)
         {
             if (unloadAllLoadedObjects) foreach (var o in made.Values) if (o != null && !(o is GameObject)) DestroyImmediate(o, true);
@@ -235,11 +174,7 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) { return Default<T>(javaName + "." + methodName + "()"); }
         public T Get<T>(string fieldName) { return Default<T>(javaName + "." + fieldName); }
-        public void Set<T>(string fieldName, T val) { }
         public T GetStatic<T>(string fieldName) { return Default<T>(javaName + "." + fieldName); }
-        public void SetStatic<T>(string fieldName, T val) { }
-        public IntPtr GetRawObject() { return IntPtr.Zero; }
-        public IntPtr GetRawClass() { return IntPtr.Zero; }
         public void Dispose() { }
         public override string ToString() { return javaName; }
     }
@@ -249,34 +184,16 @@ namespace UnityEngine
         public AndroidJavaClass(string className) : base(className) { }
     }
 
-    public class AndroidJavaProxy
-    {
-        public readonly string javaInterfaceName;
-        public AndroidJavaProxy(string javaInterface) { javaInterfaceName = javaInterface; }
-    }
-
     public static class AndroidJNI
     {
         public static int AttachCurrentThread() { return 0; }
-        public static int DetachCurrentThread() { return 0; }
         public static int PushLocalFrame(int capacity) { return 0; }
         public static IntPtr PopLocalFrame(IntPtr ptr) { return ptr; }
-        public static IntPtr FindClass(string name) { return IntPtr.Zero; }
-        public static IntPtr ExceptionOccurred() { return IntPtr.Zero; }
-        public static void ExceptionClear() { }
     }
 
-    // ---------- navigation and networking components (nothing moves or connects here) ----------
-    public sealed class NavMeshAgent : Behaviour
-    {
-        public Vector3 destination { get; set; }
-        public float speed { get; set; } = 3.5f;
-        public float stoppingDistance { get; set; }
-        public bool isStopped { get; set; }
-        public bool SetDestination(Vector3 target) { destination = target; return true; }
-        public float remainingDistance { get { return Vector3.Distance(transform.position, destination); } }
-    }
-    public sealed class NavMeshObstacle : Behaviour { public Vector3 size { get; set; } = Vector3.one; public bool carving { get; set; } }
-    public sealed class OffMeshLink : Component { public bool activated { get; set; } = true; public Transform startTransform { get; set; } public Transform endTransform { get; set; } }
-    public sealed class NetworkView : Behaviour { public Component observed { get; set; } }
+    // ---------- navigation and networking components named by the game's component cache ----------
+    public sealed class NavMeshAgent : Behaviour { }
+    public sealed class NavMeshObstacle : Behaviour { }
+    public sealed class OffMeshLink : Component { }
+    public sealed class NetworkView : Behaviour { }
 }

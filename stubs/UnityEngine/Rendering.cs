@@ -1,4 +1,4 @@
-// Stand-in for Unity's rendering types: textures, sprites, materials, shaders, meshes, renderers, cameras, lights (nothing is drawn).
+// Stand-in for Unity's rendering types: textures, sprites, materials, shaders, meshes, renderers, cameras (nothing is drawn).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,24 +13,14 @@ namespace UnityEngine.Rendering
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, ETC_RGB4 = 34 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
     public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
-    public enum SpriteMeshType { FullRect = 0, Tight = 1 }
-    public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
 
     public class Texture : Object
     {
         protected int w, h;
         public virtual int width { get { return w; } set { w = value; } }
         public virtual int height { get { return h; } set { h = value; } }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; }
-        public Vector2 texelSize { get { return new Vector2(1f / w, 1f / h); } }
         // pixels, rows from the bottom as Unity stores them; allocated on first use, blank (clear) until set
         internal Color32[] px;
         internal Color32[] Pixels { get { if (px == null || px.Length != w * h) px = new Color32[w * h]; return px; } }
@@ -40,33 +30,17 @@ namespace UnityEngine
     {
         Texture2D() : this(64, 64) { }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { w = width; h = height; format = textureFormat; mipmapCount = mipChain ? 1 : 0; }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height, textureFormat, mipChain) { }
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { w = width; h = height; format = textureFormat; }
         public TextureFormat format { get; private set; }
-        public int mipmapCount { get; private set; }
-        public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.white, 16).ToArray()); return t; } }
-        public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.black, 16).ToArray()); return t; } }
 
         public Color GetPixel(int x, int y) { return Pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)]; }
-        public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * w), (int)(v * h)); }
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) Pixels[y * w + x] = c; }
         public Color[] GetPixels() { return Pixels.Select(c => (Color)c).ToArray(); }
-        public Color[] GetPixels(int x, int y, int bw, int bh)
-        {
-            var r = new Color[bw * bh];
-            for (int j = 0; j < bh; j++) for (int i = 0; i < bw; i++) r[j * bw + i] = GetPixel(x + i, y + j);
-            return r;
-        }
+        public void SetPixels(Color[] colors) { for (int i = 0; i < Math.Min(colors.Length, Pixels.Length); i++) Pixels[i] = colors[i]; }
         public Color32[] GetPixels32() { return (Color32[])Pixels.Clone(); }
-        public void SetPixels(Color[] colors) { SetPixels(0, 0, w, h, colors); }
-        public void SetPixels(int x, int y, int bw, int bh, Color[] colors)
-        {
-            for (int j = 0; j < bh; j++) for (int i = 0; i < bw; i++) SetPixel(x + i, y + j, colors[j * bw + i]);
-        }
         public void SetPixels32(Color32[] colors) { Array.Copy(colors, Pixels, Math.Min(colors.Length, Pixels.Length)); }
+        // pixels live in memory only: nothing to upload
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
         public bool Resize(int width, int height) { w = width; h = height; px = null; return true; }
         public void ReadPixels(Rect source, int destX, int destY)
         {
@@ -82,27 +56,16 @@ namespace UnityEngine
 
         // Reads a PNG (8-bit, non-interlaced) fully; of a JPEG only its size (pixels stay blank).
         public bool LoadImage(byte[] data) { return ImageCodec.Load(this, data); }
-        public bool LoadImage(byte[] data, bool markNonReadable) { return LoadImage(data); }
         public byte[] EncodeToPNG() { return ImageCodec.EncodePng(w, h, Pixels); }
-        public byte[] EncodeToJPG() { return EncodeToJPG(75); }
-        public byte[] EncodeToJPG(int quality) { return ImageCodec.EncodeJpg(w, h, Pixels); }
+        public byte[] EncodeToJPG() { return ImageCodec.EncodeJpg(w, h, Pixels); }
     }
 
     public class RenderTexture : Texture
     {
         RenderTexture() : this(256, 256, 24) { }
         public RenderTexture(int width, int height, int depth) { w = width; h = height; this.depth = depth; }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
         public int depth { get; set; }
-        public RenderTextureFormat format { get; set; }
         public static RenderTexture active { get; set; }
-        public bool IsCreated() { return true; }
-        public bool Create() { return true; }
-        public void Release() { px = null; }
-        public void DiscardContents() { px = null; }
-        public static RenderTexture GetTemporary(int width, int height, int depth) { return new RenderTexture(width, height, depth); }
-        public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
-        public static void ReleaseTemporary(RenderTexture temp) { if (temp != null) temp.Release(); }
     }
 
     public sealed class Sprite : Object
@@ -111,30 +74,23 @@ namespace UnityEngine
         Rect r;
         Vector2 piv;
         float ppu = 100f;
-        Vector4 brd;
+        // a blank sprite: 100x100 pixels, pivot at the centre
         public Sprite() { tex = new Texture2D(100, 100); r = new Rect(0f, 0f, 100f, 100f); piv = new Vector2(50f, 50f); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) { return Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, Vector4.zero); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) { return Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
             if (texture == null) return null;
             var s = new Sprite();
-            s.tex = texture; s.r = rect; s.ppu = pixelsPerUnit; s.brd = border;
+            s.tex = texture; s.r = rect; s.ppu = pixelsPerUnit;
             s.piv = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
             s.name = texture.name;
             return s;
         }
         public Texture2D texture { get { return tex; } }
-        public Texture2D associatedAlphaSplitTexture { get { return null; } }
         public Rect rect { get { return r; } }
         public Rect textureRect { get { return r; } }
-        public Vector2 textureRectOffset { get { return Vector2.zero; } }
         public Vector2 pivot { get { return piv; } }
         public float pixelsPerUnit { get { return ppu; } }
-        public Vector4 border { get { return brd; } }
-        public bool packed { get { return false; } }
         public Bounds bounds
         {
             get
@@ -161,14 +117,7 @@ namespace UnityEngine
         {
             lock (ids) { int id; if (!ids.TryGetValue(name, out id)) ids[name] = id = ids.Count + 1; return id; }
         }
-        internal static string IDToName(int id) { lock (ids) return ids.FirstOrDefault(kv => kv.Value == id).Key; }
-        public bool isSupported { get { return true; } }
-        public int maximumLOD { get; set; }
-        public static int globalMaximumLOD { get; set; }
-        static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
-        public static void SetGlobalFloat(string name, float value) { globals[name] = value; }
-        public static void SetGlobalColor(string name, Color value) { globals[name] = value; }
-        public static void SetGlobalTexture(string name, Texture value) { globals[name] = value; }
+        internal static string IDToName(int id) { lock (ids) return ids.FirstOrDefault(kv => kv.Value == id).Key ?? ""; }
     }
 
     public class Material : Object
@@ -176,100 +125,62 @@ namespace UnityEngine
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
         Material() { }
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; name = source.name; renderQueue = source.renderQueue; CopyPropertiesFromMaterial(source); }
+        public Material(Material source) { shader = source.shader; name = source.name; foreach (var kv in source.props) props[kv.Key] = kv.Value; }
         public Shader shader { get; set; }
-        public int renderQueue { get; set; }
-        public string[] shaderKeywords { get; set; }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
         T Get<T>(string n, T dflt) { object v; return props.TryGetValue(n, out v) && v is T ? (T)v : dflt; }
-        public bool HasProperty(string name) { return props.ContainsKey(name); }
-        public bool HasProperty(int id) { return HasProperty(Shader.IDToName(id) ?? ""); }
         public void SetFloat(string name, float value) { props[name] = value; }
         public void SetFloat(int id, float value) { SetFloat(Shader.IDToName(id), value); }
         public float GetFloat(string name) { return Get(name, 0f); }
-        public float GetFloat(int id) { return GetFloat(Shader.IDToName(id) ?? ""); }
-        public void SetInt(string name, int value) { SetFloat(name, value); }
-        public int GetInt(string name) { return (int)GetFloat(name); }
+        public float GetFloat(int id) { return GetFloat(Shader.IDToName(id)); }
         public void SetColor(string name, Color value) { props[name] = value; }
         public void SetColor(int id, Color value) { SetColor(Shader.IDToName(id), value); }
         public Color GetColor(string name) { return Get(name, Color.white); }
-        public Color GetColor(int id) { return GetColor(Shader.IDToName(id) ?? ""); }
-        public void SetVector(string name, Vector4 value) { props[name] = value; }
-        public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
         public void SetTexture(string name, Texture value) { props[name] = value; }
         public void SetTexture(int id, Texture value) { SetTexture(Shader.IDToName(id), value); }
         public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-        public Texture GetTexture(int id) { return GetTexture(Shader.IDToName(id) ?? ""); }
-        public void SetTextureOffset(string name, Vector2 value) { props[name + "_ST.offset"] = value; }
-        public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
-        public void SetTextureScale(string name, Vector2 value) { props[name + "_ST.scale"] = value; }
-        public Vector2 GetTextureScale(string name) { return Get(name + "_ST.scale", Vector2.one); }
-        public void SetMatrix(string name, Matrix4x4 value) { props[name] = value; }
-        public Matrix4x4 GetMatrix(string name) { return Get(name, Matrix4x4.identity); }
-        public void CopyPropertiesFromMaterial(Material mat) { foreach (var kv in mat.props) props[kv.Key] = kv.Value; }
-        readonly HashSet<string> keywords = new HashSet<string>();
-        public void EnableKeyword(string k) { keywords.Add(k); }
-        public void DisableKeyword(string k) { keywords.Remove(k); }
-        public bool IsKeywordEnabled(string k) { return keywords.Contains(k); }
     }
 
     public sealed class Mesh : Object
     {
+        Vector3[] verts = new Vector3[0];
         public Mesh() { }
-        public Vector3[] vertices { get; set; } = new Vector3[0];
+        // setting the vertices recomputes the bounds, as Unity does
+        public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = value ?? new Vector3[0]; RecalculateBounds(); } }
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
-        public Vector2[] uv2 { get; set; } = new Vector2[0];
-        public Color[] colors { get; set; } = new Color[0];
-        public Color32[] colors32 { get; set; } = new Color32[0];
-        public Vector4[] tangents { get; set; } = new Vector4[0];
         public int[] triangles { get; set; } = new int[0];
-        public int vertexCount { get { return vertices.Length; } }
-        public int subMeshCount { get; set; } = 1;
         public Bounds bounds { get; set; }
-        public void Clear() { Clear(true); }
-        public void Clear(bool keepVertexLayout) { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; uv2 = new Vector2[0]; colors = new Color[0]; colors32 = new Color32[0]; triangles = new int[0]; bounds = new Bounds(); }
+        public void Clear() { verts = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; bounds = new Bounds(); }
         public void RecalculateBounds()
         {
-            if (vertices.Length == 0) { bounds = new Bounds(); return; }
-            var b = new Bounds(vertices[0], Vector3.zero);
-            foreach (var v in vertices) b.Encapsulate(v);
+            if (verts.Length == 0) { bounds = new Bounds(); return; }
+            var b = new Bounds(verts[0], Vector3.zero);
+            foreach (var v in verts) b.Encapsulate(v);
             bounds = b;
         }
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[vertices.Length];
-            for (int i = 0; i + 2 < triangles.Length; i += 3)
-            {
-                Vector3 f = Vector3.Cross(vertices[triangles[i + 1]] - vertices[triangles[i]], vertices[triangles[i + 2]] - vertices[triangles[i]]);
-                n[triangles[i]] += f; n[triangles[i + 1]] += f; n[triangles[i + 2]] += f;
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            normals = n;
-        }
-        public void SetVertices(List<Vector3> v) { vertices = v.ToArray(); }
-        public void SetTriangles(int[] t, int submesh) { triangles = t; }
-        public void SetTriangles(List<int> t, int submesh) { triangles = t.ToArray(); }
-        public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); else uv2 = uvs.ToArray(); }
-        public void SetColors(List<Color> c) { colors = c.ToArray(); }
-        public int[] GetTriangles(int submesh) { return triangles; }
-        public void MarkDynamic() { }
-        public void Optimize() { }
     }
 
     public sealed class MeshFilter : Component
     {
         Mesh m;
         public Mesh sharedMesh { get; set; }
+        // like Unity: reading mesh gives this filter its own copy of the shared mesh
         public Mesh mesh
         {
-            get { if (m == null) { m = sharedMesh != null ? CopyOf(sharedMesh) : new Mesh(); sharedMesh = m; } return m; }
+            get
+            {
+                if (m == null)
+                {
+                    m = new Mesh();
+                    if (sharedMesh != null) { m.vertices = sharedMesh.vertices; m.normals = sharedMesh.normals; m.uv = sharedMesh.uv; m.triangles = sharedMesh.triangles; }
+                    sharedMesh = m;
+                }
+                return m;
+            }
             set { m = value; sharedMesh = value; }
         }
-        static Mesh CopyOf(Mesh s) { var c = (Mesh)s.ShallowCopy(); c.vertices = (Vector3[])s.vertices.Clone(); c.triangles = (int[])s.triangles.Clone(); c.uv = (Vector2[])s.uv.Clone(); c.colors = (Color[])s.colors.Clone(); return c; }
     }
 
     public class Renderer : Component
@@ -277,14 +188,7 @@ namespace UnityEngine
         Material[] shared = new Material[0];
         Material[] own;
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
-        public bool castShadows { get; set; }
-        public bool receiveShadows { get; set; }
-        public int lightmapIndex { get; set; } = -1;
         public Material sharedMaterial { get { return shared.Length > 0 ? shared[0] : null; } set { sharedMaterials = new[] { value }; } }
         public Material[] sharedMaterials { get { return (Material[])shared.Clone(); } set { shared = value ?? new Material[0]; own = null; } }
         // Like Unity: reading material(s) gives this renderer its own copies.
@@ -303,6 +207,26 @@ namespace UnityEngine
             set { sharedMaterials = value; own = (Material[])shared.Clone(); }
         }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+        // in the view of an active camera that draws its layer
+        public bool isVisible
+        {
+            get
+            {
+                if (!enabled || !gameObject.activeInHierarchy) return false;
+                Bounds b = bounds;
+                foreach (var cam in Camera.allCameras.Where(c => (c.cullingMask & (1 << gameObject.layer)) != 0))
+                {
+                    Vector3 lo = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue), hi = -lo;
+                    for (int i = 0; i < 8; i++)
+                    {
+                        Vector3 v = cam.WorldToViewportPoint(b.center + Vector3.Scale(b.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1)));
+                        lo = Vector3.Min(lo, v); hi = Vector3.Max(hi, v);
+                    }
+                    if (hi.x >= 0f && lo.x <= 1f && hi.y >= 0f && lo.y <= 1f && hi.z >= cam.nearClipPlane && lo.z <= cam.farClipPlane) return true;
+                }
+                return false;
+            }
+        }
     }
 
     public class MeshRenderer : Renderer
@@ -319,21 +243,10 @@ namespace UnityEngine
         }
     }
 
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh { get; set; }
-        public Transform[] bones { get; set; } = new Transform[0];
-        public Transform rootBone { get; set; }
-    }
-
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
-        public SpriteDrawMode drawMode { get; set; }
-        public Vector2 size { get; set; }
         public override Bounds bounds
         {
             get
@@ -346,93 +259,36 @@ namespace UnityEngine
         }
     }
 
-    public sealed class LineRenderer : Renderer
-    {
-        Vector3[] points = new Vector3[0];
-        public bool useWorldSpace { get; set; } = true;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public int positionCount { get { return points.Length; } set { Array.Resize(ref points, Math.Max(0, value)); } }
-        public int numPositions { get { return positionCount; } set { positionCount = value; } }
-        public void SetVertexCount(int count) { positionCount = count; }
-        public void SetPosition(int index, Vector3 position) { points[index] = position; }
-        public Vector3 GetPosition(int index) { return points[index]; }
-        public void SetPositions(Vector3[] positions) { points = (Vector3[])positions.Clone(); }
-        public int GetPositions(Vector3[] positions) { int n = Math.Min(positions.Length, points.Length); Array.Copy(points, positions, n); return n; }
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-        public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
-    }
-
-    public sealed class TrailRenderer : Renderer
-    {
-        public float time { get; set; } = 5f;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public bool autodestruct { get; set; }
-        public void Clear() { }
-    }
-
     public sealed class TextMesh : Component
     {
         public string text { get; set; } = "";
         public Font font { get; set; }
         public int fontSize { get; set; }
-        public FontStyle fontStyle { get; set; }
-        public float characterSize { get; set; } = 1f;
-        public float lineSpacing { get; set; } = 1f;
-        public float offsetZ { get; set; }
         public TextAnchor anchor { get; set; }
-        public TextAlignment alignment { get; set; }
-        public float tabSize { get; set; } = 4f;
-        public bool richText { get; set; } = true;
         public Color color { get; set; } = Color.white;
     }
-    public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
 
     public sealed class Camera : Behaviour
     {
-        Rect viewport = new Rect(0f, 0f, 1f, 1f);
-        public static Camera main
-        {
-            get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); }
-        }
-        public static Camera current { get { return null; } }
-        public static Camera[] allCameras
-        {
-            get { return FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled).OrderBy(c => c.depth).ToArray(); }
-        }
-        public static int allCamerasCount { get { return allCameras.Length; } }
+        public static Camera main { get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); } }
+        public static Camera[] allCameras { get { return FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled).OrderBy(c => c.depth).ToArray(); } }
 
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public int eventMask { get; set; } = -1;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public RenderTexture targetTexture { get; set; }
-        public bool useOcclusionCulling { get; set; } = true;
-        public bool allowHDR { get; set; }
-        public bool hdr { get { return allowHDR; } set { allowHDR = value; } }
-        public Rect rect { get { return viewport; } set { viewport = value; } }
+        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public Rect pixelRect
         {
-            get { return new Rect(viewport.x * TargetW, viewport.y * TargetH, viewport.width * TargetW, viewport.height * TargetH); }
-            set { viewport = new Rect(value.x / TargetW, value.y / TargetH, value.width / TargetW, value.height / TargetH); }
+            get { float tw = targetTexture != null ? targetTexture.width : Screen.width, th = targetTexture != null ? targetTexture.height : Screen.height; return new Rect(rect.x * tw, rect.y * th, rect.width * tw, rect.height * th); }
         }
-        float TargetW { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
-        float TargetH { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
-        public int pixelWidth { get { return (int)pixelRect.width; } }
-        public int pixelHeight { get { return (int)pixelRect.height; } }
-        float aspectSet = -1f;
-        public float aspect { get { return aspectSet > 0f ? aspectSet : (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); } set { aspectSet = value; } }
-        public void ResetAspect() { aspectSet = -1f; }
-        public Vector3 velocity { get { return Vector3.zero; } }
+        public float aspect { get { Rect p = pixelRect; return p.height > 0f ? p.width / p.height : 1f; } }
 
         // Draws nothing: clears its target texture as the clear flags say.
         public void Render()
@@ -462,60 +318,35 @@ namespace UnityEngine
             if (half.x == 0f || half.y == 0f) return new Vector3(0.5f, 0.5f, local.z);
             return new Vector3((local.x / half.x + 1f) / 2f, (local.y / half.y + 1f) / 2f, local.z);
         }
-        public Vector3 ScreenToViewportPoint(Vector3 s)
-        {
-            Rect pr = pixelRect;
-            return new Vector3((s.x - pr.x) / pr.width, (s.y - pr.y) / pr.height, s.z);
-        }
-        public Vector3 ViewportToScreenPoint(Vector3 v)
-        {
-            Rect pr = pixelRect;
-            return new Vector3(pr.x + v.x * pr.width, pr.y + v.y * pr.height, v.z);
-        }
+        public Vector3 ScreenToViewportPoint(Vector3 s) { Rect pr = pixelRect; return new Vector3((s.x - pr.x) / pr.width, (s.y - pr.y) / pr.height, s.z); }
+        public Vector3 ViewportToScreenPoint(Vector3 v) { Rect pr = pixelRect; return new Vector3(pr.x + v.x * pr.width, pr.y + v.y * pr.height, v.z); }
         public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
         public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
-        public Ray ViewportPointToRay(Vector3 v)
+        public Ray ScreenPointToRay(Vector3 s)
         {
+            Vector3 v = ScreenToViewportPoint(s);
             Vector3 near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
-            Vector3 dir = orthographic ? transform.forward : near - transform.position;
-            return new Ray(near, dir);
-        }
-        public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(ScreenToViewportPoint(s)); }
-        public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; } }
-        public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
-        public Matrix4x4 projectionMatrix
-        {
-            get
-            {
-                return orthographic ? Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane)
-                    : Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
-            }
+            return new Ray(near, orthographic ? transform.forward : near - transform.position);
         }
     }
 
-    public sealed class Light : Behaviour
-    {
-        public LightType type { get; set; } = LightType.Point;
-        public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
-        public float spotAngle { get; set; } = 30f;
-        public int cullingMask { get; set; } = -1;
-    }
-
-    // Components that draw and so do nothing here.
-    public sealed class Projector : Behaviour { public Material material { get; set; } public bool orthographic { get; set; } public float orthographicSize { get; set; } = 10f; }
+    // Components that only draw, named by the game's component cache; nothing is drawn here.
+    public sealed class SkinnedMeshRenderer : Renderer { }
+    public sealed class LineRenderer : Renderer { }
+    public sealed class TrailRenderer : Renderer { }
+    public sealed class Light : Behaviour { }
+    public sealed class Projector : Behaviour { }
     public sealed class Skybox : Behaviour { public Material material { get; set; } }
-    public sealed class LensFlare : Behaviour { public float brightness { get; set; } = 1f; public Color color { get; set; } = Color.white; }
-    public class LODGroup : Component { public bool enabled { get; set; } = true; public int lodCount { get { return 0; } } }
-    public sealed class LightProbeGroup : Behaviour { public Vector3[] probePositions { get; set; } = new Vector3[0]; }
-    public sealed class OcclusionArea : Component { public Vector3 center { get; set; } public Vector3 size { get; set; } = Vector3.one; }
-    public sealed class OcclusionPortal : Component { public bool open { get; set; } = true; }
+    public sealed class LensFlare : Behaviour { }
+    public sealed class LODGroup : Component { }
+    public sealed class LightProbeGroup : Behaviour { }
+    public sealed class OcclusionArea : Component { }
+    public sealed class OcclusionPortal : Component { }
     public class GUIElement : Behaviour { }
-    public sealed class GUITexture : GUIElement { public Texture texture { get; set; } public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f); public Rect pixelInset { get; set; } }
-    public sealed class GUIText : GUIElement { public string text { get; set; } = ""; public Color color { get; set; } = Color.white; public Font font { get; set; } public int fontSize { get; set; } }
+    public sealed class GUITexture : GUIElement { }
+    public sealed class GUIText : GUIElement { }
     public sealed class GUILayer : Behaviour { }
-    public sealed class Terrain : Behaviour { public float SampleHeight(Vector3 worldPosition) { return transform.position.y; } }
+    public sealed class Terrain : Behaviour { }
     public sealed class Tree : Component { }
     public sealed class Skeleton : Component { }
 

@@ -45,6 +45,9 @@ namespace Core.Base
 								return m_Inst;
 						}
 				}
+				public static T Instance {
+						get { return instance; }
+				}
 				private static void Initialize (T instance)
 				{
 						if (m_Inst == null) {

@@ -9,7 +9,7 @@ namespace Core.Sound
         public string pathLoop;
         public int sampleIntro;
         public int sampleLoop;
-        public double volume;
+        public float volume;
 
         public BgmInfo(float _volume, string _pathIntro, int _sampleIntro = 0, string _pathLoop = null, int _sampleLoop = 0)
         {
@@ -82,11 +82,11 @@ namespace Core.Sound
     {
         public SEGROUP group;
         public int priority;
-        public double volume;
+        public float volume;
         public string clipPath;
-        public double coreTime;
+        public float coreTime;
 
-        public SeInfo(SEGROUP _group, int _priority, double _volume, string _clipPath, double _coreTime = 0)
+        public SeInfo(SEGROUP _group, int _priority, float _volume, string _clipPath, float _coreTime = 0)
         {
             group = _group;
             priority = _priority;

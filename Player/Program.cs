@@ -1,0 +1,144 @@
+// The start: boots the game as the Unity build does (scene registry, first scene, environment) and reads typed lines.
+using System;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using Core;
+using Core.Scene;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Scenes = UnityEngine.SceneManagement.SceneManager;
+
+namespace Player
+{
+    public static class Program
+    {
+        static int Setting(string name, int fallback)
+        {
+            int v;
+            return int.TryParse(Environment.GetEnvironmentVariable(name), out v) ? v : fallback;
+        }
+
+        public static int Main(string[] args)
+        {
+            // GAME_ENV: the environment by its EnvType name or index (LOCAL: the stand-in server on this machine)
+            string env = Environment.GetEnvironmentVariable("GAME_ENV");
+            Utiles.EnvType type;
+            int id;
+            if (int.TryParse(env, out id)) Utiles.env_id = id;
+            else if (Enum.TryParse(string.IsNullOrEmpty(env) ? "LOCAL" : env, true, out type)) Utiles.env_id = Utiles.findEnvByType(type).index;
+            else { Console.Error.WriteLine("GAME_ENV: no environment " + env); return 2; }
+            Utiles.debug = Environment.GetEnvironmentVariable("GAME_DEBUG") == "1";
+
+            RegisterScenes();
+            Scenes.LoadScene(0);
+            Engine.RunFrames(Setting("GAME_BOOT_FRAMES", 450));
+
+            int settle = Setting("GAME_FRAMES", 90);
+            bool echo = Console.IsInputRedirected;
+            string line;
+            while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                if (echo) Console.WriteLine("> " + line);
+                if (!Run(line)) break;
+                Console.Out.Flush();
+                Engine.RunFrames(settle);
+            }
+            if (!Engine.QuitRequested) Engine.SendApplicationQuit();
+            return 0;
+        }
+
+        // one typed line; false on quit
+        static bool Run(string line)
+        {
+            var parts = line.Split(new[] { ' ' }, 2);
+            string cmd = parts[0].ToLowerInvariant(), rest = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (cmd)
+            {
+                case "screen": Console.Write(Engine.ScreenText(rest == "all")); break;
+                case "tap": Engine.Tap(rest); break;
+                case "type":
+                    {
+                        var p = rest.Split(new[] { ' ' }, 2);
+                        Engine.Type(p[0], p.Length > 1 ? p[1] : "");
+                        break;
+                    }
+                case "call":
+                    {
+                        var p = rest.Split(new[] { ' ' }, 2);
+                        Engine.Call(p[0], p.Length > 1 ? p[1] : null);
+                        break;
+                    }
+                case "frames":
+                    {
+                        int n;
+                        Engine.RunFrames(int.TryParse(rest, out n) ? n : 1);
+                        break;
+                    }
+                case "quit": case "exit": return false;
+                default: Console.Error.WriteLine("commands: screen [all] | tap NAME | type NAME TEXT | call TYPE.METHOD [ARG] | frames N | quit"); break;
+            }
+            return true;
+        }
+
+        // every SceneBase of the game under its mSceneName, with its build index from SceneList.ScenePathTable
+        static void RegisterScenes()
+        {
+            var table = SceneList.ScenePathTable.Select(p => p.Replace("Scene/", "")).ToList();
+            foreach (var t in typeof(SceneBase).Assembly.GetTypes().Where(x => x.IsSubclassOf(typeof(SceneBase)) && !x.IsAbstract).OrderBy(x => x.FullName))
+            {
+                var sceneType = t;
+                string name = ((SceneBase)RuntimeHelpers.GetUninitializedObject(t)).mSceneName;
+                int index = table.IndexOf(name);
+                if (index == 0) Scenes.Register(name, index, () => { Boot(); SceneRoot(name, sceneType); });
+                else Scenes.Register(name, index, () => SceneRoot(name, sceneType));
+            }
+        }
+
+        static GameObject Child(GameObject parent, string name, params Type[] components)
+        {
+            var go = new GameObject(name, components);
+            if (parent != null) go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+        static GameObject UiChild(GameObject parent, string name, params Type[] components)
+        {
+            return Child(parent, name, new[] { typeof(RectTransform) }.Concat(components).ToArray());
+        }
+
+        // a scene file's root: named after the scene, tagged "SceneBase", its UI/Canvas and GameMain, the scene's component
+        static void SceneRoot(string name, Type sceneType)
+        {
+            var root = Child(null, name);
+            root.tag = "SceneBase";
+            UiChild(Child(root, "UI"), "Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
+            Child(root, "GameMain");
+            root.AddComponent(sceneType);
+        }
+
+        // the objects the first scene holds beside its root: Core, AppManager and the scene-wide singletons with prefabs
+        static void Boot()
+        {
+            var core = Child(null, "Core", typeof(StartCore));
+            Child(core, "EventSystem", typeof(EventSystem)).SetActive(false);
+            Child(core, "UICamera", typeof(Camera)).tag = "UICamera";
+
+            var app = Child(null, "AppManager");
+            Child(app, "Main Camera", typeof(Camera), typeof(ScalableCamera)).tag = "MainCamera";
+            var ui = UiChild(app, "UI", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
+            UiChild(ui, "App");
+            UiChild(ui, "System");
+            UiChild(UiChild(ui, "Scene"), "Black", typeof(Image));
+            var uiCore = UiChild(ui, "Core");
+            UiChild(uiCore, "DebugButton", typeof(Image), typeof(Button)).SetActive(false);
+            UiChild(uiCore, "FPS").SetActive(false);
+            app.AddComponent<AppManager>();
+
+            var singletons = Child(null, "Singleton");
+            foreach (var t in new[] { typeof(UIManager), typeof(SceneAccessoryManager), typeof(UIPartsManager) })
+                Child(singletons, t.ToString(), t);
+        }
+    }
+}
