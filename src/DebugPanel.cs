@@ -563,10 +563,10 @@ public class DebugPanel : MonoBehaviour {
 		
 		const int _MstShopType = 1;
 		
-		DataCommon.GetMasterShop( (_mstShopList) => { _MasterShopClothingList = _mstShopList; } , false , -1 , true , _MstShopType );
+		_MasterShopClothingList = new CShop().GetMasterShop(this, null).FindAll(a => a.type == _MstShopType);
 
 		List<CIUserClothing> _userClosingList = null;
-		_CCloset.getUserClothList(this , 0,   (result) =>{
+		_CCloset.GetClothingList(this , 0, 0, 0, 0,   (result) =>{
 			_userClosingList = result;
 		});
 		
@@ -574,10 +574,10 @@ public class DebugPanel : MonoBehaviour {
 		bool _SpriteFlag = true;
 		foreach( var closet in _MasterClothingList )
 		{
-			DataCommon.LoadAtlasSprite( UIDefine.AtlasName.LIVE2D_COSTUME , (_sprite)=>{
+			CachedMonoSingleton<LoadAssetBundle>.instance.LoadSprite( string.Format("lc_img_c_{0}",closet.id) , (_sprite)=>{
 				_spriteDic.Add(closet.id , _sprite);
 				_SpriteFlag = false;
-			} , ".png" , string.Format("lc_img_c_{0}",closet.id) );
+			} );
 			while( _SpriteFlag ) yield return null;
 			_SpriteFlag = true;
 		}
@@ -778,10 +778,10 @@ public class DebugPanel : MonoBehaviour {
 		
 		const int _MstShopType = (int)OBJECT_TYPE.FURNITURE;
 		
-		DataCommon.GetMasterShop( (_mstShopList) => { _MasterShopFurnitureList = _mstShopList; } , false , -1 , true , _MstShopType);
+		_MasterShopFurnitureList = new CShop().GetMasterShop(this, null).FindAll(a => a.type == _MstShopType);
 
 		List<CIUserFurniture> _userFurnitureList = null;
-		_cRoom.getUserFurnitureList(this , 0,   (result) =>{
+		_cRoom.getFunitures(this , 0, 0, 0, 0,   (result) =>{
 			_userFurnitureList = result;
 		});
 		
@@ -789,10 +789,10 @@ public class DebugPanel : MonoBehaviour {
 		bool _SpriteFlag = true;
 		foreach( var closet in _MasterFurnitureList )
 		{
-			DataCommon.LoadAtlasSprite( UIDefine.AtlasName.LIVE2D_FURNITURE , (_sprite) => {
+			CachedMonoSingleton<LoadAssetBundle>.instance.LoadSprite( string.Format("lc_img_r_{0}",closet.id) , (_sprite) => {
 				_spriteDic.Add(closet.id , _sprite);
 				_SpriteFlag = false;
-			} , ".png" , string.Format("lc_img_r_{0}",closet.id) );
+			} );
 			while( _SpriteFlag ) yield return null;
 			_SpriteFlag = true;
 		}

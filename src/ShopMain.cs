@@ -312,7 +312,7 @@ public class ShopMain : MonoBehaviour {
 			                                                 {
 				if(type == PurchaseManager.ePurchaseResult.OK)
 				{
-					CachedMonoSingleton<UIPartsManager>.instance.LoadUIParts(UIPartsList.eUIParts.UIHeader,UIPartsManager.GrobalType.Normal).Reload();
+					((UIHeader)CachedMonoSingleton<UIPartsManager>.instance.LoadUIParts(UIPartsList.eUIParts.UIHeader,UIPartsManager.GrobalType.Normal)).Reload();
 					result();
 					SetProfile ();
 				}

@@ -31,8 +31,8 @@ public class ShopScene : SceneBase
 	public override IEnumerator Wait_Action()
 	{
 
-		uih = CachedMonoSingleton<UIPartsManager>.instance.LoadUIParts (UIPartsList.eUIParts.UIHeader,UIPartsManager.GrobalType.Normal);
-		UIBottom		uib   = CachedMonoSingleton<UIPartsManager>.instance.LoadUIParts(UIPartsList.eUIParts.UIBottom, UIPartsManager.GrobalType.Normal);
+		uih = (UIHeader)CachedMonoSingleton<UIPartsManager>.instance.LoadUIParts (UIPartsList.eUIParts.UIHeader,UIPartsManager.GrobalType.Normal);
+		UIBottom		uib   = (UIBottom)CachedMonoSingleton<UIPartsManager>.instance.LoadUIParts(UIPartsList.eUIParts.UIBottom, UIPartsManager.GrobalType.Normal);
 
 		uih.SetSubTitle (HeaderTitleList.eHeaderMesId.Shop);
 		uib.SetText(BottomTextList.eBottomMesId.ShopText);
