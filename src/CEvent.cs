@@ -432,8 +432,8 @@ public class CEvent : DataControllerBase
                 {
                     foreach (int objectType in shopTypes)
                     {
-                        var ObjType = (Constants.OBJECT_TYPE)objectType;
-                        if (ObjType == Constants.OBJECT_TYPE.MISSION_AVATAR_SPECIAL)
+                        var ObjType = (OBJECT_TYPE)objectType;
+                        if (ObjType == OBJECT_TYPE.MISSION_AVATAR_SPECIAL)
                         {
                             //アルバムデータ
                             resultStatus = GetUserDataFromSvr<ModUserAlbum, TblUserAlbum>("GetUserAlbum");
@@ -1569,7 +1569,7 @@ public class CEvent : DataControllerBase
     {
         bool read = false;
         CAlbum calbum = new CAlbum();
-        GetAlbumData(ui, episode_id, (int)Constants.OBJECT_TYPE.STORY, (result) =>
+        GetAlbumData(ui, episode_id, (int)Constants.OBJECT_TYPE.EPISODE, (result) =>
         {
             if (result != null && result.status == 0)
             {

@@ -368,11 +368,11 @@ public class DebugPanel : MonoBehaviour {
 		_PullDownDataType.Add(new PullDown.PullDownContent("スチル",((int)OBJECT_TYPE.STILL).ToString()));
 		_PullDownDataType.Add(new PullDown.PullDownContent("アイテム",((int)OBJECT_TYPE.ITEM).ToString()));
 		_PullDownDataType.Add(new PullDown.PullDownContent("スター",((int)OBJECT_TYPE.STAR).ToString()));
-		_PullDownDataType.Add(new PullDown.PullDownContent("有償ジュエル",((int)OBJECT_TYPE.JEWEL_HAVE).ToString()));
-		_PullDownDataType.Add(new PullDown.PullDownContent("無償ジュエル",((int)OBJECT_TYPE.JEWEL_FREE).ToString()));
-		_PullDownDataType.Add(new PullDown.PullDownContent("有償ストチケ",((int)OBJECT_TYPE.TICKET_HAVE).ToString()));
-		_PullDownDataType.Add(new PullDown.PullDownContent("無償ストチケ",((int)OBJECT_TYPE.TICKET_FREE).ToString()));
-		_PullDownDataType.Add(new PullDown.PullDownContent("メッセージのみ",((int)OBJECT_TYPE.MESSAGE_ONLY).ToString()));
+		_PullDownDataType.Add(new PullDown.PullDownContent("有償ジュエル",((int)OBJECT_TYPE.PAID_JEWEL).ToString()));
+		_PullDownDataType.Add(new PullDown.PullDownContent("無償ジュエル",((int)OBJECT_TYPE.FREE_JEWEL).ToString()));
+		_PullDownDataType.Add(new PullDown.PullDownContent("有償ストチケ",((int)OBJECT_TYPE.PAID_TICKET).ToString()));
+		_PullDownDataType.Add(new PullDown.PullDownContent("無償ストチケ",((int)OBJECT_TYPE.FREE_TICKET).ToString()));
+		_PullDownDataType.Add(new PullDown.PullDownContent("メッセージのみ",((int)OBJECT_TYPE.SYSTEM_MAIL).ToString()));
 		
 		objType = _typePrefab.GetComponent<PullDown>();
 		objType.SetContent(_PullDownDataType.ToArray());

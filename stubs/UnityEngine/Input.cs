@@ -80,5 +80,6 @@ namespace UnityEngine
         public static bool autorotateToLandscapeRight { get; set; } = true;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static void SetResolution(int width, int height, bool fullscreen) { w = width; h = height; }
+        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
     }
 }
