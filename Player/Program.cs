@@ -115,7 +115,9 @@ namespace Player
             root.tag = "SceneBase";
             UiChild(Child(root, "UI"), "Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
             Child(root, "GameMain");
-            root.AddComponent(sceneType);
+            var scene = root.AddComponent(sceneType);
+            // the logo scene file holds its logo images; the placeholder engine leaves arrays empty
+            if (scene is LogoScene) ((LogoScene)scene).LogoSprites = new[] { (Sprite)Engine.NewAsset(typeof(Sprite)) };
         }
 
         // the objects the first scene holds beside its root: Core, AppManager and the scene-wide singletons with prefabs

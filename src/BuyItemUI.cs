@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Core.Sound;
-using PopupManager;
 
 /// <summary>
 /// アイテム購入の確認ダイアログ

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UI.Special;
 using Core.Base;
 using Core.Sound;
 using Core.Scene;

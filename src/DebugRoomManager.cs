@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using App;
 using LitJson;
 
 public class DebugRoomManager : Core.Base.CachedMonoSingleton<DebugRoomManager> {

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using UI.Special;
 using Core.Base;
 using Core.Sound;
 using Core.Extension;

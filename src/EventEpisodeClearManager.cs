@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Core.Base;
 using Core.Sound;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using Core.Base;
-using UI;
 using UnityEngine;
 
 public class EventEpisodeClearScene : SceneBase

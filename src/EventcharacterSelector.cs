@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Core.Base;
 using Core.Sound;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 

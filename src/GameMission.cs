@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Core;
-using PopupManager;
 
 public class GameMission : MonoBehaviour
 {

@@ -5,8 +5,6 @@ using UnityEngine.UI;
 using Core;
 using Core.Base;
 using Core.Scene;
-using UI;
-using UI.Special;
 
 public class LoadNewAb : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UI.Special;
 using Core.Base;
 using Core.Sound;
 using Core.Extension;

@@ -3,10 +3,7 @@ using System;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using System.Collections.Generic;
-using Visualize.Dating.UI;
 using Core.Scene;
-using Visualize.Dating.Event;
-using App;
 using Core.Sound;
 
 public class UIHeader : UIPartsBase

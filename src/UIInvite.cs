@@ -4,7 +4,6 @@ using Core.Base;
 using Core.Utility;
 using UnityEngine;
 using UnityEngine.UI;
-using Visualize.Dating.UI;
 
 public class UIInvite : PopupContentBase
 {

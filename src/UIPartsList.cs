@@ -1,4 +1,4 @@
-// UIパーツ一覧. プレハブは Resources/UIParts/ にパーツ名で置く.
+// UIパーツ一覧. プレハブは Resources/UIParts/ に、ルートに付くスクリプトの名前で置く.
 public static class UIPartsList
 {
 	public enum eUIParts
@@ -15,6 +15,7 @@ public static class UIPartsList
 
 	public static string GetUIPartsPath(eUIParts parts)
 	{
-		return "UIParts/" + parts.ToString();
+		// お知らせのルートは一覧 (UINewsTop)
+		return "UIParts/" + (parts == eUIParts.UINews ? "UINewsTop" : parts.ToString());
 	}
 }

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Core.Base;
 using Core.Sound;
-using SceneControl;
 
 public class UseMissionItemUI : PopupContentBase
 {
