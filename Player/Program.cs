@@ -19,7 +19,8 @@ namespace Player
             return int.TryParse(Environment.GetEnvironmentVariable(name), out v) ? v : fallback;
         }
 
-        public static int Main(string[] args)
+        /// <summary>Boots the game from its settings and loads the first scene; false on a bad setting.</summary>
+        public static bool Start()
         {
             // GAME_ENV: the environment by its EnvType name or index (LOCAL: the stand-in server on this machine)
             string env = Environment.GetEnvironmentVariable("GAME_ENV");
@@ -27,12 +28,25 @@ namespace Player
             int id;
             if (int.TryParse(env, out id)) Utiles.env_id = id;
             else if (Enum.TryParse(string.IsNullOrEmpty(env) ? "LOCAL" : env, true, out type)) Utiles.env_id = Utiles.findEnvByType(type).index;
-            else { Console.Error.WriteLine("GAME_ENV: no environment " + env); return 2; }
+            else { Console.Error.WriteLine("GAME_ENV: no environment " + env); return false; }
+            // GAME_SERVER_URL: where the LOCAL server stand-in listens on this machine (default http://127.0.0.1)
+            string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+            if (!string.IsNullOrEmpty(server))
+            {
+                Utiles.findEnvByType(Utiles.EnvType.LOCAL).url = server;
+                Utiles.findImgEnv(Utiles.EnvType.LOCAL).url = server + "/resource";
+            }
             Utiles.debug = Environment.GetEnvironmentVariable("GAME_DEBUG") == "1";
 
             RegisterScenes();
             Scenes.LoadScene(0);
-            Engine.RunFrames(Setting("GAME_BOOT_FRAMES", 450));
+            return true;
+        }
+
+        public static int Main(string[] args)
+        {
+            if (!Start()) return 2;
+            Engine.RunFrames(Setting("GAME_BOOT_FRAMES", 600));
 
             int settle = Setting("GAME_FRAMES", 90);
             bool echo = Console.IsInputRedirected;

@@ -25,7 +25,8 @@ namespace UnityEngine
             c.stack.Push(routine);
             coroutines.Add(c);
             Step(c);
-            return c;
+            // as in Unity, a coroutine that ended in its first step gives no handle
+            return c.done ? null : c;
         }
         internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
         {

@@ -21,8 +21,15 @@ public class SqliteDatabase
         {
             return;
         }
+        bool created = !File.Exists(pathDB);
         connection = new Sql.SqliteConnection(new Sql.SqliteConnectionStringBuilder { DataSource = pathDB, Pooling = false }.ToString());
         Run(() => { connection.Open(); return 0; });
+        // a new file starts from the database the app ships (its schema, Resources/db/<name>.sql)
+        TextAsset schema = created ? Resources.Load<TextAsset>("db/" + Path.GetFileNameWithoutExtension(pathDB)) : null;
+        if (schema != null)
+        {
+            ExecuteNonQuery(schema.text);
+        }
     }
 
     public void Close()

@@ -1,0 +1,1 @@
+create table s_hash ("key" TEXT, "type" TEXT, "value" TEXT);

@@ -1,0 +1,17 @@
+create table t_user_album ("id" INTEGER, "type" INTEGER, "event_id" INTEGER, "status" INTEGER, "show_flag" INTEGER, "create_time" TEXT, "update_time" TEXT);
+create table t_user_character ("id" INTEGER, "favorability" INTEGER, "game_unit_value" INTEGER, "game_total_point" INTEGER, "game_max_point" INTEGER, "story_progress" INTEGER, "story_status" INTEGER, "complate_flag" INTEGER, "side_tutorial_clear" INTEGER, "create_time" TEXT, "update_time" TEXT);
+create table t_user_character_event ("event_id" INTEGER, "character_id" INTEGER, "game_point" INTEGER, "story_progress" INTEGER, "story_status" INTEGER, "clear_flag" INTEGER);
+create table t_user_clothing ("id" INTEGER, "value" INTEGER, "status" INTEGER, "create_time" TEXT, "update_time" TEXT);
+create table t_user_daily_mission ("mission_id" INTEGER, "mission_index" INTEGER, "mission_value" INTEGER, "clear_flag" INTEGER, "create_time" TEXT, "update_time" TEXT);
+create table t_user_event ("event_id" INTEGER, "main_character_id" INTEGER, "clear_count" INTEGER, "game_vitality" INTEGER, "game_vitality_update" INTEGER, "game_max_point" INTEGER, "game_total_point" INTEGER, "max_unit_value" INTEGER, "total_unit_value" INTEGER, "create_time" TEXT, "update_time" TEXT);
+create table t_user_furniture ("uid" INTEGER, "furniture_id" INTEGER, "value" INTEGER, "pos_x" INTEGER, "pos_y" INTEGER, "direction" INTEGER, "status" INTEGER, "create_time" TEXT, "update_time" TEXT);
+create table t_user_gacha ("uid" INTEGER, "gacha_id" INTEGER, "rarity" INTEGER, "type" INTEGER, "id" INTEGER, "get_bonus" INTEGER, "create_time" TEXT, "update_time" TEXT);
+create table t_user_item ("id" INTEGER, "value" INTEGER, "create_time" TEXT, "update_time" TEXT);
+create table t_user_mission ("character_id" INTEGER, "shop_id" INTEGER, "status" INTEGER, "create_time" TEXT, "update_time" TEXT);
+create table t_user_mission_event ("event_id" INTEGER, "character_id" INTEGER, "shop_id" INTEGER, "status" INTEGER);
+create table t_user_present ("uid" INTEGER, "type" INTEGER, "id" INTEGER, "value" INTEGER, "title" TEXT, "contents" TEXT, "status" INTEGER, "create_time" TEXT, "update_time" TEXT);
+create table t_user_profile ("user_id" TEXT, "uuid" TEXT, "first_name" TEXT, "last_name" TEXT, "user_birthday" TEXT, "money" INTEGER, "paid_stone" INTEGER, "free_stone" INTEGER, "paid_ticket" INTEGER, "free_ticket" INTEGER, "payment_birthday" TEXT, "main_character_id" INTEGER, "rank_id" INTEGER, "grade_id" INTEGER, "clothing_box" INTEGER, "furniture_box" INTEGER, "story_vitality" INTEGER, "story_vitality_update" INTEGER, "talk_vitality" INTEGER, "talk_vitality_update" INTEGER, "game_vitality" INTEGER, "game_vitality_update" INTEGER, "invitation_code" TEXT, "invited_code" TEXT, "guest_flag" INTEGER, "create_time" TEXT, "update_time" TEXT);
+create table t_user_shop_condition ("shop_id" INTEGER, "status" INTEGER, "event_id" INTEGER);
+create table t_user_shop_setreward ("shop_id" INTEGER, "send_index" INTEGER, "present_id" INTEGER, "send_date" TEXT, "status" INTEGER, "event_id" INTEGER);
+create table t_user_story_resource ("file_name" TEXT);
+create table t_user_talk_point ("main_character_id" INTEGER, "character_id" INTEGER, "talk_point" INTEGER);
