@@ -7,7 +7,7 @@ using Core.Scene;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Scenes = UnityEngine.SceneManagement.SceneManager;
+using SceneLoader = UnityEngine.SceneManagement.SceneManager;
 
 namespace Player
 {
@@ -39,7 +39,8 @@ namespace Player
             Utiles.debug = Environment.GetEnvironmentVariable("GAME_DEBUG") == "1";
 
             RegisterScenes();
-            Scenes.LoadScene(0);
+            foreach (var t in Areas("Player.Prefabs")) t.GetMethod("Register").Invoke(null, null);
+            SceneLoader.LoadScene(0);
             return true;
         }
 
@@ -97,6 +98,9 @@ namespace Player
             return true;
         }
 
+        // the per-area files: Prefabs.<Area>.Register() (prefab contents), Scenes.<Area>.Build(scene, root) (scene file contents)
+        static Type[] Areas(string ns) { return typeof(Program).Assembly.GetTypes().Where(t => t.Namespace == ns && t.IsPublic).ToArray(); }
+
         // every SceneBase of the game under its mSceneName, with its build index from SceneList.ScenePathTable
         static void RegisterScenes()
         {
@@ -106,8 +110,8 @@ namespace Player
                 var sceneType = t;
                 string name = ((SceneBase)RuntimeHelpers.GetUninitializedObject(t)).mSceneName;
                 int index = table.IndexOf(name);
-                if (index == 0) Scenes.Register(name, index, () => { Boot(); SceneRoot(name, sceneType); });
-                else Scenes.Register(name, index, () => SceneRoot(name, sceneType));
+                if (index == 0) SceneLoader.Register(name, index, () => { Boot(); SceneRoot(name, sceneType); });
+                else SceneLoader.Register(name, index, () => SceneRoot(name, sceneType));
             }
         }
 
@@ -132,6 +136,7 @@ namespace Player
             var scene = root.AddComponent(sceneType);
             // the logo scene file holds its logo images; the placeholder engine leaves arrays empty
             if (scene is LogoScene) ((LogoScene)scene).LogoSprites = new[] { (Sprite)Engine.NewAsset(typeof(Sprite)) };
+            foreach (var t in Areas("Player.Scenes")) t.GetMethod("Build").Invoke(null, new object[] { name, root });
         }
 
         // the objects the first scene holds beside its root: Core, AppManager and the scene-wide singletons with prefabs

@@ -12,8 +12,8 @@ public class APIGacha : APIBase
     /// </summary>
     public bool Run()
     {
-        // Run is sent with a null third argument, so this call chooses no gacha, and success is
-        // read from isHttpSuccess.
+        // The chosen gacha and the draw count travel in SendJson ({"id", "count"}, set by CGacha); the
+        // null third argument is the session id. Success is read from isHttpSuccess.
         var actionID = "Run";
 
         this.HttpRequest(ControllerID, actionID, null);

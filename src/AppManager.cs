@@ -427,7 +427,7 @@ public class AppManager : CachedMonoSingleton<AppManager>
     /// </summary>
     public void SetResolution()
     {
-        float height = (float)OptionGraphicQuality.GraphicQualityData[(int)DEFAULT_QUALITIY];
+        float height = (float)OptionGraphicQuality.GraphicQualityData[CHash.isExistKey("OPTION_GRAPHICQUALITY") ? CHash.Get<int>("OPTION_GRAPHICQUALITY") : (int)DEFAULT_QUALITIY];
 
         // 設定可能な高さ
         float gameHeight = height / (float)Screen.height;

@@ -47,7 +47,8 @@ public class UserItemManager : ItemManagerBase
     public RItemManager RItemManager { get; private set; }
 
     private ItemType m_Type;
-    private bool m_SaleMode;
+    private ClosetSaleItemManager m_ClosetSale;
+    private RoomSaleItemManager m_RoomSale;
     private bool m_Male;
     private GameObject m_ParentAvatar;
     private GameObject m_ParentSale;
@@ -112,11 +113,11 @@ public class UserItemManager : ItemManagerBase
         Place(TabBaseSale, parent, "TabBase").Init(true);
         if (type == ItemType.Avatar)
         {
-            Place(ClosetSaleItemBase, parent, "ItemBase");
+            m_ClosetSale = Place(ClosetSaleItemBase, parent, "ItemBase");
         }
         else
         {
-            Place(RoomSaleItemBase, parent, "ItemBase");
+            m_RoomSale = Place(RoomSaleItemBase, parent, "ItemBase");
         }
     }
 
@@ -125,10 +126,6 @@ public class UserItemManager : ItemManagerBase
         T obj = Instantiate(prefab);
         Transform at = parent.transform.Find(holder);
         obj.transform.SetParent(at != null ? at : parent.transform, false);
-        if (holder == "ItemBase")
-        {
-            obj.name = "ItemBase(Clone)";
-        }
         return obj;
     }
 
@@ -139,10 +136,28 @@ public class UserItemManager : ItemManagerBase
 
     public void ChangeSaleMode()
     {
-        m_SaleMode = !m_SaleMode;
         m_SelectAvatar.Clear();
         m_SelectIndex.Clear();
         m_SelectInterior.Clear();
+    }
+
+    // A new sort order lists the items again; the list ends the running action.
+    public new void SortTypeSet(sort_type type)
+    {
+        base.SortTypeSet(type);
+        Relist();
+    }
+
+    // The list on show (the sale list unless it skips its updates) lists the items again.
+    private void Relist()
+    {
+        if (m_Type == ItemType.Avatar)
+        {
+            if (m_ClosetSale != null && !m_ClosetSale.SkipFlg) m_ClosetSale.ChangeSceneFlg = true;
+            else CItemManager.ChangeSceneFlg = true;
+        }
+        else if (m_RoomSale != null && !m_RoomSale.SkipFlg) m_RoomSale.ChangeSceneFlg = true;
+        else RItemManager.ChangeSceneFlg = true;
     }
 
     public void RoomAction(Action action)
@@ -589,7 +604,7 @@ public class UserItemManager : ItemManagerBase
     private IEnumerator Reload(Action endAction)
     {
         yield return StartCoroutine(m_Type == ItemType.Avatar ? InitAvatar(false) : InitInterior());
-        yield return StartCoroutine(m_SaleMode ? CheckItemAll() : CheckItem());
+        Relist();
         if (endAction != null)
         {
             endAction();

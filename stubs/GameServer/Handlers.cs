@@ -225,7 +225,7 @@ namespace GameServer
 			return true;
 		}
 
-		/// <summary>The first call of a day: login day count, login and grade bonuses, new daily missions, last week's rank reward; set rewards fall due.</summary>
+		/// <summary>The first call of a day: login day count, login and grade bonuses, new daily missions, last week's rank reward; set rewards fall due; ended events give their rank rewards.</summary>
 		private void DailyCheck(string u, long now)
 		{
 			Dictionary<string, object> p = User(u);
@@ -251,6 +251,18 @@ namespace GameServer
 				GivePresent(u, Db.N(due, "present_id"), "セット特典");
 				db.X("UPDATE t_user_shop_setreward SET status=1 WHERE rowid=$0", due["rowid"]);
 			}
+			foreach (JsonObject ev in m.Rows("m_event").Where(e => DateTime.TryParse(J.S(e, "date_to"), CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime end) && end < DateTime.Now))
+				EventRankReward(u, J.L(ev, "id"));
+		}
+
+		/// <summary>Once an event has ended, for each user who entered: its rank reward (m_event_reward type 1, start..end rank by total points) and its entry reward (type 2).</summary>
+		private void EventRankReward(string u, long ev)
+		{
+			Dictionary<string, object> e = db.One("SELECT game_total_point FROM t_user_event WHERE user_id=$0 AND event_id=$1", u, ev);
+			if (e == null || !Once(u, "event_rank", ev.ToString())) return;
+			long rank = db.L("SELECT count(*) FROM t_user_event WHERE event_id=$0 AND game_total_point>$1", ev, Db.N(e, "game_total_point")) + 1;
+			foreach (JsonObject r in m.Where("m_event_reward", "event_id", ev).Where(r => J.L(r, "type") == 1 && J.L(r, "start") <= rank && rank <= J.L(r, "end") || J.L(r, "type") == 2))
+				GivePresent(u, J.L(r, "present_id"), "イベントランキング報酬");
 		}
 
 		private static string Week(DateTime d) { return d.Date.AddDays(-(((int)d.DayOfWeek + 6) % 7)).ToString("yyyy-MM-dd"); }

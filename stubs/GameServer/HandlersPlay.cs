@@ -1,6 +1,7 @@
 // The game-server stand-in: the Episode, Talk, Game, Gacha, Shop and Event actions.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -12,7 +13,7 @@ namespace GameServer
 		private void RegisterPlay()
 		{
 			On("Episode/GetNextProgress", c => NextStory(c.U, 0, c.Now));
-			On("Episode/SaveProgress", c => SaveStory(c.U, c.S("history_id")));
+			On("Episode/SaveProgress", c => SaveStory(c.U, c.S("history_id"), c.I("type")));
 			On("Episode/GetEndingStory", c => Ending(c.U, 0, 0));
 			On("Episode/BuyMissionItem", c => c.List().Select(n => BuyMission(c.U, 0, J.L(n, "id"), J.L(n, "value"), c.Now)).ToList());
 
@@ -76,13 +77,9 @@ namespace GameServer
 				Dictionary<string, object> k = Redeem(c.U, "event_game", c.S("history_id"), 90000);
 				long ev = Db.N(k, "ref1"), ch = Db.N(k, "ref2"), point = c.I("point"), unit = c.I("unit_value");
 				EnsureEventCharacter(c.U, ev, ch);
-				long before = db.L("SELECT game_point FROM t_user_character_event WHERE user_id=$0 AND event_id=$1 AND character_id=$2", c.U, ev, ch);
 				db.X("UPDATE t_user_event SET game_max_point=max(game_max_point,$0), game_total_point=game_total_point+$0, max_unit_value=max(max_unit_value,$1), total_unit_value=total_unit_value+$1, update_time=$2 WHERE user_id=$3 AND event_id=$4",
 					point, unit, Stamp(), c.U, ev);
 				db.X("UPDATE t_user_character_event SET game_point=game_point+$0 WHERE user_id=$1 AND event_id=$2 AND character_id=$3", point, c.U, ev, ch);
-				foreach (JsonObject r in m.Where("m_event_reward", "event_id", ev).Where(r => J.L(r, "type") == 1 && (J.L(r, "character_id") == 0 || J.L(r, "character_id") == ch)
-					&& J.L(r, "start") > before && J.L(r, "start") <= before + point))
-					GivePresent(c.U, J.L(r, "present_id"), "イベント報酬");
 				db.Insert("s_score", "user_id", c.U, "event_id", ev, "score", point, "unit_value", unit, "character_id", ch, "created", c.Now);
 				long money = ScoreMoney(point);
 				AddTo(c.U, "money", money);
@@ -92,7 +89,7 @@ namespace GameServer
 			On("Event/GetEventRankingList", c => db.Q("SELECT user_id FROM t_user_event WHERE event_id=$0 ORDER BY game_total_point DESC, create_time LIMIT $1 OFFSET $2",
 				c.I("event_id"), Math.Max(0, c.I("rank_to") - Math.Max(1, c.I("rank_from")) + 1), Math.Max(0, c.I("rank_from") - 1)).Select(r => EventRank((string)r["user_id"], c.I("event_id"), 0)).ToList());
 			On("Event/GetEventNextProgress", c => NextStory(c.U, c.I("event_id"), c.Now));
-			On("Event/SaveEventProgress", c => SaveStory(c.U, c.S("history_id")));
+			On("Event/SaveEventProgress", c => SaveStory(c.U, c.S("history_id"), c.I("type")));
 			On("Event/GetEventEndingStory", c => Ending(c.U, c.I("event_id"), c.I("selected_ending")));
 			On("Event/BuyEventMissionItem", c => c.List().Select(n => BuyMission(c.U, J.L(n, "event_id"), J.L(n, "id"), J.L(n, "value"), c.Now)).ToList());
 			On("Event/BuyEventItems", c =>
@@ -135,7 +132,8 @@ namespace GameServer
 			return StoryAnswer(Issue(u, "story", J.L(next, "id"), ev, st[0]), J.L(next, "id"), 0);
 		}
 
-		/// <summary>An episode's missions (m_scenario_info): 4/5 avatar and 9 harem purchases (value = shop_id), 7 talk points, 8 game points.</summary>
+		/// <summary>An episode's missions (m_scenario_info): 4/5 avatar and 9 harem purchases (value = shop_id), 7 talk points, 8 game points,
+		/// 11 event points (m_game_mission_event of the event's clear count).</summary>
 		private bool MissionsMet(string u, long ev, long ch, long scenario)
 		{
 			List<JsonObject> info = m.Where("m_scenario_info", "episode_info_id", scenario).ToList();
@@ -157,6 +155,14 @@ namespace GameServer
 					: db.L("SELECT game_point FROM t_user_character_event WHERE user_id=$0 AND event_id=$1 AND character_id=$2", u, ev, ch);
 				if (points < J.L(r, "value")) return false;
 			}
+			foreach (JsonObject r in info.Where(r => J.L(r, "type") == 11))
+			{
+				Dictionary<string, object> e = db.One("SELECT clear_count, game_total_point FROM t_user_event WHERE user_id=$0 AND event_id=$1", u, ev);
+				List<JsonObject> goals = m.Where("m_game_mission_event", "game_mission_event_id", J.L(r, "value")).ToList();
+				long count = goals.Count == 0 ? 0 : Math.Min(Db.N(e, "clear_count"), goals.Max(g => J.L(g, "clear_count")));
+				JsonObject goal = goals.FirstOrDefault(g => J.L(g, "clear_count") == count);
+				if (goal == null || Db.N(e, "game_total_point") < J.L(goal, "mission_point")) return false;
+			}
 			return true;
 		}
 
@@ -165,7 +171,7 @@ namespace GameServer
 			if (ev == 0)
 				db.X("UPDATE t_user_character SET story_progress=$0, story_status=$1, complate_flag=max(complate_flag,$2), update_time=$3 WHERE user_id=$4 AND id=$5", progress, status, status > 0 ? 1 : 0, Stamp(), u, ch);
 			else
-				db.X("UPDATE t_user_character_event SET story_progress=$0, story_status=$1, clear_flag=max(clear_flag,$2) WHERE user_id=$3 AND event_id=$4 AND character_id=$5", progress, status, status > 0 ? 1 : 0, u, ev, ch);
+				db.X("UPDATE t_user_character_event SET story_progress=$0, story_status=$1, clear_flag=max(clear_flag,$2) WHERE user_id=$3 AND event_id=$4 AND character_id=$5", progress, status, status, u, ev, ch);
 		}
 
 		private static object StoryResult(JsonObject ep, long progress, long status)
@@ -173,13 +179,16 @@ namespace GameServer
 			return new { episode_id = J.L(ep, "id"), scenario_info_id = J.L(ep, "scenario_info_id"), story_progress = progress, story_status = status, side_tutorial_flag = J.L(ep, "side_tutorial_flag") };
 		}
 
-		/// <summary>SaveProgress: the story key's episode is read; progress moves on, the episode and its still (scenario info type 3) go to the album.</summary>
-		private object SaveStory(string u, string key)
+		/// <summary>SaveProgress: the story key's episode is read; progress moves on, the episode and its still (scenario info type 3) go to the album;
+		/// the answer chosen (type 1/2, scenario info SELECT_A/SELECT_B) adds its value to the main character's favorability.</summary>
+		private object SaveStory(string u, string key, long answer)
 		{
 			Dictionary<string, object> k = Redeem(u, "story", key, 36001);
 			long ev = Db.N(k, "ref2"), ch = Db.N(k, "ref3");
 			JsonObject ep = m.Find("m_episode", "id", Db.N(k, "ref1"));
 			SetStory(u, ev, ch, J.L(ep, "episode_progress"), 0);
+			foreach (JsonObject r in m.Where("m_scenario_info", "episode_info_id", J.L(ep, "scenario_info_id")).Where(r => ev == 0 && (answer == 1 || answer == 2) && J.L(r, "type") == answer))
+				db.X("UPDATE t_user_character SET favorability=favorability+$0 WHERE user_id=$1 AND id=$2", J.L(r, "value"), u, ch);
 			Album(u, J.I(ep, "id"), 4);
 			foreach (JsonObject r in m.Where("m_scenario_info", "episode_info_id", J.L(ep, "scenario_info_id")).Where(r => J.L(r, "type") == 3)) Album(u, J.I(r, "value"), 5);
 			if (ev == 0) Mission(u, 1, 1);
@@ -187,7 +196,7 @@ namespace GameServer
 		}
 
 		/// <summary>The ending: main story type 3 (happy, status 2) when favorability reaches happy_favorability, else type 2 (normal, status 1);
-		/// events: the type 13 episode whose episode_progress is the selected ending.</summary>
+		/// events: the selected ending, 2 happy (type 13) or 1 normal (type 14).</summary>
 		private object Ending(string u, long ev, long selected)
 		{
 			long[] st = StoryState(u, ev);
@@ -203,14 +212,30 @@ namespace GameServer
 			else
 			{
 				EventRow(ev);
-				List<JsonObject> ends = m.Rows("m_episode").Where(r => J.L(r, "character_id") == st[0] && J.L(r, "event_id") == ev && J.L(r, "type") == 13).ToList();
-				ep = ends.FirstOrDefault(r => J.L(r, "episode_progress") == selected) ?? ends.FirstOrDefault();
-				status = selected == 2 ? 2 : 1;
+				ep = m.Rows("m_episode").FirstOrDefault(r => J.L(r, "character_id") == st[0] && J.L(r, "event_id") == ev && J.L(r, "type") == (selected == 2 ? 13 : 14));
+				status = st[2] | (selected == 2 ? 2 : 1);
 				if (st[2] == 0) db.X("UPDATE t_user_event SET clear_count=clear_count+1 WHERE user_id=$0 AND event_id=$1", u, ev);
 			}
 			SetStory(u, ev, st[0], st[1], status);
+			if (ev != 0) EndingRewards(u, ev, st[0], st[2], status);
 			if (ep != null) Album(u, J.I(ep, "id"), 4);
 			return StoryResult(ep, st[1], status);
+		}
+
+		/// <summary>The ending rewards of m_event_reward: 4 a character's happy ending, 5 its both endings (status 3),
+		/// 7 every event character cleared within end hours of the entry.</summary>
+		private void EndingRewards(string u, long ev, long ch, long before, long after)
+		{
+			DateTime entry = DateTime.Parse((string)db.One("SELECT create_time FROM t_user_event WHERE user_id=$0 AND event_id=$1", u, ev)["create_time"], CultureInfo.InvariantCulture);
+			bool allClear = m.Where("m_character_event", "event_id", ev).All(r => db.L("SELECT story_status FROM t_user_character_event WHERE user_id=$0 AND event_id=$1 AND character_id=$2", u, ev, J.L(r, "character_id")) != 0);
+			foreach (JsonObject r in m.Where("m_event_reward", "event_id", ev))
+			{
+				long type = J.L(r, "type");
+				bool mine = J.L(r, "character_id") == 0 || J.L(r, "character_id") == ch;
+				if (type == 4 && mine && (before & 2) == 0 && (after & 2) != 0 || type == 5 && mine && before != 3 && after == 3
+					|| type == 7 && before == 0 && allClear && DateTime.Now <= entry.AddHours(J.L(r, "end")) && Once(u, "event_early", ev.ToString()))
+					GivePresent(u, J.L(r, "present_id"), "イベント報酬");
+			}
 		}
 
 		/// <summary>Buys a story mission item (avatar or harem shop row) for the main character and records the mission as bought.</summary>
@@ -366,7 +391,12 @@ namespace GameServer
 		{
 			JsonObject shop = m.Find("m_shop", "shop_id", shopId);
 			if (shop == null || count <= 0 || !Pay(u, J.L(shop, "money_type"), J.L(shop, "money") * count)) return new { id = shopId, value = 0L, status = 0 };
-			Grant(u, J.I(shop, "type"), J.I(shop, "id"), J.L(shop, "value") * count, now);
+			if (J.L(shop, "type") == 22)
+			{
+				foreach (JsonObject p in m.Where("m_present", "present_id", J.L(shop, "id")))
+					foreach (JsonObject r in m.Where("m_reward", "reward_id", J.L(p, "reward_id"))) Grant(u, J.I(r, "type"), J.I(r, "id"), J.L(r, "value") * count, now);
+			}
+			else Grant(u, J.I(shop, "type"), J.I(shop, "id"), J.L(shop, "value") * count, now);
 			if (J.L(shop, "bonus_type") > 0) Grant(u, J.I(shop, "bonus_type"), J.I(shop, "bonus_id"), J.L(shop, "bonus_value") * count, now);
 			foreach (JsonObject r in m.Where("m_shop_condition", "base_shop_id", shopId))
 			{

@@ -1,6 +1,7 @@
 // The game-server stand-in: the Master, User, Character, Closet, Furniture, Album, Item, Present and Debug actions.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -8,6 +9,8 @@ namespace GameServer
 {
 	public partial class Server
 	{
+		private const int PresentDays = 30;
+
 		private static readonly string[] MasterActions =
 		{
 			"GetCharacter", "GetClothing", "GetEpisode", "GetEvent", "GetFirstName", "GetFurniture", "GetGacha", "GetGachaBonus", "GetGachaRarity", "GetGachaReward",
@@ -117,8 +120,8 @@ namespace GameServer
 				SetUser(c.U, "last_name", c.S("last_name"));
 				return Profile(c.U);
 			});
-			On("User/SetHeroineBirthday", c => { SetUser(c.U, "user_birthday", DateOf(c)); return Profile(c.U); });
-			On("User/SetPaymentBirthday", c => { SetUser(c.U, "payment_birthday", DateOf(c)); return Profile(c.U); });
+			On("User/SetHeroineBirthday", c => { SetUser(c.U, "user_birthday", DateOf(c, "MM/dd")); return Profile(c.U); });
+			On("User/SetPaymentBirthday", c => { SetUser(c.U, "payment_birthday", DateOf(c, "yyyyMMdd")); return Profile(c.U); });
 			On("User/UpdateProfile", c =>
 			{
 				foreach (string col in new[] { "first_name", "last_name", "user_birthday", "payment_birthday" })
@@ -133,7 +136,7 @@ namespace GameServer
 			On("User/GetFurnitureList", c => Rows("t_user_furniture", c.U));
 			On("User/GetGachaList", c => Rows("t_user_gacha", c.U));
 			On("User/GetItemList", c => Rows("t_user_item", c.U));
-			On("User/GetPresentList", c => { SetUser(c.U, "new_present", 0); return Rows("t_user_present", c.U); });
+			On("User/GetPresentList", c => { SetUser(c.U, "new_present", 0); return Rows("t_user_present", c.U, "AND (status=1 OR create_time>=$1)", PresentDeadline()); });
 			On("User/GetTalkPointList", c => Rows("t_user_talk_point", c.U));
 			On("User/GetStoryResourceList", c => Rows("t_user_story_resource", c.U));
 			On("User/GetMissionItemList", c => Rows("t_user_mission", c.U));
@@ -145,7 +148,7 @@ namespace GameServer
 			On("User/GetUserDailyMission", c => { EnsureMissions(c.U); return Rows("t_user_daily_mission", c.U); });
 			On("User/SetTodayMission", c => { EnsureMissions(c.U); return Rows("t_user_daily_mission", c.U); });
 			On("User/SetLoginMissionClear", c => { Mission(c.U, 8, 1, true); return Rows("t_user_daily_mission", c.U); });
-			On("User/GetTodayFortuneList", c => { Mission(c.U, 9, 1, true); return Fortunes(); });
+			On("User/GetTodayFortuneList", c => { Mission(c.U, 9, 1, true); return Fortunes(c.U); });
 			On("User/GetLoginBonus", c =>
 			{
 				Dictionary<string, object> p = User(c.U);
@@ -317,20 +320,25 @@ namespace GameServer
 				List<Dictionary<string, object>> got = new List<Dictionary<string, object>>();
 				foreach (JsonNode n in c.List())
 				{
-					Dictionary<string, object> p = db.One("SELECT * FROM t_user_present WHERE user_id=$0 AND uid=$1 AND status=0", c.U, J.L(n, "uid"));
-					if (p == null) throw new ApiError(39501, "invalid present id");
+					Dictionary<string, object> p = db.One("SELECT * FROM t_user_present WHERE user_id=$0 AND uid=$1 AND status=0 AND create_time>=$2", c.U, J.L(n, "uid"), PresentDeadline());
+					if (p == null) throw new ApiError(39501, "invalid or expired present id");
+					p.Remove("user_id");
+					if (!BoxRoom(c.U, Db.N(p, "type"), Db.N(p, "value")))
+					{
+						got.Add(p);
+						continue;
+					}
 					Grant(c.U, (int)Db.N(p, "type"), (int)Db.N(p, "id"), Db.N(p, "value"), c.Now);
 					db.X("UPDATE t_user_present SET status=1, update_time=$0 WHERE user_id=$1 AND uid=$2", Stamp(), c.U, J.L(n, "uid"));
 					p["status"] = 1L;
-					p.Remove("user_id");
 					got.Add(p);
 				}
 				return got;
 			});
 
 			// Debug: the development server's settlement and test helpers, kept working here.
-			On("Debug/AddUserJewel", c => { AddTo(c.U, c.I("type") == 8 ? "paid_stone" : "free_stone", c.I("value")); return Profile(c.U); });
-			On("Debug/AddUserTicket", c => { AddTo(c.U, c.I("type") == 10 ? "paid_ticket" : "free_ticket", c.I("value")); return Profile(c.U); });
+			On("Debug/AddUserJewel", c => { AddTo(c.U, c.I("type") == 1 ? "paid_stone" : "free_stone", c.I("value")); return Profile(c.U); });
+			On("Debug/AddUserTicket", c => { AddTo(c.U, c.I("type") == 1 ? "paid_ticket" : "free_ticket", c.I("value")); return Profile(c.U); });
 			On("Debug/AddUserStar", c => { AddTo(c.U, "money", c.I("value")); return Profile(c.U); });
 			On("Debug/SendPresent", c =>
 			{
@@ -356,11 +364,12 @@ namespace GameServer
 			});
 		}
 
-		private string DateOf(Ctx c)
+		/// <summary>A date sent as year, month and day (year 0: a birthday without its year) in the form the client reads back ("MM/dd" or "yyyyMMdd").</summary>
+		private string DateOf(Ctx c, string format)
 		{
 			DateTime d;
-			if (!DateTime.TryParse(string.Format("{0:0000}-{1:00}-{2:00}", c.I("year"), c.I("month"), c.I("day")), out d)) throw new ApiError(30011, "invalid date");
-			return d.ToString("yyyy-MM-dd");
+			if (!DateTime.TryParse(string.Format("{0:0000}-{1:00}-{2:00}", c.I("year") == 0 ? 2000 : c.I("year"), c.I("month"), c.I("day")), CultureInfo.InvariantCulture, DateTimeStyles.None, out d)) throw new ApiError(30011, "invalid date");
+			return d.ToString(format, CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>The talk details of one talk partner (talk_id 0: all the partner's talks).</summary>
@@ -420,12 +429,34 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Today's fortunes: the data file's "fortune" rows, ranked and rated by a draw seeded with the date.</summary>
-		private List<object> Fortunes()
+		/// <summary>The fortune id (1 Aries .. 12 Pisces, as the client numbers them) of a "MM/dd" birthday; 0 without one.</summary>
+		private static long SignOf(string birthday)
+		{
+			DateTime d;
+			if (!DateTime.TryParseExact("2000/" + birthday, "yyyy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d)) return 0;
+			int[] from = { 120, 219, 321, 420, 521, 622, 723, 823, 923, 1024, 1123, 1222 };
+			int i = Array.FindLastIndex(from, f => f <= d.Month * 100 + d.Day);
+			return i < 0 ? 10 : (i + 10) % 12 + 1;
+		}
+
+		/// <summary>Presents not received within PresentDays of their sending expire: the oldest create_time still valid.</summary>
+		private static string PresentDeadline() { return DateTime.Now.AddDays(-PresentDays).ToString("yyyy-MM-dd HH:mm:ss"); }
+
+		/// <summary>Whether the clothing box (avatar types 1, 13, 14) or the interior box (type 2) holds value more items; other types need no room.</summary>
+		private bool BoxRoom(string u, long type, long value)
+		{
+			string table = type == 1 || type == 13 || type == 14 ? "t_user_clothing" : type == 2 ? "t_user_furniture" : null;
+			if (table == null) return true;
+			return db.L("SELECT coalesce(sum(value),0) FROM " + table + " WHERE user_id=$0", u) + value <= Db.N(User(u), table == "t_user_clothing" ? "clothing_box" : "furniture_box");
+		}
+
+		/// <summary>Today's fortunes: the data file's "fortune" rows, ranked and rated by a draw seeded with the date; the first sign's present goes once a day to a user of that sign.</summary>
+		private List<object> Fortunes(string u)
 		{
 			DateTime today = DateTime.Today;
 			Random draw = new Random(today.Year * 10000 + today.Month * 100 + today.Day);
 			List<JsonObject> ranked = m.Rows("fortune").OrderBy(r => draw.Next()).ToList();
+			if (ranked.Count > 0 && J.L(ranked[0], "id") == SignOf((string)User(u)["user_birthday"]) && Once(u, "fortune", Today())) GivePresent(u, J.L(ranked[0], "present_id"), "今日の占い");
 			return ranked.OrderBy(r => J.L(r, "id")).Select(r => (object)new
 			{
 				id = J.L(r, "id"), starsign = J.S(r, "starsign"), star = draw.Next(1, 6), kana = J.S(r, "kana"), kikan = J.S(r, "kikan"), total = J.S(r, "total"), rating = draw.Next(1, 6),

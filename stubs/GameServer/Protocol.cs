@@ -243,7 +243,7 @@ namespace GameServer
 			r.Headers["Login-Bonus"] = Db.N(p, "bonus_pending").ToString();
 			r.Headers["New-Information"] = UnreadInformation(Db.N(p, "read_info_id")).Count.ToString();
 			r.Headers["New-Present"] = Db.N(p, "new_present").ToString();
-			r.Headers["New-Present-Count"] = db.L("SELECT count(*) FROM t_user_present WHERE user_id=$0 AND status=0", u).ToString();
+			r.Headers["New-Present-Count"] = db.L("SELECT count(*) FROM t_user_present WHERE user_id=$0 AND status=0 AND create_time>=$1", u, PresentDeadline()).ToString();
 		}
 
 		public static string Md5(string s)
@@ -276,9 +276,18 @@ namespace GameServer
 			return Results.NotFound();
 		}
 
-		/// <summary>An asset bundle file: its name and the asset names its m_resource row lists (else its own base name).</summary>
+		/// <summary>An asset bundle file: where bundles/NAME/ holds its files (a scenario script, a sound table), a zip archive of them;
+		/// else its name and the asset names its m_resource row lists (else its own base name).</summary>
 		private byte[] Bundle(string file)
 		{
+			string dir = Path.Combine(AppContext.BaseDirectory, "bundles", Path.GetFileNameWithoutExtension(file));
+			if (Directory.Exists(dir))
+			{
+				MemoryStream ms = new MemoryStream();
+				using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+					foreach (string f in Directory.GetFiles(dir)) zip.CreateEntryFromFile(f, Path.GetFileName(f));
+				return ms.ToArray();
+			}
 			JsonObject row = m.Rows("m_resource").FirstOrDefault(r => J.S(r, "file_name") == file);
 			JsonNode assets = row?["assets"]?.DeepClone() ?? new JsonArray(Path.GetFileNameWithoutExtension(file));
 			return Encoding.UTF8.GetBytes(new JsonObject { ["bundle"] = file, ["assets"] = assets }.ToJsonString());

@@ -36,56 +36,18 @@ namespace UnityEngine
         public bool MoveNext() { return keepWaiting; }
         public virtual void Reset() { }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float until;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public float waitTime { get { return until - Time.realtimeSinceStartup; } set { until = Time.realtimeSinceStartup + value; } }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal Action onActivate;
-        bool done, allow = true;
+        bool done;
         float prog;
-        Action<AsyncOperation> completedHandlers;
         public bool isDone { get { return done; } }
         public float progress { get { return done ? 1f : prog; } }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get { return allow; } set { allow = value; } }
-        public event Action<AsyncOperation> completed
-        {
-            add { if (done) value(this); else completedHandlers += value; }
-            remove { completedHandlers -= value; }
-        }
-        // ready: the work is loaded; activation waits for allowSceneActivation, as Unity's does
+        // ready: the work is loaded; it takes effect in the frame loop, as Unity's does
         internal void Ready()
         {
             prog = 0.9f;
-            Engine.WaitThen(() => allow, () => { if (onActivate != null) onActivate(); Complete(); });
+            Engine.WaitThen(() => true, () => { if (onActivate != null) onActivate(); done = true; });
         }
-        internal void Complete()
-        {
-            done = true; prog = 1f;
-            if (completedHandlers != null) completedHandlers(this);
-        }
-    }
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object loaded;
-        public Object asset { get { return loaded; } }
     }
 }

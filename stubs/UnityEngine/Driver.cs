@@ -29,6 +29,9 @@ namespace UnityEngine
                 if (c is UI.InputField) { line.Append(" [input]"); shown = true; }
             }
             if (g.components.Any(c => c is IPointerClickHandler || c is IPointerDownHandler || c is IPointerUpHandler) && !(g.components.Any(c => c is UI.InputField))) { line.Append(" [tap]"); shown = true; }
+            // a touchable world object (2D collider): its sprite and where it shows on the screen, for drag
+            var sprite = g.GetComponent<Collider2D>() == null || Camera.main == null ? null : g.GetComponentsInChildren<SpriteRenderer>().FirstOrDefault(r => r.sprite != null);
+            if (sprite != null) { Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position); line.Append(" <").Append(sprite.sprite.name).Append(" @").Append(Mathf.RoundToInt(p.x)).Append(',').Append(Mathf.RoundToInt(p.y)).Append('>'); shown = true; }
             var sub = new StringBuilder();
             foreach (var ch in g.transform.children.ToArray()) if (ch.gameObject.activeInHierarchy) shown |= Print(ch.gameObject, depth + 1, all, sub);
             if (shown) sb.Append(line).Append('\n').Append(sub);
@@ -50,10 +53,13 @@ namespace UnityEngine
             return PointerInput.Tap(go);
         }
 
-        /// <summary>Typing into the named InputField: its text is set (raising onValueChanged), then editing ends (onEndEdit).</summary>
+        /// <summary>Typing into the named InputField: its text is set (raising onValueChanged), then editing ends (onEndEdit);
+        /// into a named Slider: the value it is dragged to.</summary>
         public static bool Type(string name, string text)
         {
-            var go = Named(name, g => g.GetComponent<UI.InputField>() != null);
+            var go = Named(name, g => g.GetComponent<UI.InputField>() != null || g.GetComponent<UI.Slider>() != null);
+            float v;
+            if (go != null && go.GetComponent<UI.Slider>() != null && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out v)) { go.GetComponent<UI.Slider>().value = v; return true; }
             var field = go == null ? null : go.GetComponent<UI.InputField>();
             if (field == null) { Debug.LogWarning("Type: no active InputField named " + name); return false; }
             field.text = text;
@@ -61,15 +67,32 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Calls "Type.Method" on the live component of that type, as a button wired to it in a scene file would;
+        /// <summary>A finger put down at the first screen point ("x,y"), moved to each next one and lifted, a frame each,
+        /// as Input's mouse state shows it to code that polls Input.</summary>
+        public static void Drag(string points)
+        {
+            var pts = points.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(','))
+                .Select(xy => new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), 0f)).ToArray();
+            if (pts.Length == 0) return;
+            Input.SetMouseButton(0, true);
+            foreach (var p in pts) { Input.SetMousePosition(p); RunFrames(1); }
+            Input.SetMouseButton(0, false);
+            RunFrames(1);
+        }
+
+        /// <summary>Calls "Type.Method" (or "NAME/Type.Method") on the live component of that type, as a button wired to it in a scene file would;
         /// arg is converted to the method's parameter (an object's name for GameObject or component parameters).</summary>
         public static bool Call(string typeAndMethod, string arg = null)
         {
             int dot = typeAndMethod.LastIndexOf('.');
             if (dot < 0) { Debug.LogWarning("Call: expected Type.Method"); return false; }
             string typeName = typeAndMethod.Substring(0, dot), methodName = typeAndMethod.Substring(dot + 1);
+            // "NAME/Type.Method": the one on the named object, where several objects hold such a component
+            int slash = typeName.LastIndexOf('/');
+            string on = slash < 0 ? null : typeName.Substring(0, slash);
+            if (slash >= 0) typeName = typeName.Substring(slash + 1);
             var comps = SceneObjects().OrderBy(g => g.activeInHierarchy ? 0 : 1).SelectMany(g => g.components)
-                .Where(c => c.GetType().Name == typeName || c.GetType().FullName == typeName).ToArray();
+                .Where(c => (c.GetType().Name == typeName || c.GetType().FullName == typeName) && (on == null || c.gameObject == Named(on, g => g == c.gameObject))).ToArray();
             foreach (var c in comps)
             {
                 var m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)

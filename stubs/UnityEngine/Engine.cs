@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         internal static GameObject constructingFor;
         internal static int creatingAssets;
-        internal static float levelLoadTime;
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Behaviour> behaviours = new List<Behaviour>();
         static readonly List<Behaviour> pendingStart = new List<Behaviour>();
@@ -19,6 +18,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Func<bool>, Action>> waits = new List<KeyValuePair<Func<bool>, Action>>();
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static List<Component> batch;
+        internal static int building; // above 0 while a scene or prefab file's objects are built
 
         /// <summary>Seconds of game time per frame.</summary>
         public static float FrameStep { get { return Time.step; } set { Time.step = value; } }
@@ -33,15 +33,11 @@ namespace UnityEngine
             return objects.Where(g => !g.isAsset && !g.destroyed).ToArray();
         }
         internal static IEnumerable<GameObject> Roots() { return SceneObjects().Where(g => g.transform.parent == null); }
-        internal static IEnumerable<Object> LiveObjects(Type type, bool includeAssets)
+        internal static IEnumerable<Object> LiveObjects(Type type)
         {
-            var gos = (includeAssets ? objects.Where(g => !g.destroyed) : SceneObjects().Where(g => g.activeInHierarchy)).ToArray();
+            var gos = SceneObjects().Where(g => g.activeInHierarchy).ToArray();
             if (type.IsAssignableFrom(typeof(GameObject))) return gos;
             return gos.SelectMany(g => g.components).Where(type.IsInstanceOfType).Cast<Object>().ToArray();
-        }
-        internal static int RootIndex(GameObject go)
-        {
-            return Roots().Where(r => r.sceneHandle == go.sceneHandle).ToList().IndexOf(go);
         }
         internal static void MoveRoot(GameObject go, int index)
         {
@@ -83,13 +79,12 @@ namespace UnityEngine
             catch (ArgumentException e) { Debug.LogException(e); }
             return null;
         }
-        internal static void SendMessage(GameObject[] gos, string name, object value, SendMessageOptions options)
+        internal static void SendMessage(GameObject g, string name, object value, SendMessageOptions options)
         {
             bool any = false;
-            foreach (var g in gos)
-                if (g.activeInHierarchy)
-                    foreach (var c in g.components.ToArray())
-                        if (c is MonoBehaviour && FindMethod(c.GetType(), name) != null) { any = true; Call(c, name, value); }
+            if (g.activeInHierarchy)
+                foreach (var c in g.components.ToArray())
+                    if (c is MonoBehaviour && FindMethod(c.GetType(), name) != null) { any = true; Call(c, name, value); }
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
         }
 
@@ -103,6 +98,7 @@ namespace UnityEngine
             catch (TargetInvocationException e) { throw e.InnerException ?? e; }
             finally { constructingFor = prev; }
             c.go = go;
+            if (c is MonoBehaviour) SerializedDefaults(c);
             go.components.Add(c);
             var b = c as Behaviour;
             if (b != null && !go.isAsset) behaviours.Add(b);
@@ -189,17 +185,19 @@ namespace UnityEngine
         }
 
         // runs creation code with Awake held back; the new components get placeholders if asked, then come alive together
+        static HashSet<Type> prefabOwners;
         internal static void Batch(Action create, bool placeholders)
         {
             var outer = batch;
             var mine = new List<Component>();
             batch = mine;
+            if (placeholders) building++;
             try
             {
                 create();
-                if (placeholders) foreach (var c in mine.ToArray()) if (!c.destroyed) FillPlaceholders(c, 0, new HashSet<Type>());
+                if (placeholders) foreach (var c in mine.ToArray()) if (!c.destroyed) FillPlaceholders(c, 0, new HashSet<Type>(prefabOwners ?? new HashSet<Type>()));
             }
-            finally { batch = outer; }
+            finally { batch = outer; if (placeholders) building--; }
             if (outer != null) outer.AddRange(mine);
             else foreach (var c in mine) if (!c.go.isAsset && c.go.activeInHierarchy) Awaken(c);
         }
@@ -218,31 +216,50 @@ namespace UnityEngine
         static void FillPlaceholders(Component c, int depth, HashSet<Type> chain)
         {
             if (c is Transform || depth >= PlaceholderDepth || !chain.Add(c.GetType())) return;
-            foreach (var f in OwnFields(c.GetType()))
+            FillFields(c, c, depth, chain, false, 0);
+            chain.Remove(c.GetType());
+        }
+        // fields named for prefabs (or inside such a group) or instantiated by the code get prefab-like assets, the others child objects of the owner
+        static void FillFields(object target, Component owner, int depth, HashSet<Type> chain, bool prefabs, int nesting)
+        {
+            foreach (var f in OwnFields(target.GetType()))
             {
                 var ft = f.FieldType;
-                if (!IsSerialized(f) || !typeof(Object).IsAssignableFrom(ft) || ft.IsAbstract || ft.ContainsGenericParameters) continue;
-                if (f.GetValue(c) as Object != null) continue;
+                if (!IsSerialized(f) || ft.IsAbstract || ft.ContainsGenericParameters) continue;
+                bool prefab = prefabs || f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || IsInstantiated(f);
+                var value = f.GetValue(target);
+                if (SerializableClass(ft) && value != null && nesting < 3 && !(target is Object && IsEventType(ft))) { FillFields(value, owner, depth, chain, prefab, nesting + 1); continue; }
+                if (!typeof(Object).IsAssignableFrom(ft) || value as Object != null) continue;
                 if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                 {
                     if (ft != typeof(GameObject) && !typeof(Transform).IsAssignableFrom(ft) && chain.Contains(ft)) continue;
-                    bool rect = ft == typeof(RectTransform) || c.transform is RectTransform;
-                    var child = rect ? new GameObject(f.Name, typeof(RectTransform)) : new GameObject(f.Name);
-                    child.isAsset = c.go.isAsset;
-                    child.transform.SetParent(c.transform, false);
-                    Object value = child;
-                    if (typeof(Transform).IsAssignableFrom(ft)) value = child.transform;
-                    else if (ft != typeof(GameObject))
+                    // a registered prefab, like a placeholder one, holds no reference back to the scripts that lead to it
+                    var saved = prefabOwners;
+                    prefabOwners = chain;
+                    GameObject registered;
+                    try { registered = prefab ? Resources.FieldPrefab(f) : null; }
+                    finally { prefabOwners = saved; }
+                    if (registered != null) { f.SetValue(target, ft == typeof(GameObject) ? registered : (Object)registered.GetComponent(ft)); continue; }
+                    bool asset = prefab || owner.go.isAsset;
+                    if (asset) creatingAssets++;
+                    GameObject child;
+                    try { child = new GameObject(f.Name, typeof(RectTransform)); }
+                    finally { if (asset) creatingAssets--; }
+                    if (!prefab) child.transform.SetParent(owner.transform, false);
+                    Object placed = child;
+                    // a GameObject field named after one of the game's scripts holds an object with that script
+                    var script = ft == typeof(GameObject) ? FindType(f.Name) : ft;
+                    if (typeof(Transform).IsAssignableFrom(ft)) placed = child.transform;
+                    else if (script != null && typeof(Component).IsAssignableFrom(script) && !script.IsAbstract && (ft != typeof(GameObject) || script.Assembly != typeof(Engine).Assembly && !chain.Contains(script)))
                     {
-                        var comp = AddComponent(child, ft);
+                        var comp = AddComponent(child, script);
                         if (comp != null) FillPlaceholders(comp, depth + 1, chain);
-                        value = comp;
+                        if (ft != typeof(GameObject)) placed = comp;
                     }
-                    f.SetValue(c, value);
+                    f.SetValue(target, placed);
                 }
-                else { var a = NewAsset(ft); if (a != null) { a.name = f.Name; f.SetValue(c, a); } }
+                else { var a = NewAsset(ft); if (a != null) { a.name = f.Name; f.SetValue(target, a); } }
             }
-            chain.Remove(c.GetType());
         }
         /// <summary>A blank asset of an art or data type (Sprite, Texture2D, AudioClip, ScriptableObject...).</summary>
         public static Object NewAsset(Type type)
@@ -252,7 +269,7 @@ namespace UnityEngine
             try { o = (Object)Activator.CreateInstance(type, true); }
             catch (MissingMethodException) { o = (Object)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return null; }
-            if (o is ScriptableObject) { Call(o, "Awake"); Call(o, "OnEnable"); }
+            if (o is ScriptableObject) { SerializedDefaults(o); Call(o, "Awake"); Call(o, "OnEnable"); }
             return o;
         }
 
@@ -334,7 +351,7 @@ namespace UnityEngine
         {
             foreach (var f in OwnFields(src.GetType()))
             {
-                bool engine = f.DeclaringType.Assembly == typeof(Engine).Assembly;
+                bool engine = IsEngineType(f.DeclaringType);
                 if (f.IsStatic || f.IsLiteral || (!engine && !IsSerialized(f)) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                 object v;
                 if (CopyValue(f.GetValue(src), f.FieldType, map, depth, engine, out v)) f.SetValue(dst, v);
@@ -347,7 +364,7 @@ namespace UnityEngine
             var o = v as Object;
             if (o != null) { Object m; if (map.TryGetValue(o, out m)) result = m; return true; }
             var t = v.GetType();
-            if (IsEventType(t)) { result = Activator.CreateInstance(t); return true; }
+            if (IsEventType(t)) { result = Activator.CreateInstance(t); ((Events.UnityEventBase)result).CopyPersistent((Events.UnityEventBase)v, map); return true; }
             if (t.IsValueType) return true;
             if (depth > 8) return false;
             var arr = v as Array;
@@ -364,13 +381,40 @@ namespace UnityEngine
                 foreach (var e in (IList)v) { object ce; CopyValue(e, et, map, depth + 1, engine, out ce); nl.Add(ce); }
                 result = nl; return true;
             }
-            if (engine && !t.IsSerializable) return true;
-            if (!t.IsSerializable || typeof(IDictionary).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)) return false;
-            var n = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null
-                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+            if (!SerializableClass(t)) return engine;
+            var n = NewPlain(t);
             CopyFields(v, n, map, depth + 1);
             result = n; return true;
         }
+        // a class of its own that Unity's serializer writes out and reads back (not System's collections, not delegates)
+        static bool SerializableClass(Type t)
+        {
+            return t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
+                && (IsEventType(t) || (t.IsSerializable && !(t.Namespace ?? "").StartsWith("System")));
+        }
+        static object NewPlain(Type t)
+        {
+            return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+        }
+        // what Unity's serializer gives a new script object: no null strings, arrays, lists or serializable classes
+        internal static void SerializedDefaults(object target, int depth = 0)
+        {
+            if (depth > 4 || IsEngineType(target.GetType())) return;
+            foreach (var f in OwnFields(target.GetType()))
+            {
+                if (!IsSerialized(f) || f.GetValue(target) != null) continue;
+                var ft = f.FieldType;
+                object v = null;
+                if (ft == typeof(string)) v = "";
+                else if (ft.IsArray && ft.GetArrayRank() == 1) v = Array.CreateInstance(ft.GetElementType(), 0);
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+                else if (SerializableClass(ft) && !ft.ContainsGenericParameters) { v = NewPlain(ft); SerializedDefaults(v, depth + 1); }
+                if (v != null) f.SetValue(target, v);
+            }
+        }
+        // the engine stand-in's own types keep all their state; the game's scripts only what Unity serializes
+        static bool IsEngineType(Type t) { var n = t.Namespace ?? ""; return n == "UnityEngine" || n.StartsWith("UnityEngine."); }
         static bool IsEventType(Type t)
         {
             for (; t != null; t = t.BaseType) if (t.FullName == "UnityEngine.Events.UnityEventBase") return true;

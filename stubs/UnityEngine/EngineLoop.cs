@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static partial class Engine
     {
-        sealed class Invocation { public MonoBehaviour owner; public string method; public float time, rate; }
+        sealed class Invocation { public MonoBehaviour owner; public string method; public float time; }
         static readonly List<Invocation> invokes = new List<Invocation>();
         static bool inEndOfFrame;
 
@@ -81,13 +81,12 @@ namespace UnityEngine
         internal static void WaitThen(Func<bool> cond, Action then) { waits.Add(new KeyValuePair<Func<bool>, Action>(cond, then)); }
 
         // ---------- Invoke ----------
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
             if (FindMethod(owner.GetType(), method) == null) { Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + method + " couldn't be called."); return; }
-            invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time, rate = rate });
+            invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time });
         }
         internal static void CancelInvoke(MonoBehaviour owner, string method) { invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method)); }
-        internal static bool IsInvoking(MonoBehaviour owner, string method) { return invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method)); }
 
         // ---------- the frame ----------
         /// <summary>Runs n frames of the player loop.</summary>
@@ -103,8 +102,8 @@ namespace UnityEngine
             ForActive("Update");
             foreach (var inv in invokes.Where(i => i.time <= Time.time).ToArray())
             {
-                if (inv.owner == null) { invokes.Remove(inv); continue; }
-                if (inv.rate > 0) inv.time += inv.rate; else invokes.Remove(inv);
+                invokes.Remove(inv);
+                if (inv.owner == null) continue;
                 Call(inv.owner, inv.method);
             }
             ResumeCoroutines(false);

@@ -5,9 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
     public class Object
     {
         static int nextId;
@@ -16,8 +13,6 @@ namespace UnityEngine
         string objName = "";
 
         public virtual string name { get { return objName; } set { objName = value ?? ""; } }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return instanceId; }
         internal Object ShallowCopy() { var o = (Object)MemberwiseClone(); o.instanceId = System.Threading.Interlocked.Increment(ref nextId); return o; }
         public override int GetHashCode() { return instanceId; }
         public override bool Equals(object other) { var o = other as Object; return (o == null && other == null) || (o != null && CompareBaseObjects(this, o)); }
@@ -68,9 +63,8 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, null, true, position, rotation); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, true, position, rotation); }
 
-        public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
+        public static Object FindObjectOfType(Type type) { return Engine.LiveObjects(type).FirstOrDefault(); }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object[] FindObjectsOfType(Type type) { return Engine.LiveObjects(type, false).ToArray(); }
-        public static T[] FindObjectsOfType<T>() where T : Object { return Engine.LiveObjects(typeof(T), false).Cast<T>().ToArray(); }
+        public static T[] FindObjectsOfType<T>() where T : Object { return Engine.LiveObjects(typeof(T)).Cast<T>().ToArray(); }
     }
 }

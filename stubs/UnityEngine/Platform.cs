@@ -79,7 +79,12 @@ namespace UnityEngine
                     foreach (var e in zip.Entries.Where(e => e.Length > 0 || !e.FullName.EndsWith("/")))
                         using (var s = e.Open()) { var m = new MemoryStream(); s.CopyTo(m); ab.files[e.FullName] = m.ToArray(); }
             }
-            catch (InvalidDataException) { /* not an archive: a bundle with no files */ }
+            catch (InvalidDataException)
+            {
+                // not an archive: a bundle with no files, named by the server's listing {"bundle": "NAME.unity3d", ...}
+                var m = System.Text.RegularExpressions.Regex.Match(System.Text.Encoding.UTF8.GetString(binary), "\"bundle\":\"([^\"]*)\"");
+                if (m.Success) ab.name = Path.GetFileNameWithoutExtension(m.Groups[1].Value);
+            }
             loaded.Add(ab);
             return ab;
         }
@@ -123,7 +128,10 @@ namespace UnityEngine
             }
             else if (type == typeof(TextAsset)) return null;
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
-                return Resources.Load(name, type == typeof(Object) ? typeof(GameObject) : type);
+            {
+                // a prefab this bundle holds (registered as "BUNDLE/NAME"), else the one of that name
+                return Resources.Load(Resources.IsRegistered(this.name + "/" + name) ? this.name + "/" + name : name, type == typeof(Object) ? typeof(GameObject) : type);
+            }
             var asset = Engine.NewAsset(type);
             if (asset != null) asset.name = shortName;
             return asset;

@@ -33,6 +33,19 @@ namespace UnityEngine
 
         /// <summary>Registers what a prefab file under Resources would hold: create builds its objects.</summary>
         public static void RegisterPrefab(string path, Func<GameObject> create) { prefabs[path] = create; cache.Remove(path + "|" + typeof(GameObject)); }
+        internal static bool IsRegistered(string path) { return prefabs.ContainsKey(path); }
+        // the prefab a serialized field points at, registered under "<declaring type's FullName>.<field>" (null if none)
+        internal static GameObject FieldPrefab(System.Reflection.FieldInfo f)
+        {
+            string key = f.DeclaringType.FullName + "." + f.Name;
+            return prefabs.ContainsKey(key) ? Load<GameObject>(key) : null;
+        }
+        static readonly Dictionary<string, Sprite[]> atlases = new Dictionary<string, Sprite[]>();
+        /// <summary>Registers what an atlas texture under Resources holds: its sprites' names (blank art), as LoadAll gives them.</summary>
+        public static void RegisterAtlas(string path, string[] spriteNames)
+        {
+            atlases[path] = spriteNames.Select(n => { var s = (Sprite)Engine.NewAsset(typeof(Sprite)); s.name = n; return s; }).ToArray();
+        }
 
         /// <summary>The Resources folder: GAME_RESOURCES_DIR, else the nearest "Resources" folder above the working or program folder.</summary>
         public static string RootFolder
@@ -112,7 +125,7 @@ namespace UnityEngine
                 {
                     Func<GameObject> create;
                     if (prefabs.TryGetValue(path, out create)) { go = create(); return; }
-                    go = new GameObject(Path.GetFileName(path));
+                    go = new GameObject(Path.GetFileName(path), typeof(RectTransform));
                     var script = typeof(Component).IsAssignableFrom(type) ? type : Engine.FindType(go.name);
                     if (script != null && typeof(MonoBehaviour).IsAssignableFrom(script) && !script.IsAbstract) go.AddComponent(script);
                 }, true);
@@ -121,21 +134,13 @@ namespace UnityEngine
             return go;
         }
 
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
         public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
+            Sprite[] atlas;
+            if (systemTypeInstance == typeof(Sprite) && atlases.TryGetValue(path, out atlas)) return (Object[])atlas.Clone();
             if (systemTypeInstance != typeof(Object) && systemTypeInstance != typeof(TextAsset)) return new Object[0];
             return Files(path).Select(f => Load((path.Length == 0 ? "" : path.TrimEnd('/') + "/") + Path.GetFileNameWithoutExtension(f), typeof(TextAsset))).Where(o => o != null).ToArray();
-        }
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            var r = new ResourceRequest();
-            r.loaded = Load(path, type);
-            r.Ready();
-            return r;
         }
         public static AsyncOperation UnloadUnusedAssets()
         {

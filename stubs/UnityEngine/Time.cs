@@ -11,8 +11,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float fixedTime { get { return time; } }
-        public static float fixedDeltaTime { get { return step; } set { step = value; } }
-        public static float timeSinceLevelLoad { get { return time - Engine.levelLoadTime; } }
         public static int frameCount { get; internal set; }
         public static float timeScale { get { return scale; } set { scale = value < 0 ? 0 : value; } }
 

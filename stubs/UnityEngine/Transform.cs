@@ -6,8 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform parentT;
@@ -15,10 +13,9 @@ namespace UnityEngine
         Vector3 localPos = Vector3.zero, localScl = Vector3.one;
         Quaternion localRot = Quaternion.identity;
 
-        public bool hasChanged { get; set; }
-        public virtual Vector3 localPosition { get { return localPos; } set { localPos = value; hasChanged = true; } }
-        public Quaternion localRotation { get { return localRot; } set { localRot = value; hasChanged = true; } }
-        public Vector3 localScale { get { return localScl; } set { localScl = value; hasChanged = true; } }
+        public virtual Vector3 localPosition { get { return localPos; } set { localPos = value; } }
+        public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
+        public Vector3 localScale { get { return localScl; } set { localScl = value; } }
         public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 position
         {
@@ -32,63 +29,22 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl); } }
-        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
             var v = localPosition + localRot * Vector3.Scale(localScl, p);
             return parentT == null ? v : parentT.TransformPoint(v);
         }
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             if (parentT != null) p = parentT.InverseTransformPoint(p);
             return Div(Quaternion.Inverse(localRot) * (p - localPosition), localScl);
         }
-        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return rotation * Vector3.Scale(lossyScale, v); }
-        public Vector3 InverseTransformVector(Vector3 v) { return Div(Quaternion.Inverse(rotation) * v, lossyScale); }
         static Vector3 Div(Vector3 v, Vector3 s) { return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z); }
 
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-        public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.World ? translation : TransformDirection(translation); }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-        public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-        public void Translate(Vector3 translation, Transform relativeTo) { position += relativeTo == null ? translation : relativeTo.TransformDirection(translation); }
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            var q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = localRot * q; else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-        public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self) localRotation = localRot * q; else rotation = q * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            var d = worldPosition - position;
-            if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
-        }
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
+        public void Rotate(Vector3 eulers) { localRotation = localRot * Quaternion.Euler(eulers); }
+        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
         // hierarchy
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
@@ -111,7 +67,6 @@ namespace UnityEngine
                 var ps = parentT == null ? Vector3.one : parentT.lossyScale;
                 localScale = Div(ws, ps);
             }
-            hasChanged = true;
             bool nowActive = go.activeInHierarchy;
             if (nowActive && !wasActive) Engine.Activate(go);
             else if (wasActive && !nowActive) Engine.Deactivate(go);
@@ -136,7 +91,6 @@ namespace UnityEngine
             return t;
         }
         [Obsolete] public Transform FindChild(string n) { return Find(n); }
-        public int GetSiblingIndex() { return parentT == null ? Engine.RootIndex(go) : parentT.children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (parentT == null) { Engine.MoveRoot(go, index); return; }
@@ -144,10 +98,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null, true); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         internal virtual void CopyFrom(Transform o) { localPos = o.localPosition; localRot = o.localRot; localScl = o.localScl; }
@@ -162,16 +112,16 @@ namespace UnityEngine
 
         Vector2 anchored = Vector2.zero;
         float posZ;
-        public Vector2 anchorMin { get { return aMin; } set { aMin = value; hasChanged = true; } }
-        public Vector2 anchorMax { get { return aMax; } set { aMax = value; hasChanged = true; } }
-        public Vector2 pivot { get { return piv; } set { piv = value; hasChanged = true; } }
-        public Vector2 sizeDelta { get { return size; } set { size = value; hasChanged = true; } }
-        public Vector2 anchoredPosition { get { return anchored; } set { anchored = value; hasChanged = true; } }
-        public Vector3 anchoredPosition3D { get { return new Vector3(anchored.x, anchored.y, posZ); } set { anchored = new Vector2(value.x, value.y); posZ = value.z; hasChanged = true; } }
+        public Vector2 anchorMin { get { return aMin; } set { aMin = value; } }
+        public Vector2 anchorMax { get { return aMax; } set { aMax = value; } }
+        public Vector2 pivot { get { return piv; } set { piv = value; } }
+        public Vector2 sizeDelta { get { return size; } set { size = value; } }
+        public Vector2 anchoredPosition { get { return anchored; } set { anchored = value; } }
+        public Vector3 anchoredPosition3D { get { return new Vector3(anchored.x, anchored.y, posZ); } set { anchored = new Vector2(value.x, value.y); posZ = value.z; } }
         public override Vector3 localPosition
         {
             get { var a = AnchorRef; return new Vector3(anchored.x + a.x, anchored.y + a.y, posZ); }
-            set { var a = AnchorRef; anchored = new Vector2(value.x - a.x, value.y - a.y); posZ = value.z; hasChanged = true; }
+            set { var a = AnchorRef; anchored = new Vector2(value.x - a.x, value.y - a.y); posZ = value.z; }
         }
 
         Vector2 ParentSize { get { var p = parentT as RectTransform; return p == null ? Vector2.zero : p.rect.size; } }

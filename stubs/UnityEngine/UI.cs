@@ -369,6 +369,8 @@ namespace UnityEngine.UI
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
         string m_Text = "";
+        Text m_TextComponent;
+        public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; if (value != null) value.text = m_Text; } }
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit = new SubmitEvent();
         public ContentType contentType { get; set; }
@@ -383,6 +385,7 @@ namespace UnityEngine.UI
                 foreach (char c in value ?? "") if (Valid(t.ToString(), c)) t.Append(c);
                 if (m_Text == t.ToString()) return;
                 m_Text = t.ToString();
+                if (m_TextComponent != null) m_TextComponent.text = m_Text;
                 onValueChanged.Invoke(m_Text);
             }
         }

@@ -74,7 +74,6 @@ namespace UnityEngine
         public string url { get; private set; }
         public bool isDone { get { return task.IsCompleted; } }
         public float progress { get { return isDone ? 1f : 0.5f; } }
-        public float uploadProgress { get { return isDone ? 1f : 0.5f; } }
         public override bool keepWaiting { get { return !isDone; } }
         public string error { get { return isDone ? err : null; } }
         public byte[] bytes { get { Wait(); return body; } }
@@ -109,7 +108,6 @@ namespace UnityEngine
     {
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
         public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
         public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => WWW.EscapeURL(f.Key) + "=" + WWW.EscapeURL(f.Value)))); } }
     }

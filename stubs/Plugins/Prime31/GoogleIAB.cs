@@ -1,7 +1,10 @@
-// Stands in for Prime31's Google IAB plug-in (GoogleIAB, GoogleIABManager's events, GooglePurchase, GoogleSkuInfo): the store answers, but nothing is paid, so every purchase fails as not paid.
+// Stands in for Prime31's Google IAB plug-in (GoogleIAB, GoogleIABManager's events, GooglePurchase, GoogleSkuInfo): the store carries the game's own products (m_store) at their prices, but nothing is paid, so every purchase fails as not paid.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Text;
 using LitJson;
 using UnityEngine;
 
@@ -30,8 +33,12 @@ namespace Prime31
                 GoogleIABManager.OnQueryInventoryFailed("Billing is not set up: call init first");
                 return;
             }
-            // The store holds no product details for any sku, and owns only what was paid for.
-            GoogleIABManager.OnQueryInventorySucceeded(new List<GooglePurchase>(owned), new List<GoogleSkuInfo>());
+            // The store's catalogue is the game's product table for this platform; skus it does not carry are left out.
+            List<GoogleSkuInfo> details = new List<GoogleSkuInfo>();
+            foreach (MstStore product in new ModMasterStore().FindAll("platform = " + (int)Utiles.getPlatformType()))
+                if (Array.IndexOf(skus, product.product_id) >= 0)
+                    details.Add(new GoogleSkuInfo { productId = product.product_id, price = "￥" + product.price.ToString("#,0", CultureInfo.InvariantCulture) });
+            GoogleIABManager.OnQueryInventorySucceeded(new List<GooglePurchase>(owned), details);
         }
 
         public static void purchaseProduct(string sku)
@@ -45,8 +52,8 @@ namespace Prime31
             GooglePurchase purchase = new GooglePurchase();
             purchase.productId = sku;
             purchase.orderId = Guid.NewGuid().ToString();
-            purchase.originalJson = JsonMapper.ToJson(purchase);
-            purchase.signature = string.Empty;
+            purchase.originalJson = JsonMapper.ToJson(new { orderId = purchase.orderId, productId = sku, purchaseState = 0 });
+            purchase.signature = Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(purchase.originalJson)));
             owned.Add(purchase);
             GoogleIABManager.OnPurchaseSucceeded(purchase);
         }

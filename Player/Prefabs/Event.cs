@@ -1,0 +1,233 @@
+// What the event bundles' prefabs hold: the scripts of the event scenes with the children, lists and text assets those scripts look up.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player.Prefabs
+{
+    public static class Event
+    {
+        /// <summary>Registers the event prefabs (a bundle's prefab loads the registered prefab of its name).</summary>
+        public static void Register()
+        {
+            Prefab("EventOpBgmManager", go => go.AddComponent<EventOPBgm>());
+            Prefab("EventOPPrefabUI", go => go.AddComponent<EventOPManager>());
+            Prefab("EventTopPrefab", go =>
+            {
+                var m = go.AddComponent<EventTopManager>();
+                m.CharacterInfo = Btn(go, "CharacterInfo");
+                m.EventFavor = Btn(go, "EventFavor");
+                m.EventInfo = Btn(go, "EventInfo");
+            });
+            Prefab("EventCharacterSelectPrefab", go =>
+            {
+                var m = Texts(go.AddComponent<EventcharacterSelector>(), "EventCharacterSelect");
+                m.rects = new GameObject[5];
+                m.charaImgs = new GameObject[5];
+                for (int i = 0; i < 5; i++)
+                {
+                    m.rects[i] = Btn(go, "Chara" + (i + 1)).gameObject;
+                    m.charaImgs[i] = Ui<Image>(go, "CharaImg" + (i + 1)).gameObject;
+                }
+            });
+            Prefab("EventCharacterInfoPrefab", go =>
+            {
+                var m = Texts(go.AddComponent<EventCharacterInfoManager>(), "EventCharacterInfo");
+                m.Btn = new[] { Btn(go, "Back"), Btn(go, "Decide") };
+                m.EventCharacterInfoImageList.AddRange(Sprites(5));
+            });
+            Prefab("EventMyPagePrefab", go =>
+            {
+                var m = Texts(go.AddComponent<EventMyPageManager>(), "EventMyPage");
+                m.CharacterImageList = Sprites(5);
+                m.CharacterInfoImageList = Sprites(5);
+                m._mypage_fever_obj = Resources.Load<EventMyPageFever>("EventMyPageFever");
+                Ui<UINumManager>(go, "GameVitality");
+            });
+            Prefab("EventMyPageFever", go => go.AddComponent<EventMyPageFever>()._character_spr = Sprites(5));
+            foreach (var path in new[] { "UIEventHeader", "UIParts/UIEventHeader" }) Prefab(path, Header);
+            Prefab("EventGameTopPrefab", go =>
+            {
+                var m = Texts(go.AddComponent<EventGameTopManager>(), "EventGameTop");
+                m._panel_text = TextList(go, "PanelText", 14);
+                m._title_text = TextList(go, "TitleText", 3);
+                m._event_minichar_spr = Sprites(5);
+                m._start_button = Btn(go, "StartButton").gameObject;
+                m.ItemBuyBasePrefab = Resources.Load<GameObject>("BuyItemOtherScene");
+            });
+            Prefab("EventGameRankingPrefab", go =>
+            {
+                var m = Texts(go.AddComponent<EventGameRankingManager>(), "EventGameRanking");
+                m.rankingElement = m.rankingPlayerElement = Resources.Load<EventGameRankingElement>("EventGameRankingElement");
+            });
+            Prefab("EventGameRankingElement", go => go.AddComponent<EventGameRankingElement>()._text = TextList(go, "Text", 3));
+            Prefab("EventGameRankingItemPrefab", go => go.AddComponent<EventGameRankingItem>().rankItemElement = Resources.Load<EventGameRankingItemElement>("EventGameRankingItemElement"));
+            Prefab("EventGameRankingItemElement", go => go.AddComponent<EventGameRankingItemElement>()._text = TextList(go, "Text", 5));
+            Prefab("EventShopPrefab", go =>
+            {
+                var m = go.AddComponent<EventShopManager>();
+                m._banner = Btn(go, "Banner").gameObject;
+                m.ItemBuyBasePrefab = Resources.Load<GameObject>("BuyItemOtherScene");
+            });
+            Prefab("EventShopItemPrefab", go =>
+            {
+                var m = Texts(go.AddComponent<EventShopSetItemManager>(), "EventShopSetItem");
+                m._button_spr = Sprites(2);
+                m._icon_spr = Sprites(5);
+                m._title_spr = Sprites(5);
+                Ui<Text>(m.NoItemBase = Ui<Image>(go, "NoItemBase").gameObject, "Text").gameObject.SetActive(true);
+                m.NoItemBase.SetActive(false);
+                m._scroll_view = Ui<ScrollRect>(go, "ScrollView").gameObject;
+                m._event_item = ItemIcon(go);
+                m._event_item._manager = m;
+                m._pop_up = Ui<EventSetItemPopup>(go, "SetItemPopup");
+                m._pop_up._image = new[] { Ui<Image>(m._pop_up.gameObject, "Icon"), Ui<Image>(m._pop_up.gameObject, "Title") };
+                m._pop_up._text = TextList(m._pop_up.gameObject, "Text", 2);
+                m._item_pop_up = Ui<EventBuyItemUI>(go, "BuyItemPopup");
+                m._item_pop_up._icon = new[] { Ui<Image>(m._item_pop_up.gameObject, "Icon") };
+                m._item_pop_up._title_text = TextList(m._item_pop_up.gameObject, "Title", 8);
+                m._item_pop_up._value_text = TextList(m._item_pop_up.gameObject, "Value", 4);
+                Ui<RectTransform>(m._item_pop_up.gameObject, "Layout");
+                m._result_pop_up = Ui<EventBuyResultPopup>(go, "ResultPopup");
+                m._result_pop_up._text = TextList(m._result_pop_up.gameObject, "Text", 2);
+            });
+            Prefab("EventSpecialFavorPrefab", go =>
+            {
+                var m = Texts(go.AddComponent<EventSpecialFavorManager>(), "EventSpecialFavor");
+                m._button = new Button[3];
+                for (int i = 0; i < 3; i++)
+                {
+                    m._button[i] = Btn(go, "Tab" + i);
+                    Ui<RectTransform>(m._button[i].gameObject, "Active");
+                    Ui<RectTransform>(m._button[i].gameObject, "NonActive");
+                }
+                var pages = new[] { Ui<RectTransform>(go, "EarlyClear").gameObject, Ui<RectTransform>(go, "RouteClear").gameObject, Ui<RectTransform>(go, "RankingFavor").gameObject };
+                m._page_object = pages;
+                foreach (var box in new[] { "EarlyClear1", "EarlyClear2" }) Path<Text>(pages[0], box + "/ClearMessage/Message");
+                Avatar(pages[0], "EarlyClear2/AvatarBase");
+                foreach (var box in new[] { "RouteClear1", "RouteClear2", "RouteClear3" }) Path<Text>(pages[1], box + "/ClearMessage/Message");
+                Path<Text>(Path<Button>(pages[1], "RouteClear2/BtnTryOn").gameObject, "Text");
+                Path<LayoutElement>(pages[1], "RouteClear2/RouteClearList/Content/Item");
+                Avatar(pages[1], "RouteClear3/AvatarBase");
+                for (int i = 1; i <= 3; i++)
+                {
+                    Path<Text>(pages[2], "RankingFavor" + i + "/ClearMessage/Message");
+                    Path<Text>(Avatar(pages[2], "RankingFavor" + i + "/AvatarBase"), "RankName");
+                }
+                m.Dots.Add(Ui<Image>(go, "Dot1"));
+                m.Dots.Add(Ui<Image>(go, "Dot2"));
+            });
+            Prefab("EventEpisodeClearPrefab", go =>
+            {
+                var m = go.AddComponent<EventEpisodeClearManager>();
+                m._ui_button = new[] { Btn(go, "Tap") };
+                m._normal_clear_image = Sprites(5);
+                m._happy_clear_image = Sprites(5);
+                m._effect = new[] { Ui<EventImageFadeAnimation>(go, "EffectOver"), Ui<EventImageFadeAnimation>(go, "EffectUnder") };
+                foreach (var e in m._effect) e.gameObject.SetActive(false);
+            });
+            Prefab("EventSelectClearPrefab", go =>
+            {
+                var m = Texts(go.AddComponent<EventSelectClearManager>(), "EventSelectClear");
+                m.ClearSpriteList = Sprites(5);
+                m.MiniCharaSpriteList = Sprites(5);
+            });
+        }
+
+        // the event header (UIEventHeader) and the children it finds by name
+        static void Header(GameObject go)
+        {
+            go.AddComponent<UIEventHeader>()._sub_title_spr = Sprites(6);
+            Path<RectTransform>(go, "SubTitle");
+            Path<Text>(go, "Money/Text");
+            Path<Text>(go, "Stone/Text");
+            Path<Image>(go, "TopMenuImage/TopMenuButton").gameObject.AddComponent<Button>();
+            Path<Image>(go, "IconBase/Mask/Icon");
+            Path<Image>(go, "IconBase/IconFrame").gameObject.AddComponent<Button>();
+            Path<Text>(Path<Button>(go, "BackButton").gameObject, "Text");
+            Path<Text>(go, "EarlyClearTimeLimit");
+        }
+
+        // the shop's item template (copied for each item): icon, title, price and contents
+        static EventItemIcon ItemIcon(GameObject shop)
+        {
+            var m = Ui<EventItemIcon>(shop, "EventItemIcon");
+            m._image = new[] { Ui<Image>(m.gameObject, "Icon"), Ui<Image>(m.gameObject, "Title") };
+            m._text = TextList(m.gameObject, "Text", 2);
+            m._info_name_text = TextList(m.gameObject, "Name", 3);
+            m._info_money_text = TextList(m.gameObject, "Value", 3);
+            return m;
+        }
+
+        // an avatar reward box of the favor pages: icon, name, sense and try-on button
+        static GameObject Avatar(GameObject page, string path)
+        {
+            var box = Path<RectTransform>(page, path).gameObject;
+            Path<Image>(box, "Icon");
+            Path<Text>(box, "Name");
+            Path<Text>(box, "SenseBase/SenseNum");
+            Path<Text>(box, "Sense");
+            Path<Text>(Path<Button>(box, "BtnTryOn").gameObject, "Text");
+            return box;
+        }
+
+        static void Prefab(string name, Action<GameObject> fill)
+        {
+            Resources.RegisterPrefab(name, () =>
+            {
+                var go = new GameObject(name, typeof(RectTransform));
+                fill(go);
+                return go;
+            });
+        }
+
+        static T Ui<T>(GameObject parent, string name) where T : Component
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent.transform, false);
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>The component at a path of children (made as needed).</summary>
+        static T Path<T>(GameObject parent, string path) where T : Component
+        {
+            var go = parent;
+            foreach (var name in path.Split('/'))
+            {
+                var t = go.transform.Find(name);
+                go = t != null ? t.gameObject : Ui<RectTransform>(go, name).gameObject;
+            }
+            return go.GetComponent<T>() ?? go.AddComponent<T>();
+        }
+
+        static Text[] TextList(GameObject parent, string name, int n)
+        {
+            var all = new Text[n];
+            for (int i = 0; i < n; i++) all[i] = Ui<Text>(parent, name + i);
+            return all;
+        }
+
+        /// <summary>A button with its label.</summary>
+        static Button Btn(GameObject parent, string name)
+        {
+            var b = Ui<Button>(parent, name);
+            b.gameObject.AddComponent<Image>();
+            Ui<Text>(b.gameObject, "Text");
+            return b;
+        }
+
+        static Sprite[] Sprites(int n)
+        {
+            var s = new Sprite[n];
+            for (int i = 0; i < n; i++) { s[i] = (Sprite)Engine.NewAsset(typeof(Sprite)); s[i].name = "sprite_" + (i + 1); }
+            return s;
+        }
+
+        /// <summary>The scene's text asset (Resources/event/NAME).</summary>
+        static T Texts<T>(T manager, string name) where T : EventSceneManagerBase
+        {
+            manager._text_asset = Resources.Load<TextAsset>("event/" + name);
+            return manager;
+        }
+    }
+}

@@ -1,0 +1,100 @@
+// What the shops' prefab files hold: the children their code finds by name.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using G = Player.Scenes.Gacha;
+
+namespace Player.Prefabs
+{
+    public static class Shop
+    {
+        /// <summary>Registers the shop prefabs under "<type's FullName>.<field>" of the field that points at them.</summary>
+        public static void Register()
+        {
+            // a jewel or ticket of the store: its label, the ribbon with the product's comment
+            foreach (var menu in new[] { typeof(ShopJewelMenu), typeof(ShopTicketMenu) })
+            {
+                var button = menu == typeof(ShopJewelMenu) ? typeof(shop_btn_buyjewel) : typeof(shop_btn_buyticket);
+                Prefab(menu.FullName + ".button_obj", "button_obj", go =>
+                {
+                    go.AddComponent<Image>();
+                    go.AddComponent<Button>();
+                    go.AddComponent(button);
+                    G.Add<Text>(go, "Button_Text");
+                    G.Add<Image>(go, "Ribbon");
+                    G.Add<Text>(go, "Ribbon_Text");
+                });
+            }
+            // the birth month dial asked before a first purchase (its clone is found as "UIDial(Clone)")
+            Prefab("ShopJewelMenu.UiDialPrefab", "UIDial", go =>
+            {
+                go.AddComponent<Dial>();
+                G.Add<Text>(go, "Text");
+                foreach (var dial in new[] { "Dial_Year", "Dial_Month" })
+                {
+                    G.Ui(go, dial + "/Dial/Content");
+                    G.Ui(go, dial + "/Dial", typeof(DialRect));
+                    G.Ui(go, dial + "/Add");
+                    G.Ui(go, dial + "/Dec");
+                }
+            });
+            foreach (var field in new[] { "DialYearText", "DialMonthText" }) Prefab("Dial+prefab." + field, field, go => G.Add<Text>(go, "Text"));
+            Prefab("ShopJewelMenu.BuyResultJewel", "BuyResultJewel", go =>
+            {
+                go.AddComponent<ShopJewelTicketUI>();
+                foreach (var t in new[] { "TxtItem", "TxtCount", "TxtMessage" }) G.Add<Text>(go, t);
+            });
+
+            // an item kind of the item shop, and its list popup with one row per set of the kind
+            Prefab("ShopButtonManager.BtnItemPrefab", "BtnItem", go =>
+            {
+                go.AddComponent<Image>();
+                go.AddComponent<Button>();
+                go.AddComponent<shop_btn_item_select>();
+                G.Add<Image>(go, "Image");
+                G.Add<Text>(go, "Txt_Name");
+                G.Add<Text>(go, "Description");
+            });
+            Prefab("ShopButtonManager.ItemListBase", "ItemListBase", go =>
+            {
+                go.AddComponent<BuyShopItemUI>();
+                G.Ui(go, "ItemList", typeof(ScrollRect));
+                G.Ui(go, "ItemList/List", typeof(VerticalLayoutGroup));
+                G.Add<Scrollbar>(go, "ItemList/Scrollbar");
+                foreach (var t in new[] { "HaveItemBase/Txt_HaveItem", "HaveItemBase/HaveItemNum", "HaveJewelBase/Txt_HaveJewel", "HaveJewelBase/HaveJewelNum", "TopText" }) G.Add<Text>(go, t);
+            });
+            Prefab("ShopButtonManager.BuyUIPrefab", "BuyItem", go =>
+            {
+                go.AddComponent<BuyShopItemUI>();
+                G.Ui(go, "Btn_Buying", typeof(Image), typeof(Button), typeof(shop_btn_Select));
+                G.Add<Image>(go, "ItemIcon");
+            });
+            // the buy popup's content (found in the popup as "BuyItemBase(Clone)")
+            Prefab("shop_btn_Select.BuyUIPrefab", "BuyItemBase", go =>
+            {
+                go.AddComponent<BuyShopItemUI>();
+                G.Add<Image>(go, "ItemIcon");
+            });
+
+            // the full-voice story's buy and read popup
+            Prefab("ShopFullVoiceStoryManager.FullVoicePopup", "FullVoicePopup", go =>
+            {
+                var p = go.AddComponent<FullVoicePopupUI>();
+                p.PopupOkButton = G.Add<Image>(go, "Btn_Ok", typeof(Button));
+                p.TopText1 = G.Ui(go, "TopText1");
+                p.TopText2 = G.Ui(go, "TopText2");
+                foreach (var top in new[] { p.TopText1, p.TopText2 }) { G.Add<Text>(top, "MessageLeft"); G.Add<Text>(top, "MessageRight"); }
+            });
+        }
+
+        static void Prefab(string key, string name, Action<GameObject> build)
+        {
+            Resources.RegisterPrefab(key, () =>
+            {
+                var go = new GameObject(name, typeof(RectTransform));
+                build(go);
+                return go;
+            });
+        }
+    }
+}

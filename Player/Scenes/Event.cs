@@ -1,0 +1,28 @@
+// What the event scene files hold beside the scene's script: the children of the scene root that the event scripts look up by name.
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player.Scenes
+{
+    public static class Event
+    {
+        /// <summary>Adds the children a scene file holds to the scene root (root/UI/Canvas is the scene's UI canvas).</summary>
+        public static void Build(string scene, GameObject root)
+        {
+            if (scene == "21_EventCharacterSelect")
+            {
+                var panel = Child(root.transform.Find("UI/Canvas"), "MesPanel", typeof(Image));
+                panel.SetActive(false);
+                Child(panel.transform, "Text", typeof(Text));
+            }
+        }
+
+        static GameObject Child(Transform parent, string name, params System.Type[] components)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent, false);
+            foreach (var t in components) go.AddComponent(t);
+            return go;
+        }
+    }
+}

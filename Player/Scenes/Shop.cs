@@ -1,0 +1,106 @@
+// What the shop scenes' files hold under their roots: the managers, the children their code finds, the references and buttons set in the editor.
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using G = Player.Scenes.Gacha;
+
+namespace Player.Scenes
+{
+    public static class Shop
+    {
+        /// <summary>Adds the scene file's children to a shop scene's root (UI/Canvas and GameMain exist).</summary>
+        public static void Build(string sceneName, GameObject root)
+        {
+            var canvas = root.transform.Find("UI/Canvas").gameObject;
+            if (sceneName == "08_Shop") Top(canvas);
+            else if (sceneName == "08_ShopJewel") Jewel(root.GetComponent<ShopJewelScene>(), canvas);
+            else if (sceneName == "08_ShopStoryTicket") Ticket(root.GetComponent<ShopStoryTicketScene>(), canvas);
+            else if (sceneName == "08_ShopItem") Item(root.GetComponent<ShopItemScene>(), canvas);
+            else if (sceneName == "08_ShopFullVoiceStory") FullVoice(canvas);
+        }
+
+        // a button whose click the scene file wires to a handler
+        internal static Button Wired(GameObject parent, string path, UnityAction click)
+        {
+            var b = G.Add<Button>(parent, path, typeof(Image));
+            b.onClick.AddListener(click);
+            return b;
+        }
+
+        // the back button: a Button with its label
+        static GameObject Back(GameObject canvas)
+        {
+            var back = G.Ui(canvas, "BtnBack", typeof(Image), typeof(Button));
+            G.Add<Text>(back, "Text").text = "閉じる";
+            return back;
+        }
+
+        // 08_Shop: the shop's menu, each button wired to its ShopMain handler
+        static void Top(GameObject canvas)
+        {
+            var main = G.Add<ShopMain>(canvas, "ShopMain");
+            Wired(main.gameObject, "Btn_Jewel", main.Click_Jewel);
+            Wired(main.gameObject, "Btn_StoryTicket", main.Click_Ticket);
+            Wired(main.gameObject, "Btn_MonthlyFee", main.Click_Jewel_Monthly_Fee);
+            Wired(main.gameObject, "Btn_Item", main.Click_Item);
+            Wired(main.gameObject, "Btn_Avatar", main.Click_Avatar);
+            Wired(main.gameObject, "Btn_Interior", main.Click_Interior);
+            Wired(main.gameObject, "Btn_FullVoiceStory", main.Click_VoiceStory);
+        }
+
+        // the jewel and ticket lists: buttons (button_obj copies) under ScrollButtonList, a scroll bar, the empty-list notice
+        static T StoreList<T>(GameObject canvas, string name) where T : Component
+        {
+            var menu = G.Add<T>(canvas, name, typeof(ScrollRect));
+            G.Ui(menu.gameObject, "ScrollButtonList", typeof(VerticalLayoutGroup));
+            G.Add<Scrollbar>(menu.gameObject, "Scrollbar");
+            G.Ui(menu.gameObject, "NoItemBase").SetActive(false);
+            return menu;
+        }
+
+        // 08_ShopJewel: jewels from the store, the birth month dial asked before the first purchase
+        static void Jewel(ShopJewelScene scene, GameObject canvas)
+        {
+            scene.BtnBack = Back(canvas);
+            var menu = scene.ShopJewelMenu = StoreList<ShopJewelMenu>(canvas, "ShopJewelMenu");
+            menu.NoItemBase = menu.transform.Find("NoItemBase").gameObject;
+            menu.UiDialPrefab = Resources.Load<Dial>("ShopJewelMenu.UiDialPrefab");
+            menu.BuyResultJewel = Resources.Load<ShopJewelTicketUI>("ShopJewelMenu.BuyResultJewel");
+        }
+
+        // 08_ShopStoryTicket: story tickets from the store, as the jewels
+        static void Ticket(ShopStoryTicketScene scene, GameObject canvas)
+        {
+            scene.BtnBack = Back(canvas);
+            var menu = scene.ShopTicketMenu = StoreList<ShopTicketMenu>(canvas, "ShopTicketMenu");
+            menu.NoItemBase = menu.transform.Find("NoItemBase").gameObject;
+            menu.UiDialPrefab = Resources.Load<Dial>("ShopJewelMenu.UiDialPrefab");
+            menu.BuyResultJewel = Resources.Load<ShopJewelTicketUI>("ShopJewelMenu.BuyResultJewel");
+        }
+
+        // 08_ShopItem: the item kinds' buttons (BtnItemPrefab copies) under ButtonBase, the list popup put in SideSpace
+        static void Item(ShopItemScene scene, GameObject canvas)
+        {
+            scene.BtnBack = Back(canvas);
+            var m = scene.ShopButtonManager = G.Add<ShopButtonManager>(canvas, "ButtonBase", typeof(VerticalLayoutGroup));
+            m.SideSpace = G.Ui(canvas, "SideSpace");
+            m.NoItemBase = G.Ui(canvas, "NoItemBase");
+            m.NoItemBase.SetActive(false);
+        }
+
+        // 08_ShopFullVoiceStory: two story banners with their buy buttons, page dots and arrows on a dial
+        static void FullVoice(GameObject canvas)
+        {
+            var m = G.Add<ShopFullVoiceStoryManager>(canvas, "FullVoiceStory");
+            m.Dial = G.Add<DialRect>(canvas, "FullVoiceStory/Banner");
+            for (int i = 0; i < 2; i++)
+            {
+                m.BuyButtonList.Add(G.Add<Button>(canvas, "FullVoiceStory/Banner/Btn_Buy" + i, typeof(Image)));
+                m.DotsList.Add(G.Add<Image>(canvas, "FullVoiceStory/Dots/Dot" + i));
+            }
+            var images = m.GetType().GetField("ShopImage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(m);
+            ((System.Collections.Generic.List<Sprite>)images.GetType().GetField("ItemImg").GetValue(images)).AddRange(G.Sprites(2));
+        }
+    }
+}
