@@ -155,11 +155,19 @@ namespace Player
             var uiCore = UiChild(ui, "Core");
             UiChild(uiCore, "DebugButton", typeof(Image), typeof(Button)).SetActive(false);
             UiChild(uiCore, "FPS").SetActive(false);
-            app.AddComponent<AppManager>();
+            // the review request popup: a child of AppManager, shown by CreateReviewPopup
+            var review = UiChild(app, "_review_popup", typeof(ReviewPopup)).GetComponent<ReviewPopup>();
+            review._text = new[] { UiChild(review.gameObject, "Explain", typeof(Text)), UiChild(review.gameObject, "Send", typeof(Text)) }.Select(g => g.GetComponent<Text>()).ToArray();
+            review._chara_image = Enumerable.Range(0, 5).Select(i => UiChild(review.gameObject, "Chara" + i, typeof(Image)).GetComponent<Image>()).ToArray();
+            review._chara_spr = Enumerable.Range(0, 5).Select(i => (Sprite)Engine.NewAsset(typeof(Sprite))).ToArray();
+            review.gameObject.SetActive(false);
+            app.AddComponent<AppManager>()._review_popup = review;
 
             var singletons = Child(null, "Singleton");
-            foreach (var t in new[] { typeof(UIManager), typeof(SceneAccessoryManager), typeof(UIPartsManager) })
+            foreach (var t in new[] { typeof(UIManager), typeof(UIPartsManager) })
                 Child(singletons, t.ToString(), t);
+            // the accessories (loading bars, connecting overlay, loading backgrounds) draw on their own canvas
+            UiChild(singletons, typeof(SceneAccessoryManager).ToString(), typeof(Canvas), typeof(SceneAccessoryManager));
         }
     }
 }

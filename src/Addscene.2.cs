@@ -6,7 +6,7 @@ using System.IO;
 
 public class Addscene : ICommand, IPreCommand
 {
-	bool mIsEnd = false;
+	bool mIsEnd = true;
 
 	public string Tag
 	{

@@ -1,7 +1,8 @@
-// Before a scenario from an asset bundle starts: downloads the asset bundles its commands name that are not on the device yet.
+// Before a scenario from an asset bundle starts: behind the long loading screen, downloads the asset bundles its commands name that are not on the device yet.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Core.Scene;
 
 public class CheckScenario
 {
@@ -43,13 +44,24 @@ public class CheckScenario
                 }
             }
 
+            // the story's loading screen while its asset bundles are checked and downloaded, as Kaiseki shows it
+            SceneAccessoryManager.Instance.ShowLongLoadingBar();
+            Action end = () =>
+            {
+                SceneAccessoryManager.Instance.SetLongLoadingBarPar(1f);
+                SceneAccessoryManager.Instance.HideLongLoadingBar();
+                if (dlEnd != null)
+                {
+                    dlEnd();
+                }
+            };
             if (loadFileList.Count > 0)
             {
-                ResourceManager.instance.RequestSrvResources(m_Scenario, loadFileList, dlEnd);
+                ResourceManager.instance.RequestSrvResources(m_Scenario, loadFileList, end, (now, max, prog) => SceneAccessoryManager.Instance.SetLongLoadingBarPar(prog));
             }
-            else if (dlEnd != null)
+            else
             {
-                dlEnd();
+                end();
             }
         });
     }

@@ -13,7 +13,7 @@ using System.Linq;
 public class SelectItem : ICommand,IPreCommand
 {
 	private const char separator = '#';
-	private bool end = false;
+	private bool end = true;
 	private GameObject selectObj;
 	private GameObject selectCheck;
 	private GameObject selectMask;

@@ -169,8 +169,6 @@ public class UserItemManager : ItemManagerBase
 
     public IEnumerator InitAvatar(bool first)
     {
-        InitEndFlg = false;
-        yield return null;
         new CCloset().GetClothingList(this, 0, 0, 0, 1, list => AvatarAllList = list ?? new List<CIUserClothing>());
         if (first)
         {
@@ -178,6 +176,7 @@ public class UserItemManager : ItemManagerBase
         }
         LoadProfile();
         InitEndFlg = true;
+        yield break;
     }
 
     private bool IsShownSex(int groupId)
@@ -324,11 +323,10 @@ public class UserItemManager : ItemManagerBase
 
     public IEnumerator InitInterior()
     {
-        InitEndFlg = false;
-        yield return null;
         new CRoom().getFunitures(this, 1, 1, 0, 0, list => m_Furnitures = list ?? new List<CIUserFurniture>());
         LoadProfile();
         InitEndFlg = true;
+        yield break;
     }
 
     // One entry per furniture kind: value = owned, status = placed, uid = an unplaced one if any.

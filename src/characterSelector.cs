@@ -343,6 +343,7 @@ public class characterSelector : MonoBehaviour {
 						string[] str = fast.GetNames();
 						if (str == null) {
 							UIPopupWindow.OpenTemplate(UIPopupWindow.Type.CLOSE, "名前登録エラー", "入力された名前は登録出来ません。入力されていない、もしくは空白が含まれている可能性がございます。\n申し訳ありませんがお名前をご確認の上、再度ご入力下さい。");
+							this.StartCommit = false;
 						} else {
 							var names = str;
 							CUser userApi = new CUser();

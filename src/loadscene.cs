@@ -6,7 +6,7 @@ using System.IO;
 
 public class loadscene : ICommand , IPreCommand{
 
-	bool mIsEnd = false;
+	bool mIsEnd = true;
 
 	public string Tag {
 		get {

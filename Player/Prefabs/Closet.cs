@@ -11,6 +11,13 @@ namespace Player.Prefabs
         /// <summary>Registers the closet and room prefabs (under the field that points at them, or "Closet/NAME"); the Player calls it at start.</summary>
         public static void Register()
         {
+            // the bottom bar's ticker text (the closet's and the room's modes)
+            Resources.RegisterPrefab("UIParts/UIBottom", () =>
+            {
+                var go = S.Ui(null, "UIBottom", typeof(UIBottom));
+                S.Ui(go, "Buttom/Text", typeof(Text), typeof(LoopTextMover));
+                return go;
+            });
             Field("UserItemManager.TabBase", () => Tabs("TabBase"));
             Field("UserItemManager.TabBaseSale", () => Tabs("TabBaseSale"));
             Field("UserTabManager.TabPrefab", () =>
@@ -92,7 +99,7 @@ namespace Player.Prefabs
             return go;
         }
 
-        // a page of count item buttons (name0..), each with its frame and a count text or a mask
+        // a page of count item buttons (name0..), hidden until an item is set, each with its frame and a count text or a mask
         static GameObject Page<T>(string name, int count, Func<T, UnityEngine.Events.UnityAction> click, string extra) where T : Component
         {
             var go = S.Ui(null, name + "s");
@@ -100,6 +107,7 @@ namespace Player.Prefabs
             for (int i = 0; i < count; i++)
             {
                 var b = Button(go, name + i, click).gameObject;
+                b.SetActive(false);
                 S.Ui<Image>(b, "Frame");
                 if (extra == "Mask") S.Ui<Image>(b, extra); else S.Ui<Text>(b, extra);
             }

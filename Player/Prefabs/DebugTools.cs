@@ -7,26 +7,27 @@ namespace Player.Prefabs
 {
     public static class DebugTools
     {
-        /// <summary>Registers the debug prefabs; the Player calls it at start.</summary>
+        /// <summary>Registers the debug prefabs under the serialized fields that point at them ("<type>.<field>").</summary>
         public static void Register()
         {
+            // the debug room's tile colliders under a placed furniture (Resources/Prefab)
+            foreach (var name in new[] { "DebugInteriorCollder", "DebugWallCollder" })
+                Resources.RegisterPrefab("Prefab/" + name, () => new GameObject(name, typeof(SpriteRenderer), typeof(PolygonCollider2D), typeof(DebugInteriorCollder)));
             // a row of the outfit/furniture grant lists (DebugPanel.CreateCloset/CreateFurniture find these children)
-            Resources.RegisterPrefab("Debug/BuyShopItemUI", () =>
+            Resources.RegisterPrefab("DebugPanel+Prefabs.buyShopItemUI", () =>
             {
                 var go = S.Ui(null, "BuyShopItemUI", typeof(BuyShopItemUI));
                 S.Ui<Toggle>(go, "Toggle");
                 return go;
             });
             // the panel DebugButton opens: menu buttons are copies of BaseButton in element, whose parent it hides while working
-            Resources.RegisterPrefab("Debug/DebugPanel", () =>
+            Resources.RegisterPrefab("DebugButton.PanelPrefab", () =>
             {
                 var go = S.Ui(null, "DebugPanel", typeof(Image), typeof(DebugPanel));
                 var panel = go.GetComponent<DebugPanel>();
                 panel.element = S.Ui<RectTransform>(go, "Scroll/Content", typeof(VerticalLayoutGroup));
                 panel.BaseButton = S.Btn(go, "BaseButton", "").gameObject;
                 panel.CloseButton = S.Btn(go, "CloseButton", "閉じる", panel.ClosePanel).gameObject;
-                var prefabs = typeof(DebugPanel).GetField("prefabs", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(panel);
-                prefabs.GetType().GetField("buyShopItemUI").SetValue(prefabs, Resources.Load<BuyShopItemUI>("Debug/BuyShopItemUI"));
                 return go;
             });
         }

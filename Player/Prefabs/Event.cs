@@ -46,6 +46,7 @@ namespace Player.Prefabs
             });
             Prefab("EventMyPageFever", go => go.AddComponent<EventMyPageFever>()._character_spr = Sprites(5));
             foreach (var path in new[] { "UIEventHeader", "UIParts/UIEventHeader" }) Prefab(path, Header);
+            RegisterTypeB();
             Prefab("EventGameTopPrefab", go =>
             {
                 var m = Texts(go.AddComponent<EventGameTopManager>(), "EventGameTop");
@@ -131,6 +132,34 @@ namespace Player.Prefabs
                 var m = Texts(go.AddComponent<EventSelectClearManager>(), "EventSelectClear");
                 m.ClearSpriteList = Sprites(5);
                 m.MiniCharaSpriteList = Sprites(5);
+            });
+        }
+
+        // the letter event (EventManagerTypeB): its opening's UI and its story list with the purchase popup
+        static void RegisterTypeB()
+        {
+            Prefab("event3_EventOPPrefab/EventOPPrefabUI", go => go.AddComponent<EventOPManagerTypeB>());
+            Prefab("EventStoryMainPrefab", go =>
+            {
+                var m = Texts(go.AddComponent<EventStoryMain>(), "EventStoryMain");
+                m._banner_object = new EventStoryMainBanner[2];
+                for (int i = 0; i < 2; i++)
+                {
+                    var b = m._banner_object[i] = Ui<EventStoryMainBanner>(go, "Banner" + (i + 1));
+                    b._button = new[] { Btn(b.gameObject, "Buy"), Btn(b.gameObject, "Read") };
+                }
+                m._buy_popup_icon = m._banner_spr = m._icon_spr = m._buy_button_spr = Sprites(2);
+                m._arrow_icon = new[] { Ui<Image>(go, "ArrowLeft").gameObject, Ui<Image>(go, "ArrowRight").gameObject };
+                m._under_arrow_icon = new[] { Ui<Image>(go, "UnderArrowLeft").gameObject, Ui<Image>(go, "UnderArrowRight").gameObject };
+                m._icon_object = new[] { Ui<Image>(go, "Icon1"), Ui<Image>(go, "Icon2") };
+                var p = m._buy_popup = Ui<EventStoryBuyPopup>(go, "BuyPopup");
+                p._button = new[] { Btn(p.gameObject, "Close"), Btn(p.gameObject, "Decide"), Btn(p.gameObject, "Read") };
+                p.CloseBtnList = new[] { p._button[0] };
+                p.OKBtnList = new[] { p._button[1], p._button[2] };
+                p._text_parent = new[] { Ui<RectTransform>(p.gameObject, "Over").gameObject, Ui<RectTransform>(p.gameObject, "Under").gameObject };
+                p._over_text = TextList(p._text_parent[0], "Text", 4);
+                p._under_text = TextList(p._text_parent[1], "Text", 2);
+                p.gameObject.SetActive(false);
             });
         }
 

@@ -53,6 +53,10 @@ namespace Player.Prefabs
             Resources.RegisterPrefab("Menu/SetPlayerName", PlayerInfo);
             Resources.RegisterPrefab("Menu/DialText", () => { var go = S.Ui(null, "DialText"); S.Ui<Text>(go, "Text"); return go; });
 
+            // the shine laid over a button (FlashButton.Create): its image and the gloss that sweeps across it
+            foreach (var kind in new[] { "FlashButton", "FlashButtonKira", "FlashButtonGloss" })
+                Resources.RegisterPrefab("Prefab/CommonUI/" + kind, () => { var go = S.Ui(null, kind, typeof(Image), typeof(FlashButton)); S.Ui<Image>(go, "gloss"); return go; });
+
             // the album's character tab and its full-screen still (AlbumStillManager) with the buttons over it
             Resources.RegisterPrefab("Menu/AlbumTab", () =>
             {

@@ -24,8 +24,18 @@ namespace Player.Prefabs
                 S.Ui(go, "IconBase/Mask/Icon", typeof(Image));
                 S.Ui(go, "IconBase/IconFrame", typeof(Image), typeof(Button));
                 S.Ui(go, "Grade", typeof(Image));
-                go.AddComponent<UIHeader>();
+                go.AddComponent<UIHeader>().m_GradeSpriteArray = S.Sprites(10);
             });
+            // the story's long loading screen (its random background comes with a story's start, EpisodeManager) and the backgrounds
+            foreach (var bar in new[] { "LongLoadingBar", "LongLoadingBarRandom" })
+                Prefab("Core.Scene.SceneAccessoryManager+PrefabList." + bar, bar, go =>
+                {
+                    var l = go.AddComponent<Core.Scene.Loading_long>();
+                    l.BGType = bar == "LongLoadingBar" ? LoadingBG.Type.TOWER : LoadingBG.Type.RANDOM;
+                    l.LoadingPos = S.Ui(go, "LoadingPos", typeof(Image)).transform;
+                });
+            Prefab("Core.Scene.SceneAccessoryManager+PrefabList.LoadingBGRandom", "LoadingBGRandom", go => go.AddComponent<LoadingBGRandom>());
+            Prefab("Core.Scene.SceneAccessoryManager+PrefabList.LoadingBGTower", "LoadingBGTower", go => go.AddComponent<LoadingBGTower>());
             // the prefabs ScenarioManager's PrefabList names
             Prefab("ScenarioManager+PrefabList.SelectChack", "SelectChack", go =>
             {
@@ -52,16 +62,24 @@ namespace Player.Prefabs
                 S.Ui(go, "Message", typeof(Text));
                 go.AddComponent<StoryMessage>();
             });
+            Stills();
             // a character in its asset bundle: body and face sprites, the faces it can change to
             foreach (var chara in new[] { "chara_1", "chara_2" })
                 Prefab(chara, chara, go =>
                 {
                     go.AddComponent<SpriteRenderer>();
                     S.Ui(go, "face", typeof(SpriteRenderer));
-                    var faces = new Sprite[3];
-                    for (int i = 0; i < faces.Length; i++) { faces[i] = (Sprite)Engine.NewAsset(typeof(Sprite)); faces[i].name = "face_" + i; }
+                    var faces = S.Sprites(3);
+                    for (int i = 0; i < faces.Length; i++) faces[i].name = "face_" + i;
                     go.AddComponent<SpriteContainer>().Sprites = faces;
                 });
+        }
+
+        // a still in its asset bundle (high and low quality): an object on the still layer
+        static void Stills()
+        {
+            foreach (var id in new[] { "7001", "7002", "7003" })
+                foreach (var name in new[] { id, id + "_lq" }) Prefab(name, name, go => go.layer = 10);
         }
 
         static void Prefab(string path, string name, Action<GameObject> build)

@@ -69,6 +69,13 @@ namespace Player.Prefabs
                 Ui.Ui(go, "image", typeof(SpriteRenderer));
                 return go;
             });
+            // the burst where a cleared piece was: it stops and removes itself (particle_ctrl)
+            Resources.RegisterPrefab("10_MiniGame/TumuDeleteEffect", () =>
+            {
+                var go = new GameObject("TumuDeleteEffect", typeof(ParticleSystem), typeof(particle_ctrl));
+                go.GetComponent<particle_ctrl>().animation_timer = 30;
+                return go;
+            });
             Resources.RegisterPrefab("10_MiniGame/TumuLine", () => new GameObject("TumuLine", typeof(RectTransform), typeof(Image), typeof(TumuLine)));
             Resources.RegisterPrefab("10_MiniGame/line_light", () => new GameObject("line_light", typeof(ParticleSystem), typeof(line_light)));
             // ranking rows (name, title rank, rank) and reward rows (from, to, name, value)

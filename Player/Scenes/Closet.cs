@@ -1,5 +1,6 @@
 // What the closet, room and character-switch scene files hold under their roots: managers, canvases, buttons and the references set in the editor.
 using System;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using S = Player.Scenes.Menu;
@@ -12,6 +13,20 @@ namespace Player.Scenes
         public static void Build(string sceneName, GameObject root)
         {
             if (sceneName == "15_closet") ClosetScene(root);
+            else if (sceneName == "03_Room") RoomScene(root);
+        }
+
+        // a reference a scene file holds in a private serialized field (of a nested group: "group.field")
+        static void Set(object target, string path, object value)
+        {
+            var names = path.Split('.');
+            for (int i = 0; ; i++)
+            {
+                var f = target.GetType().GetField(names[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (i == names.Length - 1) { f.SetValue(target, value); return; }
+                if (f.GetValue(target) == null) f.SetValue(target, Activator.CreateInstance(f.FieldType, true));
+                target = f.GetValue(target);
+            }
         }
 
         static T Prefab<T>(string path) where T : Component { return Resources.Load<GameObject>(path).GetComponent<T>(); }
@@ -62,6 +77,67 @@ namespace Player.Scenes
             buttons.BtnSaleAll = Btn(buttons.gameObject, "BtnSaleAll", "まとめて売却", buttons.ClickSaleAll).gameObject;
             buttons.BtnGacha = Btn(buttons.gameObject, "BtnGacha", "ガチャ", buttons.ClickSGacha).gameObject;
             buttons.BtnShop = Btn(buttons.gameObject, "BtnShop", "ショップ", buttons.ClickShop).gameObject;
+        }
+
+        // 03_Room: the room (layers, walls, floor, the interior editor with its world buttons), the store of furniture (ItemManager),
+        // the top, edit, setup and sale panels, the touch panel over the room
+        static void RoomScene(GameObject root)
+        {
+            var canvas = root.transform.Find("UI/Canvas").gameObject;
+            var main = root.transform.Find("GameMain").gameObject;
+            var items = S.Ui<UserItemManager>(main, "ItemManager", typeof(RoomItemManager));
+            items.ItemsPrefab = Resources.Load<GameObject>("Room/Items");
+            items.ItemsSalePrefab = Resources.Load<GameObject>("Room/ItemsSale");
+            items.SaleOnAvatarPrefab = Prefab<ClosetItemUI>("Room/SaleOnInterior");
+
+            var m = S.Ui<RoomManager>(main, "RoomManager");
+            var room = S.Ui(main, "Room");
+            m.PlayerLayer = S.Ui(room, "PlayerLayer");
+            m.FloorLayer = S.Ui(room, "FloorLayer");
+            S.Ui(m.FloorLayer, "FloorItem");
+            m.InteriorLayer = S.Ui(room, "InteriorLayer");
+            m.FloorIntLayer = S.Ui(room, "FloorIntLayer");
+            m.WallIntLayer = S.Ui(room, "WallIntLayer");
+            m.WallImgL = S.Ui<SpriteRenderer>(room, "WallL");
+            m.WallImgR = S.Ui<SpriteRenderer>(room, "WallR");
+            m.InteriorEditor = S.Ui<RoomEditorCtrl>(main, "InteriorEditor");
+            foreach (var b in new[] { "room_btn_ok", "room_btn_back", "room_btn_cancel", "room_btn_turn" }) S.Ui(m.InteriorEditor.gameObject, b, typeof(SpriteRenderer), typeof(BoxCollider2D));
+            m.InteriorEditor.gameObject.SetActive(false);
+
+            S.Ui(canvas, "TouchPanel", typeof(Image), typeof(RoomEditUIDrag));
+            var top = S.Ui(canvas, "room_top");
+            Btn(top, "edit_button", "模様替え", m.TopEditButtonDown);
+            Btn(top, "sale_button", "売却", m.SaleAll);
+            var edit = ItemCanvas(canvas, "room_edit", "HaveAvatar", "AllStatus", "ItemStatus");
+            ((RectTransform)edit.transform).anchoredPosition = new Vector2(0, -2000);
+            Btn(edit, "BuyBase/Btn_Buyall", "完了", m.EditComplete);
+            var setup = S.Ui(canvas, "room_setup");
+            Btn(setup, "Btn_Complete", "設置する", m.OnClickComplete);
+            var wall = Btn(setup, "WallChangeButton", "左右入れ替え", m.ClickChangeWall).gameObject;
+            wall.AddComponent<WallManager>();
+            wall.SetActive(false);
+            setup.SetActive(false);
+            var sale = ItemCanvas(canvas, "room_sale", "HaveAvatar", "AllStatus");
+            foreach (var bg in new[] { "ItemBG1", "ItemBG2" }) S.Ui<Image>(sale, bg);
+            ((RectTransform)sale.transform).anchoredPosition = new Vector2(0, -2000);
+            var bag = Btn(canvas, "BtnToBag", "しまう", null).gameObject;
+            Btn(bag, "wallchange_button", "左右入れ替え", null);
+            bag.SetActive(false);
+
+            Set(m, "objects.UIRoomTop", top);
+            Set(m, "objects.UIRoomEdit", edit);
+            Set(m, "objects.UIRoomSetup", setup);
+            Set(m, "objects.Room", room);
+            foreach (var mask in new[] { "FloorEdit", "WallEditR", "WallEditL" }) Set(m, "objects." + mask, Inactive(S.Ui(room, mask)));
+            Set(m, "objects.WallChangeButton", wall);
+            Set(m, "objects.FloorObject", S.Ui(room, "FloorObject", typeof(FloorManager)));
+            Set(m, "objects.BtnToBag", bag);
+        }
+
+        static GameObject Inactive(GameObject go)
+        {
+            go.SetActive(false);
+            return go;
         }
     }
 }

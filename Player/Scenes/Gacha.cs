@@ -86,14 +86,17 @@ namespace Player.Scenes
             var g = Add<gScene>(main, "gScene");
             Ui(g.gameObject, "Object");
             g._camera_object = Add<Camera>(g.gameObject, "Camera", typeof(Skybox));
+            g._camera_object.tag = "MainCamera";
             g._camera_object.GetComponent<Skybox>().material = (Material)Engine.NewAsset(typeof(Material));
             g._sky_box_texture = new Texture[] { (Texture)Engine.NewAsset(typeof(Texture2D)), (Texture)Engine.NewAsset(typeof(Texture2D)) };
             g._dia_prefab = Add<DiaMond>(g.gameObject, "DiaMond");
+            g._fade_prefab = Add<Fade>(g.gameObject, "Fade");
             var prise = Add<Prise>(g.gameObject, "Prise");
             prise._sprite_icon = Add<SpriteRenderer>(prise.gameObject, "Icon").gameObject;
             prise._new_text = Add<SpriteRenderer>(prise.gameObject, "New").gameObject;
             prise._rarity_object = Array.ConvertAll(Many<SpriteRenderer>(prise.gameObject, "Rarity", 5), r => r.gameObject);
             prise._rarity_sprite = Sprites(2);
+            prise._rarity_effect = Ui(prise.gameObject, "Effect", typeof(ParticleSystem));
             prise._interval = prise._interval2 = 0.5f;
             g._prise_prefab = prise.gameObject;
 
@@ -107,8 +110,14 @@ namespace Player.Scenes
             effects._finish = Add<XffectControler>(effects.gameObject, "Finish", typeof(Xft.XffectComponent));
 
             var flying = Add<PriseEffectManager>(main, "PriseEffectManager");
-            flying._root_path = new[] { "path0", "path1", "path2", "path3", "path4" };
+            flying._root_path = new string[5];
             flying._start_position = new Vector3[5];
+            for (int i = 0; i < 5; i++)
+            {
+                var path = Add<iTweenPath>(flying.gameObject, "Path" + i);
+                path.pathName = flying._root_path[i] = "path" + i;
+                path.nodes.AddRange(new[] { new Vector3(i - 2, -3, 0), Vector3.zero });
+            }
         }
 
         // a draw button: its Button calls GachaButton.StartGacha, as the scene file wires it

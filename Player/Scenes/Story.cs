@@ -12,6 +12,18 @@ namespace Player.Scenes
         public static void Build(string sceneName, GameObject root)
         {
             if (sceneName == "04_Story") StoryScene(root);
+            if (sceneName == "04_StoryHarlem" || sceneName == "04_StorySidestory") Ui(root.transform.Find("GameMain").gameObject, "Chara");
+            if (sceneName == "04_StoryResult") root.GetComponent<StoryResult>().storyResultPop = Resources.Load<StoryResultPopup>("StoryResultPopup");
+            if (sceneName == "04_StoryHarlem") root.GetComponent<SceneStoryHarlem>().CharaBallon = Sprites(2);
+            if (sceneName == "04_StorySidestory") root.GetComponent<SceneStorySidestory>().ModeSprite = Sprites(3);
+        }
+
+        // the art an array field of the scene file lists (blank placeholders)
+        internal static Sprite[] Sprites(int count)
+        {
+            var sprites = new Sprite[count];
+            for (int i = 0; i < count; i++) sprites[i] = (Sprite)Engine.NewAsset(typeof(Sprite));
+            return sprites;
         }
 
         internal static GameObject Ui(GameObject parent, string path, params Type[] components)
@@ -76,6 +88,11 @@ namespace Player.Scenes
             // the story menu (a PopupContentBase field) and the still canvas, a child of the scene's canvas
             manager.prefab.StoryMenu = Resources.Load<StoryMenu>("ScenarioManager+PrefabList.StoryMenu");
             manager.prefab.stillCanvas = Ui(canvas, "StillCanvas", typeof(StillCanvas)).GetComponent<StillCanvas>();
+            // the harem's touch stamps, one for each voice range
+            var harem = scenario.GetComponent<HaremManager>();
+            harem.harem_stamp_base = Ui(canvas, "harem_stamp_base");
+            harem.harem_stamp = new GameObject[10];
+            for (int i = 0; i < harem.harem_stamp.Length; i++) harem.harem_stamp[i] = Ui(harem.harem_stamp_base, "stamp" + i, typeof(Image), typeof(haremStampCtrl));
         }
     }
 }

@@ -104,6 +104,9 @@ namespace Player.Scenes
         static void Game(GameObject root, GameObject canvas)
         {
             var main = root.transform.Find("GameMain").gameObject;
+            var scene = root.GetComponent<MiniGameScene>();
+            scene.ScoreText = Ui.Ui(canvas, "Score", typeof(Text)).GetComponent<Text>();
+            scene.TimeText = Ui.Ui(canvas, "Time", typeof(Text)).GetComponent<Text>();
             var cam = Ui.Ui(main, "GameCamera", typeof(Camera)).GetComponent<Camera>();
             cam.tag = "MainCamera";
             cam.orthographic = true;
@@ -118,6 +121,7 @@ namespace Player.Scenes
             tumu.CreatePos = Ui.Ui(tumu.game_img_glass, "CreatePos");
             tumu.hexagon = Resources.Load<GameObject>("10_MiniGame/hexagon");
             tumu.images = Art("tumu_chara", 5);
+            tumu.TumuDeleteEffect = Resources.Load<GameObject>("10_MiniGame/TumuDeleteEffect");
             tumu._line_effect = Resources.Load<GameObject>("10_MiniGame/line_light");
             tumu._tumu_line = Resources.Load<GameObject>("10_MiniGame/TumuLine");
             tumu.canvas = canvas;
@@ -162,6 +166,8 @@ namespace Player.Scenes
             rk.ranking_scene = root.GetComponent<MiniGameRankingScene>();
             rk.ui = rk;
             rk._text = Kids<Text>(Ui.Ui(rk.gameObject, "Labels"), typeof(MiniGameRanking), "TEXT");
+            rk._no_ranking_message = Ui.Ui(rk.gameObject, "NoRanking");
+            rk._no_ranking_text = Ui.Ui(rk._no_ranking_message, "Text", typeof(Text)).GetComponent<Text>();
             rk.ThisWeekView = Ui.Ui(rk.gameObject, "ThisWeekView", typeof(ScrollRect));
             rk.rankingList = Ui.Ui(rk.ThisWeekView, "List");
             rk.LastWeekView = Ui.Ui(rk.gameObject, "LastWeekView", typeof(ScrollRect));

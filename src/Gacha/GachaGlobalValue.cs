@@ -57,7 +57,7 @@ namespace Gacha
         //ガチャから取れたアイテムの総数
         public static int GACHA_ITEM = 0;
 
-        public static void NewGlovalList( bool reset = true )
+        public static void NewGlovalList( bool reset = false )
         {
             GACHA_EFFECT_SPRITE_NUMBER = new int[GACHA_PRISE_EFFECT_NUM];
 

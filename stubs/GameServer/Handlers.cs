@@ -115,7 +115,7 @@ namespace GameServer
 			return true;
 		}
 
-		/// <summary>Puts a master present (m_present -> m_reward rows) into the user's present box.</summary>
+		/// <summary>Puts a master present (m_present -> m_reward rows) into the user's present box (status 1: not received; 0: received, as the client counts).</summary>
 		private void GivePresent(string u, long presentId, string contents)
 		{
 			foreach (JsonObject p in m.Where("m_present", "present_id", presentId))
@@ -123,7 +123,7 @@ namespace GameServer
 				foreach (JsonObject r in m.Where("m_reward", "reward_id", J.L(p, "reward_id")))
 				{
 					db.Insert("t_user_present", "user_id", u, "uid", NextUid("t_user_present", u), "type", J.L(r, "type"), "id", J.L(r, "id"), "value", J.L(r, "value"),
-						"title", J.S(p, "present_name"), "contents", contents, "status", 0, "create_time", Stamp(), "update_time", Stamp());
+						"title", J.S(p, "present_name"), "contents", contents, "status", 1, "create_time", Stamp(), "update_time", Stamp());
 					SetUser(u, "new_present", 1);
 				}
 			}

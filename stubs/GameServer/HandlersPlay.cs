@@ -385,8 +385,9 @@ namespace GameServer
 			return drawn;
 		}
 
-		/// <summary>Buys count of a m_shop row (status 0 when the money is short): the object, its bonus, the shops it unlocks
-		/// (m_shop_condition) and its set rewards (m_shop_setreward, sent as presents when their send_date comes).</summary>
+		/// <summary>Buys count of a m_shop row (status 0 when the money is short): the object (a present row: its rewards), its bonus,
+		/// the user's shop condition when the shop is one of m_shop_condition (bought once: the shops whose base row names it as
+		/// target open), and its set rewards (m_shop_setreward, sent as presents when their send_date comes).</summary>
 		private object BuyShop(string u, long shopId, long count, long now)
 		{
 			JsonObject shop = m.Find("m_shop", "shop_id", shopId);
@@ -398,11 +399,9 @@ namespace GameServer
 			}
 			else Grant(u, J.I(shop, "type"), J.I(shop, "id"), J.L(shop, "value") * count, now);
 			if (J.L(shop, "bonus_type") > 0) Grant(u, J.I(shop, "bonus_type"), J.I(shop, "bonus_id"), J.L(shop, "bonus_value") * count, now);
-			foreach (JsonObject r in m.Where("m_shop_condition", "base_shop_id", shopId))
-			{
-				if (db.X("UPDATE t_user_shop_condition SET status=1 WHERE user_id=$0 AND shop_id=$1", u, J.L(r, "target_shop_id")) == 0)
-					db.Insert("t_user_shop_condition", "user_id", u, "shop_id", J.L(r, "target_shop_id"), "status", 1, "event_id", J.L(shop, "event_id"));
-			}
+			if (m.Rows("m_shop_condition").Any(r => J.L(r, "base_shop_id") == shopId || J.L(r, "target_shop_id") == shopId)
+				&& db.X("UPDATE t_user_shop_condition SET status=1 WHERE user_id=$0 AND shop_id=$1", u, shopId) == 0)
+				db.Insert("t_user_shop_condition", "user_id", u, "shop_id", shopId, "status", 1, "event_id", J.L(shop, "event_id"));
 			foreach (JsonObject r in m.Where("m_shop_setreward", "shop_id", shopId).Where(r => InPeriod(new JsonObject { ["date_from"] = J.S(r, "buy_from"), ["date_to"] = J.S(r, "buy_to") }, DateTime.Now)))
 			{
 				string send = string.IsNullOrEmpty(J.S(r, "send_date")) ? DateTime.Now.Date.AddDays(J.L(r, "send_index") - 1).ToString("yyyy-MM-dd HH:mm:ss") : J.S(r, "send_date");

@@ -136,7 +136,7 @@ namespace GameServer
 			On("User/GetFurnitureList", c => Rows("t_user_furniture", c.U));
 			On("User/GetGachaList", c => Rows("t_user_gacha", c.U));
 			On("User/GetItemList", c => Rows("t_user_item", c.U));
-			On("User/GetPresentList", c => { SetUser(c.U, "new_present", 0); return Rows("t_user_present", c.U, "AND (status=1 OR create_time>=$1)", PresentDeadline()); });
+			On("User/GetPresentList", c => { SetUser(c.U, "new_present", 0); return Rows("t_user_present", c.U, "AND (status=0 OR create_time>=$1)", PresentDeadline()); });
 			On("User/GetTalkPointList", c => Rows("t_user_talk_point", c.U));
 			On("User/GetStoryResourceList", c => Rows("t_user_story_resource", c.U));
 			On("User/GetMissionItemList", c => Rows("t_user_mission", c.U));
@@ -320,7 +320,7 @@ namespace GameServer
 				List<Dictionary<string, object>> got = new List<Dictionary<string, object>>();
 				foreach (JsonNode n in c.List())
 				{
-					Dictionary<string, object> p = db.One("SELECT * FROM t_user_present WHERE user_id=$0 AND uid=$1 AND status=0 AND create_time>=$2", c.U, J.L(n, "uid"), PresentDeadline());
+					Dictionary<string, object> p = db.One("SELECT * FROM t_user_present WHERE user_id=$0 AND uid=$1 AND status=1 AND create_time>=$2", c.U, J.L(n, "uid"), PresentDeadline());
 					if (p == null) throw new ApiError(39501, "invalid or expired present id");
 					p.Remove("user_id");
 					if (!BoxRoom(c.U, Db.N(p, "type"), Db.N(p, "value")))
@@ -329,8 +329,8 @@ namespace GameServer
 						continue;
 					}
 					Grant(c.U, (int)Db.N(p, "type"), (int)Db.N(p, "id"), Db.N(p, "value"), c.Now);
-					db.X("UPDATE t_user_present SET status=1, update_time=$0 WHERE user_id=$1 AND uid=$2", Stamp(), c.U, J.L(n, "uid"));
-					p["status"] = 1L;
+					db.X("UPDATE t_user_present SET status=0, update_time=$0 WHERE user_id=$1 AND uid=$2", Stamp(), c.U, J.L(n, "uid"));
+					p["status"] = 0L;
 					got.Add(p);
 				}
 				return got;
@@ -343,7 +343,7 @@ namespace GameServer
 			On("Debug/SendPresent", c =>
 			{
 				db.Insert("t_user_present", "user_id", c.U, "uid", NextUid("t_user_present", c.U), "type", c.I("type"), "id", c.I("id"), "value", c.I("value"),
-					"title", "Debug", "status", 0, "create_time", Stamp(), "update_time", Stamp());
+					"title", "Debug", "status", 1, "create_time", Stamp(), "update_time", Stamp());
 				SetUser(c.U, "new_present", 1);
 				return Rows("t_user_present", c.U);
 			});

@@ -243,7 +243,7 @@ namespace GameServer
 			r.Headers["Login-Bonus"] = Db.N(p, "bonus_pending").ToString();
 			r.Headers["New-Information"] = UnreadInformation(Db.N(p, "read_info_id")).Count.ToString();
 			r.Headers["New-Present"] = Db.N(p, "new_present").ToString();
-			r.Headers["New-Present-Count"] = db.L("SELECT count(*) FROM t_user_present WHERE user_id=$0 AND status=0 AND create_time>=$1", u, PresentDeadline()).ToString();
+			r.Headers["New-Present-Count"] = db.L("SELECT count(*) FROM t_user_present WHERE user_id=$0 AND status=1 AND create_time>=$1", u, PresentDeadline()).ToString();
 		}
 
 		public static string Md5(string s)

@@ -41,11 +41,18 @@ namespace UnityEngine
         static GameObject Named(string name, Func<GameObject, bool> prefer)
         {
             var found = SceneObjects().Where(g => g.activeInHierarchy && (g.name == name || (name.Contains("/") && ("/" + Path(g)).EndsWith("/" + name.TrimStart('/'))))).ToArray();
+            // else the object whose Text shows that text (e.g. one of several buttons made from one prefab), under "PATH/" if given
+            if (found.Length == 0)
+            {
+                int slash = name.LastIndexOf('/');
+                string text = name.Substring(slash + 1), scope = "/" + name.Substring(0, slash + 1).TrimStart('/');
+                found = SceneObjects().Where(g => g.activeInHierarchy && g.components.Any(c => c is UI.Text && ((UI.Text)c).text == text) && ("/" + Path(g)).Contains(scope)).ToArray();
+            }
             return found.FirstOrDefault(prefer) ?? found.FirstOrDefault();
         }
         static string Path(GameObject g) { return g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name; }
 
-        /// <summary>A tap on the named object: pointer down, up and click as the EventSystem sends them. False if nothing took it.</summary>
+        /// <summary>A tap on the named object (or the one showing that text): pointer down, up and click as the EventSystem sends them. False if nothing took it.</summary>
         public static bool Tap(string name)
         {
             var go = Named(name, g => ExecuteEvents.GetEventHandler<IPointerClickHandler>(g) != null);
@@ -68,14 +75,19 @@ namespace UnityEngine
         }
 
         /// <summary>A finger put down at the first screen point ("x,y"), moved to each next one and lifted, a frame each,
-        /// as Input's mouse state shows it to code that polls Input.</summary>
+        /// as Input's mouse state shows it to code that polls Input; "NAME x,y ..." puts it down on that UI object,
+        /// whose handlers get pointer down, drag and up as the EventSystem sends them.</summary>
         public static void Drag(string points)
         {
-            var pts = points.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(','))
-                .Select(xy => new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), 0f)).ToArray();
+            var words = points.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var on = words.Length > 0 && !words[0].Contains(",") ? Named(words[0], g => true) : null;
+            var pts = words.Where(w => w.Contains(",")).Select(p => p.Split(','))
+                .Select(xy => new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture))).ToArray();
             if (pts.Length == 0) return;
             Input.SetMouseButton(0, true);
-            foreach (var p in pts) { Input.SetMousePosition(p); RunFrames(1); }
+            Action<Vector2> frame = p => { Input.SetMousePosition(p); RunFrames(1); };
+            if (on != null) PointerInput.Drag(on, pts, frame);
+            else foreach (var p in pts) frame(p);
             Input.SetMouseButton(0, false);
             RunFrames(1);
         }

@@ -225,7 +225,8 @@ namespace UnityEngine
             foreach (var f in OwnFields(target.GetType()))
             {
                 var ft = f.FieldType;
-                if (!IsSerialized(f) || ft.IsAbstract || ft.ContainsGenericParameters) continue;
+                // a game's field that no code reads needs no placeholder
+                if (!IsSerialized(f) || ft.IsAbstract || ft.ContainsGenericParameters || (f.Module != typeof(Engine).Module && !IsRead(f))) continue;
                 bool prefab = prefabs || f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || IsInstantiated(f);
                 var value = f.GetValue(target);
                 if (SerializableClass(ft) && value != null && nesting < 3 && !(target is Object && IsEventType(ft))) { FillFields(value, owner, depth, chain, prefab, nesting + 1); continue; }

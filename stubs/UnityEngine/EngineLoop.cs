@@ -117,6 +117,9 @@ namespace UnityEngine
             }
             RunStarts();
             ForActive("LateUpdate");
+            // each enabled camera renders: the scripts on its object hear OnPreRender and OnPostRender
+            foreach (var cam in behaviours.OfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray())
+                foreach (var m in new[] { "OnPreRender", "OnPostRender" }) SendMessage(cam.gameObject, m, null, SendMessageOptions.DontRequireReceiver);
             inEndOfFrame = true;
             try { ResumeCoroutines(true); } finally { inEndOfFrame = false; }
             foreach (var d in destroyQueue.Where(d => d.Value <= Time.time).ToArray()) { destroyQueue.Remove(d); DestroyNow(d.Key); }

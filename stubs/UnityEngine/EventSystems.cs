@@ -287,6 +287,15 @@ namespace UnityEngine.EventSystems
             Release(e, go);
             return taken;
         }
+        /// <summary>A finger down on go at the first point, moved through the rest and lifted; step runs at each point (e.g. a frame).</summary>
+        public static void Drag(GameObject go, Vector2[] points, Action<Vector2> step)
+        {
+            if (!Reachable(go)) return;
+            var e = Press(go, points[0]);
+            step(points[0]);
+            for (int i = 1; i < points.Length; i++) { Move(e, points[i]); step(points[i]); }
+            Release(e, go);
+        }
         /// <summary>A drag on go from its centre by offset screen pixels.</summary>
         public static bool Drag(GameObject go, Vector2 offset) { var p = go == null ? Vector2.zero : ScreenPoint(go); return Drag(go, p, p + offset); }
     }

@@ -11,21 +11,25 @@ namespace UnityEngine
     {
         static readonly Dictionary<short, OpCode> opcodes = typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static)
             .Select(f => (OpCode)f.GetValue(null)).ToDictionary(o => o.Value);
-        static readonly Dictionary<Module, HashSet<int>> instantiated = new Dictionary<Module, HashSet<int>>();
+        // per module: the fields the code reads anywhere, and those whose value it instantiates
+        static readonly Dictionary<Module, HashSet<int>[]> scanned = new Dictionary<Module, HashSet<int>[]>();
 
         /// <summary>True if the code hands the field's value (or its gameObject/transform) to Instantiate, directly or
         /// through its own methods that instantiate that argument: a prefab reference, not a scene child.</summary>
-        internal static bool IsInstantiated(FieldInfo f)
+        internal static bool IsInstantiated(FieldInfo f) { return Scanned(f.Module)[1].Contains(f.MetadataToken); }
+        /// <summary>True if any code of the field's module reads the field.</summary>
+        internal static bool IsRead(FieldInfo f) { return Scanned(f.Module)[0].Contains(f.MetadataToken); }
+        static HashSet<int>[] Scanned(Module module)
         {
-            HashSet<int> set;
-            lock (instantiated)
-                if (!instantiated.TryGetValue(f.Module, out set)) instantiated[f.Module] = set = Scan(f.Module);
-            return set.Contains(f.MetadataToken);
+            HashSet<int>[] sets;
+            lock (scanned)
+                if (!scanned.TryGetValue(module, out sets)) scanned[module] = sets = Scan(module);
+            return sets;
         }
 
         struct Op { public OpCode code; public int token; }
 
-        static HashSet<int> Scan(Module module)
+        static HashSet<int>[] Scan(Module module)
         {
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             var bodies = new List<KeyValuePair<MethodBase, Op[]>>();
@@ -47,12 +51,19 @@ namespace UnityEngine
                         if (arg >= 0 && Consumed(b.Value, i, b.Key, takers)) takers.Add((long)b.Key.MetadataToken << 8 | (uint)arg);
                     }
             }
+            var read = new HashSet<int>();
             var fields = new HashSet<int>();
             foreach (var b in bodies)
                 for (int i = 0; i < b.Value.Length; i++)
-                    if ((b.Value[i].code == OpCodes.Ldfld || b.Value[i].code == OpCodes.Ldsfld) && Consumed(b.Value, i, b.Key, takers))
-                        try { fields.Add(module.ResolveField(b.Value[i].token, Context(b.Key.DeclaringType), Context(b.Key)).MetadataToken); } catch (Exception) { }
-            return fields;
+                {
+                    var code = b.Value[i].code;
+                    if (code != OpCodes.Ldfld && code != OpCodes.Ldsfld && code != OpCodes.Ldflda) continue;
+                    int token;
+                    try { token = module.ResolveField(b.Value[i].token, Context(b.Key.DeclaringType), Context(b.Key)).MetadataToken; } catch (Exception) { continue; }
+                    read.Add(token);
+                    if (code != OpCodes.Ldflda && Consumed(b.Value, i, b.Key, takers)) fields.Add(token);
+                }
+            return new[] { read, fields };
         }
         static Type[] Context(MemberInfo m)
         {

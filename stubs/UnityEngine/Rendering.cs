@@ -245,6 +245,8 @@ namespace UnityEngine
 
     public sealed class SpriteRenderer : Renderer
     {
+        // as in Unity, a new sprite renderer draws with the default sprite material
+        public SpriteRenderer() { sharedMaterial = new Material(Shader.Find("Sprites/Default")); }
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public override Bounds bounds

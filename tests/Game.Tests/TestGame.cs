@@ -33,7 +33,7 @@ public static class TestGame
         listener.Start();
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
-        string config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name;
+        string config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
         var info = new ProcessStartInfo("dotnet", Path.Combine(Root, "stubs/GameServer/bin", config, "net10.0/GameServer.dll") + " --urls http://127.0.0.1:" + port)
         { UseShellExecute = false, RedirectStandardOutput = true };
         info.Environment["GAMESERVER_DB"] = Path.Combine(dir, "server.db");
