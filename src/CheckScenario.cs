@@ -49,11 +49,14 @@ public class CheckScenario
             Action end = () =>
             {
                 SceneAccessoryManager.Instance.SetLongLoadingBarPar(1f);
-                SceneAccessoryManager.Instance.HideLongLoadingBar();
-                if (dlEnd != null)
+                m_Scenario.StartCoroutine(YieldFunction.WaitYieldFunction(0.1f, () =>
                 {
-                    dlEnd();
-                }
+                    SceneAccessoryManager.Instance.HideLongLoadingBar();
+                    if (dlEnd != null)
+                    {
+                        dlEnd();
+                    }
+                }));
             };
             if (loadFileList.Count > 0)
             {

@@ -98,7 +98,7 @@ public class LoadNewAb : MonoBehaviour
 			this, 
 			id,
 			() => {
-				Load(id);
+				Load(mFileName);
 				SceneAccessoryManager.instance.HideLoadingBar();
 				if (StillManager.instance.IsPause) {
 					Time.timeScale = 0;

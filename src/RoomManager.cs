@@ -956,8 +956,8 @@ public class RoomManager : CachedMonoSingleton<RoomManager> {
 			{
 				SaveDataTest = new CIUserFurniture ();
 				SaveDataTest = interior;
-				SaveDataTest.pos_x = (int)(item.transform.localPosition.x * 100);
-				SaveDataTest.pos_y = (int)(item.transform.localPosition.y * 100);
+				SaveDataTest.pos_x = item.transform.localPosition.x;
+				SaveDataTest.pos_y = item.transform.localPosition.y;
 				SaveDataTest.direction = 0;
 				if (item.transform.localScale.x < 0f)
 				{

@@ -7,6 +7,6 @@ public static class eRewardType {
   public const int KAKU_STILL = (int)OBJECT_TYPE.STILL;
   public const int KAKU_ITEM = (int)OBJECT_TYPE.ITEM;
   public const int KAKU_STAR = (int)OBJECT_TYPE.STAR;
-  public const int KAKU_JEWEL = (int)OBJECT_TYPE.PAID_JEWEL;
-  public const int KAKU_TICKET = (int)OBJECT_TYPE.PAID_TICKET;
+  public const int KAKU_JEWEL = (int)OBJECT_TYPE.FREE_JEWEL;
+  public const int KAKU_TICKET = (int)OBJECT_TYPE.FREE_TICKET;
 }

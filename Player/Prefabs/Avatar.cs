@@ -37,8 +37,10 @@ namespace Player.Prefabs
             foreach (var name in new[] { "InteriorCollder", "WallCollder" })
                 Resources.RegisterPrefab("Prefab/" + name, () =>
                 {
-                    var go = new GameObject(name, typeof(SpriteRenderer), typeof(InteriorCollder));
-                    go.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-0.6f, 0), new Vector2(0, 0.3f), new Vector2(0.6f, 0), new Vector2(0, -0.3f) };
+                    var go = new GameObject(name, typeof(SpriteRenderer), typeof(InteriorCollder), typeof(Rigidbody2D));
+                    var square = go.AddComponent<PolygonCollider2D>();
+                    square.points = new[] { new Vector2(-0.6f, 0), new Vector2(0, 0.3f), new Vector2(0.6f, 0), new Vector2(0, -0.3f) };
+                    square.isTrigger = true;
                     return go;
                 });
         }

@@ -10,6 +10,25 @@ namespace Player.Prefabs
         /// <summary>Registers the debug prefabs under the serialized fields that point at them ("<type>.<field>").</summary>
         public static void Register()
         {
+            // the popup's input line, and the text and pull-down rows its lists are made of (the debug menus' number and choice entries)
+            Resources.RegisterPrefab("UIPopupWindow+UIPopupParts.UIInput", () =>
+            {
+                var go = S.Ui(null, "UIInput", typeof(UIInput));
+                S.Ui<Text>(go, "Text");
+                S.Field(go, "InputField");
+                S.Ui<Text>(go, "InputField/Placeholder");
+                return go;
+            });
+            Resources.RegisterPrefab("UIPopupWindow+UIScroolObjParts.UIText", () => S.Ui(null, "UIText", typeof(Text)));
+            Resources.RegisterPrefab("UIPopupWindow+UIScroolObjParts.UIPullDown", () =>
+            {
+                var go = S.Ui(null, "UIPullDown", typeof(PullDown));
+                var p = go.GetComponent<PullDown>();
+                p.SelectButton = S.Btn(go, "SelectButton", "");
+                p.PanelContent = S.Ui<RectTransform>(go, "Panel/Content", typeof(VerticalLayoutGroup));
+                p.BaseButtton = S.Btn(p.PanelContent.gameObject, "BaseButtton", "").gameObject;
+                return go;
+            });
             // the debug room's tile colliders under a placed furniture (Resources/Prefab)
             foreach (var name in new[] { "DebugInteriorCollder", "DebugWallCollder" })
                 Resources.RegisterPrefab("Prefab/" + name, () => new GameObject(name, typeof(SpriteRenderer), typeof(PolygonCollider2D), typeof(DebugInteriorCollder)));

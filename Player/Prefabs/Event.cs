@@ -56,6 +56,19 @@ namespace Player.Prefabs
                 m._start_button = Btn(go, "StartButton").gameObject;
                 m.ItemBuyBasePrefab = Resources.Load<GameObject>("BuyItemOtherScene");
             });
+            Prefab("EventGamePrefab", Game);
+            Prefab("EventStoryMissionPrefab", Mission);
+            Prefab("EventStoryMissionClearPrefab", MissionClear);
+            // a piece of the event game: its color on the root, its character's picture on "Image", a round body the pointer hits
+            Prefab("21_EventGame/hexagon", go =>
+            {
+                go.AddComponent<Image>();
+                go.AddComponent<Rigidbody2D>();
+                go.AddComponent<CircleCollider2D>();
+                go.AddComponent<EventTumu>();
+                Ui<Image>(go, "Image");
+            });
+            Prefab("21_EventGame/TumuLine", go => { go.AddComponent<Image>(); go.AddComponent<EventTumuLine>(); });
             Prefab("EventGameRankingPrefab", go =>
             {
                 var m = Texts(go.AddComponent<EventGameRankingManager>(), "EventGameRanking");
@@ -133,6 +146,96 @@ namespace Player.Prefabs
                 m.ClearSpriteList = Sprites(5);
                 m.MiniCharaSpriteList = Sprites(5);
             });
+        }
+
+        // the event game: the pieces' glass and EventTumuTumuManager, and EventGameManager with the result panels
+        static void Game(GameObject go)
+        {
+            var m = Texts(go.AddComponent<EventGameManager>(), "EventGame");
+            m._chibi_head = Sprites(5);
+            var t = m.tumuManager = Ui<EventTumuTumuManager>(go, "TumuTumuManager");
+            t.mgManager = m;
+            t.game = Ui<RectTransform>(t.gameObject, "Game").gameObject;
+            t.game_img_glass = Ui<Image>(t.game, "Glass").gameObject;
+            t.CreatePos = Ui<RectTransform>(t.game_img_glass, "CreatePos").gameObject;
+            t.hexagon = Resources.Load<GameObject>("21_EventGame/hexagon");
+            t.images = Sprites(5);
+            t._chara_head = Sprites(5);
+            t._tumu_line = Resources.Load<GameObject>("21_EventGame/TumuLine");
+            t._line_effect = Resources.Load<GameObject>("10_MiniGame/line_light");
+            t.result_1 = m.result_1 = Ui<RectTransform>(go, "Result1").gameObject;
+            m._back_mask = Ui<Image>(go, "BackMask").gameObject;
+            m._red_panel = Ui<EventGameRedPanelManager>(m.result_1, "RedPanel");
+            m._red_panel._text = TextList(m._red_panel.gameObject, "Text", 2);
+            m._red_panel._heart_counter = Ui<UIShortNumberManager>(m._red_panel.gameObject, "HeartCount").gameObject;
+            m._red_panel._score_counter = Ui<UINumberManager>(m._red_panel.gameObject, "ScoreCount").gameObject;
+            m._blue_panel = new EventGameBluePanelManager[4];
+            for (int i = 0; i < 4; i++)
+            {
+                var b = m._blue_panel[i] = Ui<EventGameBluePanelManager>(m.result_1, "BluePanel" + (i + 1));
+                b._counter = Ui<UIShortNumberManager>(b.gameObject, "HeartCount").gameObject;
+                b._score_counter = Ui<UINumberManager>(b.gameObject, "ScoreCount").gameObject;
+            }
+            var r = m.result_2 = Ui<EventGameResult_2>(go, "Result2");
+            r._chara_text = TextList(r.gameObject, "Comment", 2);
+            r._result_text = TextList(r.gameObject, "Value", 5);
+            r._result_title_text = TextList(r.gameObject, "Title", 9);
+            r._event_chara_spr = Sprites(5);
+            r._total_score_counter = Ui<UINumberManager>(r.gameObject, "TotalScore").gameObject;
+            r._story_button = Btn(r.gameObject, "StoryButton");
+            r._retry_button = Btn(r.gameObject, "RetryButton");
+            r.vital_manager = Ui<EventGameVitalManager>(r.gameObject, "Vital");
+            r.vital_manager._vital_sprite = Sprites(2);
+            r.vital_manager._vital_element = new Image[5];
+            for (int i = 0; i < 5; i++) r.vital_manager._vital_element[i] = Ui<Image>(r.vital_manager.gameObject, "Glass" + i);
+            r.ItemBuyBasePrefab = Resources.Load<GameObject>("BuyItemOtherScene");
+            m.result_1.SetActive(false);
+            r.gameObject.SetActive(false);
+        }
+
+        // the event story's mission (an event game score to reach) and its clear: the panels of their private prefab lists
+        static void Mission(GameObject go)
+        {
+            var m = Texts(go.AddComponent<EventStoryMissionManager>(), "EventStoryMission");
+            m.CharaImages = Sprites(5);
+            m.CharaBacks = Sprites(5);
+            m.MissionImges = Sprites(5);
+            var content = Ui<RectTransform>(go, "Content").gameObject;
+            var game = Ui<EventGameMission>(content, "GameMission");
+            foreach (var t in new[] { "Text", "AllScoreText", "AtScoreText", "AllScoreValue", "AtScoreValue" }) Path<Text>(game.gameObject, "Normal/" + t);
+            Path<Image>(Btn(Path<RectTransform>(game.gameObject, "Normal").gameObject, "Button").gameObject, "Gray");
+            var special = Ui<StoryBuyButton>(game.gameObject, "Special").gameObject;
+            Path<Image>(Path<Text>(Btn(special, "button").gameObject, "GameObject").transform.parent.gameObject, "Gray");
+            foreach (var t in new[] { "Text", "Money/Text", "ribbon/Text" }) Path<Text>(special, t);
+            Path<Image>(special, "icon");
+            Path<Image>(special, "Money/Image");
+            var clear = Ui<EventClearAvatarMission>(content, "ClearMission");
+            clear.NextButton = Btn(clear.gameObject, "NextButton");
+            var list = Field(m, "prefabs");
+            Field(list, "GameMission", game);
+            Field(list, "clearAvatarMission", clear);
+            Field(list, "mask", Ui<Image>(go, "Mask"));
+        }
+
+        static void MissionClear(GameObject go)
+        {
+            var m = go.AddComponent<EventStoryMissionClearManager>();
+            m.MiniGameCharaImages = Sprites(5);
+            var list = Field(m, "prefabs");
+            Field(list, "TextAnim", Path<ImageFadeAnimation>(go, "Title/TextAnim"));
+            Field(list, "MissionAnim", Path<ImageFadeAnimation>(go, "Mission/MissionAnim"));
+            Path<Image>(go, "Title/TextAnim");
+            Path<Image>(go, "Mission/MissionAnim");
+            Field(list, "character_object", Ui<RectTransform>(go, "Character").gameObject);
+        }
+
+        /// <summary>A private serialized field: gets it (value null) or sets it.</summary>
+        static object Field(object target, string name, object value = null)
+        {
+            var f = target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            if (value == null) return f.GetValue(target);
+            f.SetValue(target, value);
+            return value;
         }
 
         // the letter event (EventManagerTypeB): its opening's UI and its story list with the purchase popup

@@ -90,6 +90,65 @@ namespace Player.Prefabs
                 for (int i = 0; i < 4; i++) b.LoginTitleSpr[i] = (Sprite)Engine.NewAsset(typeof(Sprite));
                 return go;
             });
+            // the global menu: a button per menu (menu_btn_*) and its close button
+            Resources.RegisterPrefab("UIParts/UIGrobalMenu", () =>
+            {
+                var go = new GameObject("UIGrobalMenu", typeof(RectTransform));
+                foreach (var m in new[] { "close", "menu_btn_mypage", "menu_btn_story", "menu_btn_invite", "menu_btn_talk", "menu_btn_game", "menu_btn_news", "menu_btn_closet",
+                    "menu_btn_room", "menu_btn_gacha", "menu_btn_shop", "menu_btn_item", "menu_btn_album", "menu_btn_message", "menu_btn_serial", "menu_btn_support",
+                    "menu_btn_option", "menu_btn_info", "menu_btn_cc", "menu_btn_data", "menu_btn_gametop" })
+                    Ui(go, m, typeof(Image), typeof(Button));
+                Ui(go, "menu_btn_story/StoryFreeBase", typeof(Image)).SetActive(false);
+                Ui(go, "menu_btn_message/Count", typeof(Image)).SetActive(false);
+                go.AddComponent<UIGrobalMenu>();
+                return go;
+            });
+            // the news list, its rows (a row's tap opens the notice) and banner-only rows
+            Resources.RegisterPrefab("UIParts/UINewsTop", () =>
+            {
+                var go = new GameObject("UINewsTop", typeof(RectTransform));
+                go.AddComponent<UINewsTop>()._list = Ui(go, "list", typeof(VerticalLayoutGroup)).transform;
+                return go;
+            });
+            Field(typeof(UINewsTop), "_content_prefab", "NewsContent", go =>
+            {
+                go.AddComponent<LayoutElement>();
+                var row = go.AddComponent<UINewsContent>();
+                go.AddComponent<Button>().onClick.AddListener(row.PushContent);
+                Ui(go, "board/textTitle", typeof(Text));
+                Ui(go, "board/textDate", typeof(Text));
+                Ui(go, "board/icon/new", typeof(Image));
+                Ui(go, "board/icon", typeof(Image));
+                Ui(go, "board/banner", typeof(Image)).SetActive(false);
+            });
+            Field(typeof(UINewsTop), "_banner_prefab", "NewsBanner", go =>
+            {
+                var row = go.AddComponent<UINewsContent>();
+                go.AddComponent<Button>().onClick.AddListener(row.PushContent);
+                Ui(go, "board", typeof(Image));
+            });
+            // the daily missions popup: the mission rows, the chosen mission's detail, a close button
+            Field(typeof(AppManager), "daily_mission_popup", "DailyMissionPopup", go =>
+            {
+                var p = go.AddComponent<DailyPopup>();
+                p._mission_list = Ui(go, "MissionList", typeof(VerticalLayoutGroup));
+                p._reward_text_icon = Ui(go, "Reward");
+                p._contents_design = new Sprite[3];
+                for (int i = 0; i < 3; i++) p._contents_design[i] = (Sprite)Engine.NewAsset(typeof(Sprite));
+                p._close_button.Add(Ui(go, "CloseButton", typeof(Image), typeof(Button)).GetComponent<Button>());
+            });
+            // a mission row: its cover when cleared, the count and the target in digit images, the row's button
+            Field(typeof(DailyPopup), "_list_contents", "DailyMissionContent", go =>
+            {
+                go.AddComponent<Image>();
+                var c = go.AddComponent<DailyMissionContent>();
+                c._button = go.AddComponent<Button>();
+                c._clear_cover = Ui(go, "ClearCover", typeof(Image));
+                c._count = Digits(Ui(go, "Count"));
+                c._max_count = Digits(Ui(go, "MaxCount"));
+            });
+            // the banner a story result shows (ResultBannerButton fades its image in, its tap leads to the store)
+            Field(typeof(AppManager), "_banner", "ResultBanner", go => { go.AddComponent<Image>(); go.AddComponent<Button>(); go.AddComponent<ResultBannerButton>(); });
             // the name entry of the character choice: two name fields (with their shown text), the random-name button, the birthday dial
             Field(typeof(characterSelector), "firstSetPlayerName", "FirstPlayerName", go =>
             {
@@ -105,6 +164,17 @@ namespace Player.Prefabs
             });
             // the frame around the chosen item in the first outfit's lists
             Field(typeof(PrologFittingManager), "SelectFlamePrefab", "SelectFlame", go => { });
+        }
+
+        // a number shown in three digit images, with the digit sprites "num_0".."num_9"
+        static UINumSetManager Digits(GameObject go)
+        {
+            var n = go.AddComponent<UINumSetManager>();
+            n._num_name = "num";
+            n.place = new Image[3];
+            for (int i = 0; i < 3; i++) n.place[i] = Ui(go, "place" + i, typeof(Image), typeof(LayoutElement)).GetComponent<Image>();
+            for (int d = 0; d < 10; d++) { var sp = (Sprite)Engine.NewAsset(typeof(Sprite)); sp.name = "num_" + d; n.sprite.Add(sp); }
+            return n;
         }
 
         // the prefab (its file's name) that a serialized field (of a nested class: "Nested.field") points at; build adds scripts and children

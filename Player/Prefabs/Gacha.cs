@@ -10,6 +10,13 @@ namespace Player.Prefabs
         /// <summary>Registers the gacha prefabs under "<type's FullName>.<field>" of the field that points at them.</summary>
         public static void Register()
         {
+            // a gacha's banner on the list: a tap opens the gacha
+            Resources.RegisterPrefab("GachaTopManager._topElem", () =>
+            {
+                var go = new GameObject("GachaTopElement", typeof(RectTransform), typeof(Image));
+                go.AddComponent<Button>().onClick.AddListener(go.AddComponent<GachaTopElement>().GachaLoad);
+                return go;
+            });
             // one drawn reward in the result popup: name, picture, sense (shown in its own box), up to five rarity stars
             Resources.RegisterPrefab("GachaManager.testPopUp", () =>
             {

@@ -28,6 +28,19 @@ namespace Player.Prefabs
                 S.Field(go, "InputConvertCord");
                 return go;
             });
+            Resources.RegisterPrefab("Menu/DataConvert", () =>
+            {
+                var go = S.Ui(null, "DataConvert", typeof(DataConvert));
+                foreach (var t in new[] { "Txt_Message1", "Txt_Name", "CharaName", "Txt_Have", "HaveMoneyNum", "Txt_Money", "Txt_Message2", "Txt_Message4" }) S.Ui<Text>(go, t);
+                return go;
+            });
+            Resources.RegisterPrefab("Menu/SerialInput", () =>
+            {
+                var go = S.Ui(null, "SerialInput", typeof(SerialInput));
+                S.Ui<Text>(go, "Txt_Message");
+                S.Ui<Text>(S.Field(go, "SerialCordBase").gameObject, "Placeholder");
+                return go;
+            });
             Resources.RegisterPrefab("Menu/InputInviteCode", () =>
             {
                 var go = S.Ui(null, "InputInviteCode", typeof(InputInviteCodeUI));
@@ -64,6 +77,10 @@ namespace Player.Prefabs
                 S.Ui<Text>(go, "Text");
                 S.Ui<Image>(go, "Face");
                 go.GetComponent<Button>().onClick.AddListener(go.GetComponent<album_btn_tab>().OnClick);
+                // AlbumManager is set by the tab list (None in the file): an idle stand-in keeps the placeholder engine from adding a live one
+                var none = S.Ui(go, "None");
+                none.SetActive(false);
+                go.GetComponent<album_btn_tab>().AlbumManager = none.AddComponent<AlbumMainManager>();
                 return go;
             });
             Resources.RegisterPrefab("Menu/AlbumFullScreen", () =>
@@ -139,10 +156,11 @@ namespace Player.Prefabs
             return Resources.Load<GameObject>(path).GetComponent<UseItemUI>();
         }
 
-        /// <summary>A dial (DialRect over its Content) whose first entry shows first.</summary>
+        /// <summary>A dial (DialRect over its Content, which it moves entry by entry itself) whose first entry shows first.</summary>
         internal static DialRect Dial(GameObject parent, string path, string first)
         {
             var dial = S.Ui<DialRect>(parent, path);
+            dial.movementType = ScrollRect.MovementType.Unrestricted;
             dial.content = S.Ui<RectTransform>(dial.gameObject, "Content");
             if (first != null) S.Label(dial.content.gameObject, "Txt_Dial", first);
             return dial;

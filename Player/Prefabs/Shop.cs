@@ -11,20 +11,9 @@ namespace Player.Prefabs
         /// <summary>Registers the shop prefabs under "<type's FullName>.<field>" of the field that points at them.</summary>
         public static void Register()
         {
-            // a jewel or ticket of the store: its label, the ribbon with the product's comment
-            foreach (var menu in new[] { typeof(ShopJewelMenu), typeof(ShopTicketMenu) })
-            {
-                var button = menu == typeof(ShopJewelMenu) ? typeof(shop_btn_buyjewel) : typeof(shop_btn_buyticket);
-                Prefab(menu.FullName + ".button_obj", "button_obj", go =>
-                {
-                    go.AddComponent<Image>();
-                    go.AddComponent<Button>();
-                    go.AddComponent(button);
-                    G.Add<Text>(go, "Button_Text");
-                    G.Add<Image>(go, "Ribbon");
-                    G.Add<Text>(go, "Ribbon_Text");
-                });
-            }
+            // a jewel or ticket of the store: its label, the ribbon with the product's comment; a tap buys it
+            Prefab("ShopJewelMenu.button_obj", "button_obj", go => StoreButton(go).onClick.AddListener(go.AddComponent<shop_btn_buyjewel>().Button_Click));
+            Prefab("ShopTicketMenu.button_obj", "button_obj", go => StoreButton(go).onClick.AddListener(go.AddComponent<shop_btn_buyticket>().Button_Click));
             // the birth month dial asked before a first purchase (its clone is found as "UIDial(Clone)")
             Prefab("ShopJewelMenu.UiDialPrefab", "UIDial", go =>
             {
@@ -49,8 +38,7 @@ namespace Player.Prefabs
             Prefab("ShopButtonManager.BtnItemPrefab", "BtnItem", go =>
             {
                 go.AddComponent<Image>();
-                go.AddComponent<Button>();
-                go.AddComponent<shop_btn_item_select>();
+                go.AddComponent<Button>().onClick.AddListener(go.AddComponent<shop_btn_item_select>().OnClick);
                 G.Add<Image>(go, "Image");
                 G.Add<Text>(go, "Txt_Name");
                 G.Add<Text>(go, "Description");
@@ -66,7 +54,8 @@ namespace Player.Prefabs
             Prefab("ShopButtonManager.BuyUIPrefab", "BuyItem", go =>
             {
                 go.AddComponent<BuyShopItemUI>();
-                G.Ui(go, "Btn_Buying", typeof(Image), typeof(Button), typeof(shop_btn_Select));
+                var buy = G.Ui(go, "Btn_Buying", typeof(Image), typeof(Button), typeof(shop_btn_Select));
+                buy.GetComponent<Button>().onClick.AddListener(buy.GetComponent<shop_btn_Select>().OnClick);
                 G.Add<Image>(go, "ItemIcon");
             });
             // the buy popup's content (found in the popup as "BuyItemBase(Clone)")
@@ -81,10 +70,20 @@ namespace Player.Prefabs
             {
                 var p = go.AddComponent<FullVoicePopupUI>();
                 p.PopupOkButton = G.Add<Image>(go, "Btn_Ok", typeof(Button));
+                p._close_button.Add(p.PopupOkButton.GetComponent<Button>());
                 p.TopText1 = G.Ui(go, "TopText1");
                 p.TopText2 = G.Ui(go, "TopText2");
                 foreach (var top in new[] { p.TopText1, p.TopText2 }) { G.Add<Text>(top, "MessageLeft"); G.Add<Text>(top, "MessageRight"); }
             });
+        }
+
+        static Button StoreButton(GameObject go)
+        {
+            go.AddComponent<Image>();
+            G.Add<Text>(go, "Button_Text");
+            G.Add<Image>(go, "Ribbon");
+            G.Add<Text>(go, "Ribbon_Text");
+            return go.AddComponent<Button>();
         }
 
         static void Prefab(string key, string name, Action<GameObject> build)

@@ -63,6 +63,54 @@ namespace Player.Prefabs
                 go.AddComponent<StoryMessage>();
             });
             Stills();
+            // the panels 04_StoryMission shows for the next episode's mission, with their story purchase buttons
+            Prefab("StoryMissionScene+Prefabs.AvatarMission", "AvatarMission", go =>
+            {
+                S.Ui(S.BuyButton(go, "Special"), "mensButton/GameObject", typeof(Text));
+                S.Ui(go, "Special/mensButton", typeof(Image), typeof(Button));
+                S.BuyButton(go, "Normal");
+                go.AddComponent<AvatarMission>();
+            });
+            Prefab("StoryMissionScene+Prefabs.clearAvatarMission", "ClearAvatarMission", go =>
+            {
+                S.Ui(S.BuyButton(go, "Special"), "mensButton/GameObject", typeof(Text));
+                S.Ui(go, "Special/mensButton", typeof(Image), typeof(Button));
+                S.BuyButton(go, "Normal");
+                S.Ui(go, "Message", typeof(Text));
+                go.AddComponent<ClearAvatarMission>();
+            });
+            foreach (var mission in new[] { "TalkMission", "GameMission" })
+                Prefab("StoryMissionScene+Prefabs." + mission, mission, go =>
+                {
+                    foreach (var t in new[] { "Text", "AllScoreText", "AtScoreText", "AllScoreValue", "AtScoreValue" }) S.Ui(go, "Normal/" + t, typeof(Text));
+                    S.Ui(go, "Normal/Button", typeof(Image), typeof(Button));
+                    S.Ui(S.BuyButton(go, "Special"), "ItemNote", typeof(Text));
+                    if (mission == "TalkMission") go.AddComponent<TalkMission>(); else go.AddComponent<GameMission>();
+                });
+            Prefab("StoryMissionScene+Prefabs.clearMission", "ClearMission", go =>
+            {
+                S.Ui(go, "Text", typeof(Text));
+                S.Ui(go, "Button", typeof(Image), typeof(Button));
+                S.BuyButton(go, "Special");
+                go.AddComponent<ClearMission>();
+            });
+            // the mission outfit's purchase popup: the outfit, what it costs and what the player has
+            Prefab("StoryMissionScene+Prefabs.buyAvaterPop", "BuyAvaterPop", go =>
+            {
+                S.Ui(go, "ItemList/BuyAvatarInteriorBase/ItemIcon", typeof(Image));
+                S.Ui(go, "ItemList/BuyAvatarInteriorBase/PriceIcon", typeof(Image));
+                foreach (var t in new[] { "HavePriceNum", "NeedPriceNum", "Txt_NeedPrice", "Txt_HavePrice", "Txt_Message1", "Txt_Message2" }) S.Ui(go, "BottomMessage/" + t, typeof(Text));
+                S.Ui(go, "BottomMessage/Txt_NeedPrice/NeedPriceIcon", typeof(Image));
+                S.Ui(go, "BottomMessage/Txt_HavePrice/HavePriceIcon", typeof(Image));
+                go.AddComponent<BuyShopItemUI>();
+            });
+            // the harem episode's purchase popup (04_StoryBuyHarlem)
+            Prefab("StoryBuyHarlemScene+hierarchys.BuyUI", "BuyUI", go =>
+            {
+                foreach (var t in new[] { "Name", "Need/name", "Need/money", "Have/name", "Have/money", "BuyMessage" }) S.Ui(go, t, typeof(Text));
+                S.Ui(go, "icon", typeof(Image));
+                go.AddComponent<BuyAvatarUI>();
+            });
             // a character in its asset bundle: body and face sprites, the faces it can change to
             foreach (var chara in new[] { "chara_1", "chara_2" })
                 Prefab(chara, chara, go =>

@@ -1,5 +1,7 @@
 // What the talk and mini-game prefab files hold: the children and references their code finds.
+using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Ui = Player.Scenes.Story;
@@ -22,6 +24,19 @@ namespace Player.Prefabs
                 foreach (var n in new[] { "lave_game/Txt_HaveStar", "lave_game/HaveStarNum", "fab_game/Txt_HaveStar", "fab_game/HaveStarNum",
                     "ticket/Txt_HaveStar", "ticket/HaveStarNum", "note", "SideStory/text", "SideStory/value" }) Ui.Ui(v, n, typeof(Text));
                 Ui.Ui(v, "LoveGage/base/LoveGauge", typeof(Slider));
+                return go;
+            });
+            // the talk tutorial's overlay: its tap area and pointing finger are buttons, the guide characters' mini sprites
+            Resources.RegisterPrefab("05_Talk/TalkTutorialManager", () =>
+            {
+                var go = new GameObject("TalkTutorialManager", typeof(RectTransform), typeof(TalkTutorialManager));
+                var t = go.GetComponent<TalkTutorialManager>();
+                var o = typeof(TalkTutorialManager).GetNestedType("TalkTutorialObject", BindingFlags.NonPublic);
+                var obj = Activator.CreateInstance(o);
+                o.GetField("TapArea").SetValue(obj, Ui.Ui(go, "TapArea", typeof(Image), typeof(Button)));
+                o.GetField("Yubi").SetValue(obj, Ui.Ui(go, "Yubi", typeof(Image), typeof(Button)));
+                Ui.Field(t, "TalkObject", obj);
+                t.MiniCharacter = K.Art("mini_chara", 5);
                 return go;
             });
             // a character on the talk page: its counters sit in containers the icon shows and hides

@@ -100,6 +100,10 @@ namespace Player.Scenes
             m.WallIntLayer = S.Ui(room, "WallIntLayer");
             m.WallImgL = S.Ui<SpriteRenderer>(room, "WallL");
             m.WallImgR = S.Ui<SpriteRenderer>(room, "WallR");
+            // the floor's diamond and the two walls above its back edges (behind the furniture)
+            Shape(room, "FloorBase", "Floor", -6, 0, 0, 3, 6, 0, 0, -3);
+            Shape(room, "WallBaseLeft", "Wall", -6, 0, 0, 3, 0, 8, -6, 5);
+            Shape(room, "WallBaseRight", "Wall", 0, 3, 6, 0, 6, 5, 0, 8);
             m.InteriorEditor = S.Ui<RoomEditorCtrl>(main, "InteriorEditor");
             foreach (var b in new[] { "room_btn_ok", "room_btn_back", "room_btn_cancel", "room_btn_turn" }) S.Ui(m.InteriorEditor.gameObject, b, typeof(SpriteRenderer), typeof(BoxCollider2D));
             m.InteriorEditor.gameObject.SetActive(false);
@@ -132,6 +136,16 @@ namespace Player.Scenes
             Set(m, "objects.WallChangeButton", wall);
             Set(m, "objects.FloorObject", S.Ui(room, "FloorObject", typeof(FloorManager)));
             Set(m, "objects.BtnToBag", bag);
+        }
+
+        static void Shape(GameObject parent, string name, string tag, params float[] xy)
+        {
+            var go = S.Ui(parent, name);
+            go.tag = tag;
+            go.transform.localPosition = new Vector3(0, 0, 1);
+            var points = new Vector2[xy.Length / 2];
+            for (int i = 0; i < points.Length; i++) points[i] = new Vector2(xy[2 * i], xy[2 * i + 1]);
+            go.AddComponent<PolygonCollider2D>().points = points;
         }
 
         static GameObject Inactive(GameObject go)

@@ -15,6 +15,7 @@ namespace Player.Scenes
                 panel.SetActive(false);
                 Child(panel.transform, "Text", typeof(Text));
             }
+            if (scene == "21_EventStoryMissionClear") Child(root.transform.Find("GameMain"), "BG", typeof(SpriteRenderer), typeof(SpriteSizeToCam));
         }
 
         static GameObject Child(Transform parent, string name, params System.Type[] components)

@@ -16,7 +16,8 @@ namespace Player.Scenes
             // the title's "touch" image that fades in and out
             if (scene is TitleScene) ((TitleScene)scene).touchAnim = Ui.Ui(canvas, "touchAnim", typeof(Image), typeof(TouchAnimation)).GetComponent<TouchAnimation>();
             if (sceneName == "18_PrologFitting") PrologFitting(canvas);
-            if (scene is SelectCharaScene) SelectChara(canvas, (SelectCharaScene)scene);
+            if (scene is SelectCharaScene) ((SelectCharaScene)scene).charaSelect = SelectChara(canvas);
+            if (scene is SwitchCharaScene) ((SwitchCharaScene)scene).charaSelect = SelectChara(canvas);
             if (scene is MyPageScene) MyPage(root.transform.Find("GameMain").gameObject, canvas);
         }
 
@@ -51,10 +52,10 @@ namespace Player.Scenes
 
         static Sprite[] Sprites(int n) { var a = new Sprite[n]; for (int i = 0; i < n; i++) a[i] = (Sprite)Engine.NewAsset(typeof(Sprite)); return a; }
 
-        // the character choice: five character buttons, the chosen one's details (its "CharaButton" commits), the terms toggle
-        static void SelectChara(GameObject canvas, SelectCharaScene scene)
+        // the character choice (first run and switching): five character buttons, the chosen one's details (its "CharaButton" commits), the terms toggle
+        static characterSelector SelectChara(GameObject canvas)
         {
-            var s = scene.charaSelect = Ui.Ui(canvas, "charaSelect").AddComponent<characterSelector>();
+            var s = Ui.Ui(canvas, "charaSelect").AddComponent<characterSelector>();
             s.stillDatas = new[] { 3, 2, 0, 1, 4 }; // button -> character_select entry (characters 4, 3, 1, 2, 5)
             s.uistillImages = Sprites(5);
             s.serviceToggle = Ui.Ui(Ui.Ui(canvas, "ServiceAgree"), "serviceToggle", typeof(Toggle)).GetComponent<Toggle>();
@@ -94,6 +95,7 @@ namespace Player.Scenes
                 var b = s.rects[i].AddComponent<characterButton>();
                 b.ChangeViev = view; b.characterSelector = s; b.index = i;
             }
+            return s;
         }
 
         // the first outfit: four lists of three item buttons (the list being chosen from under SelectBase), the avatar, the buttons

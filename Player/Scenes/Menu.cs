@@ -85,7 +85,7 @@ namespace Player.Scenes
 
         static T Prefab<T>(string path) where T : Component { return Resources.Load<GameObject>(path).GetComponent<T>(); }
 
-        // ---- 00_Logo: the AppManager's prefab references for the menus (its Objs group) ----
+        // ---- 00_Logo: the AppManager's prefab references for the menus (its Objs group; not the support page) ----
         static void AppObjs()
         {
             var app = GameObject.Find("AppManager").GetComponent<AppManager>();
@@ -95,18 +95,14 @@ namespace Player.Scenes
             set("ConvertCordPrefab", Prefab<ConvertCordView>("Menu/ConvertCordView"));
             set("SetPlayerNamePrefab", Prefab<SetPlayerName>("Menu/SetPlayerName"));
             set("InviteBasePrefab", Prefab<UIInvite>("Menu/Invite"));
+            set("SerialCordSetBasePrefab", Prefab<SerialInput>("Menu/SerialInput"));
         }
 
         // ---- 01_Title: the migration code entry and its confirmation ----
         static void Title(TitleScene title)
         {
             if (title.ConvertCordSet == null) title.ConvertCordSet = Prefab<ConvertCordSet>("Menu/ConvertCordSet");
-            if (title.DataConvertPrefab != null) return;
-            var go = Ui(null, "DataConvert", typeof(DataConvert));
-            foreach (var t in new[] { "Txt_Message1", "Txt_Name", "Txt_Have", "Txt_Money", "Txt_Message2", "Txt_Message4", "CharaName", "HaveMoneyNum" }) Ui<Text>(go, t);
-            go.transform.SetParent(title.transform, false);
-            go.SetActive(false);
-            title.DataConvertPrefab = go.GetComponent<DataConvert>();
+            if (title.DataConvertPrefab == null) title.DataConvertPrefab = Prefab<DataConvert>("Menu/DataConvert");
         }
 
         // ---- 06_Album: main/event switch (TopBase), character tabs (TabBase), the lists (MainBase over ScrollBase), voice volume, the full-screen still ----
@@ -156,6 +152,7 @@ namespace Player.Scenes
             Label(vol.gameObject, "VolumeBase/Text", "VOICE");
             vol.VolumeNum = Ui<Text>(vol.gameObject, "VolumeBase/Num");
             vol.VolumeSlider = Ui<Slider>(vol.gameObject, "VolumeBase/Slider");
+            vol.VolumeSlider.transform.parent.gameObject.SetActive(false);
             m.UIShade = Ui(canvas, "UIShade");
             m.UIShade.SetActive(false);
         }

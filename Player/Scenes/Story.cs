@@ -14,6 +14,9 @@ namespace Player.Scenes
             if (sceneName == "04_Story") StoryScene(root);
             if (sceneName == "04_StoryHarlem" || sceneName == "04_StorySidestory") Ui(root.transform.Find("GameMain").gameObject, "Chara");
             if (sceneName == "04_StoryResult") root.GetComponent<StoryResult>().storyResultPop = Resources.Load<StoryResultPopup>("StoryResultPopup");
+            if (sceneName == "04_StoryMissionEvent" || sceneName == "04_StoryMissionClear") MissionPerformance(root);
+            if (sceneName == "04_StoryMission") MissionList(root);
+            if (sceneName == "04_StoryBuyHarlem") BuyHarlem(root);
             if (sceneName == "04_StoryHarlem") root.GetComponent<SceneStoryHarlem>().CharaBallon = Sprites(2);
             if (sceneName == "04_StorySidestory") root.GetComponent<SceneStorySidestory>().ModeSprite = Sprites(3);
         }
@@ -42,6 +45,70 @@ namespace Player.Scenes
             }
             foreach (var c in components) if (go.GetComponent(c) == null) go.AddComponent(c);
             return go;
+        }
+
+        // a story purchase button (StoryBuyButton): its button, texts and price icon
+        internal static GameObject BuyButton(GameObject parent, string path)
+        {
+            var go = Ui(parent, path);
+            Ui(go, "button/GameObject", typeof(Text));
+            Ui(go, "button/Gray", typeof(Image));
+            Ui(go, "button", typeof(Image), typeof(Button));
+            Ui(go, "icon", typeof(Image));
+            Ui(go, "Text", typeof(Text));
+            Ui(go, "Money/Text", typeof(Text));
+            Ui(go, "Money/Image", typeof(Image));
+            Ui(go, "ribbon/Text", typeof(Text));
+            go.AddComponent<StoryBuyButton>();
+            return go;
+        }
+
+        // 04_StoryMissionEvent / 04_StoryMissionClear: the mission title bars (filled images that ImageFadeAnimation sweeps),
+        // the tap prompt, the mission icons and the background
+        static void MissionPerformance(GameObject root)
+        {
+            var canvas = root.transform.Find("UI/Canvas").gameObject;
+            var scene = root.GetComponent<SceneBase>();
+            var prefabs = scene.GetType().GetField("prefabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene);
+            foreach (var bar in new[] { "TextAnim", "MissionAnim" })
+            {
+                var fill = Ui(canvas, bar + "Base", typeof(Image)).GetComponent<Image>();
+                fill.type = Image.Type.Filled;
+                fill.fillMethod = Image.FillMethod.Horizontal;
+                fill.gameObject.SetActive(false);
+                Field(prefabs, bar, Ui(fill.gameObject, bar, typeof(Image), typeof(ImageFadeAnimation)).GetComponent<ImageFadeAnimation>());
+            }
+            Field(prefabs, "TextImage", Ui(canvas, "TextAnimBase/TextImage", typeof(Image)).GetComponent<Image>());
+            foreach (var icon in new[] { "TouchAnim", "AvatarIcon", "TalkIcon", "GameIcon" })
+            {
+                Field(prefabs, icon, Ui(canvas, icon));
+                Ui(canvas, icon).SetActive(false);
+            }
+            Field(prefabs, "BackGround", Ui(root.transform.Find("GameMain").gameObject, "BackGround", typeof(SpriteRenderer), typeof(SpriteSizeToCam)).GetComponent<SpriteRenderer>());
+            Field(scene, "MiniGameCharaImages", Sprites(5));
+        }
+
+        // 04_StoryMission: where the mission panel goes, and the art of each character
+        static void MissionList(GameObject root)
+        {
+            Ui(root.transform.Find("UI/Canvas").gameObject, "Content");
+            var scene = root.GetComponent<StoryMissionScene>();
+            scene.CharaImages = Sprites(5);
+            scene.CharaBacks = Sprites(5);
+            scene.MissionImges = Sprites(5);
+        }
+
+        // 04_StoryBuyHarlem: the harem episode's banner, its purchase button, next and read buttons
+        static void BuyHarlem(GameObject root)
+        {
+            var canvas = root.transform.Find("UI/Canvas").gameObject;
+            var scene = root.GetComponent<StoryBuyHarlemScene>();
+            var objects = scene.GetType().GetField("objects", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene);
+            Field(objects, "Banner", Ui(canvas, "Banner", typeof(Image)).GetComponent<Image>());
+            Field(objects, "BuyButton", BuyButton(canvas, "BuyButton").GetComponent<StoryBuyButton>());
+            Field(objects, "NextButton", Ui(canvas, "NextButton", typeof(Image), typeof(Button)).GetComponent<Button>());
+            Field(objects, "HarlemButton", Ui(canvas, "HarlemButton", typeof(Image), typeof(Button)).GetComponent<Button>());
+            Field(objects, "MiniText", Ui(canvas, "MiniText", typeof(Text)).GetComponent<Text>());
         }
 
         // a reference a scene file holds in a (private) serialized field

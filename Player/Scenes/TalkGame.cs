@@ -42,7 +42,7 @@ namespace Player.Scenes
             return Ui.Ui(parent, path, typeof(Image), typeof(Button));
         }
 
-        // 05_TalkTop: the page (TalkTopManager), its stamina bar with the recovery countdown, page dots and arrows
+        // 05_TalkTop: the page (TalkTopManager), its stamina bar with the recovery countdown, page dots, arrows, the sheet button
         static void TalkTop(GameObject canvas)
         {
             var top = Ui.Ui(canvas, "TalkTop", typeof(TalkTopManager)).GetComponent<TalkTopManager>();
@@ -53,6 +53,8 @@ namespace Player.Scenes
             Ui.Ui(top.gameObject, "TalkBar/Countdown", typeof(Text));
             top.TalkBar = bar.GetComponent<TalkBarManager>();
             top.Arrows = new[] { Button(top.gameObject, "ArrowLeft"), Button(top.gameObject, "ArrowRight") };
+            top.SheetButton = Button(top.gameObject, "SheetButton");
+            top.TalkTutorialManagerPrefab = Resources.Load<TalkTutorialManager>("05_Talk/TalkTutorialManager");
             top.TalkTopPrefab = Resources.Load<TalkTopIcon>("05_Talk/TalkTopIcon");
             top.CompleteSheet = Resources.Load<SideStampManager>("05_Talk/CompleteSheet");
             top.resultPopUp = Resources.Load<StoryResultPopup>("StoryResultPopup");

@@ -107,10 +107,14 @@ namespace UnityEngine
                 .Where(c => (c.GetType().Name == typeName || c.GetType().FullName == typeName) && (on == null || c.gameObject == Named(on, g => g == c.gameObject))).ToArray();
             foreach (var c in comps)
             {
-                var m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                    .Where(x => x.Name == methodName && x.GetParameters().Length == (arg == null ? 0 : 1)).FirstOrDefault();
+                // the parameters past the given argument take their defaults
+                int given = arg == null ? 0 : 1;
+                var m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(x => x.Name == methodName)
+                    .OrderBy(x => x.GetParameters().Length).FirstOrDefault(x => x.GetParameters().Length >= given && x.GetParameters().Skip(given).All(p => p.IsOptional));
                 if (m == null) continue;
-                try { m.Invoke(c, arg == null ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) }); }
+                var args = m.GetParameters().Select(p => (object)System.Type.Missing).ToArray();
+                if (given == 1) args[0] = Convert(arg, m.GetParameters()[0].ParameterType);
+                try { m.Invoke(c, args); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
                 return true;
             }

@@ -99,6 +99,7 @@ namespace UnityEngine
             SceneManagement.SceneManager.ProcessLoads();
             RunStarts();
             ForActive("FixedUpdate");
+            Physics2D.Simulate();
             ForActive("Update");
             foreach (var inv in invokes.Where(i => i.time <= Time.time).ToArray())
             {

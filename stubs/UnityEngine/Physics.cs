@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics components; Physics2D queries are computed over the live 2D colliders' shapes (no simulation runs).
+// Stand-in for Unity's physics components; Physics2D queries are computed over the live 2D colliders' shapes, and each frame's step sends the trigger messages (no bodies move).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,6 +33,8 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset { get; set; }
+        public bool isTrigger { get; set; }
+        public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
         // The shape in world space as closed outlines (a circle answers the queries itself).
         internal virtual List<Vector2[]> WorldPaths() { return new List<Vector2[]>(); }
         internal Vector2 W(Vector2 local) { return transform.TransformPoint(local + offset); }
@@ -143,6 +145,44 @@ namespace UnityEngine
         public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 
+        static HashSet<KeyValuePair<Collider2D, Collider2D>> touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+
+        // two shapes overlap when an outline crosses the other or a corner lies inside it
+        static bool Overlap(Collider2D a, Collider2D b)
+        {
+            var pa = a.WorldPaths(); var pb = b.WorldPaths();
+            if (pa.Any(p => p.Any(b.OverlapPoint)) || pb.Any(p => p.Any(a.OverlapPoint))) return true;
+            foreach (var p in pa) foreach (var q in pb)
+                    for (int i = 0, j = p.Length - 1; i < p.Length; j = i++)
+                        for (int k = 0, l = q.Length - 1; k < q.Length; l = k++)
+                            if (Cross(p[j], p[i], q[l]) * Cross(p[j], p[i], q[k]) < 0f && Cross(q[l], q[k], p[j]) * Cross(q[l], q[k], p[i]) < 0f) return true;
+            return false;
+        }
+        static float Cross(Vector2 o, Vector2 a, Vector2 b) { return (a.x - o.x) * (b.y - o.y) - (a.y - o.y) * (b.x - o.x); }
+
+        /// <summary>The physics step: overlapping pairs (one a trigger, one with a Rigidbody2D) hear OnTriggerEnter2D, then OnTriggerStay2D, and OnTriggerExit2D once apart.</summary>
+        internal static void Simulate()
+        {
+            var live = Live(~0).ToArray();
+            var now = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+            for (int i = 0; i < live.Length; i++)
+                for (int j = i + 1; j < live.Length; j++)
+                {
+                    Collider2D a = live[i], b = live[j];
+                    if (!(a.isTrigger || b.isTrigger) || (a.attachedRigidbody == null && b.attachedRigidbody == null) || !Overlap(a, b)) continue;
+                    var pair = new KeyValuePair<Collider2D, Collider2D>(a, b);
+                    now.Add(pair);
+                    Send(pair, touching.Contains(pair) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
+                }
+            foreach (var gone in touching.Where(p => !now.Contains(p) && p.Key != null && p.Value != null)) Send(gone, "OnTriggerExit2D");
+            touching = now;
+        }
+        static void Send(KeyValuePair<Collider2D, Collider2D> pair, string message)
+        {
+            if (pair.Key != null && pair.Value != null) Engine.SendMessage(pair.Key.gameObject, message, pair.Value, SendMessageOptions.DontRequireReceiver);
+            if (pair.Key != null && pair.Value != null) Engine.SendMessage(pair.Value.gameObject, message, pair.Key, SendMessageOptions.DontRequireReceiver);
+        }
+
         static IEnumerable<Collider2D> Live(int layerMask)
         {
             return Object.FindObjectsOfType<Collider2D>().Where(c => c.isActiveAndEnabled && (layerMask & (1 << c.gameObject.layer)) != 0);
@@ -161,7 +201,7 @@ namespace UnityEngine
             Vector2 d = direction.normalized;
             var hit = new RaycastHit2D();
             float best = float.PositiveInfinity;
-            foreach (var c in Live(layerMask))
+            foreach (var c in Live(layerMask).OrderBy(c => c.transform.position.z))
             {
                 float t = c.RayDistance(origin, d);
                 if (t < 0f || t > distance || t >= best) continue;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -43,8 +44,10 @@ public static class TestGame
         AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (!server.HasExited) server.Kill(); };
         for (int i = 0; i < 100 && !Listening(port); i++) System.Threading.Thread.Sleep(100);
 
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, "data"));
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
+        DataDir = Path.Combine(dir, "data");
+        ServerUrl = "http://127.0.0.1:" + port;
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", ServerUrl);
         Assert.True(Player.Program.Start());
         Engine.RunFrames(frames);
     }
@@ -52,6 +55,75 @@ public static class TestGame
     static bool Listening(int port)
     {
         try { using (new TcpClient("127.0.0.1", port)) return true; } catch (SocketException) { return false; }
+    }
+
+    /// <summary>The booted game's data folder and server stand-in address.</summary>
+    public static string DataDir { get; private set; }
+    public static string ServerUrl { get; private set; }
+
+    /// <summary>The scene the game shows now.</summary>
+    public static string Scene()
+    {
+        var s = Core.Base.CachedMonoSingleton<SceneManager>.instance.getNowScene();
+        return s == null ? null : s.mSceneName;
+    }
+
+    /// <summary>Taps the named object (or the one showing that text), then runs frames; false if nothing took the tap.</summary>
+    public static bool Tap(string name, int frames = 60)
+    {
+        bool taken = Engine.Tap(name);
+        Engine.RunFrames(frames);
+        return taken;
+    }
+
+    /// <summary>The name the first run types (after an empty one, refused).</summary>
+    public const string LastName = "山田", FirstName = "花子";
+    /// <summary>What the first run met, in order: the scenes, and the screen after the empty name.</summary>
+    public static readonly List<string> FirstRun = new List<string>();
+
+    /// <summary>Boots the game and takes the new player through the first run to My Page as the README's lines do:
+    /// title, registration, prologue, first outfit, prologue, character choice with its name entry, first episode.</summary>
+    public static void AtMyPage()
+    {
+        Boot();
+        if (FirstRun.Count > 0) { Assert.True(FirstRun[FirstRun.Count - 1] == "02_MyPage", "the first run stopped early"); return; }
+        Step("01_Title", () => { });
+        Step("04_Story", () => Engine.Call("TitleScene.Next"));
+        Step("18_PrologFitting", () => Tap("skip"));
+        Step("04_Story", () => { foreach (var b in new[] { "1001", "1101", "1301", "1201", "BtnOk" }) Tap(b); });
+        Step("20_SelectChara", () => Tap("skip"));
+        Tap("Chara3", 120);
+        Tap("CharaButton", 120);
+        Engine.Type("LastNameInput", "");
+        Engine.Type("FirstNameInput", "");
+        Tap("さっそく恋をする");
+        FirstRun.Add(Engine.ScreenText());
+        Tap("閉じる");
+        Tap("CharaButton", 120);
+        Engine.Type("LastNameInput", LastName);
+        Engine.Type("FirstNameInput", FirstName);
+        Step("04_Story", () => Tap("さっそく恋をする"));
+        Tap("skip");
+        Assert.True(RunUntil(() => Engine.ScreenText().Contains("そうです")));
+        Tap("そうです");
+        Tap("select_ok");
+        Step("04_StoryResult", () => Tap("skip"));
+        Assert.True(RunUntil(() => Engine.ScreenText().Contains("マイページに戻る")));
+        Tap("OK");
+        Step("02_MyPage", () => Tap("マイページに戻る"));
+        foreach (var b in new[] { "閉じる", "BtnOk" })
+        {
+            Assert.True(RunUntil(() => Engine.ScreenText().Contains(b)), b);
+            Tap(b, 300);
+        }
+    }
+
+    static void Step(string scene, Action act)
+    {
+        act();
+        Assert.True(RunUntil(() => Scene() == scene), "expected " + scene + ", at " + Scene());
+        FirstRun.Add(scene);
+        Engine.RunFrames(300);
     }
 
     /// <summary>Runs frames until the condition holds (false if it never does).</summary>
