@@ -65,6 +65,46 @@ namespace Player.Prefabs
                 G.Add<Image>(go, "ItemIcon");
             });
 
+            // the avatar shop: a set of four item icons on the dial, the frame round the chosen one, a genre tab
+            Prefab("ShopItemListManagerAvatar.ButtonSetPrefab", "ButtonSet", go =>
+            {
+                go.GetComponent<RectTransform>().sizeDelta = new Vector2(560f, 142f);
+                for (int i = 0; i < 4; i++)
+                {
+                    var icon = G.Ui(go, "Icon" + i, typeof(Image), typeof(Button), typeof(shop_btn_itemicon_avatar));
+                    icon.GetComponent<Button>().onClick.AddListener(icon.GetComponent<shop_btn_itemicon_avatar>().OnClick);
+                }
+            });
+            Prefab("ShopItemListManagerAvatar.SelectFlamePrefab", "SelectFlame", go => go.AddComponent<Image>());
+            Prefab("ShopTabManager.TabPrefab", "Tab", go =>
+            {
+                go.AddComponent<Image>();
+                go.AddComponent<LayoutElement>();
+                go.AddComponent<Button>().onClick.AddListener(go.AddComponent<shop_btn_itemtab>().OnClick);
+                G.Add<Text>(go, "Txt_ItemTab");
+            });
+            // buying one avatar or interior: the question (item, price, money held) and the result (money after)
+            foreach (var owner in new[] { "shop_btn_buying_avatar", "shop_btn_buying_interior" })
+            {
+                Prefab(owner + ".BuyUIPrefab", "ShopOneItemBuy", go =>
+                {
+                    var ui = go.AddComponent<BuyShopItemUI>();
+                    foreach (var f in new[] { "_name:Txt_ItemName", "_sense:SenseBG/SenseNum", "_price:PriceBG/PriceNum", "_have:HaveBG/HaveNum" })
+                        G.Field(ui, f.Split(':')[0], G.Add<Text>(go, "ItemList/BuyAvatarInteriorBase/" + f.Split(':')[1]));
+                    G.Add<Image>(go, "ItemList/BuyAvatarInteriorBase/ItemIcon");
+                    G.Add<Image>(go, "ItemList/BuyAvatarInteriorBase/PriceIcon");
+                    Scenes.Shop.Texts(go, "BottomMessage/HavePriceNum", "BottomMessage/NeedPriceNum", "BottomMessage/Txt_Message1", "BottomMessage/Txt_Message2", "BottomMessage/Txt_NeedPrice", "BottomMessage/Txt_HavePrice");
+                    G.Add<Image>(go, "BottomMessage/Txt_NeedPrice/NeedPriceIcon");
+                    G.Add<Image>(go, "BottomMessage/Txt_HavePrice/HavePriceIcon");
+                });
+                Prefab(owner + ".BuyOneResultUIPrefab", "BuyOneResultAvatar", go =>
+                {
+                    go.AddComponent<BuyShopItemUI>();
+                    Scenes.Shop.Texts(go, "BottomMessage/StatusBase/Txt_After", "BottomMessage/StatusBase/AfterNum", "BottomMessage/Txt_Message", "BottomMessage/Txt_Message2");
+                    G.Add<Image>(go, "BottomMessage/StatusBase/Txt_After/PriceIcon");
+                });
+            }
+
             // the full-voice story's buy and read popup
             Prefab("ShopFullVoiceStoryManager.FullVoicePopup", "FullVoicePopup", go =>
             {

@@ -34,6 +34,12 @@ namespace Player.Scenes
             return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
 
+        // a reference the file holds in a (private) serialized field
+        internal static void Field(object target, string name, object value)
+        {
+            target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+        }
+
         internal static T[] Many<T>(GameObject parent, string path, int count) where T : Component
         {
             var all = new T[count];

@@ -201,6 +201,7 @@ namespace Player.Scenes
             var m = Ui<PresentManager>(canvas, "PresentManager");
             var g = m.gameObject;
             m._present_scene = scene;
+            m.ItemBuyBasePrefab = Resources.Load<GameObject>("BuyItemOtherScene");
             m._canvas_rect = (RectTransform)canvas.transform;
             string[] tabs = { "Read", "NoRead" };
             m._button = new Button[2];

@@ -18,6 +18,7 @@ namespace Player.Scenes
             else if (sceneName == "08_ShopStoryTicket") Ticket(root.GetComponent<ShopStoryTicketScene>(), canvas);
             else if (sceneName == "08_ShopItem") Item(root.GetComponent<ShopItemScene>(), canvas);
             else if (sceneName == "08_ShopFullVoiceStory") FullVoice(canvas);
+            else if (sceneName == "08_ShopAvatar") Avatar(root.GetComponent<ShopAvatarScene>(), canvas, root.transform.Find("GameMain").gameObject);
         }
 
         // a button whose click the scene file wires to a handler
@@ -87,6 +88,44 @@ namespace Player.Scenes
             m.SideSpace = G.Ui(canvas, "SideSpace");
             m.NoItemBase = G.Ui(canvas, "NoItemBase");
             m.NoItemBase.SetActive(false);
+        }
+
+        internal static void Texts(GameObject parent, params string[] paths) { foreach (var p in paths) G.Add<Text>(parent, p); }
+
+        // 08_ShopAvatar: the avatars (she and he, in GameMain), the item dial (ButtonSetPrefab copies, four icons each), the
+        // chosen item with its buy button, the try-on totals with the buy-all button, genre tabs, sort and money filters
+        static void Avatar(ShopAvatarScene scene, GameObject canvas, GameObject main)
+        {
+            scene.BtnBack = Back(canvas);
+            var items = scene.ShopItemManager = G.Add<ShopItemManager>(canvas, "ItemManager", typeof(ShopAvatarManager));
+            G.Add<ShopAvatarFeildManager>(main, "AvatarFieldBase");
+            var tryon = G.Add<ShopAvatarTryonManager>(main, "AvatarBase");
+            G.Add<SpriteRenderer>(main, "AvatarBG");
+            G.Add<Image>(canvas, "AvatarColor/Avatar");
+            var change = G.Add<shop_btn_changeavatar>(canvas, "Btn_ChangeAvatar", typeof(Image));
+            Wired(canvas, "Btn_ChangeAvatar", change.OnClick);
+            var list = G.Add<ShopItemListManagerAvatar>(canvas, "BuyItemBase");
+            G.Add<ShopTabManager>(canvas, "TabBase");
+            G.Ui(canvas, "TabBase/Scroll", typeof(ScrollRect));
+            G.Ui(canvas, "TabBase/Scroll/ScrollItem", typeof(HorizontalLayoutGroup));
+            Texts(canvas, "ItemBase/Txt_ItemName", "ItemBase/SenseBG/SenseNum", "ItemBase/PriceBG/PriceNum", "ItemBase/HaveBG/HaveNum",
+                "BuyBase/NeedJewel/JewelNum", "BuyBase/NeedStar/StarNum", "StatusBase/HaveAvatar/HaveAvatarNum", "StatusBase/AllStatus/AllStatusNum", "StatusBase/ItemStatus/ItemStatusNum");
+            G.Add<Image>(canvas, "ItemBase/ItemIcon");
+            G.Add<Image>(canvas, "ItemBase/PriceIcon");
+            var buy = G.Add<shop_btn_buying_avatar>(canvas, "ItemBase/Btn_Buying");
+            Wired(canvas, "ItemBase/Btn_Buying", buy.OnClick);
+            Wired(canvas, "ItemBase/Btn_TryOn", tryon.OnClickTryOn);
+            Wired(canvas, "BuyBase/Btn_Buyall", tryon.OnClickBuyAll);
+            foreach (var check in new[] { "Check_Star", "Check_Jewel" }) G.Add<Image>(canvas, check + "/Btn_Toggle/Check");
+            G.Add<Button>(canvas, "ItemListBase/Btn_Right", typeof(Image));
+            G.Add<Button>(canvas, "ItemListBase/Btn_Left", typeof(Image));
+            G.Add<DialRect>(canvas, "ItemListBase/ItemButtonBase");
+            G.Ui(canvas, "ItemListBase/ItemButtonBase/ItemButtonList");
+            G.Ui(canvas, "NoItemBase");
+            G.Add<ShopSortManegaerAvatar>(canvas, "SortBase").ShopItemManager = items;
+            G.Add<Text>(canvas, "SortBase/Txt_Sort");
+            G.Ui(canvas, "SorPatternBase");
+            G.Ui(canvas, "DummyBase");
         }
 
         // 08_ShopFullVoiceStory: two story banners with their buy buttons, page dots and arrows on a dial

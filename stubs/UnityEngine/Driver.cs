@@ -40,6 +40,9 @@ namespace UnityEngine
 
         static GameObject Named(string name, Func<GameObject, bool> prefer)
         {
+            // "NAME#N": the N-th (from 1, in screen order) of the objects answering to NAME, e.g. one of several list rows
+            int hash = name.LastIndexOf('#'), nth = 0;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash);
             var found = SceneObjects().Where(g => g.activeInHierarchy && (g.name == name || (name.Contains("/") && ("/" + Path(g)).EndsWith("/" + name.TrimStart('/'))))).ToArray();
             // else the object whose Text shows that text (e.g. one of several buttons made from one prefab), under "PATH/" if given
             if (found.Length == 0)
@@ -48,7 +51,13 @@ namespace UnityEngine
                 string text = name.Substring(slash + 1), scope = "/" + name.Substring(0, slash + 1).TrimStart('/');
                 found = SceneObjects().Where(g => g.activeInHierarchy && g.components.Any(c => c is UI.Text && ((UI.Text)c).text == text) && ("/" + Path(g)).Contains(scope)).ToArray();
             }
+            if (nth > 0) return found.OrderBy(ScreenOrder, StringComparer.Ordinal).Skip(nth - 1).FirstOrDefault();
             return found.FirstOrDefault(prefer) ?? found.FirstOrDefault();
+        }
+        static string ScreenOrder(GameObject g)
+        {
+            var t = g.transform;
+            return t.parent == null ? Roots().ToList().IndexOf(g).ToString("D4") : ScreenOrder(t.parent.gameObject) + "/" + t.parent.children.IndexOf(t).ToString("D4");
         }
         static string Path(GameObject g) { return g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name; }
 

@@ -7,33 +7,28 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class DebugToolTests
+public class DebugToolTests : IDisposable
 {
-    static string Scene()
-    {
-        var s = CachedMonoSingleton<SceneManager>.instance.getNowScene();
-        return s == null ? null : s.mSceneName;
-    }
+    static GameObject DebugButton { get { return AppManager.instance.transform.FindChild("UI/Core/DebugButton").gameObject; } }
 
-    // a registered player (master and user data downloaded) at My Page, with the debug setting on
-    // (as GAME_DEBUG=1 gives at start: Utiles.debug, and AppManager shows the debug button)
+    // the player at My Page with the debug setting on (as GAME_DEBUG=1 gives at start: Utiles.debug, and AppManager shows the debug button)
     static void DebugOn()
     {
-        TestGame.Boot();
+        TestGame.AtMyPage();
         Utiles.debug = true;
-        if (!CHash.isExistKey(chash_key.USER_REGIST_FLAG) || CHash.Get<int>(chash_key.USER_REGIST_FLAG) != 1)
-        {
-            var ui = AppManager.instance;
-            bool done = false;
-            new CUser().getUserRegistKey(ui, key => new CUser().userRegist(ui, key, r => new CCommon().DownloadResourceMaster(ui, (ok, m) => done = true)));
-            Assert.True(TestGame.RunUntil(() => done));
-            CHash.Add(chash_key.USER_REGIST_FLAG, 1);
-            CHash.Add(chash_key.PROLOGUE_CLEAR_FLAG, 6);
-            Open(SceneList.eScene._Init, "02_MyPage");
-        }
-        AppManager.instance.transform.FindChild("UI/Core/DebugButton").gameObject.SetActive(true);
-        foreach (var w in UnityEngine.Object.FindObjectsOfType<UIPopupWindow>()) w.Close(); // popups other tests left open
+        DebugButton.SetActive(true);
+    }
+
+    // after each test the shared game is as the others expect it: debug off, no panel or popup open, at My Page
+    public void Dispose()
+    {
+        Utiles.ScriptCheck = false;
+        foreach (var p in UnityEngine.Object.FindObjectsOfType<DebugPanel>()) p.ClosePanel();
+        foreach (var w in UnityEngine.Object.FindObjectsOfType<UIPopupWindow>()) w.Close();
         Engine.RunFrames(60);
+        if (TestGame.Scene() != "02_MyPage") Open(SceneList.eScene._MyPage, "02_MyPage");
+        Utiles.debug = false;
+        DebugButton.SetActive(false);
     }
 
     // what a button of the debug panel's scene list does
@@ -41,15 +36,11 @@ public class DebugToolTests
     {
         Assert.True(TestGame.RunUntil(() => !SceneManager.instance.IsChange));
         SceneManager.instance.ChangeScene(scene, ChangeSceneManager.eChangeType.Fade, SceneManager.ChangeType.ALLDestory, true);
-        Assert.True(TestGame.RunUntil(() => Scene() == name && !SceneManager.instance.IsChange));
+        Assert.True(TestGame.RunUntil(() => TestGame.Scene() == name && !SceneManager.instance.IsChange));
         Engine.RunFrames(200);
     }
 
-    static void Tap(string name, int frames = 60)
-    {
-        Assert.True(Engine.Tap(name), name);
-        Engine.RunFrames(frames);
-    }
+    static void Tap(string name, int frames = 60) { Assert.True(TestGame.Tap(name, frames), name); }
 
     static bool Shows(string text) { return Engine.ScreenText().Contains(text); }
 
@@ -62,12 +53,10 @@ public class DebugToolTests
         return p;
     }
 
-    // the panel the debug button opens (closing first any panel left open)
+    // the panel the debug button opens
     static void Panel()
     {
         DebugOn();
-        foreach (var p in UnityEngine.Object.FindObjectsOfType<DebugPanel>()) p.ClosePanel();
-        Engine.RunFrames(2);
         Tap("DebugButton");
     }
 
@@ -89,7 +78,7 @@ public class DebugToolTests
         Panel();
         Tap("シーンテスト");
         Tap("93_APITest");
-        Assert.True(TestGame.RunUntil(() => Scene() == "93_APITest"));
+        Assert.True(TestGame.RunUntil(() => TestGame.Scene() == "93_APITest"));
     }
 
     [Fact]
@@ -138,21 +127,17 @@ public class DebugToolTests
     public void ScriptCheckRunsAScriptAndReportsItsBadCommand()
     {
         DebugOn();
-        Utiles.ScriptCheck = true;
-        try
-        {
-            Open(SceneList.eScene._ScriptCheck, "98_ScriptCheck");
-            Engine.Call("ScriptCheckScene.StartScenario");
-            Engine.RunFrames(30);
-            Engine.Type("InputField", "990001");
-            Tap("OK");
-            Assert.True(TestGame.RunUntil(() => Scene() == "04_Story" && ScenarioManager.instance.IsInitEnd));
-            for (int i = 0; i < 50 && !Shows("スクリプトが最後まで到達しました"); i++) Tap("nextCollider", 30);
-            Assert.Contains("[delchara] nameが指定されていません。", DebugLogger.GetLog());
-            Tap("OK");
-            Assert.True(TestGame.RunUntil(() => Scene() == "98_ScriptCheck"));
-        }
-        finally { Utiles.ScriptCheck = false; }
+        Utiles.ScriptCheck = true; // the script checker's mode (the logo then goes straight to 98_ScriptCheck)
+        Open(SceneList.eScene._ScriptCheck, "98_ScriptCheck");
+        Engine.Call("ScriptCheckScene.StartScenario");
+        Engine.RunFrames(30);
+        Engine.Type("InputField", "990001");
+        Tap("OK");
+        Assert.True(TestGame.RunUntil(() => TestGame.Scene() == "04_Story" && ScenarioManager.instance.IsInitEnd));
+        for (int i = 0; i < 50 && !Shows("スクリプトが最後まで到達しました"); i++) Tap("nextCollider", 30);
+        Assert.Contains("[delchara] nameが指定されていません。", DebugLogger.GetLog());
+        Tap("OK");
+        Assert.True(TestGame.RunUntil(() => TestGame.Scene() == "98_ScriptCheck"));
     }
 
     [Fact]
