@@ -1,30 +1,18 @@
 using UnityEngine;
 
 /// <summary>
-/// メインカメラ. ScalableCamera3Dの描画領域をシーンのゲームメインの大きさに縮める.
+/// メインカメラ. ScalableCamera3Dの描画領域に、シーンのゲームメインの大きさ (画面1ピクセルあたりのワールドの大きさ) で写す.
 /// </summary>
 public class ScalableCamera : ScalableCamera3D
 {
-	private float mScaleW = 1f;
-	private float mScaleH = 1f;
-
 	/// <summary>
-	/// シーン切り替え後に呼ばれ、止めていたカメラを再開する.
+	/// シーン切り替え後に呼ばれ、止めていたカメラを再開する. w, h: 640x1136 の画面の1ピクセルが写すワールドの幅と高さ.
 	/// </summary>
 	public void SetMainCameraScale(float w, float h)
 	{
-		mScaleW = w;
-		mScaleH = h;
-		GetComponent<Camera>().enabled = true;
-	}
-
-	void LateUpdate()
-	{
-		Rect rect = calcAspect(manualWidth, manualHeight);
-		rect.x += rect.width * (1f - mScaleW) / 2f;
-		rect.y += rect.height * (1f - mScaleH) / 2f;
-		rect.width *= mScaleW;
-		rect.height *= mScaleH;
-		GetComponent<Camera>().rect = rect;
+		Camera cam = GetComponent<Camera>();
+		cam.orthographic = true;
+		cam.orthographicSize = manualHeight * h / 2f;
+		cam.enabled = true;
 	}
 }

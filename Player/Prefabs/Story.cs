@@ -77,7 +77,10 @@ namespace Player.Prefabs
                 S.Ui(go, "Special/mensButton", typeof(Image), typeof(Button));
                 S.BuyButton(go, "Normal");
                 S.Ui(go, "Message", typeof(Text));
-                go.AddComponent<ClearAvatarMission>();
+                foreach (var b in new[] { "NextButton", "SpesialButton" }) S.Ui(go, b + "/Text", typeof(Text));
+                var clear = go.AddComponent<ClearAvatarMission>();
+                clear.NextButton = S.Ui(go, "NextButton", typeof(Image), typeof(Button)).GetComponent<Button>();
+                clear.SpesialButton = S.Ui(go, "SpesialButton", typeof(Image), typeof(Button)).GetComponent<Button>();
             });
             foreach (var mission in new[] { "TalkMission", "GameMission" })
                 Prefab("StoryMissionScene+Prefabs." + mission, mission, go =>

@@ -15,7 +15,21 @@ namespace Player.Scenes
                 panel.SetActive(false);
                 Child(panel.transform, "Text", typeof(Text));
             }
+            if (scene == "02_MyPage") Banner(root.transform.Find("UI/Canvas"));
             if (scene == "21_EventStoryMissionClear") Child(root.transform.Find("GameMain"), "BG", typeof(SpriteRenderer), typeof(SpriteSizeToCam));
+        }
+
+        // My Page's banner list (MyPageBannerManager): where the banners go, the banner template, the open button
+        static void Banner(Transform canvas)
+        {
+            var m = Child(canvas, "Banner", typeof(MyPageBannerManager)).GetComponent<MyPageBannerManager>();
+            m._scene = MyPageBannerManager.BANNER_SCENE.MY_PAGE;
+            m._banner_object = Child(m.transform, "BannerList");
+            m._move_obj_rect = m._banner_object.GetComponent<RectTransform>();
+            m._item = Child(m.transform, "BannerItem", typeof(Image), typeof(Button), typeof(MypageBannerIcon)).GetComponent<MypageBannerIcon>();
+            m._item._icon = m._item.GetComponent<Image>();
+            m._button_img = Child(m.transform, "OpenButton", typeof(Image), typeof(Button)).GetComponent<Image>();
+            m._button_img.GetComponent<Button>().onClick.AddListener(m.TapOpenButton);
         }
 
         static GameObject Child(Transform parent, string name, params System.Type[] components)

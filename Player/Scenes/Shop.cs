@@ -90,6 +90,13 @@ namespace Player.Scenes
             m.NoItemBase.SetActive(false);
         }
 
+        // a prefab holds no reference to the scene's manager (its scripts find it at Start): no stand-in object for one
+        static GameObject Unlinked<T>(GameObject prefab) where T : Component
+        {
+            foreach (var c in prefab.GetComponentsInChildren<T>(true)) UnityEngine.Object.DestroyImmediate(c.gameObject);
+            return prefab;
+        }
+
         internal static void Texts(GameObject parent, params string[] paths) { foreach (var p in paths) G.Add<Text>(parent, p); }
 
         // 08_ShopAvatar: the avatars (she and he, in GameMain), the item dial (ButtonSetPrefab copies, four icons each), the
@@ -105,6 +112,7 @@ namespace Player.Scenes
             var change = G.Add<shop_btn_changeavatar>(canvas, "Btn_ChangeAvatar", typeof(Image));
             Wired(canvas, "Btn_ChangeAvatar", change.OnClick);
             var list = G.Add<ShopItemListManagerAvatar>(canvas, "BuyItemBase");
+            list.ButtonSetPrefab = Unlinked<ShopItemManager>(Resources.Load<GameObject>("ShopItemListManagerAvatar.ButtonSetPrefab"));
             G.Add<ShopTabManager>(canvas, "TabBase");
             G.Ui(canvas, "TabBase/Scroll", typeof(ScrollRect));
             G.Ui(canvas, "TabBase/Scroll/ScrollItem", typeof(HorizontalLayoutGroup));

@@ -198,7 +198,8 @@ namespace UnityEngine
                 if (placeholders) foreach (var c in mine.ToArray()) if (!c.destroyed) FillPlaceholders(c, 0, new HashSet<Type>(prefabOwners ?? new HashSet<Type>()));
             }
             finally { batch = outer; if (placeholders) building--; }
-            if (outer != null) outer.AddRange(mine);
+            // a prefab asset built inside another build is finished: its placeholders are not filled again there
+            if (outer != null) outer.AddRange(mine.Where(c => !c.go.isAsset));
             else foreach (var c in mine) if (!c.go.isAsset && c.go.activeInHierarchy) Awaken(c);
         }
 

@@ -1,0 +1,172 @@
+using System;
+using System.Linq;
+using Core.Base;
+using UnityEngine;
+using Xunit;
+
+public class GachaShopTests
+{
+    static string Scene()
+    {
+        var s = CachedMonoSingleton<SceneManager>.instance.getNowScene();
+        return s == null ? null : s.mSceneName;
+    }
+
+    // a registered player (master and user data downloaded) at My Page, through the game's own controllers and 13_Init
+    static void AtMyPage()
+    {
+        TestGame.Boot();
+        if (CHash.isExistKey(chash_key.USER_REGIST_FLAG) && CHash.Get<int>(chash_key.USER_REGIST_FLAG) == 1) return;
+        var ui = AppManager.instance;
+        bool done = false;
+        new CUser().getUserRegistKey(ui, key => new CUser().userRegist(ui, key, r => new CCommon().DownloadResourceMaster(ui, (ok, m) => done = true)));
+        Assert.True(TestGame.RunUntil(() => done));
+        CHash.Add(chash_key.USER_REGIST_FLAG, 1);
+        CHash.Add(chash_key.PROLOGUE_CLEAR_FLAG, 6);
+        Open(SceneList.eScene._Init, "02_MyPage");
+    }
+
+    static void Open(SceneList.eScene scene, string name)
+    {
+        Assert.True(TestGame.RunUntil(() => !CachedMonoSingleton<SceneManager>.instance.IsChange));
+        // popups left open (an earlier test's results) are closed first
+        for (int i = 0; i < 5 && Shows("\"閉じる\""); i++) Tap("閉じる", 100);
+        CachedMonoSingleton<SceneManager>.instance.ChangeScene(scene, Core.Scene.ChangeSceneManager.eChangeType.Fade, SceneManager.ChangeType.ALLDestory, true);
+        Assert.True(TestGame.RunUntil(() => Scene() == name));
+        Engine.RunFrames(300);
+    }
+
+    static CIUserProfile Profile()
+    {
+        CIUserProfile p = null;
+        new CUser().getUserProfile(null, r => p = r);
+        return p;
+    }
+
+    static int Jewels() { var p = Profile(); return p.free_stone + p.paid_stone; }
+
+    static void Tap(string name, int frames = 200)
+    {
+        Assert.True(Engine.Tap(name), name);
+        Engine.RunFrames(frames);
+    }
+
+    static bool Shows(string text) { return Engine.ScreenText().Contains(text); }
+
+    // the reward of a draw kept as the client's tables hold it (the star gacha gives avatars and interiors)
+    static bool Owned(CIUserGacha won)
+    {
+        if (won.type == 1) return new ModUserClothing().FindByPK(won.id) != null;
+        return won.type == 2 && new ModUserFurniture().FindAll("furniture_id = " + won.id).Count > 0;
+    }
+
+    [Fact]
+    public void GachaDrawIsPaidShownAndKeptAndTenDrawsBeyondTheStarsRefused()
+    {
+        AtMyPage();
+        Open(SceneList.eScene._Gacha_Top, "09_Gacha_Top");
+        Tap("Gacha1");
+        Assert.True(TestGame.RunUntil(() => Scene() == "09_Gacha"));
+        Engine.RunFrames(300);
+        int money = Profile().money, draws = new ModUserGacha().FindAll("gacha_id = 1").Count;
+        Tap("_one_button", 0);
+        Assert.True(TestGame.RunUntil(() => Scene() == "09_Gacha_Effect"));
+        // the star gacha (id 1) was drawn, once, for its cost of 100 stars
+        var won = Gacha.GachaGlobalValue.GACHA_ITEMS.Single();
+        Assert.Equal(1, won.gacha_id);
+        Assert.Equal(money - 100, Profile().money);
+        Assert.Equal(draws + 1, new ModUserGacha().FindAll("gacha_id = 1").Count);
+        Assert.True(Owned(won));
+        Open(SceneList.eScene._Gacha, "09_Gacha");
+        Assert.True(TestGame.RunUntil(() => Shows("ガチャ結果")));
+        Engine.RunFrames(100);
+        Tap("閉じる");
+        // ten draws cost 1000 stars, more than are left: refused, nothing paid or drawn
+        money = Profile().money;
+        Tap("_prual_button");
+        Assert.True(Shows("所持スターが足りません。"));
+        Assert.Equal(money, Profile().money);
+        Assert.Equal(draws + 1, new ModUserGacha().FindAll("gacha_id = 1").Count);
+        Tap("キャンセル");
+    }
+
+    [Fact]
+    public void FirstDrawOfAOnceOnlyGachaCostsItsFirstPrice()
+    {
+        AtMyPage();
+        Gacha.GachaGlobalValue.GACHA_ID = 2;
+        Open(SceneList.eScene._Gacha, "09_Gacha");
+        Assert.True(Shows("30個 → <color=#ffff00>10個</color>"));
+        int jewels = Jewels();
+        Tap("_one_button", 0);
+        Assert.True(TestGame.RunUntil(() => Scene() == "09_Gacha_Effect"));
+        Assert.Equal(jewels - 10, Jewels());
+    }
+
+    [Fact]
+    public void ItemShopBuysWithJewelsAndRefusesTooFew()
+    {
+        AtMyPage();
+        Open(SceneList.eScene._ShopItem, "08_ShopItem");
+        int jewels = Jewels(), drinks = new ModUserItem().FindByPK(1).value;
+        Tap("BtnItem(Clone)");
+        Assert.True(Shows("6個セット"));
+        UnityEngine.Object.FindObjectsOfType<shop_btn_Select>().First(b => b.Money == 1).OnClick();
+        Engine.RunFrames(200);
+        Tap("購入する");
+        Assert.True(Shows("購入完了"));
+        Assert.Equal(jewels - 1, Jewels());
+        Assert.Equal(drinks + 1, new ModUserItem().FindByPK(1).value);
+        Tap("BtnItem(Clone)");
+        UnityEngine.Object.FindObjectsOfType<shop_btn_Select>().First(b => b.Money > Jewels()).OnClick();
+        Engine.RunFrames(200);
+        Assert.True(Shows("ジュエル不足"));
+        Assert.Equal(jewels - 1, Jewels());
+    }
+
+    [Fact]
+    public void JewelPurchaseEndsUnpaidAndAddsNoJewels()
+    {
+        AtMyPage();
+        Open(SceneList.eScene._ShopJewel, "08_ShopJewel");
+        // the store's prices are the products' own
+        Assert.True(Shows(@"ジュエル100個\n100個120円"));
+        int jewels = Jewels();
+        Tap("button_obj(Clone)");
+        if (Shows("生年月登録")) Tap("登録");
+        Assert.True(Shows("購入エラーが発生しました。"));
+        Assert.Equal(jewels, Jewels());
+        Tap("閉じる");
+    }
+
+    [Fact]
+    public void PaidJewelPurchaseIsCreditedByTheServer()
+    {
+        AtMyPage();
+        Open(SceneList.eScene._ShopJewel, "08_ShopJewel");
+        int jewels = Jewels();
+        Prime31.GoogleIAB.Paid = true;
+        try
+        {
+            Tap("button_obj(Clone)");
+            if (Shows("生年月登録")) Tap("登録");
+            Assert.True(TestGame.RunUntil(() => Shows("購入完了")));
+        }
+        finally { Prime31.GoogleIAB.Paid = false; }
+        Assert.Equal(jewels + 100, Jewels());
+    }
+
+    [Fact]
+    public void FullVoiceStoryIsBoughtWithJewelsIntoTheAlbum()
+    {
+        AtMyPage();
+        Open(SceneList.eScene._ShopFullVoiceStory, "08_ShopFullVoiceStory");
+        int jewels = Jewels();
+        Tap("Btn_Buy0");
+        Tap("Btn_Ok", 300);
+        Assert.True(Shows("購入が完了しました。"));
+        for (int i = 0; i < 2 && Shows("_open_button"); i++) Tap("_open_button");
+        Assert.Equal(jewels - 30, Jewels());
+        Assert.NotNull(new ModUserAlbum().FindByPK(100151, 4));
+    }
+}
