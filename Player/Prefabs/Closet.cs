@@ -99,7 +99,7 @@ namespace Player.Prefabs
             return go;
         }
 
-        // a page of count item buttons (name0..), hidden until an item is set, each with its frame and a count text or a mask
+        // a page of count item buttons (name0..), each with its frame and a count text or a mask
         static GameObject Page<T>(string name, int count, Func<T, UnityEngine.Events.UnityAction> click, string extra) where T : Component
         {
             var go = S.Ui(null, name + "s");
@@ -107,7 +107,6 @@ namespace Player.Prefabs
             for (int i = 0; i < count; i++)
             {
                 var b = Button(go, name + i, click).gameObject;
-                b.SetActive(false);
                 S.Ui<Image>(b, "Frame");
                 if (extra == "Mask") S.Ui<Image>(b, extra); else S.Ui<Text>(b, extra);
             }

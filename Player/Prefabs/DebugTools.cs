@@ -46,7 +46,7 @@ namespace Player.Prefabs
                 var panel = go.GetComponent<DebugPanel>();
                 panel.element = S.Ui<RectTransform>(go, "Scroll/Content", typeof(VerticalLayoutGroup));
                 panel.BaseButton = S.Btn(go, "BaseButton", "").gameObject;
-                panel.CloseButton = S.Btn(go, "CloseButton", "閉じる", panel.ClosePanel).gameObject;
+                panel.CloseButton = S.Btn(go, "CloseButton", null, panel.ClosePanel).gameObject;
                 return go;
             });
         }

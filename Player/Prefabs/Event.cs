@@ -24,9 +24,10 @@ namespace Player.Prefabs
                 var m = Texts(go.AddComponent<EventcharacterSelector>(), "EventCharacterSelect");
                 m.rects = new GameObject[5];
                 m.charaImgs = new GameObject[5];
+                var ids = new[] { 4, 3, 1, 2, 5 }; // the character each button leads to (EventcharacterSelector.Start)
                 for (int i = 0; i < 5; i++)
                 {
-                    m.rects[i] = Btn(go, "Chara" + (i + 1)).gameObject;
+                    m.rects[i] = Btn(go, "Chara" + ids[i]).gameObject;
                     m.charaImgs[i] = Ui<Image>(go, "CharaImg" + (i + 1)).gameObject;
                 }
             });
@@ -42,10 +43,22 @@ namespace Player.Prefabs
                 m.CharacterImageList = Sprites(5);
                 m.CharacterInfoImageList = Sprites(5);
                 m._mypage_fever_obj = Resources.Load<EventMyPageFever>("EventMyPageFever");
-                Ui<UINumManager>(go, "GameVitality");
+                foreach (var side in new[] { "RightBase", "LeftBase" })
+                {
+                    var b = Field(m, side);
+                    var box = Ui<RectTransform>(go, side).gameObject;
+                    Field(b, "BaseObject", box);
+                    foreach (var btn in new[] { "BtnEventSelect", "BtnEventShop", "BtnEventGame", "BtnEventEpisode", "BtnEventInfo", "BtnEventCloset" }) Field(b, btn, Btn(box, btn));
+                    Field(b, "PresentBox", Ui<Image>(box, "PresentBox").gameObject);
+                    Field(b, "Bannar", Ui<RectTransform>(box, "Bannar").gameObject);
+                    Ui<UINumManager>(box, "GameVitality");
+                    box.SetActive(side == "RightBase");
+                }
             });
             Prefab("EventMyPageFever", go => go.AddComponent<EventMyPageFever>()._character_spr = Sprites(5));
             foreach (var path in new[] { "UIEventHeader", "UIParts/UIEventHeader" }) Prefab(path, Header);
+            Prefab("PopUpImage", go => go.AddComponent<Image>()); // the event popups' background (EventCommon bundle)
+            Prefab("EventBuyResultPopup._info_obj", go => go.AddComponent<StatusInfo>()._text = TextList(go, "Text", 3)); // a before/after row
             RegisterTypeB();
             Prefab("EventGameTopPrefab", go =>
             {
@@ -54,6 +67,9 @@ namespace Player.Prefabs
                 m._title_text = TextList(go, "TitleText", 3);
                 m._event_minichar_spr = Sprites(5);
                 m._start_button = Btn(go, "StartButton").gameObject;
+                m._start_button.GetComponent<Button>().onClick.AddListener(m.StartEventGame);
+                Btn(go, "RankingButton").onClick.AddListener(m.ChangeSceneToEventGameRanking);
+                Btn(go, "ClosetButton").onClick.AddListener(m.ChangeSceneToCloset);
                 m.ItemBuyBasePrefab = Resources.Load<GameObject>("BuyItemOtherScene");
             });
             Prefab("EventGamePrefab", Game);
@@ -73,14 +89,23 @@ namespace Player.Prefabs
             {
                 var m = Texts(go.AddComponent<EventGameRankingManager>(), "EventGameRanking");
                 m.rankingElement = m.rankingPlayerElement = Resources.Load<EventGameRankingElement>("EventGameRankingElement");
+                Btn(go, "GameTopButton").onClick.AddListener(m.ChangeSceneToEventGame);
+                Btn(go, "RankingItemButton").onClick.AddListener(m.ChangeSceneToEventGameRankingItem);
             });
             Prefab("EventGameRankingElement", go => go.AddComponent<EventGameRankingElement>()._text = TextList(go, "Text", 3));
-            Prefab("EventGameRankingItemPrefab", go => go.AddComponent<EventGameRankingItem>().rankItemElement = Resources.Load<EventGameRankingItemElement>("EventGameRankingItemElement"));
+            Prefab("EventGameRankingItemPrefab", go =>
+            {
+                var m = go.AddComponent<EventGameRankingItem>();
+                m.rankItemElement = Resources.Load<EventGameRankingItemElement>("EventGameRankingItemElement");
+                Btn(go, "GameTopButton").onClick.AddListener(m.PushGameTop);
+            });
             Prefab("EventGameRankingItemElement", go => go.AddComponent<EventGameRankingItemElement>()._text = TextList(go, "Text", 5));
             Prefab("EventShopPrefab", go =>
             {
                 var m = go.AddComponent<EventShopManager>();
                 m._banner = Btn(go, "Banner").gameObject;
+                m._banner.GetComponent<Button>().onClick.AddListener(m.TapShopBanner);
+                Btn(go, "GameVitalButton").onClick.AddListener(m.TapGameVital);
                 m.ItemBuyBasePrefab = Resources.Load<GameObject>("BuyItemOtherScene");
             });
             Prefab("EventShopItemPrefab", go =>
@@ -94,6 +119,7 @@ namespace Player.Prefabs
                 m._scroll_view = Ui<ScrollRect>(go, "ScrollView").gameObject;
                 m._event_item = ItemIcon(go);
                 m._event_item._manager = m;
+                Btn(go, "ShopTopButton").onClick.AddListener(m.ChangeShoPTop);
                 m._pop_up = Ui<EventSetItemPopup>(go, "SetItemPopup");
                 m._pop_up._image = new[] { Ui<Image>(m._pop_up.gameObject, "Icon"), Ui<Image>(m._pop_up.gameObject, "Title") };
                 m._pop_up._text = TextList(m._pop_up.gameObject, "Text", 2);
@@ -112,6 +138,8 @@ namespace Player.Prefabs
                 for (int i = 0; i < 3; i++)
                 {
                     m._button[i] = Btn(go, "Tab" + i);
+                    int tab = i;
+                    m._button[i].onClick.AddListener(() => m.ChangeFavorType(tab));
                     Ui<RectTransform>(m._button[i].gameObject, "Active");
                     Ui<RectTransform>(m._button[i].gameObject, "NonActive");
                 }
@@ -159,7 +187,7 @@ namespace Player.Prefabs
             t.game_img_glass = Ui<Image>(t.game, "Glass").gameObject;
             t.CreatePos = Ui<RectTransform>(t.game_img_glass, "CreatePos").gameObject;
             t.hexagon = Resources.Load<GameObject>("21_EventGame/hexagon");
-            t.images = Sprites(5);
+            t.images = Sprites(5, "event_tumu_chara");
             t._chara_head = Sprites(5);
             t._tumu_line = Resources.Load<GameObject>("21_EventGame/TumuLine");
             t._line_effect = Resources.Load<GameObject>("10_MiniGame/line_light");
@@ -184,6 +212,9 @@ namespace Player.Prefabs
             r._total_score_counter = Ui<UINumberManager>(r.gameObject, "TotalScore").gameObject;
             r._story_button = Btn(r.gameObject, "StoryButton");
             r._retry_button = Btn(r.gameObject, "RetryButton");
+            r._story_button.onClick.AddListener(r.OnTapButtonStory);
+            r._retry_button.onClick.AddListener(r.OnTapButtonRetry);
+            Btn(r.gameObject, "CloseButton").onClick.AddListener(r.OnTapButtonClose);
             r.vital_manager = Ui<EventGameVitalManager>(r.gameObject, "Vital");
             r.vital_manager._vital_sprite = Sprites(2);
             r.vital_manager._vital_element = new Image[5];
@@ -245,11 +276,18 @@ namespace Player.Prefabs
             Prefab("EventStoryMainPrefab", go =>
             {
                 var m = Texts(go.AddComponent<EventStoryMain>(), "EventStoryMain");
+                m._content_rect = Ui<DialRect>(go, "BannerDial");
+                m._content_rect.content = Ui<RectTransform>(m._content_rect.gameObject, "Content");
+                m._content_rect.movementType = ScrollRect.MovementType.Unrestricted; // the dial snaps the banners itself
+                m._under_banner_dial = Ui<DialRect>(go, "UnderBannerDial");
+                m._under_banner_dial.content = Ui<RectTransform>(m._under_banner_dial.gameObject, "Content");
                 m._banner_object = new EventStoryMainBanner[2];
                 for (int i = 0; i < 2; i++)
                 {
-                    var b = m._banner_object[i] = Ui<EventStoryMainBanner>(go, "Banner" + (i + 1));
+                    var b = m._banner_object[i] = Ui<EventStoryMainBanner>(m._content_rect.content.gameObject, "Banner" + (i + 1));
                     b._button = new[] { Btn(b.gameObject, "Buy"), Btn(b.gameObject, "Read") };
+                    b._button[0].onClick.AddListener(m.TapBanner);
+                    b._button[1].onClick.AddListener(m.ReadEpisode);
                 }
                 m._buy_popup_icon = m._banner_spr = m._icon_spr = m._buy_button_spr = Sprites(2);
                 m._arrow_icon = new[] { Ui<Image>(go, "ArrowLeft").gameObject, Ui<Image>(go, "ArrowRight").gameObject };
@@ -284,6 +322,8 @@ namespace Player.Prefabs
         static EventItemIcon ItemIcon(GameObject shop)
         {
             var m = Ui<EventItemIcon>(shop, "EventItemIcon");
+            m.gameObject.AddComponent<Image>();
+            m.gameObject.AddComponent<Button>().onClick.AddListener(m.TapThisIcon);
             m._image = new[] { Ui<Image>(m.gameObject, "Icon"), Ui<Image>(m.gameObject, "Title") };
             m._text = TextList(m.gameObject, "Text", 2);
             m._info_name_text = TextList(m.gameObject, "Name", 3);
@@ -348,10 +388,10 @@ namespace Player.Prefabs
             return b;
         }
 
-        static Sprite[] Sprites(int n)
+        static Sprite[] Sprites(int n, string name = "sprite_")
         {
             var s = new Sprite[n];
-            for (int i = 0; i < n; i++) { s[i] = (Sprite)Engine.NewAsset(typeof(Sprite)); s[i].name = "sprite_" + (i + 1); }
+            for (int i = 0; i < n; i++) { s[i] = (Sprite)Engine.NewAsset(typeof(Sprite)); s[i].name = name + (i + 1); }
             return s;
         }
 

@@ -1,5 +1,4 @@
-// What the prefab files of the menu jobs hold (option window, invite, migration code, player info, item popups): the children their code finds by name.
-using System.Collections.Generic;
+// What the prefab files of the menu jobs hold (option window, invite, migration and serial codes, player info, album tab and still, item popups, button shine): the children their code finds by name.
 using UnityEngine;
 using UnityEngine.UI;
 using S = Player.Scenes.Menu;

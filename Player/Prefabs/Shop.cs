@@ -83,6 +83,22 @@ namespace Player.Prefabs
                 go.AddComponent<Button>().onClick.AddListener(go.AddComponent<shop_btn_itemtab>().OnClick);
                 G.Add<Text>(go, "Txt_ItemTab");
             });
+            // the interior shop: a set of four items on the dial, each with its name, sense, count held, price, buy and try-on buttons
+            Prefab("ShopItemListManagerInterior.ItemSetBasePrefab", "ItemSetBase", go =>
+            {
+                for (int i = 0; i < 4; i++)
+                {
+                    var item = G.Ui(go, "Item" + i, typeof(shop_btn_itemicon_interior));
+                    Scenes.Shop.Texts(item, "Txt_Sense", "Txt_Have", "Txt_Price", "Txt_ItemName", "SenseBG/SenseNum", "HaveBG/HaveNum", "PriceBG/PriceNum", "Btn_Buying/Txt_Buying", "Btn_Tryon/Txt_Tryon");
+                    G.Add<Image>(item, "PriceIcon");
+                    G.Add<Image>(item, "ItemIcon");
+                    var buy = G.Add<shop_btn_buying_interior>(item, "Btn_Buying", typeof(Image));
+                    G.Add<Button>(item, "Btn_Buying").onClick.AddListener(buy.OnClick);
+                    var tryon = G.Add<shop_btn_tryon>(item, "Btn_Tryon", typeof(Image));
+                    G.Add<Button>(item, "Btn_Tryon").onClick.AddListener(tryon.OnClick);
+                }
+            });
+
             // buying one avatar or interior: the question (item, price, money held) and the result (money after)
             foreach (var owner in new[] { "shop_btn_buying_avatar", "shop_btn_buying_interior" })
             {
@@ -104,6 +120,29 @@ namespace Player.Prefabs
                     G.Add<Image>(go, "BottomMessage/StatusBase/Txt_After/PriceIcon");
                 });
             }
+
+            // buying all that is tried on: the list (one row a tried item, each with its checkbox), the money needed and held
+            foreach (var field in new[] { "ItemListAvatarPrefab", "ItemListAvatarResultPrefab" })
+                Prefab("ShopAvatarTryonManager." + field, "ItemListAvatar", go =>
+                {
+                    go.AddComponent<BuyShopItemUI>();
+                    G.Ui(go, "ScrollBase", typeof(ScrollRect));
+                    G.Ui(go, "ScrollBase/ScrollListBase", typeof(VerticalLayoutGroup));
+                    G.Add<Scrollbar>(go, "ScrollBase/Scrollbar");
+                    Scenes.Shop.Texts(go, "BottomMessage/MessageBase/Txt_Message1", "BottomMessage/MessageBase/Txt_Message2", "BottomMessage/PriseBaseList/PriseNeedJewelBase/NeedJewelNum",
+                        "BottomMessage/PriseBaseList/PriseHaveJewelBase/HaveJewelNum", "BottomMessage/PriseBaseList/PriseNeedStarBase/NeedStarNum", "BottomMessage/PriseBaseList/PriseHaveStarBase/HaveStarNum");
+                    foreach (var part in new[] { "MessageBase", "PriseBaseList" }) G.Ui(go, "BottomMessage/" + part, typeof(LayoutElement));
+                });
+            Prefab("ShopAvatarTryonManager.BuyAvatarBasePrefab", "BuyAvatarBase", go =>
+            {
+                var ui = go.AddComponent<BuyShopItemUI>();
+                go.AddComponent<LayoutElement>();
+                foreach (var f in new[] { "_name:Txt_ItemName", "_sense:SenseBG/SenseNum", "_price:PriceBG/PriceNum", "_have:HaveBG/HaveNum" })
+                    G.Field(ui, f.Split(':')[0], G.Add<Text>(go, f.Split(':')[1]));
+                ui.ItemIcon = G.Add<Image>(go, "ItemIcon");
+                ui.PriceIcon = G.Add<Image>(go, "PriceIcon");
+                G.Add<Toggle>(go, "Toggle").isOn = true;
+            });
 
             // the full-voice story's buy and read popup
             Prefab("ShopFullVoiceStoryManager.FullVoicePopup", "FullVoicePopup", go =>

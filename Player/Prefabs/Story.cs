@@ -115,7 +115,7 @@ namespace Player.Prefabs
                 go.AddComponent<BuyAvatarUI>();
             });
             // a character in its asset bundle: body and face sprites, the faces it can change to
-            foreach (var chara in new[] { "chara_1", "chara_2" })
+            foreach (var chara in new[] { "chara_1", "chara_2", "chara_3", "chara_4", "chara_5" })
                 Prefab(chara, chara, go =>
                 {
                     go.AddComponent<SpriteRenderer>();

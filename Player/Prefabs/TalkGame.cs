@@ -18,7 +18,7 @@ namespace Player.Prefabs
             Resources.RegisterPrefab("StoryResultPopup", () =>
             {
                 var go = new GameObject("StoryResultPopup", typeof(RectTransform), typeof(StoryResultPopup));
-                var v = Ui.Ui(go, "VerticalLayoutGroup");
+                var v = Ui.Ui(go, "VerticalLayoutGroup", typeof(VerticalLayoutGroup));
                 foreach (var n in new[] { "episode_logo", "chap_logo" }) Ui.Ui(v, n);
                 foreach (var n in new[] { "chara", "choice" }) Ui.Ui(v, n, typeof(Image));
                 foreach (var n in new[] { "lave_game/Txt_HaveStar", "lave_game/HaveStarNum", "fab_game/Txt_HaveStar", "fab_game/HaveStarNum",
@@ -89,6 +89,21 @@ namespace Player.Prefabs
             {
                 var go = new GameObject("TumuDeleteEffect", typeof(ParticleSystem), typeof(particle_ctrl));
                 go.GetComponent<particle_ctrl>().animation_timer = 30;
+                return go;
+            });
+            // the pause menu: a scroll text with the two buttons MiniGamePause finds
+            Resources.RegisterPrefab("10_MiniGame/MiniGamePause", () =>
+            {
+                var go = new GameObject("MiniGamePause", typeof(RectTransform));
+                Ui.Ui(go, "Scroll/Content/Text", typeof(Text));
+                Ui.Ui(go, "Scroll", typeof(ScrollRect));
+                Ui.Ui(go, "Scrollbar", typeof(Scrollbar));
+                foreach (var b in new[] { "BackToTop", "BackMiniGame" })
+                {
+                    Ui.Ui(go, b + "/Text", typeof(Text));
+                    Ui.Ui(go, b, typeof(Image), typeof(Button), typeof(UICommonButton));
+                }
+                go.AddComponent<MiniGamePause>();
                 return go;
             });
             Resources.RegisterPrefab("10_MiniGame/TumuLine", () => new GameObject("TumuLine", typeof(RectTransform), typeof(Image), typeof(TumuLine)));

@@ -1,4 +1,4 @@
-// What the scene files of the present, item, option and today's-fortune scenes hold under their roots, and the menu prefabs the logo scene's AppManager and the title refer to.
+// What the scene files of the album, present, item, option and today's-fortune scenes hold under their roots, and the menu prefabs the logo scene's AppManager and the title refer to.
 using System;
 using System.Collections.Generic;
 using System.Linq;

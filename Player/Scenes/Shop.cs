@@ -1,5 +1,6 @@
 // What the shop scenes' files hold under their roots: the managers, the children their code finds, the references and buttons set in the editor.
-using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -18,6 +19,7 @@ namespace Player.Scenes
             else if (sceneName == "08_ShopStoryTicket") Ticket(root.GetComponent<ShopStoryTicketScene>(), canvas);
             else if (sceneName == "08_ShopItem") Item(root.GetComponent<ShopItemScene>(), canvas);
             else if (sceneName == "08_ShopFullVoiceStory") FullVoice(canvas);
+            else if (sceneName == "08_ShopInterior") Interior(root.GetComponent<ShopInteriorScene>(), canvas, root.transform.Find("GameMain").gameObject);
             else if (sceneName == "08_ShopAvatar") Avatar(root.GetComponent<ShopAvatarScene>(), canvas, root.transform.Find("GameMain").gameObject);
         }
 
@@ -33,7 +35,7 @@ namespace Player.Scenes
         static GameObject Back(GameObject canvas)
         {
             var back = G.Ui(canvas, "BtnBack", typeof(Image), typeof(Button));
-            G.Add<Text>(back, "Text").text = "閉じる";
+            G.Add<Text>(back, "Text").text = "戻る";
             return back;
         }
 
@@ -113,27 +115,52 @@ namespace Player.Scenes
             Wired(canvas, "Btn_ChangeAvatar", change.OnClick);
             var list = G.Add<ShopItemListManagerAvatar>(canvas, "BuyItemBase");
             list.ButtonSetPrefab = Unlinked<ShopItemManager>(Resources.Load<GameObject>("ShopItemListManagerAvatar.ButtonSetPrefab"));
-            G.Add<ShopTabManager>(canvas, "TabBase");
-            G.Ui(canvas, "TabBase/Scroll", typeof(ScrollRect));
-            G.Ui(canvas, "TabBase/Scroll/ScrollItem", typeof(HorizontalLayoutGroup));
-            Texts(canvas, "ItemBase/Txt_ItemName", "ItemBase/SenseBG/SenseNum", "ItemBase/PriceBG/PriceNum", "ItemBase/HaveBG/HaveNum",
-                "BuyBase/NeedJewel/JewelNum", "BuyBase/NeedStar/StarNum", "StatusBase/HaveAvatar/HaveAvatarNum", "StatusBase/AllStatus/AllStatusNum", "StatusBase/ItemStatus/ItemStatusNum");
+            ShopParts(canvas);
+            Texts(canvas, "ItemBase/Txt_ItemName", "ItemBase/SenseBG/SenseNum", "ItemBase/PriceBG/PriceNum", "ItemBase/HaveBG/HaveNum", "BuyBase/NeedJewel/JewelNum", "BuyBase/NeedStar/StarNum");
             G.Add<Image>(canvas, "ItemBase/ItemIcon");
             G.Add<Image>(canvas, "ItemBase/PriceIcon");
             var buy = G.Add<shop_btn_buying_avatar>(canvas, "ItemBase/Btn_Buying");
             Wired(canvas, "ItemBase/Btn_Buying", buy.OnClick);
             Wired(canvas, "ItemBase/Btn_TryOn", tryon.OnClickTryOn);
             Wired(canvas, "BuyBase/Btn_Buyall", tryon.OnClickBuyAll);
-            foreach (var check in new[] { "Check_Star", "Check_Jewel" }) G.Add<Image>(canvas, check + "/Btn_Toggle/Check");
             G.Add<Button>(canvas, "ItemListBase/Btn_Right", typeof(Image));
             G.Add<Button>(canvas, "ItemListBase/Btn_Left", typeof(Image));
             G.Add<DialRect>(canvas, "ItemListBase/ItemButtonBase");
             G.Ui(canvas, "ItemListBase/ItemButtonBase/ItemButtonList");
-            G.Ui(canvas, "NoItemBase");
             G.Add<ShopSortManegaerAvatar>(canvas, "SortBase").ShopItemManager = items;
-            G.Add<Text>(canvas, "SortBase/Txt_Sort");
-            G.Ui(canvas, "SorPatternBase");
             G.Ui(canvas, "DummyBase");
+        }
+
+        // the genre tabs, money filters, sort and status of the avatar and interior shops
+        static void ShopParts(GameObject canvas)
+        {
+            G.Add<ShopTabManager>(canvas, "TabBase");
+            G.Ui(canvas, "TabBase/Scroll", typeof(ScrollRect));
+            G.Ui(canvas, "TabBase/Scroll/ScrollItem", typeof(HorizontalLayoutGroup));
+            foreach (var check in new[] { "Check_Star", "Check_Jewel" }) G.Add<Image>(canvas, check + "/Btn_Toggle/Check");
+            Texts(canvas, "StatusBase/HaveAvatar/HaveAvatarNum", "StatusBase/AllStatus/AllStatusNum", "StatusBase/ItemStatus/ItemStatusNum", "SortBase/Txt_Sort");
+            G.Ui(canvas, "SorPatternBase");
+            G.Ui(canvas, "NoItemBase");
+        }
+
+        // 08_ShopInterior: the room the tried interior shows in (GameMain), the item dial (ItemSetBasePrefab copies, four items each,
+        // each with its buy and try-on buttons)
+        static void Interior(ShopInteriorScene scene, GameObject canvas, GameObject main)
+        {
+            scene.BtnBack = Back(canvas);
+            var items = scene.ShopItemManager = G.Add<ShopItemManager>(canvas, "ItemManager", typeof(ShopInteriorManager));
+            ShopParts(canvas);
+            var list = G.Add<ShopItemListManagerInterior>(canvas, "ItemListBase");
+            G.Add<Button>(list.gameObject, "Btn_Right", typeof(Image));
+            G.Add<Button>(list.gameObject, "Btn_Left", typeof(Image));
+            G.Add<DialRect>(canvas, "ItemListBase/ScrollBase");
+            G.Ui(canvas, "ItemListBase/ScrollBase/ItemList");
+            G.Add<ShopSortManegaerInterior>(canvas, "SortBase").ShopItemManager = items;
+            G.Add<ShopInteriorTryonManager>(main, "InteriorBase");
+            G.Add<Image>(canvas, "TryOnItem");
+            G.Add<Image>(canvas, "Btn_Turn");
+            foreach (var side in new[] { "L", "R" }) G.Add<SpriteRenderer>(main, "Room/Wall/" + side);
+            G.Ui(main, "Room/floor/FloorItem");
         }
 
         // 08_ShopFullVoiceStory: two story banners with their buy buttons, page dots and arrows on a dial
@@ -146,8 +173,9 @@ namespace Player.Scenes
                 m.BuyButtonList.Add(G.Add<Button>(canvas, "FullVoiceStory/Banner/Btn_Buy" + i, typeof(Image)));
                 m.DotsList.Add(G.Add<Image>(canvas, "FullVoiceStory/Dots/Dot" + i));
             }
-            var images = m.GetType().GetField("ShopImage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(m);
-            ((System.Collections.Generic.List<Sprite>)images.GetType().GetField("ItemImg").GetValue(images)).AddRange(G.Sprites(2));
+            // the banners' pictures (ShopImage.ItemImg)
+            var images = m.GetType().GetField("ShopImage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m);
+            ((List<Sprite>)images.GetType().GetField("ItemImg").GetValue(images)).AddRange(G.Sprites(2));
         }
     }
 }

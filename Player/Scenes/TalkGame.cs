@@ -85,7 +85,7 @@ namespace Player.Scenes
             return go.GetComponent<MessageBase>();
         }
 
-        // 10_MiniGame_Top: the score panel's texts (PANEL_UI order), the start button, the game-point glasses with their countdown
+        // 10_MiniGame_Top: the score panel's texts (PANEL_UI order), the start button, the game-point glasses with their countdown, the banners
         static void GameTop(GameObject canvas)
         {
             var top = Ui.Ui(canvas, "GameTop", typeof(MiniGameTopManager)).GetComponent<MiniGameTopManager>();
@@ -93,6 +93,14 @@ namespace Player.Scenes
             top._start_button = Button(top.gameObject, "StartButton");
             top.glass_manager = Glass(top.gameObject);
             top.ItemBuyBasePrefab = Resources.Load<GameObject>("BuyItemOtherScene");
+            // the banner dial of the game events (type 3): InfiniteScroll copies BannerIcon for each
+            var dial = Ui.Ui(top.gameObject, "Banner", typeof(DialRect), typeof(MiniGameBannerObject)).GetComponent<DialRect>();
+            var content = Ui.Ui(dial.gameObject, "Content", typeof(InfiniteScroll), typeof(MiniGameBanner));
+            dial.content = (RectTransform)content.transform;
+            dial.GetComponent<MiniGameBannerObject>()._icon = content.GetComponent<MiniGameBanner>();
+            var icon = Ui.Ui(content, "BannerIcon", typeof(Image), typeof(Button), typeof(MiniGameBannerIcon));
+            icon.GetComponent<MiniGameBannerIcon>().uiImage = icon.GetComponent<Image>();
+            Ui.Field(content.GetComponent<InfiniteScroll>(), "itemBase", icon.transform);
         }
         static MiniGameGlassManager Glass(GameObject parent)
         {
@@ -126,6 +134,7 @@ namespace Player.Scenes
             tumu.TumuDeleteEffect = Resources.Load<GameObject>("10_MiniGame/TumuDeleteEffect");
             tumu._line_effect = Resources.Load<GameObject>("10_MiniGame/line_light");
             tumu._tumu_line = Resources.Load<GameObject>("10_MiniGame/TumuLine");
+            tumu.PauseMenuPrefab = Resources.Load<MiniGamePause>("10_MiniGame/MiniGamePause");
             tumu.canvas = canvas;
             tumu.StateText = Ui.Ui(canvas, "StateText", typeof(Text)).GetComponent<Text>();
 

@@ -30,8 +30,9 @@ namespace UnityEngine
             }
             if (g.components.Any(c => c is IPointerClickHandler || c is IPointerDownHandler || c is IPointerUpHandler) && !(g.components.Any(c => c is UI.InputField))) { line.Append(" [tap]"); shown = true; }
             // a touchable world object (2D collider): its sprite and where it shows on the screen, for drag
-            var sprite = g.GetComponent<Collider2D>() == null || Camera.main == null ? null : g.GetComponentsInChildren<SpriteRenderer>().FirstOrDefault(r => r.sprite != null);
-            if (sprite != null) { Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position); line.Append(" <").Append(sprite.sprite.name).Append(" @").Append(Mathf.RoundToInt(p.x)).Append(',').Append(Mathf.RoundToInt(p.y)).Append('>'); shown = true; }
+            var sprite = g.GetComponent<Collider2D>() == null || Camera.main == null ? null : g.GetComponentsInChildren<SpriteRenderer>().Select(r => r.sprite)
+                .Concat(g.GetComponentsInChildren<UI.Image>().Reverse().Select(i => i.sprite)).FirstOrDefault(s => s != null);
+            if (sprite != null) { Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position); line.Append(" <").Append(sprite.name).Append(" @").Append(Mathf.RoundToInt(p.x)).Append(',').Append(Mathf.RoundToInt(p.y)).Append('>'); shown = true; }
             var sub = new StringBuilder();
             foreach (var ch in g.transform.children.ToArray()) if (ch.gameObject.activeInHierarchy) shown |= Print(ch.gameObject, depth + 1, all, sub);
             if (shown) sb.Append(line).Append('\n').Append(sub);
@@ -44,11 +45,11 @@ namespace UnityEngine
             int hash = name.LastIndexOf('#'), nth = 0;
             if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash);
             var found = SceneObjects().Where(g => g.activeInHierarchy && (g.name == name || (name.Contains("/") && ("/" + Path(g)).EndsWith("/" + name.TrimStart('/'))))).ToArray();
-            // else the object whose Text shows that text (e.g. one of several buttons made from one prefab), under "PATH/" if given
+            // else the object whose Text shows that text (a line break typed \n, as the screen prints it; e.g. one of several buttons made from one prefab), under "PATH/" if given
             if (found.Length == 0)
             {
                 int slash = name.LastIndexOf('/');
-                string text = name.Substring(slash + 1), scope = "/" + name.Substring(0, slash + 1).TrimStart('/');
+                string text = name.Substring(slash + 1).Replace("\\n", "\n"), scope = "/" + name.Substring(0, slash + 1).TrimStart('/');
                 found = SceneObjects().Where(g => g.activeInHierarchy && g.components.Any(c => c is UI.Text && ((UI.Text)c).text == text) && ("/" + Path(g)).Contains(scope)).ToArray();
             }
             if (nth > 0) return found.OrderBy(ScreenOrder, StringComparer.Ordinal).Skip(nth - 1).FirstOrDefault();

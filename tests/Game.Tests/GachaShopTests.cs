@@ -6,33 +6,13 @@ using Xunit;
 
 public class GachaShopTests
 {
-    static string Scene()
-    {
-        var s = CachedMonoSingleton<SceneManager>.instance.getNowScene();
-        return s == null ? null : s.mSceneName;
-    }
-
-    // a registered player (master and user data downloaded) at My Page, through the game's own controllers and 13_Init
-    static void AtMyPage()
-    {
-        TestGame.Boot();
-        if (CHash.isExistKey(chash_key.USER_REGIST_FLAG) && CHash.Get<int>(chash_key.USER_REGIST_FLAG) == 1) return;
-        var ui = AppManager.instance;
-        bool done = false;
-        new CUser().getUserRegistKey(ui, key => new CUser().userRegist(ui, key, r => new CCommon().DownloadResourceMaster(ui, (ok, m) => done = true)));
-        Assert.True(TestGame.RunUntil(() => done));
-        CHash.Add(chash_key.USER_REGIST_FLAG, 1);
-        CHash.Add(chash_key.PROLOGUE_CLEAR_FLAG, 6);
-        Open(SceneList.eScene._Init, "02_MyPage");
-    }
-
     static void Open(SceneList.eScene scene, string name)
     {
         Assert.True(TestGame.RunUntil(() => !CachedMonoSingleton<SceneManager>.instance.IsChange));
         // popups left open (an earlier test's results) are closed first
-        for (int i = 0; i < 5 && Shows("\"閉じる\""); i++) Tap("閉じる", 100);
+        for (int i = 0; i < 5 && (Engine.Tap("CommonWindow(Clone)/閉じる") || Engine.Tap("CommonWindow(Clone)/続けて\n購入する")); i++) Engine.RunFrames(100);
         CachedMonoSingleton<SceneManager>.instance.ChangeScene(scene, Core.Scene.ChangeSceneManager.eChangeType.Fade, SceneManager.ChangeType.ALLDestory, true);
-        Assert.True(TestGame.RunUntil(() => Scene() == name));
+        Assert.True(TestGame.RunUntil(() => TestGame.Scene() == name));
         Engine.RunFrames(300);
     }
 
@@ -63,14 +43,14 @@ public class GachaShopTests
     [Fact]
     public void GachaDrawIsPaidShownAndKeptAndTenDrawsBeyondTheStarsRefused()
     {
-        AtMyPage();
+        TestGame.AtMyPage();
         Open(SceneList.eScene._Gacha_Top, "09_Gacha_Top");
         Tap("Gacha1");
-        Assert.True(TestGame.RunUntil(() => Scene() == "09_Gacha"));
+        Assert.True(TestGame.RunUntil(() => TestGame.Scene() == "09_Gacha"));
         Engine.RunFrames(300);
         int money = Profile().money, draws = new ModUserGacha().FindAll("gacha_id = 1").Count;
         Tap("_one_button", 0);
-        Assert.True(TestGame.RunUntil(() => Scene() == "09_Gacha_Effect"));
+        Assert.True(TestGame.RunUntil(() => TestGame.Scene() == "09_Gacha_Effect"));
         // the star gacha (id 1) was drawn, once, for its cost of 100 stars
         var won = Gacha.GachaGlobalValue.GACHA_ITEMS.Single();
         Assert.Equal(1, won.gacha_id);
@@ -93,20 +73,21 @@ public class GachaShopTests
     [Fact]
     public void FirstDrawOfAOnceOnlyGachaCostsItsFirstPrice()
     {
-        AtMyPage();
+        TestGame.AtMyPage();
         Gacha.GachaGlobalValue.GACHA_ID = 2;
         Open(SceneList.eScene._Gacha, "09_Gacha");
         Assert.True(Shows("30個 → <color=#ffff00>10個</color>"));
         int jewels = Jewels();
         Tap("_one_button", 0);
-        Assert.True(TestGame.RunUntil(() => Scene() == "09_Gacha_Effect"));
+        Assert.True(TestGame.RunUntil(() => TestGame.Scene() == "09_Gacha_Effect"));
         Assert.Equal(jewels - 10, Jewels());
+        Assert.True(TestGame.RunUntil(() => !CachedMonoSingleton<SceneManager>.instance.IsChange));
     }
 
     [Fact]
     public void ItemShopBuysWithJewelsAndRefusesTooFew()
     {
-        AtMyPage();
+        TestGame.AtMyPage();
         Open(SceneList.eScene._ShopItem, "08_ShopItem");
         int jewels = Jewels(), drinks = new ModUserItem().FindByPK(1).value;
         Tap("BtnItem(Clone)");
@@ -127,7 +108,7 @@ public class GachaShopTests
     [Fact]
     public void JewelPurchaseEndsUnpaidAndAddsNoJewels()
     {
-        AtMyPage();
+        TestGame.AtMyPage();
         Open(SceneList.eScene._ShopJewel, "08_ShopJewel");
         // the store's prices are the products' own
         Assert.True(Shows(@"ジュエル100個\n100個120円"));
@@ -142,7 +123,7 @@ public class GachaShopTests
     [Fact]
     public void PaidJewelPurchaseIsCreditedByTheServer()
     {
-        AtMyPage();
+        TestGame.AtMyPage();
         Open(SceneList.eScene._ShopJewel, "08_ShopJewel");
         int jewels = Jewels();
         Prime31.GoogleIAB.Paid = true;
@@ -159,7 +140,7 @@ public class GachaShopTests
     [Fact]
     public void FullVoiceStoryIsBoughtWithJewelsIntoTheAlbum()
     {
-        AtMyPage();
+        TestGame.AtMyPage();
         Open(SceneList.eScene._ShopFullVoiceStory, "08_ShopFullVoiceStory");
         int jewels = Jewels();
         Tap("Btn_Buy0");
@@ -168,5 +149,47 @@ public class GachaShopTests
         for (int i = 0; i < 2 && Shows("_open_button"); i++) Tap("_open_button");
         Assert.Equal(jewels - 30, Jewels());
         Assert.NotNull(new ModUserAlbum().FindByPK(100151, 4));
+    }
+
+    [Fact]
+    public void AvatarShopTriesAnOutfitOnAndBuysItWithStars()
+    {
+        TestGame.AtMyPage();
+        Open(SceneList.eScene._ShopAvatar, "08_ShopAvatar");
+        var icon = UnityEngine.Object.FindObjectsOfType<shop_btn_itemicon_avatar>().First(i => i.Status.money_type == 1 && i.Status.money <= Profile().money);
+        var item = icon.Status;
+        int stars = Profile().money, owned = Clothing(item.id);
+        Tap(icon.name, 100);
+        Tap("Btn_TryOn");
+        Assert.True(Shows("StarNum \"" + item.money + "個\""));
+        Tap("Btn_Buyall");
+        Tap("購入する", 300);
+        Assert.True(Shows("アバター購入完了"));
+        Assert.Equal(stars - item.money, Profile().money);
+        Assert.Equal(owned + 1, Clothing(item.id));
+    }
+
+    static int Clothing(int id) { var c = new ModUserClothing().FindByPK(id); return c == null ? 0 : c.value; }
+
+    [Fact]
+    public void InteriorShopBuysAnInteriorWithStars()
+    {
+        TestGame.AtMyPage();
+        Open(SceneList.eScene._ShopInterior, "08_ShopInterior");
+        var item = UnityEngine.Object.FindObjectsOfType<shop_btn_itemicon_interior>().First(i => i.Status.money_type == 1 && i.Status.money <= Profile().money);
+        int stars = Profile().money, owned = new ModUserFurniture().FindAll("furniture_id = " + item.Status.id).Count;
+        Tap(item.name + "/購入する");
+        Tap("CommonWindow(Clone)/購入する", 300);
+        Assert.True(Shows("インテリアの購入が完了いたしました。"));
+        Assert.Equal(stars - item.Status.money, Profile().money);
+        Assert.Equal(owned + 1, new ModUserFurniture().FindAll("furniture_id = " + item.Status.id).Count);
+    }
+
+    [Fact]
+    public void StoryTicketShopOffersTheStoresTickets()
+    {
+        TestGame.AtMyPage();
+        Open(SceneList.eScene._ShopStoryTicket, "08_ShopStoryTicket");
+        Assert.True(Shows(@"ストーリーチケット5枚\n5枚360円"));
     }
 }

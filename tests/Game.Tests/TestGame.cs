@@ -82,11 +82,21 @@ public static class TestGame
     public static readonly List<string> FirstRun = new List<string>();
 
     /// <summary>Boots the game and takes the new player through the first run to My Page as the README's lines do:
-    /// title, registration, prologue, first outfit, prologue, character choice with its name entry, first episode.</summary>
+    /// title, registration, prologue, first outfit, prologue, character choice with its name entry, first episode.
+    /// Later calls bring the player back to My Page.</summary>
     public static void AtMyPage()
     {
         Boot();
-        if (FirstRun.Count > 0) { Assert.True(FirstRun[FirstRun.Count - 1] == "02_MyPage", "the first run stopped early"); return; }
+        if (FirstRun.Count > 0)
+        {
+            Assert.True(FirstRun[FirstRun.Count - 1] == "02_MyPage", "the first run stopped early");
+            // back to My Page as the global menu's button goes there
+            if (Scene() == "02_MyPage") return;
+            AppManager.instance.menu_btn_mypage();
+            Assert.True(RunUntil(() => Scene() == "02_MyPage"));
+            Engine.RunFrames(300);
+            return;
+        }
         Step("01_Title", () => { });
         Step("04_Story", () => Engine.Call("TitleScene.Next"));
         Step("18_PrologFitting", () => Tap("skip"));

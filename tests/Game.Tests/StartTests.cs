@@ -1,0 +1,95 @@
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Core.Base;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The first run (title to My Page) and a second start, through the game's own classes against the server stand-in.</summary>
+public class StartTests
+{
+    [Fact]
+    public void TitleTapRegistersTheUserAndStartsThePrologue()
+    {
+        TestGame.AtMyPage();
+        Assert.Equal(new[] { "01_Title", "04_Story", "18_PrologFitting" }, TestGame.FirstRun.Take(3));
+        Assert.Equal(1, CHash.Get<int>(chash_key.USER_REGIST_FLAG));
+        CIUserProfile profile = null;
+        new CUser().getUserProfile(AppManager.instance, p => profile = p);
+        Assert.True(TestGame.RunUntil(() => profile != null));
+        Assert.Equal(Utiles.getUserID(), profile.user_id);
+        Assert.False(string.IsNullOrEmpty(profile.user_id));
+    }
+
+    [Fact]
+    public void AnEmptyNameIsRefusedAndTheChoiceCanBeRetried()
+    {
+        TestGame.AtMyPage();
+        Assert.Contains(TestGame.FirstRun, s => s.Contains("名前登録エラー"));
+        Assert.Equal("04_Story", TestGame.FirstRun[TestGame.FirstRun.FindIndex(s => s.Contains("名前登録エラー")) + 1]);
+    }
+
+    [Fact]
+    public void NamesThatAreEmptyOrSpacedAreNotGiven()
+    {
+        TestGame.Boot();
+        var p = Object.Instantiate(Resources.Load<GameObject>("characterSelector.firstSetPlayerName")).GetComponent<FirstPlayerName>();
+        p.LastNameInput.text = "山 田";
+        p.FirstNameInput.text = "花子";
+        Assert.Null(p.GetNames());
+        p.LastNameInput.text = "山田";
+        Assert.Equal(new[] { "花子", "山田" }, p.GetNames());
+        Object.DestroyImmediate(p.gameObject);
+    }
+
+    [Fact]
+    public void MyPageShowsTheTypedNameAndTheChosenCharacter()
+    {
+        TestGame.AtMyPage();
+        Assert.Equal("02_MyPage", TestGame.Scene());
+        Assert.Equal((int)TutorialManager.eTutorialSate.End, CHash.Get<int>(chash_key.PROLOGUE_CLEAR_FLAG));
+        int chara = 0;
+        new CUser().getMainCharacter(AppManager.instance, c => chara = c.id);
+        Assert.Equal(1, chara);
+        Assert.True(TestGame.Tap("TopMenu"));
+        Assert.True(TestGame.Tap("menu_btn_info", 120));
+        string screen = Engine.ScreenText();
+        Assert.Contains("\"" + TestGame.LastName + "\"", screen);
+        Assert.Contains("\"" + TestGame.FirstName + "\"", screen);
+        TestGame.Tap("キャンセル");
+        TestGame.Tap("close");
+    }
+
+    [Fact]
+    public void ASecondStartGoesFromTheTitleStraightToMyPage()
+    {
+        TestGame.AtMyPage();
+        // a second start of the player with (a copy of) the same data folder
+        string data = TestGame.DataDir + "-again";
+        foreach (var f in Directory.GetFiles(TestGame.DataDir, "*", SearchOption.AllDirectories))
+        {
+            string to = data + f.Substring(TestGame.DataDir.Length);
+            Directory.CreateDirectory(Path.GetDirectoryName(to));
+            File.Copy(f, to);
+        }
+        string config = new DirectoryInfo(System.AppContext.BaseDirectory).Parent.Name;
+        var info = new ProcessStartInfo("dotnet", Path.Combine(TestGame.Root, "Player/bin", config, "net10.0/Player.dll"))
+        { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = TestGame.Root };
+        info.Environment["GAME_DATA_DIR"] = data;
+        info.Environment["GAME_SERVER_URL"] = TestGame.ServerUrl;
+        using (var player = Process.Start(info))
+        {
+            // the game's log (the scene changes) goes to the error stream
+            var log = new System.Text.StringBuilder();
+            player.ErrorDataReceived += (o, e) => { lock (log) log.AppendLine(e.Data); };
+            player.BeginErrorReadLine();
+            player.StandardInput.Write("call TitleScene.Next\nframes 1500\nquit\n");
+            player.StandardInput.Close();
+            string output = player.StandardOutput.ReadToEnd();
+            player.WaitForExit(120000);
+            lock (log) output += log;
+            var scenes = output.Split('\n').Where(l => l.StartsWith("[ChangeScene]")).Select(l => l.Substring(13).Trim()).ToArray();
+            Assert.True(scenes.SequenceEqual(new[] { "01_Title", "13_Init", "02_MyPage" }), output);
+        }
+    }
+}

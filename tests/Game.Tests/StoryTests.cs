@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using Core.Base;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
+
+// the tests in name order: the ticket test leaves the player without story vitality, the harem test in a stacked scene change
+[TestCaseOrderer("StoryTests+ByName", "Game.Tests")]
+public class StoryTests
+{
+    public class ByName : ITestCaseOrderer
+    {
+        public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> cases) where T : ITestCase { return System.Linq.Enumerable.OrderBy(cases, c => c.TestMethod.Method.Name); }
+    }
+
+    static string Scene()
+    {
+        var s = CachedMonoSingleton<SceneManager>.instance.getNowScene();
+        return s == null ? null : s.mSceneName;
+    }
+
+    static string Screen() { return Engine.ScreenText(); }
+
+    // the player of the first run at My Page, with chara as main character and the story at progress (the game's debug controller)
+    static void AtMyPage(int chara, int progress)
+    {
+        foreach (var popup in UnityEngine.Object.FindObjectsOfType<UIPopupWindow>()) popup.Close();
+        TestGame.AtMyPage();
+        int step = 0;
+        new CCharacter().setMainCharacter(AppManager.instance, chara, r => step++);
+        new CDebug().SetStoryProgress(AppManager.instance, progress, r => step++);
+        Assert.True(TestGame.RunUntil(() => step == 2));
+        Open(SceneList.eScene._MyPage, "02_MyPage");
+    }
+
+    static void Open(SceneList.eScene scene, string name)
+    {
+        Assert.True(TestGame.RunUntil(() => !CachedMonoSingleton<SceneManager>.instance.IsChange));
+        CachedMonoSingleton<SceneManager>.instance.ChangeScene(scene, Core.Scene.ChangeSceneManager.eChangeType.Fade, SceneManager.ChangeType.ALLDestory, true);
+        Assert.True(TestGame.RunUntil(() => Scene() == name));
+        Engine.RunFrames(300);
+    }
+
+    static void Tap(string name, int frames = 60)
+    {
+        Assert.True(Engine.Tap(name), name);
+        Engine.RunFrames(frames);
+    }
+
+    static string Shown() { return GameObject.Find("Textbox").transform.Find("Text").GetComponent<Text>().text; }
+
+    // reads the story on by taps (the choice given, confirmed) until it leaves 04_Story; the lines shown
+    static List<string> Read(string choice = null, string stopAt = null)
+    {
+        Assert.True(TestGame.RunUntil(() => Scene() == "04_Story" && ScenarioManager.instance.IsInitEnd));
+        var lines = new List<string>();
+        for (int i = 0; i < 150 && Scene() == "04_Story"; i++)
+        {
+            string screen = Screen();
+            if (Shown().Length > 0 && !lines.Contains(Shown())) lines.Add(Shown());
+            if (stopAt != null && Shown().Contains(stopAt)) return lines;
+            string tap = screen.Contains("select_ok") ? "select_ok" : choice != null && screen.Contains(choice) ? choice
+                : screen.Contains("Telephone") && screen.Contains("\n        Button [tap]") ? "Telephone/Button" : screen.Contains("Telephone") ? "Telephone/nextCollider" : "nextCollider";
+            Engine.Tap(tap);
+            Engine.RunFrames(30);
+        }
+        return lines;
+    }
+
+    static CIUserCharacter Main() { CIUserCharacter c = null; new CUser().getMainCharacter(null, r => c = r); return c; }
+
+    [Fact]
+    public void AnEpisodeIsReadThroughAChoiceToItsResultWithTheGrantedRewards()
+    {
+        AtMyPage(1, 0);
+        int love = Main().favorability;
+        CachedMonoSingleton<AppManager>.instance.menu_btn_story();
+        var lines = Read("そうです", "また明日な");
+        Assert.Contains("そうか、よろしくな。\n", lines);
+        Assert.DoesNotContain("……嘘がへただな。\n", lines);
+        // the log of the story menu lists what was read
+        Tap("option");
+        Tap("Log");
+        Assert.Contains("お前が転校生か？", Screen());
+        Tap("OK");
+        Assert.Contains("ストーリーメニュー", Screen());
+        Tap("閉じる");
+        // auto mode reads the rest without taps
+        Tap("auto");
+        Assert.True(TestGame.RunUntil(() => Screen().Contains("出会いクリア"), 6000));
+        // the server moved the story on and granted the first answer's favorability (m_scenario_info SELECT_A)
+        Assert.Equal(1, Main().story_progress);
+        Assert.Equal(love + 5, Main().favorability);
+        Assert.Contains(string.Format("{0}→{1}", love, love + 5), Screen());
+    }
+
+    static CIUserProfile Profile() { CIUserProfile p = null; new CUser().getUserProfile(null, r => p = r); return p; }
+
+    // a tap anywhere, as the scenes that poll the mouse button take it
+    static void TapScreen(string until)
+    {
+        string from = Scene();
+        for (int i = 0; i < 20 && Scene() == from; i++) { Engine.Drag("320,568"); Engine.RunFrames(60); }
+        Assert.True(TestGame.RunUntil(() => Scene() == until));
+    }
+
+    [Fact]
+    public void ALockedEpisodeShowsItsMissionAndBuyingTheOutfitClearsIt()
+    {
+        AtMyPage(1, 2);
+        CHash.Add("MISSION_CLEAR1", 0);
+        CHash.Add(EpisodeManager.KEY_MISSION_STORY + 1, 0);
+        CachedMonoSingleton<AppManager>.instance.menu_btn_story();
+        Assert.True(TestGame.RunUntil(() => Scene() == "04_StoryMissionEvent"));
+        // the server keeps the next episode locked until the mission is met
+        CINextStoryInfo next = null;
+        new CEpisode().getNextProgress(AppManager.instance, r => next = r);
+        Assert.True(TestGame.RunUntil(() => next != null));
+        Assert.Equal(Constants.API_RESULT_CODE.STORY_MISSION_NOT_COMPLETED, next.result_code);
+        Engine.RunFrames(600);
+        TapScreen("04_StoryMission");
+        Assert.True(TestGame.RunUntil(() => Screen().Contains("デート服(スペシャル)")));
+        int jewels = Profile().free_stone + Profile().paid_stone;
+        Tap("Special/button");
+        Tap("購入する", 300);
+        Assert.Equal(jewels - 30, Profile().free_stone + Profile().paid_stone);
+        Tap("OK");
+        Assert.True(TestGame.RunUntil(() => Scene() == "04_StoryMissionClear"));
+        Engine.RunFrames(600);
+        // the mission's story, then the list again with the cleared outfit, and the next episode
+        TapScreen("04_Story");
+        Read();
+        Assert.True(TestGame.RunUntil(() => Scene() == "04_StoryMission" && Screen().Contains("本編の次の\\nストーリーを読む")));
+        Tap("NextButton");
+        Assert.True(TestGame.RunUntil(() => Scene() == "04_Story" && ScenarioManager.instance.IsInitEnd));
+        Assert.Equal("100103", ScenarioManager.instance.scenarioOption.ScenarioName);
+    }
+
+    [Fact]
+    public void WithoutJewelsTheHaremEpisodeIsRefusedThenBoughtAndStarted()
+    {
+        AtMyPage(2, 2);
+        CachedMonoSingleton<AppManager>.instance.menu_btn_story();
+        Assert.True(TestGame.RunUntil(() => Scene() == "04_StoryBuyHarlem"));
+        Engine.RunFrames(100);
+        Tap("BuyButton/button");
+        Assert.Contains("ジュエルが不足しています", Screen());
+        Tap("キャンセル");
+        bool added = false;
+        new CDebug().addJewel(AppManager.instance, 0, 500, r => added = true);
+        Assert.True(TestGame.RunUntil(() => added));
+        Tap("BuyButton/button");
+        Tap("OK", 300);
+        // the bought episode plays
+        Assert.Contains("（ハーレムモードのはじまり）\n", Read(null, "ハーレムモード"));
+        Assert.Equal("200181", ScenarioManager.instance.scenarioOption.ScenarioName);
+        AtMyPage(1, 1);
+    }
+
+    [Fact]
+    public void FromTheAlbumASideStoryOpens()
+    {
+        AtMyPage(1, 1);
+        MonoSingleton<EpisodeManager>.instance.StartAlbum(100151, SceneList.eScene._MyPage);
+        Assert.Contains("（あいつの前では言えないことがある）\n", Read(null, "あいつの前"));
+        Assert.True(MonoSingleton<EpisodeManager>.instance.IsAlbumMode);
+    }
+
+    [Fact]
+    public void TicketsRunOutAndTheNextEpisodeIsRefused()
+    {
+        AtMyPage(1, 0);
+        // each episode handed out costs one story vitality, then one ticket
+        for (int i = 0; i < 10; i++)
+        {
+            CINextStoryInfo next = null;
+            new CEpisode().getNextProgress(AppManager.instance, r => next = r);
+            Assert.True(TestGame.RunUntil(() => next != null));
+            if (next.result_code == Constants.API_RESULT_CODE.NOT_HAVE_STORY_VITALITY) break;
+        }
+        // the profile as the server now has it (no tickets added)
+        bool refreshed = false;
+        new CDebug().addTicket(AppManager.instance, 0, 0, r => refreshed = true);
+        Assert.True(TestGame.RunUntil(() => refreshed));
+        Assert.Equal(0, DataCommon.getStoryCurrentData(Profile().story_vitality, Profile().story_vitality_update));
+        CachedMonoSingleton<AppManager>.instance.menu_btn_story();
+        Assert.True(TestGame.RunUntil(() => Screen().Contains("ストーリーチケットがありません。")));
+        Assert.Equal("02_MyPage", Scene());
+    }
+
+    [Fact]
+    public void CommandLinesSplitIntoTagAndValues()
+    {
+        var c = new GameObject("commands").AddComponent<CommandController>();
+        var cmd = c.CommandAnalytics("@chara resource=chara_1 face=2 :label\nnot read=1");
+        Assert.Equal("chara", cmd["tag"]);
+        Assert.Equal("chara_1", cmd["resource"]);
+        Assert.Equal("2", cmd["face"]);
+        Assert.Equal(3, cmd.Count);
+        Assert.Equal("1", CommandController.GetCommand("time", cmd, "1"));
+        Assert.Equal(string.Empty, c.CommandAnalytics("some text")["tag"]);
+    }
+
+    [Fact]
+    public void TheBetterAnswerIsTheOneWithTheHigherValue()
+    {
+        var infos = new List<CIMstScenarioInfo> { new CIMstScenarioInfo { type = 1, value = 2 }, new CIMstScenarioInfo { type = 2, value = 5 } };
+        var episodes = MonoSingleton<EpisodeManager>.instance;
+        Assert.Equal(StoryResultPopup.eChoiceType.Good, episodes.IsGoodChoice(2, infos));
+        Assert.Equal(StoryResultPopup.eChoiceType.Normal, episodes.IsGoodChoice(1, infos));
+        Assert.Equal(5, episodes.GetChoiceValue(2, infos));
+        Assert.Equal(StoryResultPopup.eChoiceType.None, episodes.IsGoodChoice(1, new List<CIMstScenarioInfo>()));
+    }
+
+    [Fact]
+    public void AnEpisodesMissionComesFromItsScenarioInfo()
+    {
+        var episodes = MonoSingleton<EpisodeManager>.instance;
+        Func<int, EpisodeManager.eMissionType> of = t => episodes.ChkMissionType(new List<CIMstScenarioInfo> { new CIMstScenarioInfo { type = t } });
+        Assert.Equal(EpisodeManager.eMissionType.Avatar, of(4));
+        Assert.Equal(EpisodeManager.eMissionType.Talk, of(7));
+        Assert.Equal(EpisodeManager.eMissionType.Game, of(8));
+        Assert.Equal(EpisodeManager.eMissionType.Harlem, of(9));
+        Assert.Equal(EpisodeManager.eMissionType.None, of(3));
+    }
+}
