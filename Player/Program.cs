@@ -37,6 +37,12 @@ namespace Player
                 Utiles.findImgEnv(Utiles.EnvType.LOCAL).url = server + "/resource";
             }
             Utiles.debug = Environment.GetEnvironmentVariable("GAME_DEBUG") == "1";
+            // the makers' checkers: the logo goes straight to 98_ScriptCheck or 97_StillTest
+            Utiles.ScriptCheck = Environment.GetEnvironmentVariable("GAME_SCRIPT_CHECK") == "1";
+            Utiles.StillCheck = Environment.GetEnvironmentVariable("GAME_STILL_CHECK") == "1";
+            // GAME_SEED: the same random draws (e.g. the mini game's board) on every run
+            int seed;
+            if (int.TryParse(Environment.GetEnvironmentVariable("GAME_SEED"), out seed)) UnityEngine.Random.InitState(seed);
 
             RegisterScenes();
             foreach (var t in Areas("Player.Prefabs")) t.GetMethod("Register").Invoke(null, null);
@@ -74,6 +80,7 @@ namespace Player
             {
                 case "screen": Console.Write(Engine.ScreenText(rest == "all")); break;
                 case "tap": Engine.Tap(rest); break;
+                case "drag": Engine.Drag(rest); break;
                 case "type":
                     {
                         var p = rest.Split(new[] { ' ' }, 2);
@@ -93,7 +100,7 @@ namespace Player
                         break;
                     }
                 case "quit": case "exit": return false;
-                default: Console.Error.WriteLine("commands: screen [all] | tap NAME | type NAME TEXT | call TYPE.METHOD [ARG] | frames N | quit"); break;
+                default: Console.Error.WriteLine("commands: screen [all] | tap NAME | drag [NAME] X,Y X,Y ... | type NAME TEXT | call TYPE.METHOD [ARG] | frames N | quit"); break;
             }
             return true;
         }
@@ -145,6 +152,7 @@ namespace Player
             var core = Child(null, "Core", typeof(StartCore));
             Child(core, "EventSystem", typeof(EventSystem)).SetActive(false);
             Child(core, "UICamera", typeof(Camera)).tag = "UICamera";
+            Child(core, "TapParticle", typeof(TapParticle));
 
             var app = Child(null, "AppManager");
             Child(app, "Main Camera", typeof(Camera), typeof(ScalableCamera)).tag = "MainCamera";

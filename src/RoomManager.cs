@@ -261,7 +261,7 @@ public class RoomManager : CachedMonoSingleton<RoomManager> {
 						loop = false;
 						m_Interiors.Add (obj);
 
-						obj.transform.localPosition = new Vector3 (data.pos_x / 100f, data.pos_y / 100f, 0);
+						obj.transform.localPosition = new Vector3 (data.pos_x, data.pos_y, 0);
 						if (data.direction == 1) {
 							Vector3 scale = obj.transform.localScale;
 							scale.x *= -1f;

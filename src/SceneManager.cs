@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.IO;
 using Core;
 using Core.Scene;
@@ -634,8 +634,8 @@ public class SceneManager : CachedMonoSingleton<SceneManager>
         }
 
         var eventResources = new CompositeDisposable();
-        Observable.EveryUpdate()
-                  .Take(1)
+        // at once: UniRx's EveryUpdate first fires two Updates later, after a one-frame Removeing_Action has already stepped the state on
+        Observable.Return(0L)
                   .Subscribe(x =>
                   {
                       NowScene.isStack = stack == ChangeType.CurrentStack;
