@@ -100,9 +100,12 @@ namespace Player.Prefabs
                     Ui(go, m, typeof(Image), typeof(Button));
                 Ui(go, "menu_btn_story/StoryFreeBase", typeof(Image)).SetActive(false);
                 Ui(go, "menu_btn_message/Count", typeof(Image)).SetActive(false);
+                // the event buttons: UIPartsManager.OpenEventGrobalMenu nests a copy of the event's menu here and sets EventMenu
+                Ui(go, "event_btn_mypageBase");
                 go.AddComponent<UIGrobalMenu>();
                 return go;
             });
+            Resources.RegisterPrefab("UIGrobalMenu.EventMenu", () => null);
             // the news list, its rows (a row's tap opens the notice) and banner-only rows
             Resources.RegisterPrefab("UIParts/UINewsTop", () =>
             {

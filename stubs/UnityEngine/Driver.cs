@@ -65,7 +65,8 @@ namespace UnityEngine
         /// <summary>A tap on the named object (or the one showing that text): pointer down, up and click as the EventSystem sends them. False if nothing took it.</summary>
         public static bool Tap(string name)
         {
-            var go = Named(name, g => ExecuteEvents.GetEventHandler<IPointerClickHandler>(g) != null);
+            // a tappable one on a canvas first (a template kept outside any canvas gets no taps)
+            var go = Named(name, g => ExecuteEvents.GetEventHandler<IPointerClickHandler>(g) != null && g.GetComponentInParent<Canvas>() != null);
             if (go == null) { Debug.LogWarning("Tap: no active object named " + name); return false; }
             return PointerInput.Tap(go);
         }
