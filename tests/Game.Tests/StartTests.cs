@@ -1,5 +1,3 @@
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using Core.Base;
 using UnityEngine;
@@ -64,32 +62,9 @@ public class StartTests
     public void ASecondStartGoesFromTheTitleStraightToMyPage()
     {
         TestGame.AtMyPage();
-        // a second start of the player with (a copy of) the same data folder
-        string data = TestGame.DataDir + "-again";
-        foreach (var f in Directory.GetFiles(TestGame.DataDir, "*", SearchOption.AllDirectories))
-        {
-            string to = data + f.Substring(TestGame.DataDir.Length);
-            Directory.CreateDirectory(Path.GetDirectoryName(to));
-            File.Copy(f, to);
-        }
-        string config = new DirectoryInfo(System.AppContext.BaseDirectory).Parent.Name;
-        var info = new ProcessStartInfo("dotnet", Path.Combine(TestGame.Root, "Player/bin", config, "net10.0/Player.dll"))
-        { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = TestGame.Root };
-        info.Environment["GAME_DATA_DIR"] = data;
-        info.Environment["GAME_SERVER_URL"] = TestGame.ServerUrl;
-        using (var player = Process.Start(info))
-        {
-            // the game's log (the scene changes) goes to the error stream
-            var log = new System.Text.StringBuilder();
-            player.ErrorDataReceived += (o, e) => { lock (log) log.AppendLine(e.Data); };
-            player.BeginErrorReadLine();
-            player.StandardInput.Write("call TitleScene.Next\nframes 1500\nquit\n");
-            player.StandardInput.Close();
-            string output = player.StandardOutput.ReadToEnd();
-            player.WaitForExit(120000);
-            lock (log) output += log;
-            var scenes = output.Split('\n').Where(l => l.StartsWith("[ChangeScene]")).Select(l => l.Substring(13).Trim()).ToArray();
-            Assert.True(scenes.SequenceEqual(new[] { "01_Title", "13_Init", "02_MyPage" }), output);
-        }
+        // a second start of the player with (a copy of) the same data folder; the game's log shows the scene changes
+        string output = TestGame.SecondStart("call TitleScene.Next\nframes 1500\nquit\n");
+        var scenes = output.Split('\n').Where(l => l.StartsWith("[ChangeScene]")).Select(l => l.Substring(13).Trim()).ToArray();
+        Assert.True(scenes.SequenceEqual(new[] { "01_Title", "13_Init", "02_MyPage" }), output);
     }
 }

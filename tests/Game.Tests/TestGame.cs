@@ -136,6 +136,35 @@ public static class TestGame
         Engine.RunFrames(300);
     }
 
+    /// <summary>A second start of the player, as a process, with a copy of the game's data folder: runs the typed lines,
+    /// gives what it printed, then the game's log (the error stream).</summary>
+    public static string SecondStart(string lines)
+    {
+        string data = DataDir + "-" + Guid.NewGuid().ToString("N");
+        foreach (var f in Directory.GetFiles(DataDir, "*", SearchOption.AllDirectories))
+        {
+            string to = data + f.Substring(DataDir.Length);
+            Directory.CreateDirectory(Path.GetDirectoryName(to));
+            File.Copy(f, to);
+        }
+        string config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+        var info = new ProcessStartInfo("dotnet", Path.Combine(Root, "Player/bin", config, "net10.0/Player.dll"))
+        { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = Root };
+        info.Environment["GAME_DATA_DIR"] = data;
+        info.Environment["GAME_SERVER_URL"] = ServerUrl;
+        using (var player = Process.Start(info))
+        {
+            var log = new System.Text.StringBuilder();
+            player.ErrorDataReceived += (o, e) => { lock (log) log.AppendLine(e.Data); };
+            player.BeginErrorReadLine();
+            player.StandardInput.Write(lines);
+            player.StandardInput.Close();
+            string output = player.StandardOutput.ReadToEnd();
+            player.WaitForExit(120000);
+            lock (log) return output + log;
+        }
+    }
+
     /// <summary>Runs frames until the condition holds (false if it never does).</summary>
     public static bool RunUntil(Func<bool> condition, int maxFrames = 3000)
     {
