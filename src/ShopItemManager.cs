@@ -34,6 +34,8 @@ public class ShopItemManager : ItemManagerBase
 
     private shop_type m_Type;
     private CIMstShop m_BuyItem;
+    // the holdings of the tried-on items before they are bought (the result adds what was bought to them)
+    private Dictionary<int, int> m_HaveBefore = new Dictionary<int, int>();
 
     public static shop_btn_changeavatar.ShowAvatarType GET_AVATAR_TYPE
     {
@@ -113,6 +115,10 @@ public class ShopItemManager : ItemManagerBase
     public int GetItemCount(int id)
     {
         int count = 0;
+        if (m_HaveBefore.TryGetValue(id, out count))
+        {
+            return count;
+        }
         if (m_Type == shop_type.avator)
         {
             new CCloset().GetClothingList(this, 0, 0, 0, 0, list =>
@@ -217,14 +223,20 @@ public class ShopItemManager : ItemManagerBase
     // Buys everything being tried on.
     public void ResultBuyingTryItem(Action<List<CIUserShopResultInfo>> endAction)
     {
+        m_HaveBefore.Clear();
         List<DataSet> buy = FindObjectOfType<ShopAvatarTryonManager>().GetTryList().ConvertAll(a =>
         {
+            m_HaveBefore[a.id] = GetItemCount(a.id);
             DataSet d = new DataSet();
             d.id = a.shop_id;
             d.value = 1;
             return d;
         });
-        Buy(buy, endAction);
+        Buy(buy, result =>
+        {
+            endAction(result);
+            m_HaveBefore.Clear();
+        });
     }
 
     private void Buy(List<DataSet> items, Action<List<CIUserShopResultInfo>> endAction)
@@ -234,6 +246,11 @@ public class ShopItemManager : ItemManagerBase
             LoadProfile();
             if (result != null)
             {
+                // the header shows the stars and jewels left
+                if (EventManager.instance.CheckEventSceneNow())
+                    ((UIEventHeader)UIPartsManager.instance.LoadUIParts(UIPartsList.eUIParts.UIEventHeader, UIPartsManager.GrobalType.Normal)).Reload(null);
+                else
+                    ((UIHeader)UIPartsManager.instance.LoadUIParts(UIPartsList.eUIParts.UIHeader, UIPartsManager.GrobalType.Normal)).Reload();
                 endAction(result);
             }
         });

@@ -109,7 +109,7 @@ namespace Player.Scenes
             var items = scene.ShopItemManager = G.Add<ShopItemManager>(canvas, "ItemManager", typeof(ShopAvatarManager));
             G.Add<ShopAvatarFeildManager>(main, "AvatarFieldBase");
             var tryon = G.Add<ShopAvatarTryonManager>(main, "AvatarBase");
-            G.Add<SpriteRenderer>(main, "AvatarBG");
+            tryon.AvatarBG = G.Add<SpriteRenderer>(main, "AvatarBG").gameObject;
             G.Add<Image>(canvas, "AvatarColor/Avatar");
             var change = G.Add<shop_btn_changeavatar>(canvas, "Btn_ChangeAvatar", typeof(Image));
             Wired(canvas, "Btn_ChangeAvatar", change.OnClick);

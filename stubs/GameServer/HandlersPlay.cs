@@ -22,7 +22,12 @@ namespace GameServer
 				if (m.Find("m_talk", "talk_id", c.I("talk_id")) == null) throw new ApiError(37001, "invalid talk id");
 				if (!m.Rows("m_talk_detail").Any(r => J.L(r, "talk_id") == c.I("talk_id") && J.L(r, "character_id") == c.I("character_id"))) throw new ApiError(37002, "invalid talk character id");
 				if (c.I("side_tutorial_flag") == 1)
+				{
 					db.X("UPDATE t_user_character SET side_tutorial_clear=1 WHERE user_id=$0 AND id=$1", c.U, Db.N(User(c.U), "main_character_id"));
+					// the tutorial's talk opens its side story at once (the client offers it to read after the result)
+					long side = J.L(m.Rows("m_talk_detail").First(r => J.L(r, "talk_id") == c.I("talk_id") && J.L(r, "character_id") == c.I("character_id")), "side_episode_id");
+					if (side > 0) Album(c.U, (int)side, 4);
+				}
 				else if (!SpendVital("users", "talk_vitality", 1, c.Now, "user_id=$0", c.U))
 					return new { talk_key = string.Empty, result_code = 3 };
 				return new { talk_key = Issue(c.U, "talk", c.I("talk_id"), c.I("character_id")), result_code = 0 };

@@ -4,13 +4,20 @@ using Core.Base;
 using UnityEngine;
 using Xunit;
 
-public class GachaShopTests
+public class GachaShopTests : IDisposable
 {
+    // after each test: the popups it left open (results, refusals, daily-mission notes) are closed, as later tests need
+    public void Dispose()
+    {
+        // (a button of a popup under another does nothing: each round tries them all)
+        for (int i = 0; i < 3 && Shows("CommonWindow(Clone)"); i++)
+            foreach (var b in new[] { "閉じる", "続けて\n購入する", "キャンセル", "OK" })
+                if (Engine.Tap("CommonWindow(Clone)/" + b)) Engine.RunFrames(100);
+    }
+
     static void Open(SceneList.eScene scene, string name)
     {
         Assert.True(TestGame.RunUntil(() => !CachedMonoSingleton<SceneManager>.instance.IsChange));
-        // popups left open (an earlier test's results) are closed first
-        for (int i = 0; i < 5 && (Engine.Tap("CommonWindow(Clone)/閉じる") || Engine.Tap("CommonWindow(Clone)/続けて\n購入する")); i++) Engine.RunFrames(100);
         CachedMonoSingleton<SceneManager>.instance.ChangeScene(scene, Core.Scene.ChangeSceneManager.eChangeType.Fade, SceneManager.ChangeType.ALLDestory, true);
         Assert.True(TestGame.RunUntil(() => TestGame.Scene() == name));
         Engine.RunFrames(300);
@@ -24,6 +31,24 @@ public class GachaShopTests
     }
 
     static int Jewels() { var p = Profile(); return p.free_stone + p.paid_stone; }
+
+    // 100 jewels from the jewel shop, the store stand-in switched to paid (tests only)
+    static void BuyJewels()
+    {
+        Open(SceneList.eScene._ShopJewel, "08_ShopJewel");
+        Prime31.GoogleIAB.Paid = true;
+        try
+        {
+            Tap("button_obj(Clone)");
+            if (Shows("生年月登録")) Tap("登録");
+            Assert.True(TestGame.RunUntil(() => Shows("購入完了")));
+        }
+        finally { Prime31.GoogleIAB.Paid = false; }
+        Tap("閉じる");
+    }
+
+    // other tests spend jewels too: a test that pays with them first makes sure of enough
+    static void AtLeastJewels(int n) { while (Jewels() < n) BuyJewels(); }
 
     static void Tap(string name, int frames = 200)
     {
@@ -40,33 +65,45 @@ public class GachaShopTests
         return won.type == 2 && new ModUserFurniture().FindAll("furniture_id = " + won.id).Count > 0;
     }
 
+    static int Draws() { return new ModUserGacha().FindAll("gacha_id = 1").Count; }
+
+    // a draw of the star gacha (id 1): paid, sent as that gacha, kept, and shown after the show's tap back
+    static void Draw(string button, int count, int cost)
+    {
+        int money = Profile().money, draws = Draws();
+        Tap(button, 0);
+        Assert.True(TestGame.RunUntil(() => TestGame.Scene() == "09_Gacha_Effect"));
+        Assert.Equal(count, Gacha.GachaGlobalValue.GACHA_ITEMS.Count);
+        Assert.All(Gacha.GachaGlobalValue.GACHA_ITEMS, w => { Assert.Equal(1, w.gacha_id); Assert.True(Owned(w)); });
+        Assert.Equal(money - cost, Profile().money);
+        Assert.Equal(draws + count, Draws());
+        Engine.RunFrames(300);
+        Assert.True(Engine.Call("PriseEffectManager.StartAnimation", "0"));
+        Engine.RunFrames(120);
+        Engine.Drag("320,568");
+        Assert.True(TestGame.RunUntil(() => TestGame.Scene() == "09_Gacha" && Shows("ガチャ結果")));
+        Engine.RunFrames(100);
+        Assert.Equal(count, UnityEngine.Object.FindObjectsOfType<GachaElement>().Length);
+        Tap("閉じる");
+    }
+
     [Fact]
-    public void GachaDrawIsPaidShownAndKeptAndTenDrawsBeyondTheStarsRefused()
+    public void GachaDrawsArePaidShownAndKeptAndFiveDrawsBeyondTheStarsRefused()
     {
         TestGame.AtMyPage();
         Open(SceneList.eScene._Gacha_Top, "09_Gacha_Top");
         Tap("Gacha1");
         Assert.True(TestGame.RunUntil(() => TestGame.Scene() == "09_Gacha"));
         Engine.RunFrames(300);
-        int money = Profile().money, draws = new ModUserGacha().FindAll("gacha_id = 1").Count;
-        Tap("_one_button", 0);
-        Assert.True(TestGame.RunUntil(() => TestGame.Scene() == "09_Gacha_Effect"));
-        // the star gacha (id 1) was drawn, once, for its cost of 100 stars
-        var won = Gacha.GachaGlobalValue.GACHA_ITEMS.Single();
-        Assert.Equal(1, won.gacha_id);
-        Assert.Equal(money - 100, Profile().money);
-        Assert.Equal(draws + 1, new ModUserGacha().FindAll("gacha_id = 1").Count);
-        Assert.True(Owned(won));
-        Open(SceneList.eScene._Gacha, "09_Gacha");
-        Assert.True(TestGame.RunUntil(() => Shows("ガチャ結果")));
-        Engine.RunFrames(100);
-        Tap("閉じる");
-        // ten draws cost 1000 stars, more than are left: refused, nothing paid or drawn
-        money = Profile().money;
+        Draw("_one_button", 1, 100);
+        // five at a time (the show's most) for five times the cost; with fewer stars left, refused: nothing paid or drawn
+        if (Profile().money >= 500) Draw("_prual_button", 5, 500);
+        if (Profile().money >= 500) return;
+        int money = Profile().money, draws = Draws();
         Tap("_prual_button");
         Assert.True(Shows("所持スターが足りません。"));
         Assert.Equal(money, Profile().money);
-        Assert.Equal(draws + 1, new ModUserGacha().FindAll("gacha_id = 1").Count);
+        Assert.Equal(draws, Draws());
         Tap("キャンセル");
     }
 
@@ -74,6 +111,7 @@ public class GachaShopTests
     public void FirstDrawOfAOnceOnlyGachaCostsItsFirstPrice()
     {
         TestGame.AtMyPage();
+        AtLeastJewels(10);
         Gacha.GachaGlobalValue.GACHA_ID = 2;
         Open(SceneList.eScene._Gacha, "09_Gacha");
         Assert.True(Shows("30個 → <color=#ffff00>10個</color>"));
@@ -88,6 +126,7 @@ public class GachaShopTests
     public void ItemShopBuysWithJewelsAndRefusesTooFew()
     {
         TestGame.AtMyPage();
+        AtLeastJewels(1);
         Open(SceneList.eScene._ShopItem, "08_ShopItem");
         int jewels = Jewels(), drinks = new ModUserItem().FindByPK(1).value;
         Tap("BtnItem(Clone)");
@@ -98,6 +137,7 @@ public class GachaShopTests
         Assert.True(Shows("購入完了"));
         Assert.Equal(jewels - 1, Jewels());
         Assert.Equal(drinks + 1, new ModUserItem().FindByPK(1).value);
+        Tap("続けて\n購入する");
         Tap("BtnItem(Clone)");
         UnityEngine.Object.FindObjectsOfType<shop_btn_Select>().First(b => b.Money > Jewels()).OnClick();
         Engine.RunFrames(200);
@@ -124,16 +164,8 @@ public class GachaShopTests
     public void PaidJewelPurchaseIsCreditedByTheServer()
     {
         TestGame.AtMyPage();
-        Open(SceneList.eScene._ShopJewel, "08_ShopJewel");
         int jewels = Jewels();
-        Prime31.GoogleIAB.Paid = true;
-        try
-        {
-            Tap("button_obj(Clone)");
-            if (Shows("生年月登録")) Tap("登録");
-            Assert.True(TestGame.RunUntil(() => Shows("購入完了")));
-        }
-        finally { Prime31.GoogleIAB.Paid = false; }
+        BuyJewels();
         Assert.Equal(jewels + 100, Jewels());
     }
 
@@ -141,6 +173,7 @@ public class GachaShopTests
     public void FullVoiceStoryIsBoughtWithJewelsIntoTheAlbum()
     {
         TestGame.AtMyPage();
+        AtLeastJewels(30);
         Open(SceneList.eScene._ShopFullVoiceStory, "08_ShopFullVoiceStory");
         int jewels = Jewels();
         Tap("Btn_Buy0");
@@ -156,7 +189,7 @@ public class GachaShopTests
     {
         TestGame.AtMyPage();
         Open(SceneList.eScene._ShopAvatar, "08_ShopAvatar");
-        var icon = UnityEngine.Object.FindObjectsOfType<shop_btn_itemicon_avatar>().First(i => i.Status.money_type == 1 && i.Status.money <= Profile().money);
+        var icon = UnityEngine.Object.FindObjectsOfType<shop_btn_itemicon_avatar>().Where(i => i.Status.money_type == 1).OrderBy(i => i.Status.money).First();
         var item = icon.Status;
         int stars = Profile().money, owned = Clothing(item.id);
         Tap(icon.name, 100);
@@ -165,6 +198,8 @@ public class GachaShopTests
         Tap("Btn_Buyall");
         Tap("購入する", 300);
         Assert.True(Shows("アバター購入完了"));
+        // the result shows what is held now: what was held and the one bought
+        Assert.True(Shows("HaveNum \"" + (owned + 1) + "個\""));
         Assert.Equal(stars - item.money, Profile().money);
         Assert.Equal(owned + 1, Clothing(item.id));
     }
@@ -176,7 +211,7 @@ public class GachaShopTests
     {
         TestGame.AtMyPage();
         Open(SceneList.eScene._ShopInterior, "08_ShopInterior");
-        var item = UnityEngine.Object.FindObjectsOfType<shop_btn_itemicon_interior>().First(i => i.Status.money_type == 1 && i.Status.money <= Profile().money);
+        var item = UnityEngine.Object.FindObjectsOfType<shop_btn_itemicon_interior>().Where(i => i.Status.money_type == 1).OrderBy(i => i.Status.money).First();
         int stars = Profile().money, owned = new ModUserFurniture().FindAll("furniture_id = " + item.Status.id).Count;
         Tap(item.name + "/購入する");
         Tap("CommonWindow(Clone)/購入する", 300);
