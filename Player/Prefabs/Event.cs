@@ -58,6 +58,17 @@ namespace Player.Prefabs
             Prefab("EventMyPageFever", go => go.AddComponent<EventMyPageFever>()._character_spr = Sprites(5));
             foreach (var path in new[] { "UIEventHeader", "UIParts/UIEventHeader" }) Prefab(path, Header);
             Prefab("PopUpImage", go => go.AddComponent<Image>()); // the event popups' background (EventCommon bundle)
+            // the global menu's event part (EventGrobalMenu bundle): UIGrobalMenu shows EventBtn with My Page and one of the event's two buttons
+            Prefab("UIEventGrobalMenu", go =>
+            {
+                var m = go.AddComponent<UIEventGrobalMenu>();
+                m.EventBtn = Ui<RectTransform>(go, "EventBtn").gameObject;
+                m.EventTop = Btn(m.EventBtn, "EventTop");
+                m.EventMyPage = Btn(m.EventBtn, "EventMyPage");
+                m.Mypage = Btn(m.EventBtn, "Mypage");
+                foreach (var b in new[] { m.EventBtn, m.EventTop.gameObject, m.EventMyPage.gameObject }) b.SetActive(false);
+            });
+            Prefab("EventMenuPopUp", go => go.AddComponent<EventMenu>()); // the header's event menu (EventCommon bundle): its buttons are placeholders
             Prefab("EventBuyResultPopup._info_obj", go => go.AddComponent<StatusInfo>()._text = TextList(go, "Text", 3)); // a before/after row
             RegisterTypeB();
             Prefab("EventGameTopPrefab", go =>
@@ -139,7 +150,8 @@ namespace Player.Prefabs
                 {
                     m._button[i] = Btn(go, "Tab" + i);
                     int tab = i;
-                    m._button[i].onClick.AddListener(() => m.ChangeFavorType(tab));
+                    var favor = m; // captured with tab, so that a copy of the prefab calls its own manager
+                    m._button[i].onClick.AddListener(() => favor.ChangeFavorType(tab));
                     Ui<RectTransform>(m._button[i].gameObject, "Active");
                     Ui<RectTransform>(m._button[i].gameObject, "NonActive");
                 }
@@ -173,6 +185,15 @@ namespace Player.Prefabs
                 var m = Texts(go.AddComponent<EventSelectClearManager>(), "EventSelectClear");
                 m.ClearSpriteList = Sprites(5);
                 m.MiniCharaSpriteList = Sprites(5);
+                // the two endings' boxes with the message texts SetText finds
+                var happy = Ui<RectTransform>(go, "HappyEnd").gameObject;
+                Path<Text>(happy, "MessageBase/TxtTotalScore");
+                Path<Text>(happy, "MessageBase/ToHappyEnd");
+                Field(Field(m, "HappyEndBase"), "BaseObject", happy);
+                var normal = Ui<RectTransform>(go, "NormalEnd").gameObject;
+                Path<Text>(normal, "MessageBase/Text1");
+                Path<Text>(normal, "MessageBase/Text2");
+                Field(Field(m, "NormalEndBase"), "BaseObject", normal);
             });
         }
 
