@@ -280,7 +280,7 @@ public class StoryBuyHarlemScene : SceneBase
         {
             UICommonButton.ButtonAction btnAction = () =>
                 {
-                    Core.Base.MonoSingleton<EpisodeManager>.instance.StartScenario();
+                    Core.Base.MonoSingleton<EpisodeManager>.instance.StartScenario(true);
                 
                     return true;
                 };
@@ -295,7 +295,7 @@ public class StoryBuyHarlemScene : SceneBase
         }
         else
         {
-            Core.Base.MonoSingleton<EpisodeManager>.instance.StartScenario();
+            Core.Base.MonoSingleton<EpisodeManager>.instance.StartScenario(true);
         }
 	}
 }

@@ -114,6 +114,15 @@ namespace Player.Prefabs
                 S.Ui(go, "icon", typeof(Image));
                 go.AddComponent<BuyAvatarUI>();
             });
+            // the item-use popup (UseItemManager: a story ticket when the story vitality is out): texts, the detail list, the count dial
+            Prefab("UIParts/UseItemSimple", "UseItemSimple", go =>
+            {
+                foreach (var t in new[] { "IconBase/Txt_ItemName", "IconBase/Txt_Message1", "Txt_Message", "Txt_Message2" }) S.Ui(go, t, typeof(Text));
+                var ui = go.AddComponent<UseItemUI>();
+                ui._list = S.Ui(go, "List", typeof(LayoutElement));
+                ui._dial = Menu.Dial(go, "Dial/Dial", "1");
+                ui._list_object = Resources.Load<GameObject>("Menu/UseItemDetail").GetComponent<UseItemDetailObject>();
+            });
             // a character in its asset bundle: body and face sprites, the faces it can change to
             foreach (var chara in new[] { "chara_1", "chara_2", "chara_3", "chara_4", "chara_5" })
                 Prefab(chara, chara, go =>

@@ -7,7 +7,7 @@ using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
 
-// the tests in name order: the ticket test leaves the player without story vitality, the harem test in a stacked scene change
+// the tests in name order: the ticket test leaves the player without story vitality, which the harem test (run after it) meets
 [TestCaseOrderer("StoryTests+ByName", "Game.Tests")]
 public class StoryTests
 {
@@ -27,13 +27,37 @@ public class StoryTests
     // the player of the first run at My Page, with chara as main character and the story at progress (the game's debug controller)
     static void AtMyPage(int chara, int progress)
     {
-        foreach (var popup in UnityEngine.Object.FindObjectsOfType<UIPopupWindow>()) popup.Close();
+        ClosePopups();
         TestGame.AtMyPage();
         int step = 0;
         new CCharacter().setMainCharacter(AppManager.instance, chara, r => step++);
         new CDebug().SetStoryProgress(AppManager.instance, progress, r => step++);
         Assert.True(TestGame.RunUntil(() => step == 2));
         Open(SceneList.eScene._MyPage, "02_MyPage");
+    }
+
+    // free jewels from the game's debug controller, as what other tests spent is unknown
+    static void AddJewels(int n)
+    {
+        bool added = false;
+        new CDebug().addJewel(AppManager.instance, 0, n, r => added = true);
+        Assert.True(TestGame.RunUntil(() => added));
+    }
+
+    static void ClosePopups() { foreach (var popup in UnityEngine.Object.FindObjectsOfType<UIPopupWindow>()) popup.Close(); }
+
+    // taps on through a story that stacks scenes over itself (a tap anywhere returns from them) until it reaches the scene; the scenes met
+    static List<string> ReadTo(string end)
+    {
+        var seen = new List<string>();
+        for (int i = 0; i < 60 && Scene() != end; i++)
+        {
+            if (Scene() != null && (seen.Count == 0 || seen[seen.Count - 1] != Scene())) seen.Add(Scene());
+            if (Scene() == "04_Story") Engine.Tap("nextCollider"); else Engine.Drag("320,568");
+            Engine.RunFrames(60);
+        }
+        Assert.Equal(end, Scene());
+        return seen;
     }
 
     static void Open(SceneList.eScene scene, string name)
@@ -123,6 +147,7 @@ public class StoryTests
         Engine.RunFrames(600);
         TapScreen("04_StoryMission");
         Assert.True(TestGame.RunUntil(() => Screen().Contains("デート服(スペシャル)")));
+        AddJewels(30);
         int jewels = Profile().free_stone + Profile().paid_stone;
         Tap("Special/button");
         Tap("購入する", 300);
@@ -149,14 +174,18 @@ public class StoryTests
         Tap("BuyButton/button");
         Assert.Contains("ジュエルが不足しています", Screen());
         Tap("キャンセル");
-        bool added = false;
-        new CDebug().addJewel(AppManager.instance, 0, 500, r => added = true);
-        Assert.True(TestGame.RunUntil(() => added));
+        AddJewels(500);
+        // going on without it asks for the next episode: no story vitality is left (the ticket test ran before)
+        Tap("NextButton");
+        Tap("OK", 300);
+        Assert.Contains("ストーリーチケット", Screen());
+        ClosePopups();
         Tap("BuyButton/button");
         Tap("OK", 300);
-        // the bought episode plays
-        Assert.Contains("（ハーレムモードのはじまり）\n", Read(null, "ハーレムモード"));
+        // the bought episode plays, with the harem scene over it, to its end
+        Assert.Contains("（ハーレムモードのはじまり）\n", Read(null, "はじまり）"));
         Assert.Equal("200181", ScenarioManager.instance.scenarioOption.ScenarioName);
+        Assert.Contains("04_StoryHarlem", ReadTo("02_MyPage"));
         AtMyPage(1, 1);
     }
 
@@ -164,9 +193,20 @@ public class StoryTests
     public void FromTheAlbumASideStoryOpens()
     {
         AtMyPage(1, 1);
-        MonoSingleton<EpisodeManager>.instance.StartAlbum(100151, SceneList.eScene._MyPage);
-        Assert.Contains("（あいつの前では言えないことがある）\n", Read(null, "あいつの前"));
+        // the album replays only an owned story: 陽向's voice story from the shop (60 jewels, given first)
+        if (new ModUserAlbum().FindByPK(200151, 4) == null)
+        {
+            AddJewels(60);
+            Open(SceneList.eScene._ShopFullVoiceStory, "08_ShopFullVoiceStory");
+            Tap("Btn_Buy1");
+            Tap("Btn_Ok", 300);
+            for (int i = 0; i < 2 && Screen().Contains("_open_button"); i++) Tap("_open_button");
+        }
+        MonoSingleton<EpisodeManager>.instance.StartAlbum(200151, SceneList.eScene._MyPage);
+        Assert.Contains("（ずっと言えなかった夢がある）\n", Read(null, "夢がある）"));
         Assert.True(MonoSingleton<EpisodeManager>.instance.IsAlbumMode);
+        // @startsidestory and @AddScene show the side story's scene over the story; the story goes on after each to its end
+        Assert.Equal(new List<string> { "04_Story", "04_StorySidestory", "04_Story", "04_StorySidestory", "04_Story" }, ReadTo("02_MyPage").GetRange(0, 5));
     }
 
     [Fact]
@@ -202,6 +242,16 @@ public class StoryTests
         Assert.Equal(3, cmd.Count);
         Assert.Equal("1", CommandController.GetCommand("time", cmd, "1"));
         Assert.Equal(string.Empty, c.CommandAnalytics("some text")["tag"]);
+    }
+
+    [Fact]
+    public void OnlyAKnownCommandRunsAnyOtherLineIsText()
+    {
+        var c = new GameObject("commands").AddComponent<CommandController>();
+        Assert.False(c.LoadCommand("@nosuchcommand time=1"));
+        Assert.False(c.LoadCommand("ただの台詞"));
+        Assert.False(c.IsCommandRun());
+        UnityEngine.Object.Destroy(c.gameObject);
     }
 
     [Fact]
