@@ -3,16 +3,25 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Linq;
 using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
+using Xunit.Abstractions;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+// the classes share one game: they run in name order, the same on every run
+[assembly: TestCollectionOrderer("TestGame+ByName", "Game.Tests")]
 
 /// <summary>One game per test run, booted by the player's own start against the server stand-in on a free port.</summary>
 public static class TestGame
 {
     static Process server;
+
+    public class ByName : ITestCollectionOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections) { return collections.OrderBy(c => c.DisplayName, StringComparer.Ordinal); }
+    }
 
     public static string Root
     {
