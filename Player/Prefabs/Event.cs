@@ -170,6 +170,20 @@ namespace Player.Prefabs
                 }
                 m.Dots.Add(Ui<Image>(go, "Dot1"));
                 m.Dots.Add(Ui<Image>(go, "Dot2"));
+                // the clear sheet: a face with its happy- and normal-end marks (sprite 1 cleared, 2 not) per character
+                var sheet = Ui<EventClearSheetPopup>(go, "ClearSheet");
+                sheet.CloseBtnList = new[] { Btn(sheet.gameObject, "Close") };
+                sheet._icon_obj = new EventClearPopupIcon[5];
+                for (int i = 0; i < 5; i++)
+                {
+                    sheet._icon_obj[i] = Ui<EventClearPopupIcon>(sheet.gameObject, "Icon" + (i + 1));
+                    sheet._icon_obj[i]._image = new[] { Ui<Image>(sheet._icon_obj[i].gameObject, "Face"), Ui<Image>(sheet._icon_obj[i].gameObject, "HE"), Ui<Image>(sheet._icon_obj[i].gameObject, "NE") };
+                }
+                sheet._icon_face_spr = Sprites(5, "face_");
+                sheet._he_clear_spr = Sprites(2, "he_");
+                sheet._ne_clear_spr = Sprites(2, "ne_");
+                sheet.gameObject.SetActive(false);
+                m.ClearSheet = sheet;
             });
             Prefab("EventEpisodeClearPrefab", go =>
             {
@@ -322,6 +336,64 @@ namespace Player.Prefabs
                 p._over_text = TextList(p._text_parent[0], "Text", 4);
                 p._under_text = TextList(p._text_parent[1], "Text", 2);
                 p.gameObject.SetActive(false);
+            });
+            // the letter event's menu (EventCommon bundle), held inactive as a template
+            Prefab("EventMenuPopupPrefab", go =>
+            {
+                var p = go.AddComponent<EventMenuPopup>();
+                p.BtnMypage = Btn(go, "BtnMypage");
+                p.BtnLetter = Btn(go, "BtnLetter");
+                p.BtnStory = Btn(go, "BtnStory");
+                p.BtnClose = Btn(go, "BtnClose");
+                p.CloseBtnList = new[] { p.BtnClose };
+                p.MenuBGList = Sprites(2);
+                p.PopupBG = go.AddComponent<Image>();
+                go.SetActive(false);
+            });
+            // 21_EventBuySpecialItem: one item button (template ItemBase: its icon, PriceBase/Price), the purchase popup
+            Prefab("EventBuySpecialItemPrefab", go =>
+            {
+                var m = Texts(go.AddComponent<EventBuySpecialItemManager>(), "EventBuySpecialItem");
+                var items = Field(m, "BuyItemBase");
+                Field(items, "BtnMenu", Btn(go, "BtnMenu"));
+                Field(items, "BtnBuyItemBase", Ui<RectTransform>(go, "ItemList").gameObject);
+                var item = Ui<Button>(go, "ItemBase");
+                item.gameObject.AddComponent<Image>();
+                Ui<Image>(item.gameObject, "Icon");
+                Path<Text>(item.gameObject, "PriceBase/Price");
+                item.gameObject.SetActive(false);
+                Field(items, "BtnBuyItem", item);
+                Field(items, "BtnAboutEvent", Btn(go, "BtnAboutEvent"));
+                Field(items, "BtnBuyEpisode", Btn(go, "BtnBuyEpisode"));
+                var buy = (EventBuySpecialItemManager.BuyPopupObject)Field(m, "BuyPopupBase");
+                buy.PopupObject = Ui<EventPopupUI>(go, "BuyPopup");
+                var pop = buy.PopupObject.gameObject;
+                buy.ImgItem = Ui<Image>(pop, "ImgItem");
+                buy.TxtPrice = Ui<Text>(pop, "TxtPrice");
+                buy.TxtValue1 = Ui<Text>(pop, "TxtValue1");
+                buy.Value1 = Ui<Text>(pop, "Value1");
+                buy.TxtValue2 = Ui<Text>(pop, "TxtValue2");
+                buy.Value2 = Ui<Text>(pop, "Value2");
+                buy.TxtBottomMessage = Ui<Text>(pop, "TxtBottomMessage");
+                buy.BtnBuy = Btn(pop, "BtnBuy");
+                buy.BtnClose = Btn(pop, "BtnClose");
+                buy.PopupObject.OKBtnList = new[] { buy.BtnBuy };
+                buy.PopupObject.CloseBtnList = new[] { buy.BtnClose };
+                pop.SetActive(false);
+                m.PopUpJumpToBuyEpisode = Ui<EventPopupUI>(go, "JumpToBuyEpisode");
+                m.PopUpJumpToBuyEpisode.OKBtnList = new[] { Btn(m.PopUpJumpToBuyEpisode.gameObject, "OK") };
+                m.PopUpJumpToBuyEpisode.CloseBtnList = new[] { Btn(m.PopUpJumpToBuyEpisode.gameObject, "Close") };
+                m.PopUpCaution = Ui<EventPopupUI>(go, "Caution");
+                m.PopUpCaution.CloseBtnList = new[] { Btn(m.PopUpCaution.gameObject, "Close") };
+                m.TxtCaoution = Ui<Text>(m.PopUpCaution.gameObject, "TxtCaution");
+                m.PopUpJumpToBuyEpisode.gameObject.SetActive(false);
+                m.PopUpCaution.gameObject.SetActive(false);
+                m.ImgItemBaseList = new System.Collections.Generic.List<Sprite>(Sprites(1, "item_base_"));
+                m.ImgItemList = new System.Collections.Generic.List<Sprite>(Sprites(1, "item_"));
+                m._max_under_banner_num = 1;
+                m._under_banner_dial = Ui<DialRect>(go, "UnderBannerDial");
+                m._under_banner_dial.content = Ui<RectTransform>(m._under_banner_dial.gameObject, "Content");
+                m._under_arrow_icon = new[] { Ui<Image>(go, "UnderArrowLeft").gameObject, Ui<Image>(go, "UnderArrowRight").gameObject };
             });
         }
 

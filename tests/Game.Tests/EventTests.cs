@@ -154,6 +154,23 @@ public class EventTests
         TestGame.Tap("キャンセル");
     }
     [Fact]
+    public void ALettersItemShopIsWhereItsBannerLeadsOnceTheOpeningIsSeenAndSellsForJewels()
+    {
+        Banner(12);
+        if (Scene() == "21_EventOPTypeB") { Step("BtnNextScene", "21_EventStoryMain"); Banner(12); }
+        Assert.Equal("21_EventBuySpecialItem", Scene());
+        Grant(10);
+        int jewels = Jewels(), drinks = Items(1);
+        TestGame.Tap("ItemBase(Clone)", 120);
+        Assert.Contains("トーク回復ドリンクを購入しますか？", Shown());
+        TestGame.Tap("BtnBuy");
+        Assert.True(TestGame.RunUntil(() => Shown().Contains("トーク回復ドリンクを購入しました")));
+        Assert.Equal(jewels - 10, Jewels());
+        Assert.Equal(drinks + 1, Items(1));
+        TestGame.Tap("BuyPopup(Clone)/BtnClose");
+    }
+
+    [Fact]
     public void AnEventGameIsScoredSavedAndRanked()
     {
         EventMyPage();
@@ -241,6 +258,19 @@ public class EventTests
         Assert.Equal(1, Main().clear_flag);
         Step("Tap", "21_EventTop");
         Assert.Contains("SelectCharacter", Shown());
+    }
+
+    [Fact]
+    public void TheStorysClearSheetMarksTheEndingsEachCharacterCleared()
+    {
+        EventMyPage();
+        Step("BtnEventInfo", "21_EventSpecialFavor");
+        Engine.Call("EventSpecialFavorManager.OpenClearPopup");
+        Assert.True(TestGame.RunUntil(() => Object.FindObjectOfType<EventClearSheetPopup>() != null && Object.FindObjectOfType<EventClearSheetPopup>()._icon_obj[4]._image[0].sprite.name == "face_5"));
+        var icons = Object.FindObjectOfType<EventClearSheetPopup>()._icon_obj.Select(i => string.Join(" ", i._image.Select(m => m.sprite.name))).ToArray();
+        // sprite 1: cleared; 桐生蓮 (character 1) took the normal ending (TheStoryEnds…), the others none
+        Assert.Equal(new[] { "face_1 he_2 ne_1", "face_2 he_2 ne_2" }, icons.Take(2));
+        TestGame.Tap("ClearSheet(Clone)/Close");
     }
 
     [Fact]
