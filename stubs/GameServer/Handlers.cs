@@ -120,13 +120,16 @@ namespace GameServer
 		{
 			foreach (JsonObject p in m.Where("m_present", "present_id", presentId))
 			{
-				foreach (JsonObject r in m.Where("m_reward", "reward_id", J.L(p, "reward_id")))
-				{
-					db.Insert("t_user_present", "user_id", u, "uid", NextUid("t_user_present", u), "type", J.L(r, "type"), "id", J.L(r, "id"), "value", J.L(r, "value"),
-						"title", J.S(p, "present_name"), "contents", contents, "status", 1, "create_time", Stamp(), "update_time", Stamp());
-					SetUser(u, "new_present", 1);
-				}
+				foreach (JsonObject r in m.Where("m_reward", "reward_id", J.L(p, "reward_id"))) AddPresent(u, r, J.S(p, "present_name"), contents);
 			}
+		}
+
+		/// <summary>Puts one reward row {type, id, value} into the user's present box, not received (status 1).</summary>
+		private void AddPresent(string u, JsonObject r, string title, string contents)
+		{
+			db.Insert("t_user_present", "user_id", u, "uid", NextUid("t_user_present", u), "type", J.L(r, "type"), "id", J.L(r, "id"), "value", J.L(r, "value"),
+				"title", title, "contents", contents, "status", 1, "create_time", Stamp(), "update_time", Stamp());
+			SetUser(u, "new_present", 1);
 		}
 
 		/// <summary>Takes a price in money_type 1 (star = money) or 2 (jewel = free stone first, then paid); false when short.</summary>

@@ -183,10 +183,7 @@ namespace GameServer
 				if (Db.N(User(c.U), "tutorial_clear") == 1) throw new ApiError(30007, "tutorial cleared already");
 				SetUser(c.U, "tutorial_clear", 1);
 				// the client re-reads only the album after this: the clear rewards wait in the present box
-				foreach (JsonObject r in m.Where("m_user_initial", "category", 2))
-					db.Insert("t_user_present", "user_id", c.U, "uid", NextUid("t_user_present", c.U), "type", J.L(r, "type"), "id", J.L(r, "id"), "value", J.L(r, "value"),
-						"title", "チュートリアルクリア報酬", "contents", string.Empty, "status", 1, "create_time", Stamp(), "update_time", Stamp());
-				SetUser(c.U, "new_present", 1);
+				foreach (JsonObject r in m.Where("m_user_initial", "category", 2)) AddPresent(c.U, r, "チュートリアルクリア報酬", string.Empty);
 				return Profile(c.U);
 			});
 			On("User/SetGuideClear", c =>

@@ -243,7 +243,7 @@ namespace UnityEngine
                     finally { prefabOwners = saved; }
                     if (registered != null) { f.SetValue(target, ft == typeof(GameObject) ? registered : (Object)registered.GetComponent(ft)); continue; }
                     // registered as no prefab: the file leaves the field unset (the code fills it)
-                    if (Resources.IsRegistered(f.DeclaringType.FullName + "." + f.Name)) continue;
+                    if (Resources.IsRegistered(f.DeclaringType.FullName + "." + f.Name) && (prefab || Resources.FieldPrefab(f) == null)) continue;
                     bool asset = prefab || owner.go.isAsset;
                     if (asset) creatingAssets++;
                     GameObject child;
