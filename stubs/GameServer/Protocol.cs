@@ -277,15 +277,20 @@ namespace GameServer
 		}
 
 		/// <summary>An asset bundle file: where bundles/NAME/ holds its files (a scenario script, a sound table), a zip archive of them;
+		/// else for a character's voice (7{chara}51xx, voice_N) its sound table, as bundles/715101/ holds it;
 		/// else its name and the asset names its m_resource row lists (else its own base name).</summary>
 		private byte[] Bundle(string file)
 		{
-			string dir = Path.Combine(AppContext.BaseDirectory, "bundles", Path.GetFileNameWithoutExtension(file));
-			if (Directory.Exists(dir))
+			string name = Path.GetFileNameWithoutExtension(file), dir = Path.Combine(AppContext.BaseDirectory, "bundles", name);
+			if (Directory.Exists(dir) || System.Text.RegularExpressions.Regex.IsMatch(name, @"^(7\d51\d\d|voice_\d+)$"))
 			{
 				MemoryStream ms = new MemoryStream();
 				using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-					foreach (string f in Directory.GetFiles(dir)) zip.CreateEntryFromFile(f, Path.GetFileName(f));
+				{
+					if (!Directory.Exists(dir))
+						using (StreamWriter w = new StreamWriter(zip.CreateEntry("table.txt").Open())) w.Write(new JsonObject { ["priority"] = 0, ["clipPath"] = name }.ToJsonString());
+					else foreach (string f in Directory.GetFiles(dir)) zip.CreateEntryFromFile(f, Path.GetFileName(f));
+				}
 				return ms.ToArray();
 			}
 			JsonObject row = m.Rows("m_resource").FirstOrDefault(r => J.S(r, "file_name") == file);

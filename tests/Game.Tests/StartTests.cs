@@ -59,6 +59,19 @@ public class StartTests
     }
 
     [Fact]
+    public void ANewPlayerWhoChoosesAnotherCharacterReadsHisFirstEpisodeAndReachesMyPage()
+    {
+        TestGame.AtMyPage();
+        // a new player (a start of the player with a new data folder) choosing 早瀬律 (Chara1, character 4)
+        string output = TestGame.SecondStart("call TitleScene.Next\nframes 300\ntap skip\nframes 900\ntap 1001\ntap 1101\ntap 1301\ntap 1201\ntap BtnOk\nframes 600\n"
+            + "tap skip\nframes 900\ntap Chara1\ntap CharaButton\ntype LastNameInput 山田\ntype FirstNameInput 花子\ntap さっそく恋をする\nframes 900\ntap OK\ntap マイページに戻る\nframes 900\nquit\n", true);
+        var scenes = output.Split('\n').Where(l => l.StartsWith("[ChangeScene]")).Select(l => l.Substring(13).Trim()).SkipWhile(s => s != "20_SelectChara").ToArray();
+        Assert.True(scenes.SequenceEqual(new[] { "20_SelectChara", "04_Story", "04_StoryResult", "02_MyPage" }), output);
+        Assert.DoesNotContain("[Exception]", output);
+        Assert.DoesNotContain("[Error]", output);
+    }
+
+    [Fact]
     public void ASecondStartGoesFromTheTitleStraightToMyPage()
     {
         TestGame.AtMyPage();

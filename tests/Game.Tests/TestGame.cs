@@ -146,11 +146,11 @@ public static class TestGame
     }
 
     /// <summary>A second start of the player, as a process, with a copy of the game's data folder: runs the typed lines,
-    /// gives what it printed, then the game's log (the error stream).</summary>
-    public static string SecondStart(string lines)
+    /// gives what it printed, then the game's log (the error stream). newPlayer: with a new data folder instead.</summary>
+    public static string SecondStart(string lines, bool newPlayer = false)
     {
         string data = DataDir + "-" + Guid.NewGuid().ToString("N");
-        foreach (var f in Directory.GetFiles(DataDir, "*", SearchOption.AllDirectories))
+        foreach (var f in newPlayer ? new string[0] : Directory.GetFiles(DataDir, "*", SearchOption.AllDirectories))
         {
             string to = data + f.Substring(DataDir.Length);
             Directory.CreateDirectory(Path.GetDirectoryName(to));
