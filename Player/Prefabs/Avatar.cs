@@ -33,16 +33,18 @@ namespace Player.Prefabs
                     return go;
                 });
             }
-            // a square of an interior's floor (or wall) footprint: its editing marks and trigger collider
             foreach (var name in new[] { "InteriorCollder", "WallCollder" })
-                Resources.RegisterPrefab("Prefab/" + name, () =>
-                {
-                    var go = new GameObject(name, typeof(SpriteRenderer), typeof(InteriorCollder), typeof(Rigidbody2D));
-                    var square = go.AddComponent<PolygonCollider2D>();
-                    square.points = new[] { new Vector2(-0.6f, 0), new Vector2(0, 0.3f), new Vector2(0.6f, 0), new Vector2(0, -0.3f) };
-                    square.isTrigger = true;
-                    return go;
-                });
+                Resources.RegisterPrefab("Prefab/" + name, () => Square(name, typeof(InteriorCollder)));
+        }
+
+        // a square of an interior's floor (or wall) footprint, the room's or the debug room's (script): its editing marks and trigger collider
+        internal static GameObject Square(string name, System.Type script)
+        {
+            var go = new GameObject(name, typeof(SpriteRenderer), script, typeof(Rigidbody2D));
+            var square = go.AddComponent<PolygonCollider2D>();
+            square.points = new[] { new Vector2(-0.6f, 0), new Vector2(0, 0.3f), new Vector2(0.6f, 0), new Vector2(0, -0.3f) };
+            square.isTrigger = true;
+            return go;
         }
 
         static GameObject Base(string name, string[] layers)

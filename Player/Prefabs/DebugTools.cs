@@ -31,7 +31,7 @@ namespace Player.Prefabs
             });
             // the debug room's tile colliders under a placed furniture (Resources/Prefab)
             foreach (var name in new[] { "DebugInteriorCollder", "DebugWallCollder" })
-                Resources.RegisterPrefab("Prefab/" + name, () => new GameObject(name, typeof(SpriteRenderer), typeof(PolygonCollider2D), typeof(DebugInteriorCollder)));
+                Resources.RegisterPrefab("Prefab/" + name, () => Avatar.Square(name, typeof(DebugInteriorCollder)));
             // a row of the outfit/furniture grant lists (DebugPanel.CreateCloset/CreateFurniture find these children)
             Resources.RegisterPrefab("DebugPanel+Prefabs.buyShopItemUI", () =>
             {

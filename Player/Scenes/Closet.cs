@@ -100,10 +100,7 @@ namespace Player.Scenes
             m.WallIntLayer = S.Ui(room, "WallIntLayer");
             m.WallImgL = S.Ui<SpriteRenderer>(room, "WallL");
             m.WallImgR = S.Ui<SpriteRenderer>(room, "WallR");
-            // the floor's diamond and the two walls above its back edges (behind the furniture)
-            Shape(room, "FloorBase", "Floor", -6, 0, 0, 3, 6, 0, 0, -3);
-            Shape(room, "WallBaseLeft", "Wall", -6, 0, 0, 3, 0, 8, -6, 5);
-            Shape(room, "WallBaseRight", "Wall", 0, 3, 6, 0, 6, 5, 0, 8);
+            RoomBase(room);
             m.InteriorEditor = S.Ui<RoomEditorCtrl>(main, "InteriorEditor");
             foreach (var b in new[] { "room_btn_ok", "room_btn_back", "room_btn_cancel", "room_btn_turn" }) S.Ui(m.InteriorEditor.gameObject, b, typeof(SpriteRenderer), typeof(BoxCollider2D));
             m.InteriorEditor.gameObject.SetActive(false);
@@ -136,6 +133,14 @@ namespace Player.Scenes
             Set(m, "objects.WallChangeButton", wall);
             Set(m, "objects.FloorObject", S.Ui(room, "FloorObject", typeof(FloorManager)));
             Set(m, "objects.BtnToBag", bag);
+        }
+
+        // the floor's diamond and the two walls above its back edges (behind the furniture), in the room and the debug room
+        internal static void RoomBase(GameObject room)
+        {
+            Shape(room, "FloorBase", "Floor", -6, 0, 0, 3, 6, 0, 0, -3);
+            Shape(room, "WallBaseLeft", "Wall", -6, 0, 0, 3, 0, 8, -6, 5);
+            Shape(room, "WallBaseRight", "Wall", 0, 3, 6, 0, 6, 5, 0, 8);
         }
 
         static void Shape(GameObject parent, string name, string tag, params float[] xy)

@@ -29,12 +29,15 @@ namespace Player.Scenes
             fps.AddComponent<FpsDisplay>().DrawTo = S.Ui<Text>(fps, "Text");
         }
 
-        // 94_DebugRoom: the room's layers (the floor's tiles go under FloorItem) and the wall switch, beside the manager's own placeholders
+        // 94_DebugRoom: the room's layers (the floor's tiles go under FloorItem), floor and walls, the wall switch and the touch panel
+        // over the room (a piece being set moves by a drag), beside the manager's own placeholders
         static void DebugRoom(GameObject root)
         {
             var m = S.Ui(root, "DebugRoomManager", typeof(DebugRoomManager)).GetComponent<DebugRoomManager>();
             m.FloorLayer = S.Ui(root, "Room/Floor");
             S.Ui(m.FloorLayer, "FloorItem");
+            Closet.RoomBase(m.FloorLayer.transform.parent.gameObject);
+            S.Ui(root.transform.Find("UI/Canvas").gameObject, "TouchPanel", typeof(Image), typeof(DebugRoomEditUIDrag));
             var objects = typeof(DebugRoomManager).GetField("objects", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(m);
             objects.GetType().GetField("WallChangeButton").SetValue(objects, S.Ui(root, "WallChangeButton", typeof(Image), typeof(Button), typeof(WallManager)));
         }

@@ -142,10 +142,10 @@ public class ClosetRoomTests
         Tap("Interior0", 120);
         Tap("Btn_Complete");
         Tap("Btn_Buyall");
-        Assert.True(TestGame.RunUntil(() => Furniture("furniture_id = 4003")[0].status == 1));
-        var wall = Furniture("furniture_id = 4003")[0];
+        Assert.True(TestGame.RunUntil(() => Furniture("furniture_id = 14003")[0].status == 1));
+        var wall = Furniture("furniture_id = 14003")[0];
         Assert.Equal(0, wall.direction);
-        Assert.Equal(4003, RoomManager.instance.WallManager.CurrentWallLeft.furniture_id);
+        Assert.Equal(14003, RoomManager.instance.WallManager.CurrentWallLeft.furniture_id);
     }
 
     [Fact]
@@ -153,14 +153,14 @@ public class ClosetRoomTests
     {
         TestGame.AtMyPage();
         Open(AppManager.instance.menu_btn_room, "03_Room");
-        int money = Money(), had = Furniture("furniture_id = 4004").Count;
+        int money = Money(), had = Furniture("furniture_id = 14004").Count;
         Tap("sale_button", 120);
-        Tap(Object.FindObjectsOfType<room_btn_item_saleinterior>().First(b => b.GetStatus() != null && b.GetStatus().furniture_id == 4004));
+        Tap(Object.FindObjectsOfType<room_btn_item_saleinterior>().First(b => b.GetStatus() != null && b.GetStatus().furniture_id == 14004));
         Tap("Btn_Sale");
         Tap("CommonWindow(Clone)/売却する");
         Tap("CommonWindow(Clone)/OK", 120);
-        Assert.True(TestGame.RunUntil(() => Money() == money + new ModMasterFurniture().FindByPK(4004).price));
-        Assert.Equal(had - 1, Furniture("furniture_id = 4004").Count);
+        Assert.True(TestGame.RunUntil(() => Money() == money + new ModMasterFurniture().FindByPK(14004).price));
+        Assert.Equal(had - 1, Furniture("furniture_id = 14004").Count);
         Tap("CommonWindow(Clone)/閉じる");
     }
 

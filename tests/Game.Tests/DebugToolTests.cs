@@ -147,7 +147,16 @@ public class DebugToolTests : IDisposable
         Open(SceneList.eScene._DebugRoom, "94_DebugRoom");
         Engine.Call("DebugRoomManager.SetInterior", "3");
         Assert.True(TestGame.RunUntil(() => DebugRoomManager.instance.m_Interiors.Count == 1));
-        Assert.StartsWith("id : 4001", TextOf("InfoText"));
+        Assert.StartsWith("id : 14001", TextOf("InfoText"));
+        // the sofa moved aside and set, then the next piece set on the spot it left
+        Engine.Drag("TouchPanel 288,512 352,512 416,512");
+        Engine.Call("DebugRoomManager.SetupComplete");
+        Engine.Call("DebugRoomManager.ButtonNext", "3");
+        Engine.Call("DebugRoomManager.SetInterior", "3");
+        Assert.True(TestGame.RunUntil(() => DebugRoomManager.instance.m_Interiors.Count == 2));
+        Engine.RunFrames(30);
+        Engine.Call("DebugRoomManager.SetupComplete");
+        Assert.Equal(DebugRoomManager.eRoomMode.Edit, DebugRoomManager.instance.RoomMode);
     }
 
     [Fact]
