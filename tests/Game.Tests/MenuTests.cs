@@ -90,7 +90,9 @@ public class MenuTests
         Open("Present", "14_Present");
         int unread = Unread();
         Assert.True(unread >= 2);
-        TestGame.Tap("受け取る", 200);
+        // a star present (an outfit left by another test may head the list)
+        var star = GameObject.Find("PageNoRead").GetComponentsInChildren<PresentListItem>().First(p => p.TYPE == (int)OBJECT_TYPE.STAR);
+        TestGame.Tap(star.name + "/Btn_Get", 200);
         Assert.Contains("プレゼントを受け取りました。", Shown());
         TestGame.Tap("CommonWindow(Clone)/OK", 200);
         Assert.Equal(unread - 1, Unread());
