@@ -83,6 +83,9 @@ namespace Player.Prefabs
                 Btn(go, "ClosetButton").onClick.AddListener(m.ChangeSceneToCloset);
                 m.ItemBuyBasePrefab = Resources.Load<GameObject>("BuyItemOtherScene");
             });
+            // the fever font (one image a letter of FEVER): AppManager's on the game buttons, the event game's over its board
+            Prefab("AppManager._fever", go => go.AddComponent<FontAnimationManager>()._img_list = Letters(go));
+            Prefab("EventTumuTumuManager._fever_font", go => go.AddComponent<GameFever>()._img_list = Letters(go));
             Prefab("EventGamePrefab", Game);
             Prefab("EventStoryMissionPrefab", Mission);
             Prefab("EventStoryMissionClearPrefab", MissionClear);
@@ -288,10 +291,19 @@ namespace Player.Prefabs
             var m = go.AddComponent<EventStoryMissionClearManager>();
             m.MiniGameCharaImages = Sprites(5);
             var list = Field(m, "prefabs");
-            Field(list, "TextAnim", Path<ImageFadeAnimation>(go, "Title/TextAnim"));
-            Field(list, "MissionAnim", Path<ImageFadeAnimation>(go, "Mission/MissionAnim"));
-            Path<Image>(go, "Title/TextAnim");
-            Path<Image>(go, "Mission/MissionAnim");
+            // the title bars, shown one after the other: filled images that ImageFadeAnimation sweeps; then the tap prompt
+            foreach (var bar in new[] { "Title/TextAnim", "Mission/MissionAnim" })
+            {
+                var fill = Path<Image>(go, bar.Split('/')[0]);
+                fill.type = Image.Type.Filled;
+                fill.fillMethod = Image.FillMethod.Horizontal;
+                fill.gameObject.SetActive(false);
+                Path<Image>(go, bar);
+                Field(list, bar.Split('/')[1], Path<ImageFadeAnimation>(go, bar));
+            }
+            var touch = Ui<Image>(go, "TouchAnim").gameObject;
+            touch.SetActive(false);
+            Field(list, "TouchAnim", touch);
             Field(list, "character_object", Ui<RectTransform>(go, "Character").gameObject);
         }
 
@@ -479,6 +491,13 @@ namespace Player.Prefabs
             b.gameObject.AddComponent<Image>();
             Ui<Text>(b.gameObject, "Text");
             return b;
+        }
+
+        static System.Collections.Generic.List<Image> Letters(GameObject font)
+        {
+            var all = new System.Collections.Generic.List<Image>();
+            for (int i = 1; i <= 5; i++) all.Add(Ui<Image>(font, "Font" + i));
+            return all;
         }
 
         static Sprite[] Sprites(int n, string name = "sprite_")

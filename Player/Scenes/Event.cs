@@ -17,6 +17,21 @@ namespace Player.Scenes
             }
             if (scene == "02_MyPage") Banner(root.transform.Find("UI/Canvas"));
             if (scene == "21_EventStoryMissionClear") Child(root.transform.Find("GameMain"), "BG", typeof(SpriteRenderer), typeof(SpriteSizeToCam));
+            if (scene == "21_EventStoryMissionEvent") MissionEvent(root.transform.Find("UI/Canvas"), root.GetComponent<EventStoryMissionEventScene>());
+        }
+
+        // 21_EventStoryMissionEvent: the mission's title bars (filled images that ImageFadeAnimation sweeps) and the tap
+        // prompt over the whole screen, a button wired to the scene's Next
+        static void MissionEvent(Transform canvas, EventStoryMissionEventScene scene)
+        {
+            foreach (var bar in new[] { "TextAnim", "MissionAnim" })
+            {
+                var fill = Child(canvas, bar + "Base", typeof(Image)).GetComponent<Image>();
+                fill.type = Image.Type.Filled;
+                fill.fillMethod = Image.FillMethod.Horizontal;
+                Child(fill.transform, bar, typeof(Image), typeof(ImageFadeAnimation));
+            }
+            Child(canvas, "TouchAnim", typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(scene.Next);
         }
 
         // My Page's banner list (MyPageBannerManager): where the banners go, the banner template, the open button

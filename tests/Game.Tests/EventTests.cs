@@ -131,6 +131,10 @@ public class EventTests
         Assert.True(TestGame.RunUntil(() => Shown().Contains("春の訪れクリア")));
         Step("マイページに戻る", "21_EventMyPage");
         Assert.Equal(1, Main().story_progress);
+        // the next one waits for its mission (100 event points): announced, then a tap shows it
+        Step("BtnEventEpisode", "21_EventStoryMissionEvent");
+        Step("TouchAnim", "21_EventStoryMission");
+        Assert.Contains("Event累計スコアを100pt集めよう", Shown());
     }
 
     [Fact]
@@ -248,7 +252,12 @@ public class EventTests
         EventMyPage();
         int points = User().game_total_point;
         Assert.True(points >= 100, "the mission of episode 1: 100 event points");
-        Step("BtnEventEpisode", "04_Story");
+        // the mission met: its clear plays (a tap anywhere once TouchAnim shows), the list offers the next episode
+        Step("BtnEventEpisode", "21_EventStoryMissionClear");
+        Assert.True(TestGame.RunUntil(() => GameObject.Find("TouchAnim") != null));
+        Engine.Drag("320,568");
+        Assert.True(At("21_EventStoryMission") && TestGame.RunUntil(() => Shown().Contains("NextButton")));
+        Step("NextButton", "04_Story");
         Assert.True(TestGame.RunUntil(() => Shown().Contains("桜並木クリア")));
         // past the last episode: the guide, then the choice; the happy end needs 500 points
         Step("次に進む", "21_EventSelectClear");
