@@ -137,12 +137,12 @@ namespace GameServer
 			return StoryAnswer(Issue(u, "story", J.L(next, "id"), ev, st[0]), J.L(next, "id"), 0);
 		}
 
-		/// <summary>An episode's missions (m_scenario_info): 4/5 avatar and 9 harem purchases (value = shop_id), 7 talk points, 8 game points,
-		/// 11 event points (m_game_mission_event of the event's clear count).</summary>
+		/// <summary>An episode's missions (m_scenario_info): 4/5 avatar purchases (value = shop_id), 7 talk points, 8 game points,
+		/// 11 event points (m_game_mission_event of the event's clear count). A harem (9) is an offer: the story goes on bought or not.</summary>
 		private bool MissionsMet(string u, long ev, long ch, long scenario)
 		{
 			List<JsonObject> info = m.Where("m_scenario_info", "episode_info_id", scenario).ToList();
-			List<long> shops = info.Where(r => J.L(r, "type") == 4 || J.L(r, "type") == 5 || J.L(r, "type") == 9).Select(r => J.L(r, "value")).ToList();
+			List<long> shops = info.Where(r => J.L(r, "type") == 4 || J.L(r, "type") == 5).Select(r => J.L(r, "value")).ToList();
 			if (shops.Count > 0)
 			{
 				long bought = ev == 0
@@ -261,8 +261,8 @@ namespace GameServer
 			return new { id = shopId, value = J.L(shop, "value") * count, status = 1 };
 		}
 
-		/// <summary>Talk/SetResult: talk points from the chosen responses (m_talk_message point_id -> m_talk_msg_point), favorability by
-		/// m_talk_point_favorability, and the talk's side episode once its point is reached.</summary>
+		/// <summary>Talk/SetResult: talk points from the chosen responses (m_talk_message point_id -> m_talk_msg_point) for the talk partner,
+		/// favorability by m_talk_point_favorability for the main character (whose love the client shows), and the talk's side episode once its point is reached.</summary>
 		private object TalkResult(string u, List<JsonNode> answers)
 		{
 			Dictionary<string, object> k = Redeem(u, "talk", answers.Count == 0 ? string.Empty : J.S(answers[0], "history_id"), 37001);
@@ -275,13 +275,12 @@ namespace GameServer
 				gained += m.Rows("m_talk_msg_point").Where(r => msg != null && J.L(r, "point_id") == J.L(msg, "point_id") && J.L(r, "response_index") == J.L(a, "response_index")).Sum(r => J.L(r, "talk_point"));
 			}
 			EnsureTalkPoints(u, main);
-			EnsureCharacter(u, partner);
 			long beforePoint = db.L("SELECT talk_point FROM t_user_talk_point WHERE user_id=$0 AND main_character_id=$1 AND character_id=$2", u, main, partner);
-			long beforeFav = db.L("SELECT favorability FROM t_user_character WHERE user_id=$0 AND id=$1", u, partner);
+			long beforeFav = db.L("SELECT favorability FROM t_user_character WHERE user_id=$0 AND id=$1", u, main);
 			JsonObject fav = m.Rows("m_talk_point_favorability").Where(r => J.L(r, "talk_point") <= gained).OrderByDescending(r => J.L(r, "talk_point")).FirstOrDefault();
 			long afterFav = beforeFav + J.L(fav, "favorability");
 			db.X("UPDATE t_user_talk_point SET talk_point=$0 WHERE user_id=$1 AND main_character_id=$2 AND character_id=$3", beforePoint + gained, u, main, partner);
-			db.X("UPDATE t_user_character SET favorability=$0, update_time=$1 WHERE user_id=$2 AND id=$3", afterFav, Stamp(), u, partner);
+			db.X("UPDATE t_user_character SET favorability=$0, update_time=$1 WHERE user_id=$2 AND id=$3", afterFav, Stamp(), u, main);
 			long side = J.L(detail, "side_episode_id");
 			bool opened = side > 0 && beforePoint + gained >= J.L(detail, "side_episode_point") && Album(u, (int)side, 4);
 			Mission(u, 3, 1);

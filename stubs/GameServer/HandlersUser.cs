@@ -403,13 +403,21 @@ namespace GameServer
 			return u;
 		}
 
-		/// <summary>Item/UseItem: uses count items of m_item and applies effect_type * effect_value (ITEM_EFECT_TYPE).</summary>
+		/// <summary>Item/UseItem: uses count items of m_item and applies effect_type * effect_value (ITEM_EFECT_TYPE); story tickets
+		/// (effect 8) are the user's free and paid tickets, free ones first, as the client counts them.</summary>
 		private void UseItem(string u, long id, long count, long character, long eventId, long now)
 		{
 			JsonObject item = m.Find("m_item", "id", id);
 			if (item == null) throw new ApiError(34001, "unknown item id");
-			if (count <= 0 || db.L("SELECT value FROM t_user_item WHERE user_id=$0 AND id=$1", u, id) < count) throw new ApiError(34002, "invalid item count");
-			db.X("UPDATE t_user_item SET value=value-$0, update_time=$1 WHERE user_id=$2 AND id=$3", count, Stamp(), u, id);
+			bool ticket = J.I(item, "effect_type") == 8;
+			long free = Db.N(User(u), "free_ticket"), have = ticket ? free + Db.N(User(u), "paid_ticket") : db.L("SELECT value FROM t_user_item WHERE user_id=$0 AND id=$1", u, id);
+			if (count <= 0 || have < count) throw new ApiError(34002, "invalid item count");
+			if (ticket)
+			{
+				AddTo(u, "free_ticket", -Math.Min(free, count));
+				AddTo(u, "paid_ticket", -Math.Max(0, count - free));
+			}
+			else db.X("UPDATE t_user_item SET value=value-$0, update_time=$1 WHERE user_id=$2 AND id=$3", count, Stamp(), u, id);
 			long amount = J.L(item, "effect_value") * count;
 			long main = Db.N(User(u), "main_character_id");
 			switch (J.I(item, "effect_type"))

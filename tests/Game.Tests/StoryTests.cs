@@ -209,11 +209,10 @@ public class StoryTests
         Assert.Equal(new List<string> { "04_Story", "04_StorySidestory", "04_Story", "04_StorySidestory", "04_Story" }, ReadTo("02_MyPage").GetRange(0, 5));
     }
 
-    [Fact]
-    public void TicketsRunOutAndTheNextEpisodeIsRefused()
+    // episodes handed out (and not read) until the server refuses one: each costs one story vitality, then one ticket
+    static void SpendStory()
     {
         AtMyPage(1, 0);
-        // each episode handed out costs one story vitality, then one ticket
         for (int i = 0; i < 10; i++)
         {
             CINextStoryInfo next = null;
@@ -221,6 +220,35 @@ public class StoryTests
             Assert.True(TestGame.RunUntil(() => next != null));
             if (next.result_code == Constants.API_RESULT_CODE.NOT_HAVE_STORY_VITALITY) break;
         }
+    }
+
+    [Fact]
+    public void PassingTheHaremOfferWithTicketsTheNextEpisodePlays()
+    {
+        // no story vitality, the harem not bought (the harem test runs later): the ticket popup, all the tickets its dial offers
+        SpendStory();
+        AtMyPage(2, 2);
+        bool added = false;
+        new CDebug().addTicket(AppManager.instance, 0, 5, r => added = true);
+        Assert.True(TestGame.RunUntil(() => added));
+        CachedMonoSingleton<AppManager>.instance.menu_btn_story();
+        Assert.True(TestGame.RunUntil(() => Scene() == "04_StoryBuyHarlem"));
+        Engine.RunFrames(100);
+        Tap("NextButton");
+        Tap("OK", 300);
+        Assert.Contains("Txt_Dial(Clone) \"5\"", Screen());
+        Engine.Drag("Dial/Dial 320,600 300,600 -20,600");
+        Tap("使用する", 300);
+        Assert.Contains("見て、虹が出てる。\n", Read());
+        Assert.True(TestGame.RunUntil(() => Scene() == "04_StoryResult"));
+        Assert.Equal(4, DataCommon.getStoryCurrentData(Profile().story_vitality, Profile().story_vitality_update));
+        SpendStory();
+    }
+
+    [Fact]
+    public void TicketsRunOutAndTheNextEpisodeIsRefused()
+    {
+        SpendStory();
         // the profile as the server now has it (no tickets added)
         bool refreshed = false;
         new CDebug().addTicket(AppManager.instance, 0, 0, r => refreshed = true);

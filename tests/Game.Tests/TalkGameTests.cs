@@ -144,6 +144,25 @@ public class TalkGameTests : IDisposable
     }
 
     [Fact]
+    public void ATalkWithAnotherCharacterRaisesTheMainCharactersLoveAsTheResultShows()
+    {
+        TestGame.AtMyPage();
+        TalkPoints(1);
+        // a talk with 陽向 (talk 1) raises the main character's love by the result's gain, as the result popup shows it
+        CIUserCharacter main = null;
+        new CUser().getMainCharacter(null, r => main = r);
+        Assert.NotEqual(2, main.id);
+        int before = main.favorability;
+        CIUserTalkResultInfo result = null;
+        new CTalk().StartTalk(AppManager.instance, 1, 2, start =>
+            new CTalk().setTalkResult(AppManager.instance, start.talk_key, new List<TalkResponseInfo> { new TalkResponseInfo { talkMsgIndex = 1, talkResponseIndex = 1 } }, r => result = r));
+        Assert.True(TestGame.RunUntil(() => result != null));
+        Assert.True(result.after_favorability > result.before_favorability);
+        new CUser().getMainCharacter(null, r => main = r);
+        Assert.Equal(before + result.after_favorability - result.before_favorability, main.favorability);
+    }
+
+    [Fact]
     public void TalkAndGamePointsComeBackOneEveryTwentyMinutesUpToFive()
     {
         int now = DataCommon.getCurrentUnixTime();
