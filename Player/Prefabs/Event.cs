@@ -292,15 +292,8 @@ namespace Player.Prefabs
             m.MiniGameCharaImages = Sprites(5);
             var list = Field(m, "prefabs");
             // the title bars, shown one after the other: filled images that ImageFadeAnimation sweeps; then the tap prompt
-            foreach (var bar in new[] { "Title/TextAnim", "Mission/MissionAnim" })
-            {
-                var fill = Path<Image>(go, bar.Split('/')[0]);
-                fill.type = Image.Type.Filled;
-                fill.fillMethod = Image.FillMethod.Horizontal;
-                fill.gameObject.SetActive(false);
-                Path<Image>(go, bar);
-                Field(list, bar.Split('/')[1], Path<ImageFadeAnimation>(go, bar));
-            }
+            Field(list, "TextAnim", Scenes.Story.TitleBar(go, "Title", "TextAnim", false));
+            Field(list, "MissionAnim", Scenes.Story.TitleBar(go, "Mission", "MissionAnim", false));
             var touch = Ui<Image>(go, "TouchAnim").gameObject;
             touch.SetActive(false);
             Field(list, "TouchAnim", touch);

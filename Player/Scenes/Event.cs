@@ -24,13 +24,7 @@ namespace Player.Scenes
         // prompt over the whole screen, a button wired to the scene's Next
         static void MissionEvent(Transform canvas, EventStoryMissionEventScene scene)
         {
-            foreach (var bar in new[] { "TextAnim", "MissionAnim" })
-            {
-                var fill = Child(canvas, bar + "Base", typeof(Image)).GetComponent<Image>();
-                fill.type = Image.Type.Filled;
-                fill.fillMethod = Image.FillMethod.Horizontal;
-                Child(fill.transform, bar, typeof(Image), typeof(ImageFadeAnimation));
-            }
+            foreach (var bar in new[] { "TextAnim", "MissionAnim" }) Story.TitleBar(canvas.gameObject, bar + "Base", bar, true);
             Child(canvas, "TouchAnim", typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(scene.Next);
         }
 

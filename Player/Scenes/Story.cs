@@ -70,14 +70,7 @@ namespace Player.Scenes
             var canvas = root.transform.Find("UI/Canvas").gameObject;
             var scene = root.GetComponent<SceneBase>();
             var prefabs = scene.GetType().GetField("prefabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene);
-            foreach (var bar in new[] { "TextAnim", "MissionAnim" })
-            {
-                var fill = Ui(canvas, bar + "Base", typeof(Image)).GetComponent<Image>();
-                fill.type = Image.Type.Filled;
-                fill.fillMethod = Image.FillMethod.Horizontal;
-                fill.gameObject.SetActive(false);
-                Field(prefabs, bar, Ui(fill.gameObject, bar, typeof(Image), typeof(ImageFadeAnimation)).GetComponent<ImageFadeAnimation>());
-            }
+            foreach (var bar in new[] { "TextAnim", "MissionAnim" }) Field(prefabs, bar, TitleBar(canvas, bar + "Base", bar, false));
             Field(prefabs, "TextImage", Ui(canvas, "TextAnimBase/TextImage", typeof(Image)).GetComponent<Image>());
             foreach (var icon in new[] { "TouchAnim", "AvatarIcon", "TalkIcon", "GameIcon" })
             {
@@ -86,6 +79,17 @@ namespace Player.Scenes
             }
             Field(prefabs, "BackGround", Ui(root.transform.Find("GameMain").gameObject, "BackGround", typeof(SpriteRenderer), typeof(SpriteSizeToCam)).GetComponent<SpriteRenderer>());
             Field(scene, "MiniGameCharaImages", Sprites(5));
+        }
+
+        // a mission title bar, in the story's and the event's mission scenes: a filled image that its child's ImageFadeAnimation
+        // sweeps; shown, or hidden until the scene's code shows it
+        internal static ImageFadeAnimation TitleBar(GameObject parent, string path, string bar, bool shown)
+        {
+            var fill = Ui(parent, path, typeof(Image)).GetComponent<Image>();
+            fill.type = Image.Type.Filled;
+            fill.fillMethod = Image.FillMethod.Horizontal;
+            fill.gameObject.SetActive(shown);
+            return Ui(fill.gameObject, bar, typeof(Image), typeof(ImageFadeAnimation)).GetComponent<ImageFadeAnimation>();
         }
 
         // 04_StoryMission: where the mission panel goes, and the art of each character
