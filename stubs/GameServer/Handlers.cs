@@ -88,7 +88,11 @@ namespace GameServer
 				case 3: Album(u, id, 3); break;
 				case 4: case 12: case 15: case 16: Album(u, id, 4); break;
 				case 5: Album(u, id, 5); break;
-				case 6: AddCount("t_user_item", u, id, value); break;
+				case 6:
+					// story tickets (effect 8) are the user's tickets, where the client and UseItem count them
+					if (J.I(m.Find("m_item", "id", id), "effect_type") == 8) AddTo(u, "free_ticket", value);
+					else AddCount("t_user_item", u, id, value);
+					break;
 				case 17: SpendStory(u, -value, now); break;
 				case 18: SpendVital("users", "talk_vitality", -value, now, "user_id=$0", u); break;
 				case 19: SpendVital("users", "game_vitality", -value, now, "user_id=$0", u); break;

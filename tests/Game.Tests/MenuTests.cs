@@ -130,7 +130,10 @@ public class MenuTests
         Assert.Contains("Txt_ItemName \"ストーリーチケット\"", Shown());
         TestGame.Tap("Btn_Use#2");
         TestGame.Tap("CommonWindow(Clone)/使用する", 300);
-        Assert.Contains("StatusNumAff \"" + (vitality + 1) + "\"", Shown());
+        string shown = Shown();
+        Assert.Contains("StatusNumAff \"" + (vitality + 1) + "\"", shown);
+        // the one story-ticket entry is the user's tickets: one fewer held
+        Assert.Contains("HaveNumAff \"" + (p.free_ticket + p.paid_ticket - 1) + "\"", shown);
         p = Profile();
         Assert.Equal(vitality + 1, DataCommon.getStoryCurrentData(p.story_vitality, p.story_vitality_update));
         TestGame.Tap("閉じる");
