@@ -140,18 +140,23 @@ namespace GameServer
 		private bool Pay(string u, long moneyType, long amount)
 		{
 			if (amount <= 0) return true;
-			Dictionary<string, object> p = User(u);
 			if (moneyType == 1)
 			{
-				if (Db.N(p, "money") < amount) return false;
+				if (Db.N(User(u), "money") < amount) return false;
 				AddTo(u, "money", -amount);
 				return true;
 			}
-			long free = Db.N(p, "free_stone"), paid = Db.N(p, "paid_stone");
-			if (free + paid < amount) return false;
-			long fromFree = Math.Min(free, amount);
-			AddTo(u, "free_stone", -fromFree);
-			AddTo(u, "paid_stone", -(amount - fromFree));
+			return SpendFreeFirst(u, "free_stone", "paid_stone", amount);
+		}
+
+		/// <summary>Spends amount of what the user holds free and paid (jewels, story tickets), free first; false (nothing spent) if too little is held.</summary>
+		private bool SpendFreeFirst(string u, string freeCol, string paidCol, long amount)
+		{
+			Dictionary<string, object> p = User(u);
+			long fromFree = Math.Min(Db.N(p, freeCol), amount);
+			if (fromFree + Db.N(p, paidCol) < amount) return false;
+			AddTo(u, freeCol, -fromFree);
+			AddTo(u, paidCol, -(amount - fromFree));
 			return true;
 		}
 
@@ -183,16 +188,8 @@ namespace GameServer
 			return true;
 		}
 
-		/// <summary>A story costs one story vitality, else one ticket (free ones first).</summary>
-		private bool SpendStoryOrTicket(string u, long now)
-		{
-			if (SpendStory(u, 1, now)) return true;
-			Dictionary<string, object> p = User(u);
-			if (Db.N(p, "free_ticket") > 0) AddTo(u, "free_ticket", -1);
-			else if (Db.N(p, "paid_ticket") > 0) AddTo(u, "paid_ticket", -1);
-			else return false;
-			return true;
-		}
+		/// <summary>A story costs one story vitality, else one ticket.</summary>
+		private bool SpendStoryOrTicket(string u, long now) { return SpendStory(u, 1, now) || SpendFreeFirst(u, "free_ticket", "paid_ticket", 1); }
 
 		/// <summary>Today's daily missions; a "daily" mission_date in the data file stands for every day.</summary>
 		private IEnumerable<JsonObject> TodayMissions()

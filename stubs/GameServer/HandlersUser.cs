@@ -409,15 +409,9 @@ namespace GameServer
 		{
 			JsonObject item = m.Find("m_item", "id", id);
 			if (item == null) throw new ApiError(34001, "unknown item id");
-			bool ticket = J.I(item, "effect_type") == 8;
-			long free = Db.N(User(u), "free_ticket"), have = ticket ? free + Db.N(User(u), "paid_ticket") : db.L("SELECT value FROM t_user_item WHERE user_id=$0 AND id=$1", u, id);
-			if (count <= 0 || have < count) throw new ApiError(34002, "invalid item count");
-			if (ticket)
-			{
-				AddTo(u, "free_ticket", -Math.Min(free, count));
-				AddTo(u, "paid_ticket", -Math.Max(0, count - free));
-			}
-			else db.X("UPDATE t_user_item SET value=value-$0, update_time=$1 WHERE user_id=$2 AND id=$3", count, Stamp(), u, id);
+			bool spent = count > 0 && (J.I(item, "effect_type") == 8 ? SpendFreeFirst(u, "free_ticket", "paid_ticket", count)
+				: db.X("UPDATE t_user_item SET value=value-$0, update_time=$1 WHERE user_id=$2 AND id=$3 AND value>=$0", count, Stamp(), u, id) > 0);
+			if (!spent) throw new ApiError(34002, "invalid item count");
 			long amount = J.L(item, "effect_value") * count;
 			long main = Db.N(User(u), "main_character_id");
 			switch (J.I(item, "effect_type"))
