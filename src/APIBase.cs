@@ -141,6 +141,7 @@ public abstract class APIBase
 				}
 				
 				string body = nw.ResponseBody;
+				responseErr = null;
 				if ( !string.IsNullOrEmpty( body ) )
 				{
 					responseData = JsonMapper.ToObject<APIResponse>( body );
@@ -293,7 +294,7 @@ public abstract class APIBase
 				
 				DataCommon.setServerUnixTime( svrTimeStamp.ToString() );
 				
-				if ( responseErr.err_code != 0 )
+				if ( responseErr != null && responseErr.err_code != 0 )
 				{
 					isHttpSuccess = false;
 					mApiStatus = API_RESPONSE_CODE.API_ERROR;
