@@ -151,7 +151,7 @@ public static class AdjustManager
 				AdjustEvent adjustEvent = new AdjustEvent(storeInfo.event_id);
 
 				adjustEvent.setRevenue(store.price, ePaymentCode.JPY.ToString());
-				adjustEvent.setTransactionId(store.product_id.ToString());
+				adjustEvent.setTransactionId(store.product_id.ToString() + "_" + Guid.NewGuid().ToString());
 
 				Adjust.trackEvent(adjustEvent);
 		}
