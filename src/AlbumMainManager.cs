@@ -1238,6 +1238,7 @@ public class AlbumMainManager : MonoBehaviour
             int OtherEventCount = 0;
             for (int i = 0; i < 6; i++)
             {
+                if(i != TabManager.SelectTab)
                 {
                     List<CIUserAlbum> AlbumListEvent = new List<CIUserAlbum>(GetEventStill(i));
 
