@@ -522,7 +522,7 @@ public class AssetBundleManager : Core.Base.CachedMonoSingleton<AssetBundleManag
             case 3: // ボイス
                 {
                     List<CIMstVoice> wk_lis = DataControllerBase.GetMasterVoice(this,"id =" + Id.ToString());
-                    if(wk_lis == null) { return string.Empty; }
+                    if(wk_lis == null || wk_lis.Count <= 0) { return string.Empty; }
                     IdStr = string.Format("{0:D4}",wk_lis[0].character_id);
                     ThumbUrl = ConsVoice + IdStr; break;
                 }
@@ -533,7 +533,7 @@ public class AssetBundleManager : Core.Base.CachedMonoSingleton<AssetBundleManag
                 {
                     // idをもとに リストを取得する
                     List<CIMstEpisode> wk_lis = DataControllerBase.GetMasterEpisode("id =" + Id.ToString());
-                    if(wk_lis == null) { return string.Empty; }
+                    if(wk_lis == null || wk_lis.Count <= 0) { return string.Empty; }
                     // 取得データから　キャラIDを取り出して 文字列化
                     IdStr = string.Format("{0:D4}",wk_lis[0].character_id);
 
@@ -591,11 +591,15 @@ public class AssetBundleManager : Core.Base.CachedMonoSingleton<AssetBundleManag
 						} else if(reward.type == 4) {
 							EpisodeFlg = true;
 							List<CIMstEpisode> wk_lis = DataControllerBase.GetMasterEpisode("id =" + reward.id);
-							if(wk_lis != null){
+							if(wk_lis != null && wk_lis.Count > 0){
 								IdStr = string.Format("{0:D4}",wk_lis[0].character_id);
 							}
 						} else if(reward.type == 3) {
 							VoiceFlg = true;
+							List<CIMstVoice> voice_lis = DataControllerBase.GetMasterVoice(this, "id =" + reward.id);
+							if(voice_lis != null && voice_lis.Count > 0 && string.IsNullOrEmpty(IdStr)){
+								IdStr = string.Format("{0:D4}",voice_lis[0].character_id);
+							}
 						} else if(reward.type == 6) {
 							ItemFlg = true;
 							ThumbUrl = MakeThumbUrl(reward.id,reward.type);	//そのまま返します
@@ -689,7 +693,11 @@ public class AssetBundleManager : Core.Base.CachedMonoSingleton<AssetBundleManag
             {
                 ModMasterStill mod_still = new ModMasterStill();
                 MstStill wk_mst = mod_still.FindByPK(Id);
-                sMessage = wk_mst.name.Replace("<br>", "\n");
+                if (wk_mst == null) {
+                    Debug.LogError("該当するスチルがありません");
+                } else {
+                    sMessage = wk_mst.name.Replace("<br>", "\n");
+                }
                 break;
             }
             
