@@ -595,6 +595,7 @@ public class AvatarManager : MonoSingleton<AvatarManager>
 					CheckStart();
 					byte[] bytes = screenShot.EncodeToJPG();
 					CheckEnd("screenShot.EncodeToPNG");
+					UnityEngine.Object.Destroy(screenShot);
 					UnityEngine.Object.Destroy(takeSsCam);
 					UnityEngine.Object.Destroy(loadedBase);
 					File.WriteAllBytes(path, bytes);
