@@ -22,7 +22,7 @@ public class BannerButton : MonoBehaviour
             .Subscribe(a =>
             {
                 SetButton(a);
-            });
+            }).AddTo(this);
 
         SetButton(0);
     }
