@@ -154,6 +154,10 @@ public class BonusManager : CachedMonoSingleton<BonusManager>
         DateTime cpam_time_to = Convert.ToDateTime(campaign.time_to);
 
         from = Convert.ToDateTime(campaign.date_from);
+        if (from.Day > DateTime.DaysInMonth(now.Year, now.Month))
+        {
+            return span;
+        }
         start = new DateTime(now.Year, now.Month, from.Day, cpam_time_from.Hour, cpam_time_from.Minute, cpam_time_from.Second);
         end = new DateTime(now.Year, now.Month, from.Day, cpam_time_to.Hour, cpam_time_to.Minute, cpam_time_to.Second);
         if (now.CompareTo(start) > 0 && now.CompareTo(end) < 0)
