@@ -30,7 +30,7 @@ public class BuyAvatarUI : PopupContentBase
         }
         else
         {
-            cachedTransform.FindChild("BuyMessage").GetComponent<Text>().text = "スターが足りません。";
+            cachedTransform.FindChild("BuyMessage").GetComponent<Text>().text = (Detail.money_type != 1) ? "ジュエルが足りません。" : "スターが足りません。";
         }
 
 
