@@ -172,7 +172,7 @@ public class BuyItemUI : PopupContentBase
     /// </summary>
     public void DialAdd()
 	{
-		if ((dial.HorizontalId + 1) >= DialMaxCount)
+		if (dial.HorizontalId >= DialMaxCount)
 		{
 			return;
 		}
