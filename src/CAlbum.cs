@@ -32,10 +32,11 @@ public class CAlbum: DataControllerBase {
 			itemdata.SetValues (data);
 			returnLstData.Add (itemdata);
 		}
-		result (returnLstData);
+		if (result != null) result (returnLstData);
 	}
 
 	public void getMainAlbums(MonoBehaviour ui, int character_id,int type, int order, Action<List<CIUserAlbum>> result = null) {
+		if (result == null) result = delegate { };
 		
         string orderBy = string.Empty;
         switch (order) {
