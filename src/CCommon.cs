@@ -159,6 +159,8 @@ public class CCommon : DataControllerBase
             OnSystemInitAction = null;
             
             string sendData = string.Empty;
+            var failed = false;
+            var failRet = ret;
             
             var ret2 = JsonMapper.ToObject(mstListJson);
             var jsonData = new JsonData();
@@ -318,6 +320,8 @@ public class CCommon : DataControllerBase
                 {
                     var func = funcList[funcIndex];
                     func.DynamicInvoke();
+                    if (failed) { ret = failRet; }
+                    else if (ret.m_State != API_RESPONSE_CODE.NONE) { failed = true; failRet = ret; }
                     uiProgress((uiProgressOne * (funcIndex + 1)));
                     OnSystemInitAction -= (func as SystemInitAction);
                 }
@@ -355,6 +359,8 @@ public class CCommon : DataControllerBase
             
             OnSystemInitAction = null;
             
+            var failed = false;
+            var failRet = ret;
             // ユーザデータ更新
             OnSystemInitAction += () => { mes += "\nrefreshUserProfile():" + TimeCheck(()=>{refreshUserProfile();}); };
             OnSystemInitAction += () => { mes += "\nGetUserAlbum:" + TimeCheck(()=> { ret = GetUserDataFromSvr<ModUserAlbum, TblUserAlbum>("GetUserAlbum", x);}); };
@@ -386,6 +392,8 @@ public class CCommon : DataControllerBase
                 {
                     var func = funcList[funcIndex];
                     func.DynamicInvoke();
+                    if (failed) { ret = failRet; }
+                    else if (ret.m_State != API_RESPONSE_CODE.NONE) { failed = true; failRet = ret; }
                     uiProgress((uiProgressOne * (funcIndex + 1)));
                     OnSystemInitAction -= (func as SystemInitAction);
                 }
@@ -397,7 +405,8 @@ public class CCommon : DataControllerBase
             return ret;
 
         }, json, s => {
-                result(true, mes);
+                if(s.m_State==API_RESPONSE_CODE.NONE){ result(true, mes); }
+                else{ result(false, mes); }
         }, popUp);
     }
     
