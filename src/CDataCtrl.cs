@@ -51,9 +51,9 @@ public abstract class CDataCtrl
 
 		try{
 			string enc = AESEncryption.AES_encrypt( key1, key2, str );
-			StreamWriter sw = new StreamWriter( StartCore.main.dataPath + className + ".dat" );
-			sw.Write( enc );
-			sw.Close();
+			using( StreamWriter sw = new StreamWriter( StartCore.main.dataPath + className + ".dat" ) ){
+				sw.Write( enc );
+			}
 		}catch( Exception ex ){
 			ex.ToString();
 			return false;
@@ -75,9 +75,9 @@ public abstract class CDataCtrl
 		// those cases apart.
 		if( File.Exists( StartCore.main.dataPath + className + ".dat" ) ){
 			try{
-				StreamReader sr = new StreamReader( StartCore.main.dataPath + className + ".dat" );
-				text = sr.ReadToEnd();
-				sr.Close();
+				using( StreamReader sr = new StreamReader( StartCore.main.dataPath + className + ".dat" ) ){
+					text = sr.ReadToEnd();
+				}
 				dec = AESEncryption.AES_decrypt( key1, key2, text );
 			}catch( Exception ex ){
 				ex.ToString();
