@@ -728,7 +728,7 @@ public class CEvent : DataControllerBase
                 //通信処理させる
                 APIItem api = new APIItem();
                 api.SendJson = strJson;
-                if (!api.UseItem())
+                if (rIndex == 0 && !api.UseItem())
                 {
                     return new APIStatus(api.APIStatusCode, null, new ErrorInfo(api.ErrCode, api.ErrMsg));
                 }
