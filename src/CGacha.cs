@@ -36,7 +36,8 @@ public void getGachaResult(MonoBehaviour ui, int gachaId, int gachaCount, System
     runAsync(ui, 
         delegate(string strJson, System.Action<float> uiProgress, int rIndex) //APIFuncを定義;
         {
-	        // APIの実行;
+	        // APIの実行(リトライ時は再送しない);
+	        if (rIndex <= 0) {
             APIGacha api= new APIGacha();
 			api.SendJson = strJson;
 
@@ -68,6 +69,8 @@ public void getGachaResult(MonoBehaviour ui, int gachaId, int gachaCount, System
 	            );
 			}
 
+
+	        }
 
 	        // ユーザ情報再取得(GetUserClothing);
 	        APIStatus resData;
