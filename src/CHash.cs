@@ -67,7 +67,7 @@ public static class CHash{
 	/// string.
 	/// </summary>
 	public static string GetAsString( string key ){
-		object tmpValue = new object();
+		object tmpValue = string.Empty;
 		
 		// DBからデータを取得
 		mSysHash = new ModSystemHash();
