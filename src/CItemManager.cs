@@ -287,7 +287,7 @@ public class CItemManager : MonoBehaviour
 	
 	private void InfinitSLeft ()
 	{
-		while ((ItemList.transform.GetComponent<RectTransform>().anchoredPosition.x - m_diffPreFramePosiiton) > (-ItemScale * 2))
+		while (m_currentItemNo > 0 && (ItemList.transform.GetComponent<RectTransform>().anchoredPosition.x - m_diffPreFramePosiiton) > 0)
 		{
 			m_diffPreFramePosiiton += ItemScale;
 			int index = m_instantateItemCount - 1;
@@ -340,7 +340,7 @@ public class CItemManager : MonoBehaviour
 
 	private void PageEdit ()
 	{
-		int Page = Mathf.RoundToInt (ItemList.transform.GetComponent<RectTransform>().anchoredPosition.x / 646);
+		int Page = Mathf.RoundToInt (ItemList.transform.GetComponent<RectTransform>().anchoredPosition.x / ItemScale);
 		int CurrentPage = Page * -1 + 1;
 		if (CurrentPage >= MaxPage) {
 			ButtonRight.GetComponent<UnityEngine.UI.Image>().enabled = false;
