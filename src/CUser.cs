@@ -835,6 +835,7 @@ public class CUser : DataControllerBase
     /// <param name="result"></param>
     public void registInvitation(MonoBehaviour ui, string invitationCode, Action<CIRegistInvitation> result, UINetworkPopup netpop = null)
     {
+        APIStatus invitationStatus = new APIStatus();
         Dictionary<String, String> requestArray = new Dictionary<String, String>();
 
         requestArray.Add("invitation_code", invitationCode);
@@ -854,7 +855,7 @@ public class CUser : DataControllerBase
                 {
                     return new APIStatus(apiUser.APIStatusCode, apiUser.ResponseJson, new ErrorInfo(apiUser.ErrCode, apiUser.ErrMsg), 0);
                 }
-                CUser.apiResultStatus = new APIStatus(apiUser.APIStatusCode, apiUser.ResponseJson, new ErrorInfo(apiUser.ErrCode, apiUser.ErrMsg), 0);
+                invitationStatus = new APIStatus(apiUser.APIStatusCode, apiUser.ResponseJson, new ErrorInfo(apiUser.ErrCode, apiUser.ErrMsg), 0);
             }
 
             APIStatus apiStatus = new APIStatus();
@@ -869,7 +870,7 @@ public class CUser : DataControllerBase
                 }
             }
 
-            return CUser.apiResultStatus;
+            return invitationStatus;
 
         }, requestJson,
         (resData) =>
@@ -894,6 +895,7 @@ public class CUser : DataControllerBase
     /// <param name="result"></param>
     public void registSerialCode(MonoBehaviour ui, string serialCode, Action<CIRegistSerialCode> result)
     {
+        APIStatus serialStatus = new APIStatus();
         Dictionary<String, String> requestArray = new Dictionary<String, String>();
 
         requestArray.Add("serial_code", serialCode);
@@ -913,7 +915,7 @@ public class CUser : DataControllerBase
                 {
                     return new APIStatus(apiUser.APIStatusCode, apiUser.ResponseJson, new ErrorInfo(apiUser.ErrCode, apiUser.ErrMsg), 0);
                 }
-                CUser.apiResultStatus = new APIStatus(apiUser.APIStatusCode, apiUser.ResponseJson, new ErrorInfo(apiUser.ErrCode, apiUser.ErrMsg), 0);
+                serialStatus = new APIStatus(apiUser.APIStatusCode, apiUser.ResponseJson, new ErrorInfo(apiUser.ErrCode, apiUser.ErrMsg), 0);
             }
 
             APIStatus apiStatus = new APIStatus();
@@ -928,7 +930,7 @@ public class CUser : DataControllerBase
                 }
             }
 
-            return CUser.apiResultStatus;
+            return serialStatus;
 
         }, requestJson,
         (resData) =>
@@ -1204,8 +1206,6 @@ public class CUser : DataControllerBase
     /// <param name="result"></param>
     public void setUserName(MonoBehaviour ui, String lastName, String firstName, Action<Boolean> result)
     {
-
-        Utiles.setUserName(firstName, lastName);
 
         Dictionary<String, String> requestArray = new Dictionary<String, String>();
         requestArray.Add("first_name", firstName);
@@ -1522,6 +1522,7 @@ public class CUser : DataControllerBase
     /// <param name="result"></param>
     public void getTodayFortuneList(MonoBehaviour ui, Action<List<CIFortuneInfo>> result, UINetworkPopup netWorkPop = null)
     {
+        APIStatus fortuneStatus = new APIStatus();
         // 送信json の設定
         String jsonRequest = String.Empty;            
 
@@ -1537,7 +1538,7 @@ public class CUser : DataControllerBase
                 {
                     return new APIStatus(apiUser.APIStatusCode, apiUser.ResponseJson, new ErrorInfo(apiUser.ErrCode, apiUser.ErrMsg), 0);
                 }
-                apiResultStatus = new APIStatus(apiUser.APIStatusCode, apiUser.ResponseJson, new ErrorInfo(apiUser.ErrCode, apiUser.ErrMsg), 0);
+                fortuneStatus = new APIStatus(apiUser.APIStatusCode, apiUser.ResponseJson, new ErrorInfo(apiUser.ErrCode, apiUser.ErrMsg), 0);
             }
 
             APIStatus apiStatus = new APIStatus();
@@ -1554,7 +1555,7 @@ public class CUser : DataControllerBase
             }
             
 
-            return apiResultStatus;
+            return fortuneStatus;
 
         }, jsonRequest, (resData) =>
         {
@@ -1802,8 +1803,7 @@ public class CUser : DataControllerBase
             }
         }, netWorkPop, 0);
             }
-
-            if (result != null)
+            else if (result != null)
             {
                 result(true);
             }
