@@ -20,11 +20,17 @@ public class CharaState : MonoBehaviour
 	int graphId;
 	string colorCode;
 
+	Mesh meshA;
+	Mesh meshB;
+
 	void Quad_A (Vector3 origin, Vector3 width, Vector3 length, Vector3 height)
 	{
 		Vector3 normal = Vector3.Cross (length, width).normalized;
 
-		Mesh mesh = new Mesh ();
+		if (meshA == null) {
+			meshA = new Mesh ();
+		}
+		Mesh mesh = meshA;
 		mesh.vertices = new Vector3[] { origin, width, length, height };
 		mesh.normals = new Vector3[] { normal, normal, normal, normal };
 		mesh.uv = new Vector2[] { new Vector2 (0, 0), new Vector2 (0, 1f), new Vector2 (1f, 1f), new Vector2 (1, 0) };
@@ -37,7 +43,10 @@ public class CharaState : MonoBehaviour
 	{
 		Vector3 normal = Vector3.Cross (length, width).normalized;
 
-		Mesh mesh = new Mesh ();
+		if (meshB == null) {
+			meshB = new Mesh ();
+		}
+		Mesh mesh = meshB;
 		mesh.vertices = new Vector3[] { origin, width, length, height };
 		mesh.normals = new Vector3[] { normal, normal, normal, normal };
 		mesh.uv = new Vector2[] { new Vector2 (0, 0), new Vector2 (0, 1f), new Vector2 (1f, 1f), new Vector2 (1, 0) };
