@@ -236,7 +236,7 @@ public class ClosetSaleItemManager : MonoBehaviour
 
     private void InfinitSLeft()
     {
-        while (ItemList.transform.GetComponent<RectTransform>().anchoredPosition.x - m_diffPreFramePosiiton > -ItemScale * 2)   //左方向にスクロールしているとき
+        while (ItemList.transform.GetComponent<RectTransform>().anchoredPosition.x - m_diffPreFramePosiiton > 0 && m_currentItemNo > 0)   //左方向にスクロールしているとき
         {
             m_diffPreFramePosiiton += ItemScale;
 
@@ -326,7 +326,7 @@ public class ClosetSaleItemManager : MonoBehaviour
     private void PageEdit()
     {
         //現在ページ取得
-        int NowPage = Mathf.RoundToInt(ItemList.transform.GetComponent<RectTransform>().anchoredPosition.x / 646);
+        int NowPage = Mathf.RoundToInt(ItemList.transform.GetComponent<RectTransform>().anchoredPosition.x / ItemScale);
         NowPage = System.Math.Abs(NowPage) + 1;
         //矢印切替処理
         if (NowPage >= MaxPage)
