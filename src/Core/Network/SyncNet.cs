@@ -157,6 +157,7 @@ namespace Core.Network
 			{
 				Headers["Session-Id"] = mSessionId;
 			}
+			HttpWebResponse response = null;
 			try
 			{
 				WebRequest request = WebRequest.Create(mUrl);
@@ -181,7 +182,7 @@ namespace Core.Network
 					streamWriter.Flush();
 					streamWriter.Close();
 				}
-				HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+				response = (HttpWebResponse)request.GetResponse();
 		
 				if(response != null)
 				{
@@ -198,7 +199,7 @@ namespace Core.Network
 						}
 
 						//contentTypeを取得する
-			            string ctype= request.ContentType;
+			            string ctype= response.ContentType;
 						if(Utiles.debug)
 						{
 							Debug.Log(ctype);
@@ -253,6 +254,7 @@ namespace Core.Network
                 HttpWebResponse errorResponse = (HttpWebResponse)we.Response;
 				if (errorResponse != null)
 				{
+					errorResponse.Close();
 					this.State = eNetState.Error;
 					if(Utiles.debug)
 					{
@@ -275,6 +277,13 @@ namespace Core.Network
 				if(Utiles.debug)
 				{
 					Debug.LogWarning("\nThe following Exception was raised : " + e.ToString());
+				}
+			}
+			finally
+			{
+				if(response != null)
+				{
+					response.Close();
 				}
 			}
 	    }
