@@ -132,12 +132,12 @@ namespace Core.Prefab
         // この場合 prefabNameはPrefabObj名.Index
         public GameObject GetPrefab(GameObject prefabObject)
         {
-            return GetPrefab(prefabObject, Vector3.zero, new Quaternion());
+            return GetPrefab(prefabObject, Vector3.zero, Quaternion.identity);
         }
 
         public GameObject GetPrefab(GameObject prefabObject, Vector3 pos)
         {
-            return GetPrefab(prefabObject, pos, new Quaternion());
+            return GetPrefab(prefabObject, pos, Quaternion.identity);
         }
 
         public GameObject GetPrefab(GameObject prefabObject, Vector3 pos, Quaternion rotation)
@@ -156,12 +156,12 @@ namespace Core.Prefab
         //パスは　Prefab/Charactor/NPC/NPC01とかで渡す　、
         public GameObject GetPrefab(string resourcePath)
         {
-            return GetPrefab(resourcePath, Vector3.zero, new Quaternion());
+            return GetPrefab(resourcePath, Vector3.zero, Quaternion.identity);
         }
 
         public GameObject GetPrefab(string resourcePath, Vector3 pos)
         {
-            return GetPrefab(resourcePath, pos, new Quaternion());
+            return GetPrefab(resourcePath, pos, Quaternion.identity);
         }
 
         public GameObject GetPrefab(string resourcePath, Vector3 pos, Quaternion rotation)
