@@ -122,7 +122,7 @@ namespace Core.Sound
 				mBgmNext = null;
 			}else if( mBgmCurrent != null && !mBgmStopReq){
 				// Find stop timing for next Start
-				CHash.Add( "BGM_S_"+mBgmPlayerMain.clip.name, mBgmPlayerMain.time.ToString() );
+				CHash.Add( "BGM_S_"+( mBgmCurrent.clipLoop ? mBgmCurrent.clipLoop.name : mBgmPlayerMain.clip.name ), ( mBgmPlayerMain.clip == mBgmCurrent.clipLoop ? mBgmPlayerMain.time : 0f ).ToString() );
 				
 				bgmSetFade( 0.0f, fadeSec );
 				mBgmStopReq = true;
@@ -355,6 +355,7 @@ namespace Core.Sound
 			mJinglePlayerObj[1] = new SoundSePlayer( gameObject );
 			mJinglePlayer = mJinglePlayerObj[0];
 			mJingleMove = false;
+			jingleMasterVolume = 1f;
 		}
 		private void jingleUpdate( float dt ) {
 			//再生中ならSEプレイヤー更新
