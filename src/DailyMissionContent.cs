@@ -62,7 +62,7 @@ public class DailyMissionContent : MonoBehaviour
 
         StartCoroutine(DailyMissionManager.instance.GetMissionFromType((MISSION_TYPE)m_MissionInfo.mission_type, (res) => {
 
-            _count._count = (int)res.user_mission_value;
+            _count._count = res != null ? (int)res.user_mission_value : 0;
             _max_count._count = m_MissionInfo.master_mission_value;
 
             // Reaching the target exactly counts as cleared: 5 of 5 sets the flag, 4 of 5 leaves
