@@ -95,14 +95,18 @@ public abstract class DataControllerBase
 			yield return Ninja.JumpToUnity;
 			uiPopup.OnNetworkConnectionStart();
 
+			if (rx != null)
+				rx.Dispose();
+
 			var ChangeProgress = new ReactiveProperty<float>(0.0f);
 
-			rx = ChangeProgress.ObserveEveryValueChanged(x => x.Value)
-				.ToReactiveProperty()
+			var progressProperty = ChangeProgress.ObserveEveryValueChanged(x => x.Value)
+				.ToReadOnlyReactiveProperty();
+			rx = new CompositeDisposable(progressProperty, progressProperty
 					.Subscribe(x =>
 			           {
 				uiPopup.ChangeProgress(x);
-			});
+			}));
 			yield return Ninja.JumpBack;
 
 			//スレッドスタート
