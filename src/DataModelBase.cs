@@ -65,13 +65,13 @@ public abstract class DataModelBase
         try
         {
             sqlDB.ExecuteScriptEx(script);
+            sqlDB.transactionCommit();
         }
         catch (SqliteException)
         {
             sqlDB.transactionRollBack();
+            throw;
         }
-        
-        sqlDB.transactionCommit();
     }
 
     #endregion
@@ -220,7 +220,7 @@ public abstract class DataModelBase
             object val = fieldInfos[i].GetValue(obj);
 
             // 暗黙の型変換(Object型がstringとintの２通りなのでint -> stringに変換で済みます)
-            string strVal = Convert.ToString(val);
+            string strVal = Convert.ToString(val, System.Globalization.CultureInfo.InvariantCulture);
 
             // エスケープ処理
             strVal = strVal.Replace("'", "''");
@@ -270,7 +270,7 @@ public abstract class DataModelBase
         {
             object val = fieldInfos[i].GetValue(obj);
 
-            string strVal = Convert.ToString(val);
+            string strVal = Convert.ToString(val, System.Globalization.CultureInfo.InvariantCulture);
 
             // クォートの置換
             strVal = strVal.Replace("'", "''");
