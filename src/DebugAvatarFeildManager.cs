@@ -84,6 +84,7 @@ public class DebugAvatarFeildManager : MonoBehaviour
 			SetIcon (ClothigList[index].id);
 
 			if (Check.isOn && LastMaleAvatar != 0) {  // もしチェックが入っていたら元着ていたアイテムを脱がす
+				SetFlg = true;
 				AvatarManager.instance.CastOffAvatar (LastMaleAvatar.ToString(), 0, MaleAvatar, () => {
 					SetStatus(ClothigList[index]);
 					ChangeMale(index);
@@ -129,6 +130,7 @@ public class DebugAvatarFeildManager : MonoBehaviour
 			SetIcon (ClothigList[index].id);
 
 			if (Check.isOn && LastFemaleAvatar != 0) {  // もしチェックが入っていたら元着ていたアイテムを脱がす
+				SetFlg = true;
 				AvatarManager.instance.CastOffAvatar (LastFemaleAvatar.ToString(), 0, FemaleAvatar, () => {
 					SetStatus(ClothigList[index]);
 					ChangeFemale(index);
@@ -199,11 +201,13 @@ public class DebugAvatarFeildManager : MonoBehaviour
 	public void ChangeToId() {
 
 		if (SetFlg) return;  // 処理中は押せない
+		int id;
+		if (!int.TryParse (InputF.text, out id)) return;
 		SetFlg = true;
 
 		ItemDetail.text = "読み込み中・・・・・・・・・・・";
 		
-		SetIcon(int.Parse (InputF.text));
+		SetIcon(id);
 
 		int index = ClothigList.FindIndex (delegate (CIMstClothing item) {
 			return item.id.ToString() == InputF.text;
