@@ -263,8 +263,8 @@ public class DebugPanel : MonoBehaviour {
 		
 		_popup.addCancelButton(null,0,0);
 		_popup.addOKButton(null,0,0,()=>{
-				this.HidePanel();
 				int inputInt = Convert.ToInt32(inputObject.InputValue);
+				this.HidePanel();
 				CDebug debug = new CDebug();
 				debug.addJewel( this , paydeType , inputInt , ( result )=>{
 					this.ShowPanel();
@@ -293,8 +293,8 @@ public class DebugPanel : MonoBehaviour {
 		
 		_popup.addCancelButton(null,0,0);
 		_popup.addOKButton(null,0,0,()=>{
-				this.HidePanel();
 				int inputInt = Convert.ToInt32(inputObject.InputValue);
+				this.HidePanel();
 				CDebug debug = new CDebug();
 				debug.addTicket( this , paydeType , inputInt , ( result )=>{
 					this.ShowPanel();
@@ -322,8 +322,8 @@ public class DebugPanel : MonoBehaviour {
 		
 		_popup.addCancelButton(null,0,0);
 		_popup.addOKButton(null,0,0,()=>{
-				this.HidePanel();
 				int inputInt = Convert.ToInt32(inputObject.InputValue);
+				this.HidePanel();
 				CDebug debug = new CDebug();
 				debug.addStar( this , inputInt , ( result )=>{
 					this.ShowPanel();
@@ -661,7 +661,7 @@ public class DebugPanel : MonoBehaviour {
 			return false;
 		});
 
-		this.ObserveEveryValueChanged(_ => page).Subscribe(_ =>{
+		var pageRx = this.ObserveEveryValueChanged(_ => page).Subscribe(_ =>{
 			if(page <= 0){
 				DownButton.GetComponent<Button>().interactable = false;
 			}
@@ -677,11 +677,13 @@ public class DebugPanel : MonoBehaviour {
 		});
 
 		_popup.addCancelButton(null,0,0,()=>{
+			pageRx.Dispose();
 			UpButton.enabled = true;
 			DownButton.enabled = true;
 			return true;
 		});
 		_popup.addOKButton(null,0,0,()=>{
+			pageRx.Dispose();
 			UpButton.enabled = true;
 			DownButton.enabled = true;
 			StartCoroutine(SendItems(OBJECT_TYPE.CLOTHING , _buyIds));
@@ -733,12 +735,14 @@ public class DebugPanel : MonoBehaviour {
 		var debugs = new CDebug();
 
 		CachedMonoSingleton<SceneAccessoryManager>.instance.ShowLongLoadingBar();
+		int failed = 0;
 		for (var i = 0; i < ids.Count; ++i)
 		{
 			bool loop = true;
 			int tag = ids[i];
 			debugs.SendPresent(this , (int)type , tag , 1, (bool result)=>
 			{
+				if(!result) failed++;
 				loop = false;
 			}, new NetworkTemplate.NonBasePopUp());
 			while(loop) yield return 0;
@@ -749,7 +753,7 @@ public class DebugPanel : MonoBehaviour {
 
 		CachedMonoSingleton<SceneAccessoryManager>.instance.SetLongLoadingBarPar(1.0f);
 		CachedMonoSingleton<SceneAccessoryManager>.instance.HideLongLoadingBar();
-		UIPopupWindow.OpenTemplate(UIPopupWindow.Type.OK ,"アイテム付与","付与しました！",null,null,null);
+		UIPopupWindow.OpenTemplate(UIPopupWindow.Type.OK ,"アイテム付与",failed == 0 ? "付与しました！" : "エラーが発生しました。",null,null,null);
 		DataCommon.GetPresentCount(true , (chk) =>{});
 		ShowPanel();
 
@@ -877,7 +881,7 @@ public class DebugPanel : MonoBehaviour {
 			return false;
 		});
 
-		this.ObserveEveryValueChanged(_ => page).Subscribe(_ =>{
+		var pageRx = this.ObserveEveryValueChanged(_ => page).Subscribe(_ =>{
 			if(page <= 0){
 				DownButton.GetComponent<Button>().interactable = false;
 			}
@@ -893,11 +897,13 @@ public class DebugPanel : MonoBehaviour {
 		});
 
 		_popup.addCancelButton(null,0,0,()=>{
+			pageRx.Dispose();
 			UpButton.enabled = true;
 			DownButton.enabled = true;
 			return true;
 		});
 		_popup.addOKButton(null,0,0,()=>{
+			pageRx.Dispose();
 			UpButton.enabled = true;
 			DownButton.enabled = true;
 			StartCoroutine(SendItems(OBJECT_TYPE.FURNITURE , _buyIds));
@@ -979,8 +985,8 @@ public class DebugPanel : MonoBehaviour {
 			
 			_popup.addCancelButton(null,0,0);
 			_popup.addOKButton(null,0,0,()=>{
-					this.HidePanel();
 					int inputInt = Convert.ToInt32(inputObject.InputValue);
+					this.HidePanel();
 					CDebug debug = new CDebug();
 					debug.SetStoryProgress(this ,inputInt , ( result )=>{
 						this.ShowPanel();
@@ -1131,8 +1137,8 @@ public class DebugPanel : MonoBehaviour {
 
 		_popup.addCancelButton(null,0,0);
 		_popup.addOKButton(null,0,0,()=>{
-			this.HidePanel();
 			int _value = Convert.ToInt32(valueInput.InputValue);			
+			this.HidePanel();
 			CDebug debug = new CDebug();
 			debug.SetLoginDay( this ,_value , ( result )=>{
 				this.ShowPanel();
@@ -1314,8 +1320,8 @@ public class DebugPanel : MonoBehaviour {
 			
 			_popup.addCancelButton(null,0,0);
 			_popup.addOKButton(null,0,0,()=>{
-					this.HidePanel();
 					int inputInt = Convert.ToInt32(inputObject.InputValue);
+					this.HidePanel();
 					CDebug debug = new CDebug();
 					debug.SetEventStoryProgress(this , NowEntryId , inputInt, ( result )=>{
 						this.ShowPanel();
