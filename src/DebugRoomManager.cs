@@ -107,6 +107,7 @@ public class DebugRoomManager : Core.Base.CachedMonoSingleton<DebugRoomManager> 
 	private CIUserFurniture LastSetItem = null;
 
 	private bool PlayerFlg = false;
+	private bool ButtonDispFlg = false;
 	public bool SetCompleteFlg = false;
 
 	private Collider2D LastTransform = null;
@@ -278,17 +279,17 @@ public class DebugRoomManager : Core.Base.CachedMonoSingleton<DebugRoomManager> 
 
 	public void ButtonDisp()
 	{
-		if(PlayerFlg == false)
+		if(ButtonDispFlg == false)
 		{
 			ButtonBase.SetActive(false);
 			InfoText.gameObject.SetActive(false);
-			PlayerFlg = true;
+			ButtonDispFlg = true;
 		}
 		else
 		{
 			ButtonBase.SetActive(true);
 			InfoText.gameObject.SetActive(true);
-			PlayerFlg = false;
+			ButtonDispFlg = false;
 		}
 	}
 
