@@ -63,6 +63,11 @@ public class DelImg : ICommand, IPreCommand {
 			}
 		});
 
+		if (selimg == null) {
+			isEnd = true;
+			return;
+		}
+
 		var img = selimg.GetComponent<Image>();
 
 		if (fadeTime > 0f) {
