@@ -96,7 +96,7 @@ public class Dial : PopupContentBase
 			RectTransform tx_RT = newTxtObj.GetComponent<RectTransform>();
 			tx_RT.SetParent(Dial_Year_Content , false);
 			tx_RT.localScale = Vector3.one;
-			tx_RT.localRotation = new Quaternion(0,0,0,0);
+			tx_RT.localRotation = Quaternion.identity;
 
 			if( (YEAR_MIN + i) == DEFAULT_YEAR )//デフォルト
 			{
@@ -120,7 +120,7 @@ public class Dial : PopupContentBase
 			RectTransform tx_RT = newTxtObj.GetComponent<RectTransform>();
 			tx_RT.SetParent(Dial_Month_Content , false);
 			tx_RT.localScale = Vector3.one;
-			tx_RT.localRotation = new Quaternion(0,0,0,0);
+			tx_RT.localRotation = Quaternion.identity;
 		}
 
 		//何か変化があったら、音を鳴らす
