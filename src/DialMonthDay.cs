@@ -105,7 +105,7 @@ public class DialMonthDay : PopupContentBase
             RectTransform Rect = obj.GetComponent<RectTransform>();
             Rect.SetParent(Dial_Day_Content, false);
             Rect.localScale = Vector3.one;
-            Rect.localRotation = new Quaternion(0, 0, 0, 0);
+            Rect.localRotation = Quaternion.identity;
             DayList.Add(obj);
         }
 
@@ -117,7 +117,7 @@ public class DialMonthDay : PopupContentBase
             RectTransform Rect = obj.GetComponent<RectTransform>();
             Rect.SetParent(Dial_Month_Content, false);
             Rect.localScale = Vector3.one;
-            Rect.localRotation = new Quaternion(0, 0, 0, 0);
+            Rect.localRotation = Quaternion.identity;
             MonthList.Add(obj);
         }
 
@@ -261,7 +261,7 @@ public class DialMonthDay : PopupContentBase
         DialRect DayRect = Dial_Day_Content.GetComponentInParent<DialRect>();
 
         int Month = MonthRect.VerticalId + 1;
-        int Day = 1 + DayRect.VerticalId;
+        int Day = Math.Min(1 + DayRect.VerticalId, DateTime.DaysInMonth(2000, Month));
         String Birthday = "2000/" + Month + "/" + Day;
         return Birthday;
     }
