@@ -133,13 +133,13 @@ public class DownloadManager
         });
         cancelHandle = dl.Subscribe(__ =>
         {
-            if (__.Length <= 0) return;
+            if (__.Length <= 0) { Next(); return; }
             Debug.Log("ResourceDownload Complete!!!  "+ data.Url);
             Report(1.0f);
             SetNoBackUpFlag(StartCore.main.dataPath + data.fileName);
             Task cor = null;
             AppManager.instance.StartCoroutineAsync(WriteBytes(data, __), out cor);
-            Observable.EveryUpdate().Where(_ => cor.State == TaskState.Done).Take(1).Subscribe(x =>
+            Observable.EveryUpdate().Where(_ => cor.State == TaskState.Done || cor.State == TaskState.Error).Take(1).Subscribe(x =>
                 {
                     Next();
                 }
@@ -160,9 +160,11 @@ public class DownloadManager
     IEnumerator WriteBytes(DownloadManager.DownloadData data, byte[] bytes)
     {
         yield return 0;
-        FileStream fs = new FileStream(StartCore.main.dataPath + data.fileName, FileMode.Create, FileAccess.Write);
-        fs.Write(bytes, 0, bytes.Length);
-        fs.Close();
+        using (FileStream fs = new FileStream(StartCore.main.dataPath + data.fileName, FileMode.Create, FileAccess.Write))
+        {
+            fs.Write(bytes, 0, bytes.Length);
+            fs.Close();
+        }
 
         yield return 0;
     }
@@ -181,9 +183,9 @@ public class DownloadManager
     /// </summary>
     public void Start(Action action)
     {
-        omomi = 1.0f / dlList.Count;
+        omomi = dlList.Count > 0 ? 1.0f / dlList.Count : 1.0f;
         index = 0;
-        EndAction = EndAction + action;
+        EndAction = action ?? (() => { });
         StartDownload();
     }
 
@@ -194,6 +196,11 @@ public class DownloadManager
     {
         EndAction = () => { };
         dlList.Clear();
+        if (cancelHandle != null)
+        {
+            cancelHandle.Dispose();
+            cancelHandle = null;
+        }
     }
 
     void Report(float value)
