@@ -95,10 +95,10 @@ namespace Drasavio
 		{
 			float _res_ang = 180+to;
 			// Example: begin 10, to 30 returns 20; begin 300, to 30 exceeds 210, so it returns
-			// 180+30-300 = -90.
+			// 360+30-300 = 90.
 			if(begin > _res_ang)
 			{
-				_res_ang = 180+to - begin;
+				_res_ang = 360+to - begin;
 			}
 			else
 			{
