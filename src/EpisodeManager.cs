@@ -447,6 +447,8 @@ public class EpisodeManager : Core.Base.MonoSingleton<EpisodeManager>
 								} else {
 									result.Invoke (eMissionClearType.NotClear, nowEpisode, scenarioInfos);
 								}
+							} else {
+								result.Invoke (eMissionClearType.NotClear, nowEpisode, scenarioInfos);
 							}
 						});
 					});
@@ -999,6 +1001,9 @@ public class EpisodeManager : Core.Base.MonoSingleton<EpisodeManager>
 									} else {
 										isStartScenario = false;
 									}
+								} else {
+									isStartScenario = false;
+									CachedMonoSingleton<SceneAccessoryManager>.instance.HideConnecting ();
 								}
 							});
 						} else {
