@@ -198,7 +198,7 @@ public class EventBuyItemUI : PopupContentBase
 
 	public void DialAdd()
 	{
-		if (this.dial.HorizontalId + 1 >= this.DialMaxCount)
+		if (this.dial.HorizontalId >= this.DialMaxCount)
 		{
 			return;
 		}
