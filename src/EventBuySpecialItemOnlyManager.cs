@@ -390,7 +390,7 @@ public class EventBuySpecialItemOnlyManager : EventSceneManagerBase
         {
             if (CheckSendDate(BuyItem.shop_id) == false)
             {
-                BuyPopup.TxtBottomMessage.text = m_TextList[(int)TEXT_ID.BUY_MESSAGE1].text;
+                BuyPopup.TxtBottomMessage.text = m_TextList[(int)TEXT_ID.BUY_MESSAGE1].text.Replace("<br>", "\n");
             }
             else
             {
