@@ -243,7 +243,7 @@ public class EventGameManager : EventSceneManagerBase
                 //オフセット
                 offset_id = 2;
                 list = DataControllerBase.GetMasterGameScoreOffset(this, "type = " + offset_id.ToString());
-                for (int count = 0; count < list.Count - 1; count++)
+                for (int count = 0; count < list.Count; count++)
                 {
                     if (kare_point >= list[count].value)
                     {
@@ -432,6 +432,12 @@ public class EventGameManager : EventSceneManagerBase
                 {
                     //ネットワーク通信終了
                     m_UIPop.OnNetworkConnectionEnd();
+
+                    if (result == null)
+                    {
+                        CheckAPI();
+                        return;
+                    }
 
                     //もう束ごと渡す
                     result_2.GetComponent<EventGameResult_2>().SetPopUp_2(result_score, interia_point, avatar_point, result.total_score, result.event_rank, EventManager.instance.GetMainCharacterID(),save.get_money, m_TextList);
