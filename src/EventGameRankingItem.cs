@@ -43,6 +43,7 @@ public class EventGameRankingItem : MonoBehaviour {
 
 			int voice_id = 0;
 			string value = string.Empty;
+			iName = string.Empty;
 			switch ( ci_reward[0].type ) {
 				 case 1: 
 					List<CIMstClothing> ci_Clothing = new List<CIMstClothing>();
