@@ -592,6 +592,8 @@ public class EventGameResult_2 : MonoBehaviour {
 						CachedMonoSingleton<EventManager>.instance.NowEntryEvent);
 					EventGameGlobalValue.GAME_KEY = result.game_key;
 					CachedMonoSingleton<EventManager>.instance.ChangeSceneToEventGame();
+				}else{
+					m_TouchFlag = false;
 				}
 			}else{
 				m_TouchFlag = false;
