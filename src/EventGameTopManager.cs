@@ -568,6 +568,9 @@ public class EventGameTopManager : EventSceneManagerBase
                             action
                             );
                     }
+                    else {
+                        m_PushFlag = false;
+                    }
                 }
                 else {
                     m_PushFlag = false;
