@@ -118,7 +118,14 @@ public class EventImageFadeAnimation : MonoBehaviour
 	{
 		if (NowPosition.y < MaxPosition.y)
 		{
-			NowPosition.y = Mathf.Lerp(0f, MaxPosition.y, ParamentImage.fillAmount / 1f);
+			if (NowPosition.x < MaxPosition.x)
+			{
+				NowPosition.y = Mathf.Lerp(0f, MaxPosition.y, ParamentImage.fillAmount / 1f);
+			}
+			else
+			{
+				NowPosition.y += MoveSpeed * Time.deltaTime;
+			}
 			return true;
 		}
 		return false;
