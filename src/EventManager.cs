@@ -1537,7 +1537,7 @@ public class EventManager : CachedMonoSingleton<EventManager>
                 DestroyImmediate(popup.EventPopupContent.gameObject);
 
                 // ポップアップリストを更新
-                PopupList.RemoveAll(obj => obj.PopupIndex == popup.PopupIndex);
+                PopupList.Remove(popup);
                 popup.MovingFlg = false;
                 yield break;
             }
