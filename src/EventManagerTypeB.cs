@@ -731,7 +731,7 @@ public class EventManagerTypeB : CachedMonoSingleton<EventManagerTypeB>
 					Object.Destroy(popup.Mask.gameObject);
 				}
 				Object.DestroyImmediate(popup.EventPopupContent.gameObject);
-				PopupList.RemoveAll((EventPopupClass obj) => obj.PopupIndex == popup.PopupIndex);
+				PopupList.RemoveAll((EventPopupClass obj) => obj == popup);
 				popup.MovingFlg = false;
 				yield break;
 			}
