@@ -147,7 +147,10 @@ public class EventShopSetItemManager : EventSceneManagerBase
             game_point_item.transform.localScale = Vector3.one;
             game_point_item.transform.localPosition = new Vector3(game_point_item.transform.localPosition.x, game_point_item.transform.localPosition.y, 0f);
             game_point_item.SetUI(count, list[0], game_point_list[0].name, m_TextList);
-            game_point_item.SetIconImage(_icon_spr[count], null);
+            if (count < _icon_spr.Length)
+            {
+                game_point_item.SetIconImage(_icon_spr[count], null);
+            }
             m_IconList.Add(game_point_item);
 
             DestroyObject(_event_item.gameObject);
@@ -273,6 +276,10 @@ public class EventShopSetItemManager : EventSceneManagerBase
                                     {
                                         StartCoroutine(ShowBuyResult(_result_pop_up, m_TextList[(int)TEXT_ID.BUY_RESULT].text));
                                     }
+                                    else
+                                    {
+                                        StartCoroutine(ShowBuyResult(_result_pop_up, m_TextList[(int)TEXT_ID.BUY_ERROR].text));
+                                    }
                                 });
                             }
                             else
@@ -361,6 +368,10 @@ public class EventShopSetItemManager : EventSceneManagerBase
                                         string message = string.Format(m_TextList[(int)TEXT_ID.POPUP_TEXT2].text, m_TextList[(int)TEXT_ID.GAME_TOTAL_NAME].text, item[0].effect_value * item_p.GetItemNum());
                                         _result_pop_up.SetMessage(message, string.Empty);
                                         StartCoroutine(ShowBuyResult(_result_pop_up, string.Format(m_TextList[(int)TEXT_ID.BUY_ITEM].text, item[0].name)));
+                                    }
+                                    else
+                                    {
+                                        StartCoroutine(ShowBuyResult(_result_pop_up, m_TextList[(int)TEXT_ID.BUY_ERROR].text));
                                     }
                                 });
                             }
