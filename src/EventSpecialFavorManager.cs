@@ -123,7 +123,7 @@ public class EventSpecialFavorManager : EventSceneManagerBase
 		}
 		else if(Page >= HappyEndItem.Count - 1)
 		{
-			Page = HappyEndItem.Count - 1;
+			Page = Mathf.Max(HappyEndItem.Count - 1, 0);
 		}
 		if(Page != LastIndex)
 		{
@@ -334,9 +334,9 @@ public class EventSpecialFavorManager : EventSceneManagerBase
 		{
 			return;
 		}
-		m_NowTabState = (TAB_STATE)Type;
 		GameObject ActiveButton = null;
 		MainAction( () => {
+			m_NowTabState = (TAB_STATE)Type;
 			if(LastObejct != _page_object[Type])
 			{
 				LastObejct.SetActive(false);
