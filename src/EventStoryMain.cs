@@ -179,6 +179,7 @@ public class EventStoryMain : EventSceneManagerBase
         List<CIMstEpisode> episode_list = new List<CIMstEpisode>();
         List<CIMstEpisode> episode_list_some = new List<CIMstEpisode>();
         List<int> exclusion_id_list = new List<int>() { };// 除外リスト
+        List<CIMstShop> episode_shop_list = new List<CIMstShop>();
         // リストがあればエピソード設定作業
         if (shop_list.Count > 0)
         {
@@ -198,6 +199,7 @@ public class EventStoryMain : EventSceneManagerBase
                     {
                         episode_list.Add(episode_list_some[0]);
                         exclusion_id_list.Add(shop_list[i].shop_id);
+                        episode_shop_list.Add(shop_list[i]);
                     }
                 }
             }
@@ -215,9 +217,9 @@ public class EventStoryMain : EventSceneManagerBase
         }
 
         // バナー設定
-        for (int i = 0; i < _banner_object.Length; ++i)
+        for (int i = 0; i < _banner_object.Length && i < episode_list.Count; ++i)
         {
-            _banner_object[i].SetBanner(_buy_button_spr, episode_list[i], shop_list[i], _banner_spr[i], m_TextList[(int)TEXT_ID.UNIT].text);
+            _banner_object[i].SetBanner(_buy_button_spr, episode_list[i], episode_shop_list[i], _banner_spr[i], m_TextList[(int)TEXT_ID.UNIT].text);
         }
 
 
