@@ -155,7 +155,7 @@ public class EventStoryMainBanner : MonoBehaviour
         m_Episode = episode;
 
         // キャラクター名称を取得
-        m_Name = m_Episode.name;
+        m_Name = m_Episode != null ? m_Episode.name : null;
 
         m_UnitText = text;
         // バナー情報の確認
@@ -229,15 +229,18 @@ public class EventStoryMainBanner : MonoBehaviour
         if (CheckBuyEnable())
         {
             // 購入ボタンを動作させる
-            _button[(int)BUTTON.BUY].GetComponent<Image>().sprite = m_BuyButtonSprArray[0];
+            if (m_BuyButtonSprArray != null)
+                _button[(int)BUTTON.BUY].GetComponent<Image>().sprite = m_BuyButtonSprArray[0];
             _button[(int)BUTTON.BUY].enabled = true;
             m_BuyEnabled = true;
         }
         else
         {
             // 購入ボタンを動作させない
-            _button[(int)BUTTON.BUY].GetComponent<Image>().sprite = m_BuyButtonSprArray[1];
+            if (m_BuyButtonSprArray != null)
+                _button[(int)BUTTON.BUY].GetComponent<Image>().sprite = m_BuyButtonSprArray[1];
             _button[(int)BUTTON.BUY].enabled = false;
+            m_BuyEnabled = false;
         }
     }
 
@@ -246,6 +249,11 @@ public class EventStoryMainBanner : MonoBehaviour
     /// </summary>
     private void CheckBuyStatus()
     {
+        if (m_ShopInfo == null)
+        {
+            m_BuyFlag = false;
+            return;
+        }
         CEvent async = new CEvent();
         async.GetUserShopCondition(this, m_ShopInfo.shop_id, 0,
             (condition) =>
@@ -268,6 +276,10 @@ public class EventStoryMainBanner : MonoBehaviour
     private bool CheckBuyEnable()
     {
         bool enable = false;
+        if (m_ShopInfo == null)
+        {
+            return false;
+        }
         CEvent async = new CEvent();
         List<CIMstShopCondition> condition_list = DataControllerBase.GetMasterShopCondition(this, "base_shop_id = " + m_ShopInfo.shop_id.ToString());
         if (condition_list == null || condition_list.Count <= 0)
