@@ -1156,7 +1156,7 @@ public class EventStoryMissionManager : EventSceneManagerBase
 						    }
 	
 						    //通貨が足りなかったら
-						    if(shopItem.money_type == 2)//石
+						    if(shopItem != null && shopItem.money_type == 2)//石
 						    {
 							    var havePrice = profile.free_stone + profile.paid_stone;
 							
@@ -1182,7 +1182,7 @@ public class EventStoryMissionManager : EventSceneManagerBase
 							    var tempMessage = string.Format(m_TextList[(int)TEXT_ID.BUY_ITEM].text, RecoveryMaster.name);
 							    CommonPop.SetText (m_TextList[(int)TEXT_ID.GO_STAR_SHOP].text);
 							    CommonPop.SetTextAnchor ((TextAnchor)TextAnchor.MiddleCenter);
-							if(shopItem.money > havePrice)
+							if(shopItem != null && shopItem.money > havePrice)
 							    {
 							    	var popup = UIPopupWindow.EventOpenTemplate (UIPopupWindow.Type.OK, tempMessage, string.Empty, true, CommonPop,null,null);
 								    popup.addOKButton(m_TextList[(int)TEXT_ID.GO_EVENT_GAME].text, 0, 0, () => {
