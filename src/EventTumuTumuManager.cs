@@ -274,6 +274,10 @@ public class EventTumuTumuManager : CachedMonoSingleton<EventTumuTumuManager>
 	/// </summary>
 	private Timer time = new Timer(0.1f);
 	/// <summary>
+	/// エフェクト削除確認の間隔
+	/// </summary>
+	private Timer m_EffectTime = new Timer(0.1f);
+	/// <summary>
 	/// 画面外にブロックが生成されてフィールドの枠に衝突するのを防ぐ
 	/// 生成位置の最大値
 	/// </summary>
@@ -572,8 +576,8 @@ public class EventTumuTumuManager : CachedMonoSingleton<EventTumuTumuManager>
 	{
 		if (m_LightEffectList.Count > 0 || m_TumuLineList.Count > 0)
 		{
-			time.Update(Time.deltaTime);
-			if (time.IsEnd())
+			m_EffectTime.Update(Time.deltaTime);
+			if (m_EffectTime.IsEnd())
 			{
 				//コントローラーの矢印のような形をしたエフェクトを削除する
 				GameObject removeObj = null;
@@ -1002,7 +1006,7 @@ public class EventTumuTumuManager : CachedMonoSingleton<EventTumuTumuManager>
 			yield break;
 		}
 
-		yield return StartCoroutine("NearCheckUpdate");
+		StartCoroutine("NearCheckUpdate");
 	}
 
 	/// <summary>
@@ -1051,7 +1055,7 @@ public class EventTumuTumuManager : CachedMonoSingleton<EventTumuTumuManager>
 			yield break;
 		}
 
-		yield return StartCoroutine("CheckNearTumu");
+		StartCoroutine("CheckNearTumu");
 	}
 
 	/// <summary>
@@ -1222,7 +1226,7 @@ public class EventTumuTumuManager : CachedMonoSingleton<EventTumuTumuManager>
 					obj.ReturnToPool();
 					obj.rigidbody2D.velocity = Vector2.zero;
 					obj.rigidbody2D.angularVelocity = 0;
-					obj.transform.localRotation = new Quaternion(0, 0, 0, 0);
+					obj.transform.localRotation = Quaternion.identity;
 					ChangeColor(obj, NormalColor);
 
 					//生成されたブロックのリストから消して、ブロックを消した状態にする
@@ -1621,7 +1625,7 @@ public class EventTumuTumuManager : CachedMonoSingleton<EventTumuTumuManager>
 		obj.ReturnToPool();
 		obj.rigidbody2D.velocity = Vector2.zero;
 		obj.rigidbody2D.angularVelocity = 0;
-		obj.transform.localRotation = new Quaternion(0, 0, 0, 0);
+		obj.transform.localRotation = Quaternion.identity;
 		ChangeColor(obj, NormalColor);
 
 		//もろもろ可能リストから削除
@@ -1677,7 +1681,6 @@ public class EventTumuTumuManager : CachedMonoSingleton<EventTumuTumuManager>
 			objs[cnt].velocity += Mathematics.GetRoatationPosition(std_move_vec, angle) * Power;
 			objs[cnt].angularVelocity = Random.Range(-SpwenRotatePower, SpwenRotatePower);
 		}
-		windUse = false;
 	}
 
 
