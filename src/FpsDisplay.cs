@@ -1,7 +1,7 @@
 /*
  * Builds a debug overlay showing frame rate, memory and asset cache counts, and destroys itself
- * unless Utiles.debug is set. A never-ending coroutine rebuilds the text every frame, and Update
- * copies the latest text into the assigned Text.
+ * unless Utiles.debug is set. A coroutine rebuilds the text every frame until the overlay is gone,
+ * and Update copies the latest text into the assigned Text.
  */
 using UnityEngine;
 using System.Collections;
@@ -52,7 +52,7 @@ public class FpsDisplay : MonoBehaviour
         int frame = 0;
         float rate = 0f, time = 0, old_time = 0;
  
-        for (; ; )
+        while (this != null)
         {
             ++frame;
             time += Time.deltaTime;
