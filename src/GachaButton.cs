@@ -53,6 +53,7 @@ public class GachaButton : MonoBehaviour
 		if( first == 1 )
 		{
 			_front_text.text = "価格";
+			_cost_image.sprite = cost_spr;
 			size = new Vector2( m_first_button_size , size.y );
 			_cost_num.text = string.Format( "{0}個" , cost );
 			if( first_cost <= 0 )
