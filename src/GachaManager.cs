@@ -268,6 +268,7 @@ public class GachaManager : MonoBehaviour {
 							else
 							{
 								Debug.Log(load_num.ToString() + "番目の画像がありません");
+								Gacha.GachaGlobalValue.GACHA_REWARD_SPRIT.Add(spr);
 							}
 
 							load = false;
@@ -722,9 +723,10 @@ public class GachaManager : MonoBehaviour {
 			}
 			if(Gacha.GachaGlobalValue.GACHA_ITEMS[cnt].type == 22)	// プレゼントかどうか判定
 			{
-				EpisodeId = CheckSetEpisode(Gacha.GachaGlobalValue.GACHA_ITEMS[cnt].id);
-				if(EpisodeId != 0)
+				int presentEpisodeId = CheckSetEpisode(Gacha.GachaGlobalValue.GACHA_ITEMS[cnt].id);
+				if(presentEpisodeId != 0)
 				{
+					EpisodeId = presentEpisodeId;
 					if(dFire == false)
 					{
 						AlbumCount++;
@@ -1009,7 +1011,7 @@ public class GachaManager : MonoBehaviour {
 		
 		// コンプリートリストの押せる状態取得
 		bool CompState = false;
-		if(info.gacha_bonus_id == 1)
+		if(info.gacha_bonus_id > 0)
 		{
 			CompState = true;
 		}
@@ -1102,7 +1104,7 @@ public class GachaManager : MonoBehaviour {
 		{	// 1回だけ引けるガチャ
 			for(int cnt = 0; cnt < gUser.Count; cnt++)
 			{
-				if( gUser[cnt].gacha_id == Gacha.GachaGlobalValue.GACHA_REWARD[0].reward_id)
+				if( gUser[cnt].gacha_id == Gacha.GachaGlobalValue.GACHA_ID)
 				{
 					first_flag = false;		// 既に引いていた時
 					break;
@@ -1416,7 +1418,7 @@ public class GachaManager : MonoBehaviour {
 				sprite_number = UnityEngine.Random.Range(0, max_load_num);
 				for(int cnt = 0; cnt < max; cnt++)
 				{
-					if(sprite_number == number[cnt])
+					if(sprite_number == number[cnt] && count < max_load_num)
 					{	// 同値が含まれていた場合は作り直し
 						reload = true;
 						break;
