@@ -81,23 +81,23 @@ public class GachaTopManager : CachedMonoSingleton<GachaTopManager>
 	private IEnumerator EndFade()
 	{
 		bool isConnection = false;
-		// When there are banners, this waits at least one frame before ending the fade. When there
-		// are none, it shows the empty-list message instead.
+		// When there are banners, this waits until every banner has loaded before ending the fade.
+		// When there are none, it shows the empty-list message instead.
 		if( elementList.Count > 0 )
 		{
 			while( !isConnection )
 			{
 				yield return null;
 				
+				isConnection = true;
 				for( int i = 0; i < elementList.Count; ++i )
 				{
 					if( elementList[i].LOADING == false )
 					{
-						continue;
+						isConnection = false;
+						break;
 					}
 				}
-				
-				isConnection = true;
 			}
 		}
 		else
