@@ -145,7 +145,7 @@ public class InitDataStrage
             //sql初回解析大変＆普通のとこはログイン時にやるのでこれでいい
             CUser user = new CUser();
             user.SyncUserAlbum(Core.Base.CachedMonoSingleton<DataStorage>.instance, new Action<bool>((syncResult) => {
-                if (syncResult) loop = false;
+                loop = false;
             }), new NetworkTemplate.NonBasePopUp());
             while (loop)
                 yield return 0;
