@@ -109,6 +109,8 @@ public class ItemListManager : MonoBehaviour {
     private void MakeItemList()
     {
         int count = 0;
+        UserItemCount = 0;
+        SetSpriteCount = 0;
 
         if ((UserItemList.Count == 0))
         {
