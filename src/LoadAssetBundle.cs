@@ -279,6 +279,7 @@ public class LoadAssetBundle : CachedMonoSingleton<LoadAssetBundle>
 				{
 					Debug.LogError(www.error);
 				}
+				www.Dispose();
 				abLoadList.Remove(abData);
 				isAssetBundleLoading = false;
 				loadCoroutine = StartCoroutine("AssetBundleLoad");
@@ -546,7 +547,7 @@ public class LoadAssetBundle : CachedMonoSingleton<LoadAssetBundle>
 		log.Add(text);
 		while (log.Count > 100)
 		{
-			log.RemoveAt(1);
+			log.RemoveAt(0);
 		}
 	}
 	public string GetLog()
