@@ -71,10 +71,7 @@ public class LoginGradePopup : DefaultPopupBase
 		}
 
 		m_CharacterName = string.Empty;
-		if(m_GradeInfo.episode != null)
-		{
-			m_FullVoice = false;
-		}
+		m_FullVoice = (m_GradeInfo.episode == null);
 		if (m_GradeInfo.episode != null)
 		{
 			if(m_GradeInfo.episode.character_id <= 0)
@@ -165,7 +162,7 @@ public class LoginGradePopup : DefaultPopupBase
 			{
 				reward_data = DataControllerBase.GetMasterReward(this, "reward_id = " + present_data[0].reward_id);
 
-				if (reward_data.Count > 0)
+				if (reward_data.Count > 0 && m_GradeInfo.episode != null)
 				{
 					if(!m_FullVoice)
 					{
