@@ -162,7 +162,7 @@ public class MessageBase : CachedMonoBehaviour
         string[] text = m_Text.text.Split('\n');
         foreach (var t in text)
         {
-            w = Mathf.Max(w, t.Length);
+            w = Mathf.Max(w, Regex.Replace(t, "<[^>]*>", string.Empty).Length);
         }
         w--;
         h = text.Length - 1;
