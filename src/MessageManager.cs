@@ -184,7 +184,7 @@ public class MessageManager : Core.Base.CachedMonoSingleton<MessageManager>
 										SentenceMessage += "\n";
 										RectTransform rt = mess.transform.FindChild ("balloon").GetComponent<RectTransform> ();
 										float rtY = mess.transform.FindChild ("balloon").GetComponent<RectTransform> ().sizeDelta.y;
-										rt.sizeDelta = new Vector2 (0, rtY + count * 14);
+										rt.sizeDelta = new Vector2 (0, rtY + 14);
 								}
 						}
 				} else {
@@ -219,7 +219,7 @@ public class MessageManager : Core.Base.CachedMonoSingleton<MessageManager>
 										SentenceMessage += "\n";
 										RectTransform rt = mess.transform.FindChild ("balloon").GetComponent<RectTransform> ();
 										float rtY = mess.transform.FindChild ("balloon").GetComponent<RectTransform> ().sizeDelta.y;
-										rt.sizeDelta = new Vector2 (0, rtY + count * 14);
+										rt.sizeDelta = new Vector2 (0, rtY + 14);
 								}
 								SentenceMessage += charText [i];
 						}
