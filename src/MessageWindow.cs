@@ -51,6 +51,7 @@ public class MessageWindow : ICommand, IPreCommand {
 				isEnd = true;
 			}
 		});
+		if(string.IsNullOrEmpty(active)) return;
 
 
 		string time = CommandController.GetCommand("time", command, "0.1");
