@@ -179,7 +179,7 @@ public class MiniGameManager : MonoBehaviour
                 });
                 int offset_id = 2;
                 List<CIMstGameScoreOffset> masterGameScoreOffset = DataControllerBase.GetMasterGameScoreOffset(this, "type = " + offset_id);
-                for (int i = 0; i < masterGameScoreOffset.Count - 1; i++)
+                for (int i = 0; i < masterGameScoreOffset.Count; i++)
                 {
                     if (kare_point >= masterGameScoreOffset[i].value)
                     {
@@ -329,6 +329,16 @@ public class MiniGameManager : MonoBehaviour
                 cMiniGame.GetRankInfo(this, delegate (CIUserGameRankInfo result)
                 {
                     m_UIPop.OnNetworkConnectionEnd();
+                    if (result == null)
+                    {
+                        UICommonButton.ButtonAction errorAction = delegate
+                        {
+                            CachedMonoSingleton<SceneManager>.instance.ChangeScene(SceneList.eScene._MiniGame_Top, ChangeSceneManager.eChangeType.Fade);
+                            return true;
+                        };
+                        UIPopupWindow.OpenTemplate(UIPopupWindow.Type.OK, "通信エラー", "通信エラーが発生しました。\nタイトルに戻ります。", null, errorAction);
+                        return;
+                    }
                     CCharacter cCharacter = new CCharacter();
                     int high_score = 0;
                     for (int i = 0; i < 5; i++)
