@@ -102,10 +102,11 @@ public class MiniGameGlassManager : MonoBehaviour
                 countDown.text = string.Format("{0:D2}:{1:D2}:{2:D2}", span.Hours, span.Minutes, span.Seconds);
 			}
 
-			// Compares against the vitality read in Start, and redraws the glasses when the
+			// Compares against the vitality last drawn, and redraws the glasses when the
 			// current value differs from it.
 			if (m_PrevVital != dataGame[0])
 			{
+				m_PrevVital = dataGame[0];
 				SetGlass(dataGame[0]);
 			}
 		}
