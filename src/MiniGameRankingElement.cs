@@ -68,6 +68,9 @@ public class MiniGameRankingElement : MonoBehaviour
     /// stale face into the icon.
     /// </summary>
     private bool m_SpriteFlag;      // フラグ
+
+    // Incremented by Reset so a callback can tell whether the row was reused after its load began.
+    private int m_LoadGeneration;
     public bool SPRITE
     {
         get { return m_SpriteFlag; }
@@ -86,6 +89,7 @@ public class MiniGameRankingElement : MonoBehaviour
         // フラグもリセットしないと重複してしまう
         m_LoadFlag      = false;
         m_SpriteFlag    = false;
+        m_LoadGeneration++;
 
         // 初期化を戻す
         if (!m_Player)
@@ -217,12 +221,13 @@ public class MiniGameRankingElement : MonoBehaviour
         }
         else
         {
+            int loadGeneration = m_LoadGeneration;
             MonoSingleton<AvatarManager>.instance.LoadOthersFaceAvatarIcon(AvatarManager.eBaseType.female, m_AvaterList, null, (spr) =>
                 {
                     if (null == _icon) { return; }
                     // Skips the whole callback, including the END and LOADING updates, when the
                     // row was reset after this load began.
-                    if (!m_SpriteFlag) { return; }
+                    if (!m_SpriteFlag || loadGeneration != m_LoadGeneration) { return; }
 
                     // エラー回避
                     if (spr)
