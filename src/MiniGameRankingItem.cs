@@ -74,7 +74,7 @@ public class MiniGameRankingItem : MonoBehaviour
             int rValue = 0;
             string _value = string.Empty;
             // Types 1, 2, 3, 5 and 6 take the name from their own master table by reward id, type
-            // 4 from the episode table, 7 to 11 use fixed names, and 12 sets nothing. Types 4, 5
+            // 4 from the episode table, 7 to 11 use fixed names, and 12 uses an empty name. Types 4, 5
             // and 12 leave the quantity text empty; the others show the reward value, for example
             // "x 3個" for a value of 3.
             switch(rewardList[0].type){
@@ -127,9 +127,10 @@ public class MiniGameRankingItem : MonoBehaviour
                     iName = "ストーリーチケット";                    
                     _value = string.Format ("x {0}個", rewardList[0].value);
                 break;
-                // iName is a field and is not cleared per tier, so a type 12 tier keeps whatever
-                // name the previous tier set.
+                // iName is a field shared by all tiers, so a type 12 tier sets it to empty rather
+                // than keeping the name the previous tier set.
                 case 12:
+                    iName = string.Empty;
                 break;
             }
             // The thumbnail is addressed by reward id and type; the resulting string is later
