@@ -803,6 +803,10 @@ public class MiniGameResult_2 : MonoBehaviour
 						true
 					);
 				}
+				else
+				{
+					m_TouchFlag = false;
+				}
 			}
 			else
 			{
