@@ -39,6 +39,9 @@ public class MobileLocalNotification : MonoSingleton<MobileLocalNotification> {
 			push_jc.CallStatic("SetLocalNotification",
 			                   jo, second, Id, tickerText, contentTitle, contentText, icon_name, largeicon_name, package_name);
 		}
+		if(jo != null) jo.Dispose();
+		push_jc.Dispose();
+		jc.Dispose();
 	}
 
 	/// <summary>
@@ -54,5 +57,8 @@ public class MobileLocalNotification : MonoSingleton<MobileLocalNotification> {
 		if(push_jc != null) {
 			push_jc.CallStatic("CancelLocalNotification", jo, id);
 		}
+		if(jo != null) jo.Dispose();
+		push_jc.Dispose();
+		jc.Dispose();
 	}
 }
