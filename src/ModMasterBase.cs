@@ -152,11 +152,11 @@ public class ModMasterBase<T> : DataModelBase where T : new()
                 if (fi.FieldType == typeof(string))
                 {
                     //文字列型はエスケープ処理と''で括る
-                    valuesList.Add("'" + dic[fi.Name].ToString().Replace("'", "''") + "'");
+                    valuesList.Add("'" + System.Convert.ToString(dic[fi.Name]).Replace("'", "''") + "'");
                 }
                 else if (fi.FieldType == typeof(int))
                 {
-                    string numText = dic[fi.Name].ToString();
+                    string numText = System.Convert.ToString(dic[fi.Name]);
                     if(!string.IsNullOrEmpty(numText))
                     {
                         long numVal;
@@ -174,6 +174,12 @@ public class ModMasterBase<T> : DataModelBase where T : new()
                     {
                         valuesList.Add("0");
                     }
+                }
+                else
+                {
+                    //その他の型はJSON表記で設定する
+                    JsonData jv = dic[fi.Name];
+                    valuesList.Add(jv == null ? "NULL" : jv.IsString ? "'" + jv.ToString().Replace("'", "''") + "'" : jv.ToJson());
                 }
             }
 
@@ -206,7 +212,7 @@ public class ModMasterBase<T> : DataModelBase where T : new()
             {
                 fieldsList.Add("'" + fi.Name + "'");
                 object objVal = fi.GetValue(obj);
-                string value = System.Convert.ToString(objVal);
+                string value = System.Convert.ToString(objVal, CultureInfo.InvariantCulture);
                 value = value.Replace("'", "''");
                 if (fi.FieldType == typeof(string))
                 {
@@ -637,7 +643,7 @@ public class ModUserBase<T> : DataModelBase where T : new()
             {
                 fieldsList.Add("'" + fi.Name + "'");
                 object objVal = fi.GetValue(obj);
-                string value = System.Convert.ToString(objVal);
+                string value = System.Convert.ToString(objVal, CultureInfo.InvariantCulture);
                 value = value.Replace("'", "''");
                 if (fi.FieldType == typeof(string))
                 {
