@@ -10,7 +10,7 @@ public class ModMasterDailyMission : ModMasterBase<MstDailyMission>
 
     public MstDailyMission FindByPK(int missionId, string missionDate, int missionIndex)
     {
-        string where = string.Format("mission_id = {0} AND mission_date = {1} AND mission_index = {2}", missionId, missionDate, missionIndex);
+        string where = string.Format("mission_id = {0} AND mission_date = '{1}' AND mission_index = {2}", missionId, missionDate, missionIndex);
         return Find(where);
     }
 
@@ -21,7 +21,7 @@ public class ModMasterDailyMission : ModMasterBase<MstDailyMission>
 
     public void Save(MstDailyMission table)
     {
-        string where = string.Format("mission_id = {0} AND mission_date = {1} AND mission_index = {2}", table.mission_id, table.mission_date, table.mission_index);
+        string where = string.Format("mission_id = {0} AND mission_date = '{1}' AND mission_index = {2}", table.mission_id, table.mission_date, table.mission_index);
         Save<MstDailyMission>(table, where);
     }
 
@@ -40,7 +40,7 @@ public class ModMasterDailyMission : ModMasterBase<MstDailyMission>
 
     public void DeleteByPK(int missionId, string missionDate, int missionIndex)
     {
-        string where = string.Format("mission_id = {0} AND mission_date = {1} AND mission_index = {2}", missionId, missionDate, missionIndex);
+        string where = string.Format("mission_id = {0} AND mission_date = '{1}' AND mission_index = {2}", missionId, missionDate, missionIndex);
         DeleteAll(where);
     }
 }
