@@ -27,8 +27,9 @@ public class ModSystemHash : ModSystemBase<SysHash>
 	}
 	public bool Find (string _Key)
 	{
-		tblHash = FindByKey(_Key);
-		return (tblHash != null) ? true : false;
+		SysHash found = FindByKey(_Key);
+		tblHash = (found != null) ? found : new SysHash();
+		return (found != null) ? true : false;
 	}
 
 	SysHash FindByKey(string key)
