@@ -35,7 +35,7 @@ public class ModUserMissionEvent : ModUserBase<TblUserMissionEvent>
     /// <param name="table"></param>
     public void Save(TblUserMissionEvent table)
     {
-        string where = string.Format("event_id = {0} and character_id = {1} and id = {2}", table.event_id, table.character_id, table.shop_id);
+        string where = string.Format("event_id = {0} and character_id = {1} and shop_id = {2}", table.event_id, table.character_id, table.shop_id);
         Save<TblUserMissionEvent>(table, where);
     }
 
@@ -52,7 +52,7 @@ public class ModUserMissionEvent : ModUserBase<TblUserMissionEvent>
 
     public void DeleteByPK(int eventId, int characterId,int id)
     {
-        string where = string.Format("event_id = {0} and character_id = {1} and id = {2}", eventId, characterId, id);
+        string where = string.Format("event_id = {0} and character_id = {1} and shop_id = {2}", eventId, characterId, id);
         DeleteAll(where);
     }
 }
