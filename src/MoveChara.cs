@@ -75,7 +75,7 @@ public class MoveChara : ICommand, IPreCommand {
 
 		Transform trs = Core.Base.CachedMonoSingleton<ScenarioManager>.instance.Game.Chara.FindChild(charaName);
 		Core.Base.CachedMonoSingleton<ScenarioManager>.instance.ScriptErrorCheck(trs != null, "[move]Not Found CharaName:" + charaName, (Condition) => {
-			if(Condition)
+			if(Condition && easeIndex != -1)
 			{
 				iTween.MoveTo(trs.gameObject,iTween.Hash("x", posX, "y", posY, "z",posZ,"LoopType", iTween.LoopType.none, "EaseType", (iTween.EaseType)easeIndex, "islocal", true,"time",blinkTime));
 				iTween.ScaleTo(trs.gameObject,iTween.Hash("x", changeSize, "y", changeSize, "z",changeSize,"LoopType", iTween.LoopType.none, "EaseType", (iTween.EaseType)easeIndex, "islocal", true,"time",blinkTime));
