@@ -373,8 +373,8 @@ public class MyPageBannerManager : MonoBehaviour
                 // マスター取得できなかったら終了
                 if (rankingBonus != null && rankingBonus.Count > 0)
                 {
-                    rankingBonus[0].date_from = date_from.ToString("yyyy-MM-dd hh:mm:ss");
-                    rankingBonus[0].date_to = date_to.ToString("yyyy-MM-dd hh:mm:ss");
+                    rankingBonus[0].date_from = date_from.ToString("yyyy-MM-dd HH:mm:ss");
+                    rankingBonus[0].date_to = date_to.ToString("yyyy-MM-dd HH:mm:ss");
                     allEvents.Add(rankingBonus[0]);
                 }
             }
@@ -389,8 +389,8 @@ public class MyPageBannerManager : MonoBehaviour
                         // マスター取得できなかったら終了
                         if (rankingBonus != null && rankingBonus.Count > 0)
                         {
-                            rankingBonus[0].date_from = date_from.ToString("yyyy-MM-dd hh:mm:ss");
-                            rankingBonus[0].date_to = date_to.ToString("yyyy-MM-dd hh:mm:ss");
+                            rankingBonus[0].date_from = date_from.ToString("yyyy-MM-dd HH:mm:ss");
+                            rankingBonus[0].date_to = date_to.ToString("yyyy-MM-dd HH:mm:ss");
                             allEvents.Add(rankingBonus[0]);
                         }
                     }
@@ -415,8 +415,8 @@ public class MyPageBannerManager : MonoBehaviour
                 if (beginnerBanner.Count > 0)
                 {
                     nowTime.AddMinutes(-1);
-                    beginnerBanner[0].date_from = nowTime.ToString("yyyy-MM-dd hh:mm:ss");
-                    beginnerBanner[0].date_to = endTime.ToString("yyyy-MM-dd hh:mm:ss");
+                    beginnerBanner[0].date_from = nowTime.ToString("yyyy-MM-dd HH:mm:ss");
+                    beginnerBanner[0].date_to = endTime.ToString("yyyy-MM-dd HH:mm:ss");
                     allEvents.Add(beginnerBanner[0]);
                     Debug.Log(beginnerBanner[0].date_from + " : " + beginnerBanner[0].date_to + " : " + allEvents.Count);
                 }
