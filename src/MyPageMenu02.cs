@@ -39,7 +39,10 @@ public class MyPageMenu02 : CachedMonoBehaviour
 
             StartCoroutine(YieldFunction.WaitYieldFunction(MENU_MOVE_TIME, () =>
                                                                             {
-                                                                               state = eMenu2State.Open;
+                                                                               if (state == eMenu2State.Opening)
+                                                                               {
+                                                                                   state = eMenu2State.Open;
+                                                                               }
                                                                             }));
         }
         else if (state == eMenu2State.Open)
