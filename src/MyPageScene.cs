@@ -118,6 +118,7 @@ public class MyPageScene : SceneBase
     bool IsStillLoadFlag;
 
     CompositeDisposable _subscribers;
+    Sprite avatarBgSprite;
 
     public bool _check_fever = true;
 
@@ -170,7 +171,7 @@ public class MyPageScene : SceneBase
             yield return 0;
         }
         CachedMonoSingleton<UIPartsManager>.instance.LoadUIParts(UIPartsList.eUIParts.UIHeader, UIPartsManager.GrobalType.Normal);
-        if (isEnd == eEndType.None)
+        if (isEnd == eEndType.None && _subscribers == null)
         {
             SetPinchStream();
             SetSwipeStream();
@@ -260,6 +261,7 @@ public class MyPageScene : SceneBase
             .Subscribe(a => SwipeCancel(a));
 
         _subscribers.Add(touchSubscriber);
+        _subscribers.Add(touchCompleteSubscriber2);
     }
 
     public override void UpdateStart_Action()
@@ -931,7 +933,7 @@ public class MyPageScene : SceneBase
                 ChangeSceneManager.instance.ResetLoadingTimer();
                 if (!CheckScene())
                 {
-                    Destroy(obj);
+                    Destroy(obj.gameObject);
                     return;
                 }
                 DelGameMainObj();
@@ -1109,6 +1111,7 @@ public class MyPageScene : SceneBase
                             RenderTexture.active = null;
                             Destroy(rt);
                             byte[] bytes = screenShot.EncodeToJPG(); //byte[]
+                            Destroy(screenShot);
                             Destroy(takeSsCam);
                             var childCount = BGLayer.childCount;
                             for (int i = childCount - 1; i >= 0; i--)
@@ -1136,12 +1139,18 @@ public class MyPageScene : SceneBase
                        return bytes;
                    })
                    .Select(a => { return a; })
-                   .SubscribeOnMainThread()
+                   .ObserveOnMainThread()
                    .Subscribe(a =>
                    {
+                       if (avatarBgSprite != null)
+                       {
+                           Destroy(avatarBgSprite.texture);
+                           Destroy(avatarBgSprite);
+                       }
                        Texture2D texture = new Texture2D(640, 1136, TextureFormat.ARGB32, false);
                        texture.LoadImage(a);
-                       AvatarBG.GetComponent<SpriteRenderer>().sprite = Sprite.Create(texture, new Rect(0, 0, 640, 1136), new Vector2(0.5f, 0.5f));
+                       avatarBgSprite = Sprite.Create(texture, new Rect(0, 0, 640, 1136), new Vector2(0.5f, 0.5f));
+                       AvatarBG.GetComponent<SpriteRenderer>().sprite = avatarBgSprite;
                        AvatarBG.GetComponent<SpriteSizeToCam>().SetImageSize();
                        if (endAction != null)
                        {
@@ -1548,7 +1557,7 @@ public class MyPageScene : SceneBase
         {
             if (!CheckScene())
             {
-                Destroy(obj);
+                Destroy(obj.gameObject);
                 return;
             }
             DelGameMainObj();
