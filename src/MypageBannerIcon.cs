@@ -34,6 +34,8 @@ public class MypageBannerIcon : MonoBehaviour
 
     private CIMstEvent m_EventData;
 
+    private Coroutine m_CrossFadeCoroutine; // クロスフェード処理
+
     /// <summary>
     /// バナーの番号設定
     /// </summary>
@@ -56,6 +58,12 @@ public class MypageBannerIcon : MonoBehaviour
     /// </summary>
     public void StopCrossFade()
     {
+        if (m_CrossFadeCoroutine != null)
+        {
+            StopCoroutine(m_CrossFadeCoroutine);
+            m_CrossFadeCoroutine = null;
+        }
+        iTween.StopByName(gameObject, "CrossFade");
         m_Animation = false;
         _icon.color = Color.white;
     }
@@ -120,7 +128,7 @@ public class MypageBannerIcon : MonoBehaviour
         // アニメーション中なら実行しない
         if (m_Animation) { return; }
 
-        StartCoroutine(CrossFadeAnimation(fade, frame));
+        m_CrossFadeCoroutine = StartCoroutine(CrossFadeAnimation(fade, frame));
     }
 
     /// <summary>
@@ -132,11 +140,11 @@ public class MypageBannerIcon : MonoBehaviour
         m_Animation = true;
         if (fade)
         {
-            iTween.ValueTo(gameObject, iTween.Hash("from", 0.0f, "to", 1.0f, "time", frame, "onupdate", "SetValue"));
+            iTween.ValueTo(gameObject, iTween.Hash("name", "CrossFade", "from", 0.0f, "to", 1.0f, "time", frame, "onupdate", "SetValue"));
         }
         else
         {
-            iTween.ValueTo(gameObject, iTween.Hash("from", 1.0f, "to", 0.0f, "time", frame, "onupdate", "SetValue"));
+            iTween.ValueTo(gameObject, iTween.Hash("name", "CrossFade", "from", 1.0f, "to", 0.0f, "time", frame, "onupdate", "SetValue"));
         }
 
         yield return new WaitForSeconds(frame);

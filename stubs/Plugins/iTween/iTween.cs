@@ -72,6 +72,14 @@ public class iTween : MonoBehaviour
         }
     }
 
+    public static void StopByName(GameObject target, string name)
+    {
+        foreach (iTween tween in target.GetComponents<iTween>())
+        {
+            if (name.Equals(tween.args["name"])) tween.Kill();
+        }
+    }
+
     private static void Launch(GameObject target, Hashtable args, string kind, bool add)
     {
         // A new tween of a kind replaces the one of that kind already on the object; value tweens run side by side.
