@@ -29,8 +29,8 @@ public static class PartyTrackData
 		public int TrackId;
 		public platform StoreType;
 		/// <summary>
-		/// This flag is compared for equality against Utiles.debug, so rows with true are chosen
-		/// while Utiles.debug is true and rows with false otherwise.
+		/// This flag is compared for inequality against Utiles.debug, so rows with true are chosen
+		/// while Utiles.debug is false and rows with false otherwise.
 		/// </summary>
 		public bool TestMode;
 
@@ -278,10 +278,10 @@ public static class PartyTrackData
 	/// <param name="eventId">PartyTrackData.eSendEvent.xxxx</param>
 	public static void SendEvent(eSendEvent eventId)
 	{
-		// For example, tutorial05 on a GOOGLE build with Utiles.debug true matches the row with
-		// TrackId 41264; with Utiles.debug false it matches 41791. The platform and debug values
+		// For example, tutorial05 on a GOOGLE build with Utiles.debug false matches the row with
+		// TrackId 41264; with Utiles.debug true it matches 41791. The platform and debug values
 		// are read inside the predicate, so they are evaluated again for each row scanned.
-		SendEventClass sendEvent = TrackDatas.Find(a => a.EventType == eventId && a.StoreType == Utiles.getPlatformType() && a.TestMode == Utiles.debug );
+		SendEventClass sendEvent = TrackDatas.Find(a => a.EventType == eventId && a.StoreType == Utiles.getPlatformType() && a.TestMode != Utiles.debug );
 
 		// Null means no row fits the current store and mode, as with any platform value that has
 		// no rows in the table.
@@ -314,7 +314,7 @@ public static class PartyTrackData
 
 		// This is the same lookup as in the plain overload; keep the three predicates identical,
 		// or the overloads would send different ids for one event.
-		SendEventClass sendEvent = TrackDatas.Find(a => a.EventType == eventId && a.StoreType == Utiles.getPlatformType() && a.TestMode == Utiles.debug );
+		SendEventClass sendEvent = TrackDatas.Find(a => a.EventType == eventId && a.StoreType == Utiles.getPlatformType() && a.TestMode != Utiles.debug );
 
 		if (sendEvent != null)
 		{
@@ -335,7 +335,7 @@ public static class PartyTrackData
 	/// </summary>
 	public static void SendEvent(eSendEvent eventId, object[] hash)
 	{
-		SendEventClass sendEvent = TrackDatas.Find(a => a.EventType == eventId && a.StoreType == Utiles.getPlatformType() && a.TestMode == Utiles.debug);
+		SendEventClass sendEvent = TrackDatas.Find(a => a.EventType == eventId && a.StoreType == Utiles.getPlatformType() && a.TestMode != Utiles.debug);
 		if (sendEvent != null)
 		{
 			PartytrackManager.SendEvent(sendEvent.TrackId,hash);
