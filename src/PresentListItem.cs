@@ -473,7 +473,7 @@ public class PresentListItem : MonoBehaviour
                 // スペース分引いた文字数で止める
                 if (setTo[0].Length > max_line_check)
                 {
-                    setText = setTo[0].Substring(0, max_line_check - m_space_num);
+                    setText = setTo[0].Substring(0, max_line_check - m_space_num) + add_message;
                 }
                 else
                 {
@@ -617,6 +617,16 @@ public class PresentListItem : MonoBehaviour
                     // 画像がないときは画像は読み込んだことにする
                     this.m_Loading = true;
                     ChangeNoIcon();
+
+                    List<Int32> item_list = new List<int>();
+                    item_list.Add(this.m_ID);
+                    _present_manager.GetPresent(this.m_Status,
+                        this.m_Title,
+                        this.m_Cotnents,
+                        item_list,
+                        this.m_Date,
+                        this.m_PresentName,
+                        this);
                 }
             }
         }
