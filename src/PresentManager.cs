@@ -826,6 +826,8 @@ public class PresentManager : MonoBehaviour
 				}else{
 					// 通信できなかった時のエラー
 					ShowErrorPopup();
+					_mask.gameObject.SetActive(false);
+					_presentInfoPopUp.gameObject.SetActive(false);
 
 
 					if( _present_scene )
@@ -1031,6 +1033,8 @@ public class PresentManager : MonoBehaviour
 			// アイテム分を拾い切れずにエラーが起こらないためにある条件
 			if( item_list.Count > 0)
 				message = "\n※BOXが一杯のため、プレゼントが\n\u3000受け取れませんでした。";
+			else
+				message = string.Empty;
 
 			// メッセージの時のメッセージが入る
 			// テキストの追加
