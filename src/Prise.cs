@@ -41,7 +41,7 @@ public class Prise : MonoBehaviour
     /// </summary>
     public void SetActive(bool flag)
     {
-        m_Render.enabled = true;
+        m_Render.enabled = flag;
     }
 
     /// <summary>
