@@ -47,7 +47,7 @@ public class PriseEffect : FloatBase
     public void Stop()
     {
         // iTween停止
-        iTween.Stop();
+        iTween.Stop(gameObject);
         // 初期位置を取得
         transform.localPosition = m_StartPos;
 
@@ -77,7 +77,7 @@ public class PriseEffect : FloatBase
         m_Frame = 0;
         iTween.MoveTo(gameObject, iTween.Hash(
             "path", iTweenPath.GetPath(m_PathName)
-            , "speed", _frame, "easytype", iTween.EaseType.easeOutQuint));
+            , "speed", _frame, "easetype", iTween.EaseType.easeOutQuint));
 
         StartAlpha(_end_alpha);
     }
