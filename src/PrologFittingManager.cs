@@ -247,6 +247,7 @@ public class PrologFittingManager : MonoBehaviour
 			{
 				if (!ChangeFlg)
 				{
+					ChangeFlg = true;
 					ReSetFlame(Btntype, Btn);
 					StartCoroutine(ChangeAvatar(Id, () =>
 							{
