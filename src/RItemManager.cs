@@ -225,7 +225,7 @@ private void Update() {
 	private void InfinitSLeft() 
 	{ 
 		// 表示位置を移動 
-		while (ItemList.transform.GetComponent<RectTransform>().anchoredPosition.x - m_diffPreFramePosiiton > -ItemScale * 2) 
+		while (ItemList.transform.GetComponent<RectTransform>().anchoredPosition.x - m_diffPreFramePosiiton > 0 && m_currentItemNo > 0) 
 		{ 
 			m_diffPreFramePosiiton += ItemScale; 
 			
@@ -299,7 +299,7 @@ private void Update() {
 	/// </summary> 
 	private void PageEdit() 
 	{ 
-		int Nowpage = Mathf.RoundToInt(ItemList.transform.GetComponent<RectTransform>().anchoredPosition.x / 646); 
+		int Nowpage = Mathf.RoundToInt(ItemList.transform.GetComponent<RectTransform>().anchoredPosition.x / ItemScale); 
 		int NowPageCount = -(Nowpage) + 1; 
 
 		if (NowPageCount >= MaxPage) { 
