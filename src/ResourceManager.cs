@@ -564,7 +564,10 @@ public class ResourceManager : MonoSingleton<ResourceManager>
             Debug.Log("URL = " + StartCore.main.dataPath + data.file_name);
             int result = 0;
             int res = lzip.decompress_File(StartCore.main.dataPath + data.file_name, StartCore.main.dataPath, ref result);
-            File.Delete(StartCore.main.dataPath + data.file_name);
+            if (res == 1)
+            {
+                File.Delete(StartCore.main.dataPath + data.file_name);
+            }
         }
     }
 
