@@ -13,6 +13,7 @@ public class ResultBannerButton : MonoBehaviour {
     public float _frame;
     private bool m_TouchFlag;
     private bool m_StartFadeIn;
+    private bool m_CanTouch;
     private Button m_Button;
     private Image m_BannerImage;
     private CIMstEvent m_BannerEvent;
@@ -73,6 +74,7 @@ public class ResultBannerButton : MonoBehaviour {
             1f, "time", _frame, "onupdate", "SetValue"));
         yield return new WaitForSeconds(_frame);
         m_TouchFlag = false;
+        m_CanTouch = true;
     }
 
     /// <summary>
@@ -98,13 +100,22 @@ public class ResultBannerButton : MonoBehaviour {
             tmp_str = string.Format(tmp_str, m_BannerEvent.option);
             Debug.Log("Banner URL : " + tmp_str);
             WWW web = new WWW(tmp_str);
-            if (!string.IsNullOrEmpty(web.error))
-            {
-                Debug.LogError("指定したカウントアップURLに問題があります");
-            }
+            StartCoroutine(CheckCountUpUrl(web));
         }
         Debug.Log("Store URL : " + m_BannerEvent.name);
         Application.OpenURL(m_BannerEvent.name);
+    }
+
+    /// <summary>
+    /// カウントアップURLの通信完了を待って結果を確認する
+    /// </summary>
+    private IEnumerator CheckCountUpUrl(WWW web)
+    {
+        yield return web;
+        if (!string.IsNullOrEmpty(web.error))
+        {
+            Debug.LogError("指定したカウントアップURLに問題があります");
+        }
     }
 
     /// <summary>
@@ -119,7 +130,7 @@ public class ResultBannerButton : MonoBehaviour {
         }
         else
         {
-            m_TouchFlag = false;
+            m_TouchFlag = !m_CanTouch;
         }
     }
 
@@ -131,6 +142,7 @@ public class ResultBannerButton : MonoBehaviour {
         if (m_BannerImage != null)
         {
             m_TouchFlag = true;
+            m_CanTouch = false;
             StartCoroutine(StartDestory());
         }
     }
@@ -143,7 +155,7 @@ public class ResultBannerButton : MonoBehaviour {
     {
         iTween.ValueTo(m_BannerImage.gameObject, iTween.Hash("from", 1f, "to",
             0f, "time", 0.3f, "onupdate", "SetValue"));
-        yield return new WaitForSeconds(_frame);
+        yield return new WaitForSeconds(0.3f);
         Destroy(gameObject);
     }
 }
