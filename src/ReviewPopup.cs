@@ -30,6 +30,7 @@ public class ReviewPopup : MonoBehaviour {
 
 	private bool m_OpenAnimation;
 	private bool m_OpenFlag;
+	private bool m_NameSet;
 	
 	public Vector3[] m_chara_position = new Vector3[] 
 	{
@@ -157,8 +158,12 @@ public class ReviewPopup : MonoBehaviour {
 
             _chara_image[i].transform.localPosition = m_chara_position[i];
 
-			_chara_image[i].gameObject.name += i.ToString();			
+			if (!m_NameSet)
+			{
+				_chara_image[i].gameObject.name += i.ToString();
+			}
 		}
+		m_NameSet = true;
 	}
 	
 	public void TapCloseButton()
