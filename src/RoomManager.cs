@@ -1003,10 +1003,11 @@ public class RoomManager : CachedMonoSingleton<RoomManager> {
 		cgi.setFurnitures (this, SaveDataList, (bool result) => {
 			if(result)
 			{
-				ItemManager.InitInterior();
+				StartCoroutine(ItemManager.InitInterior());
 				SaveEndFlg = true;
 			}
 			else{
+				SaveEndFlg = true;
 				UIPopupWindow.Open("save error!!!!");
 			}
 
