@@ -254,6 +254,11 @@ public class DelMask : ICommand, IPreCommand {
             "Error.",
             Condition => { if (!Condition) { isEnd = true; }; });
 
+        if (isEnd)
+        {
+            return;
+        }
+
         var img = check.GetComponent<Image>();
         if (l_time > 0)
         {
@@ -585,6 +590,11 @@ public class SetScreen : ICommand, IPreCommand {
         ScenarioManager.instance.ScriptErrorCheck(typeIndex != -1,
             "[ScreenEffect] - Not FadeType:" + type,
             Condition => { if (!Condition) { isEnd = true; }; });
+
+        if (isEnd)
+        {
+            return;
+        }
 
         MonoSingleton<global::Core.Scene.ChangeSceneManager>.instance.ChangeScene((ChangeSceneManager.eChangeType)typeIndex ,() =>
         {
