@@ -196,10 +196,10 @@ public class ScenarioManager : CachedMonoSingleton<ScenarioManager> {
     {
 		if (m_currentLine < 0) m_currentLine = 0;
         if (TapWaitFlag && !Forcing) return;
-        TapWaitFlag = true;
 		if (m_commandController.IsCommandRun() && (Forcing == false)) return;
 		if (m_commandController.IsPreCommandRun () && (Forcing == false))	return;
         if (m_scenarios.Length <= m_currentLine) return;
+        TapWaitFlag = true;
 
 		string line = ((m_currentLine!=0)?"@":string.Empty) + m_scenarios[m_currentLine];
 		line = line.Replace ("@br", string.Empty);
@@ -358,6 +358,7 @@ public class ScenarioManager : CachedMonoSingleton<ScenarioManager> {
         if (string.IsNullOrEmpty(scenarioText))
         {
             Debug.LogError("シナリオファイルが見つかりませんでした");
+            return;
         }
 
         string[] AddLines = scenarioText.Split(new string[] { "@" }, StringSplitOptions.None);
@@ -797,7 +798,8 @@ public class ScenarioManager : CachedMonoSingleton<ScenarioManager> {
         bool DebugEnd = false;
         for (int i = 0; i < m_scenarios.Length; i++)
         {
-            int findIndex = m_scenarios[i].IndexOf(":" + tag);
+            var tagMatch = System.Text.RegularExpressions.Regex.Match(m_scenarios[i], ":" + System.Text.RegularExpressions.Regex.Escape(tag) + "[ \\t\\r]*(\\n|$)");
+            int findIndex = tagMatch.Success ? tagMatch.Index : -1;
             if (findIndex != -1)
             {
                 m_currentLine = i - 1;
