@@ -137,6 +137,7 @@ public class ScenarioSaveData
 		BgAlpha = 0.5f;
 		ScenarioName = string.Empty;				
 		AnswerList = string.Empty;
+		StoryLine = 0;
 		SelectType = (int)eStorySpeed.Nomal;
 		StorySpeed = (int)eStorySpeed.Nomal;
 		StoryKey = string.Empty;
