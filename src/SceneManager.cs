@@ -92,9 +92,6 @@ public class SceneManager : CachedMonoSingleton<SceneManager>
     {
         int LastEventIdPrev = LastEventId;
 
-        Debug.Log("EventId : " + EventId);
-        LastEventId = EventId;
-
         if (Utiles.ScriptCheck)
         {
             if (!(eScene == "00_Logo" || eScene == "04_Story" || eScene == "04_StorySidestory" || eScene == "04_StoryHarlem" || eScene == "98_ScriptCheck"))
@@ -108,6 +105,9 @@ public class SceneManager : CachedMonoSingleton<SceneManager>
             return;
         }
         IsChange = true;
+
+        Debug.Log("EventId : " + EventId);
+        LastEventId = EventId;
 
         if (eScene == "08_ShopJewel" || eScene == "08_ShopStoryTicket")
         {
@@ -580,7 +580,7 @@ public class SceneManager : CachedMonoSingleton<SceneManager>
     /// <summary>ショップ用に1つ前のシーンに戻る</summary>
     public bool ChangeShopPrevScene()
     {
-        if( mDirectShopStack.Count <= 0 )
+        if( mDirectShopStack.Count <= 0 || IsChange )
         {
             return false;
         }
