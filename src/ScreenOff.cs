@@ -50,6 +50,11 @@ public class ScreenOff : ICommand, IPreCommand {
 			}
 		});
 
+		if(!MonoSingleton<ChangeSceneManager>.instance.IsUse)
+		{
+			return;
+		}
+
 		// 何かしら処理してつながっている前提
 		// 処理開始したらフォードインで元に戻す
 		Observable.EveryUpdate()
