@@ -59,13 +59,16 @@ public class ScriptCheckScene : SceneBase
 								} else {
 									UIPopupWindow.OpenTemplate (UIPopupWindow.Type.OK, string.Empty, 
 										"ユーザー登録に失敗しました。", null);
+									isLoop = false;
+									CachedMonoSingleton<SceneAccessoryManager>.instance.HideConnecting ();
 								}
 							},
 							null);
 					} else {
 						UIPopupWindow.OpenTemplate (UIPopupWindow.Type.OK, string.Empty,
 							"ユーザー登録に失敗しました。", null);
-
+						isLoop = false;
+						CachedMonoSingleton<SceneAccessoryManager>.instance.HideConnecting ();
 					}
 				},
 				null);
