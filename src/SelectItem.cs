@@ -53,6 +53,11 @@ public class SelectItem : ICommand,IPreCommand
                 if (!Condition)
                     end = true;
             });
+        if (string.IsNullOrEmpty(count))
+        {
+            end = true;
+            return;
+        }
         int count2 = Convert.ToInt16(count);
         //選択肢のタグだけ取得
         selectTags = new List<string>();
@@ -148,7 +153,13 @@ public class SelectItem : ICommand,IPreCommand
             Locaters.Add(i);
         }
 
-        Locaters.Sort((a, b) => UnityEngine.Random.Range(-1, 2));
+        for (int i = Locaters.Count - 1; i > 0; i--)
+        {
+            int j = UnityEngine.Random.Range(0, i + 1);
+            int tmp = Locaters[i];
+            Locaters[i] = Locaters[j];
+            Locaters[j] = tmp;
+        }
 
         for (int i = 0; i < selectTags.Count; i++)
         {
