@@ -86,7 +86,7 @@ public class SetChara : ICommand, IPreCommand
         CachedMonoSingleton<ScenarioManager>.instance.ScriptErrorCheck(check == null, "[chara] 同じキャラが既に存在します。",
         Condition =>
         {
-            if (!Condition)
+            if (!Condition && !CachedMonoSingleton<ScenarioManager>.instance.mStillFlag)
             {
                 //消去
                 Object.Destroy(check.gameObject);
