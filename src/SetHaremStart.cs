@@ -76,12 +76,8 @@ public class SetHaremStart : ICommand, IPreCommand{
 			.Where(a => a == "04_StoryHarlem")//シーン名が04_StoryHarlemの場合
 			.Skip(1);
 
-		var ChangeSceneAsObservable = Observable.EveryUpdate()
-			.Where(_ => ChangeSceneManager.instance.IsUse == false)                             //フレーム更新時にシーン切り替え途中でないとき
-			.Skip(1);
-
-		var StoryAsObservable = onHaremAsObservable.Zip(ChangeSceneAsObservable, (p1, p2) => new { p1, p2 });
-		var HearmAsObservable = onStoryAsObservable.Zip(ChangeSceneAsObservable, (p1, p2) => new { p1, p2 });
+		var StoryAsObservable = onHaremAsObservable.Where(_ => ChangeSceneManager.instance.IsUse == false);   //同じフレームでシーン切り替え途中でないとき
+		var HearmAsObservable = onStoryAsObservable.Where(_ => ChangeSceneManager.instance.IsUse == false);   //同じフレームでシーン切り替え途中でないとき
 
 		StoryAsObservable.Take(1).Subscribe(_ => 
 			{
