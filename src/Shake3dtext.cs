@@ -39,6 +39,12 @@ public class Shake3dtext : ICommand , IPreCommand{
 			}
 		});
 		
+		if (t3dobj == null)
+		{
+			end = true;
+			return;
+		}
+		
 		float ftime = System.Convert.ToSingle(time);
 		float fx = System.Convert.ToSingle(x);
 		float fy = System.Convert.ToSingle(y);
