@@ -38,6 +38,12 @@ public class ShakeChara : ICommand , IPreCommand{
 			}
 		});
 
+		if (charaobj == null)
+		{
+			end = true;
+			return;
+		}
+
 		float ftime = System.Convert.ToSingle(time);
 		float fx = System.Convert.ToSingle(x);
 		float fy = System.Convert.ToSingle(y);
