@@ -342,7 +342,7 @@ public class ShopAvatarTryonManager : MonoBehaviour
 			// buy
 			this.ButtonBuy = content.addOKButton("購入する", 0, 0, () => {
 				
-				shop_btn_decide_avatarlist shop_btn_decide_avatarlist = new shop_btn_decide_avatarlist();
+				shop_btn_decide_avatarlist shop_btn_decide_avatarlist = this.gameObject.AddComponent<shop_btn_decide_avatarlist>();
 				shop_btn_decide_avatarlist.GetItemList();
 
 				content.Close();
@@ -665,6 +665,7 @@ public class ShopAvatarTryonManager : MonoBehaviour
 	public void ResetAvatarFemale() {
         // あったら戻す
         var AvatarObj = this.FieldManager.FemaleAvatar;
+        this.ChangeCounts[AvatarObj] = 0;
         var FemaleTryList = this.TryOnList.FindAll(item => (item.group_id < 51 && item.group_id != 2));
         FemaleTryList.AddRange(this.RemoveIdList.FindAll(item => (item.group_id < 51 && item.group_id != 2)));
         if(FemaleTryList.Count > 0) {
@@ -674,7 +675,7 @@ public class ShopAvatarTryonManager : MonoBehaviour
 						AvatarManager.instance.CastOffAvatar(obj.id.ToString(), 
 	                                            obj.type, 
 	                                            AvatarObj, () => {
-							this.ChangeCount++;
+							this.ChangeCounts[AvatarObj]++;
 						});
 					});
 					StartCoroutine(WaitChangeOn(AvatarObj, FemaleTryList.Count));
@@ -685,7 +686,7 @@ public class ShopAvatarTryonManager : MonoBehaviour
 					this.ShopItemManager.FAvatarItemList.ForEach(obj => {
 			            AvatarManager.instance.ChangeAvatar(obj.ToString(), AvatarManager.eBaseType.female, 
 	                                    AvatarObj, () => {
-							this.ChangeCount++;
+							this.ChangeCounts[AvatarObj]++;
 						});
 					});
 					StartCoroutine(WaitChangeOn(AvatarObj, this.ShopItemManager.FAvatarItemList.Count, 
@@ -698,8 +699,9 @@ public class ShopAvatarTryonManager : MonoBehaviour
 	public void ResetAvatarMale() {
         // あったら戻す
         var AvatarObj = this.FieldManager.MaleAvatar;
-        var MaleTryList = this.TryOnList.FindAll(item => item.group_id >= 50);
-        MaleTryList.AddRange(this.RemoveIdList.FindAll(item => item.group_id >= 50));
+        this.ChangeCounts[AvatarObj] = 0;
+        var MaleTryList = this.TryOnList.FindAll(item => item.group_id >= 51);
+        MaleTryList.AddRange(this.RemoveIdList.FindAll(item => item.group_id >= 51));
         if(MaleTryList.Count > 0) {
 			if(this.ShopItemManager.MAvatarItemList.Count == 0) {
 				StartCoroutine(AvatarObj.transform.GetComponent<AvatarInfo>().StartChange(() => {
@@ -707,7 +709,7 @@ public class ShopAvatarTryonManager : MonoBehaviour
 						AvatarManager.instance.CastOffAvatar(obj.id.ToString(), 
 	                                            obj.type, 
 	                                            AvatarObj, () => {
-							this.ChangeCount++;
+							this.ChangeCounts[AvatarObj]++;
 						});
 					});
 					StartCoroutine(WaitChangeOn(AvatarObj, MaleTryList.Count));
@@ -718,7 +720,7 @@ public class ShopAvatarTryonManager : MonoBehaviour
 					this.ShopItemManager.MAvatarItemList.ForEach(obj => {
 			            AvatarManager.instance.ChangeAvatar(obj.ToString(), AvatarManager.eBaseType.male, 
 	                                    AvatarObj, () => {
-							this.ChangeCount++;
+							this.ChangeCounts[AvatarObj]++;
 						});
 					});
 					StartCoroutine(WaitChangeOn(AvatarObj, this.ShopItemManager.MAvatarItemList.Count,
@@ -730,23 +732,23 @@ public class ShopAvatarTryonManager : MonoBehaviour
 
 	private IEnumerator WaitChangeOn(GameObject AvatarObj, int Limit, 
 		List<CIMstShop> TryList = null, List<int> AvatarList = null) {
-		while(this.ChangeCount < Limit) {
+		while(this.ChangeCounts[AvatarObj] < Limit) {
 			yield return null;
 		}
-		this.ChangeCount = 0;
+		this.ChangeCounts[AvatarObj] = 0;
 		if(TryList != null) {
 			TryList.ForEach(obj => {
 				if(!AvatarList.Exists(item => item == obj.id)) {
                 	AvatarManager.instance.CastOffAvatar(obj.id.ToString(), 
                                                         obj.type, AvatarObj, () => {
-						this.ChangeCount++;
+						this.ChangeCounts[AvatarObj]++;
 					});
 				}
 				else {
-					this.ChangeCount++;
+					this.ChangeCounts[AvatarObj]++;
 				}
 			});
-			while(this.ChangeCount < TryList.Count) {
+			while(this.ChangeCounts[AvatarObj] < TryList.Count) {
 				yield return null;
 			}
 		}
@@ -776,7 +778,7 @@ public class ShopAvatarTryonManager : MonoBehaviour
                     this.AvatarBG.GetComponent<SpriteRenderer>().sprite = sprite;
                 });
 			}
-			else if(obj.group_id < 50) {
+			else if(obj.group_id < 51) {
 				AvatarManager.instance.ChangeAvatar(obj.id.ToString(), AvatarManager.eBaseType.female, FAvatarObj, null);
 			}
 			else {
@@ -877,5 +879,6 @@ public class ShopAvatarTryonManager : MonoBehaviour
 	private int HaveCount = 0;
 
 	private int ChangeCount = 0;
+	private Dictionary<GameObject, int> ChangeCounts = new Dictionary<GameObject, int>();
 	#endregion
 }
