@@ -219,7 +219,7 @@ public class ShopButtonManager : MonoBehaviour
                 img.sprite = ItemIconList[Index].Icon;
             }
             PlusLoadCount++;
-            if (PlusLoadCount == PlusCount)
+            if (PlusLoadCount >= PlusCount)
             {
                 PlusLoadFlg = true;
             }
@@ -240,7 +240,7 @@ public class ShopButtonManager : MonoBehaviour
             item.Icon = icon;
             ItemIconList.Add(item);
             PlusLoadCount++;
-            if (PlusLoadCount == PlusCount)
+            if (PlusLoadCount >= PlusCount)
             {
                 PlusLoadFlg = true;
             }
