@@ -330,7 +330,7 @@ public class ShopItemListManagerAvatar : MonoBehaviour
 
 	void InfinitSLeft()
 	{
-		while (ItemButtonList.transform.GetComponent<RectTransform>().anchoredPosition.x - this.m_diffPreFramePosiiton > -ItemScale * 5)
+		while (ItemButtonList.transform.GetComponent<RectTransform>().anchoredPosition.x - this.m_diffPreFramePosiiton > 0 && this.m_currentItemNo > 0)
 		{
 			this.m_diffPreFramePosiiton += ItemScale;
 
@@ -369,6 +369,11 @@ public class ShopItemListManagerAvatar : MonoBehaviour
 		for (int i = 0; i < ButtonList.Length; i++)
 		{
 			ButtonList[i].Init();
+		}
+
+		if (this.SelectFlame != null && this.SelectFlame.transform.IsChildOf(obj.transform))
+		{
+			GameObject.DestroyImmediate(this.SelectFlame);
 		}
 
 		for (int i = 0; i < ButtonCount; i++)
@@ -431,6 +436,7 @@ public class ShopItemListManagerAvatar : MonoBehaviour
 	{
 		this.m_diffPreFramePosiiton = 0f;
 		this.m_currentItemNo = 0;
+		int prevSpriteCount = Mathf.Min(this.m_instantateItemCount * 4, this.ShopItemManager.AvatarStatusList.Count);
 		this.m_instantateItemCount = 0;
 		this.Dial.IsInfinityScrool = false;
 		this.InfinitFlag = false;
@@ -441,10 +447,10 @@ public class ShopItemListManagerAvatar : MonoBehaviour
 		this.SortBase.SortReset();
 		Dial.SetHorizontalId(0, true);
 
-		if (this.ShopItemManager.SetSpriteCount < this.m_instantateItemCount * 4)
+		if (this.ShopItemManager.SetSpriteCount < prevSpriteCount)
 		{
 			CachedMonoSingleton<SceneAccessoryManager>.instance.ShowConnecting();
-			while (this.ShopItemManager.SetSpriteCount < this.m_instantateItemCount * 4)
+			while (this.ShopItemManager.SetSpriteCount < prevSpriteCount)
 			{
 
 				yield return null;

@@ -48,6 +48,7 @@ namespace UnityEngine
 
         // hierarchy
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
+        public bool IsChildOf(Transform p) { for (var a = this; a != null; a = a.parentT) if (a == p) return true; return false; }
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
