@@ -209,6 +209,7 @@ public class ShopJewelMenu : MonoBehaviour {
             }
             else
             {
+                UIPopupWindow.OpenTemplate(UIPopupWindow.Type.CLOSE, "生年月登録エラー", "生年月の登録に失敗しました。\n再度お試しください。", null, null, null);
                 SetAgeFlg = true;
             }
         });
@@ -287,12 +288,14 @@ public class ShopJewelMenu : MonoBehaviour {
                         else
                         {
                             Debug.Log("error");
+                            UIPopupWindow.OpenTemplate(UIPopupWindow.Type.CLOSE, "購入エラー", "購入エラーが発生しました。", null, null, null).OnOpenAction += () => ActionOk();
                         }
                     });
                 }
                 else
                 {
                     Debug.Log("error");
+                    UIPopupWindow.OpenTemplate(UIPopupWindow.Type.CLOSE, "購入エラー", "購入エラーが発生しました。", null, null, null).OnOpenAction += () => ActionOk();
                 }
             });
         }
