@@ -259,6 +259,7 @@ public class ShopTicketMenu : MonoBehaviour
 				else
 				{
 					SetAgeFlg = true;
+					UIPopupWindow.OpenTemplate(UIPopupWindow.Type.CLOSE, "生年月登録エラー", "生年月の登録に失敗しました。\n再度お試しください。", null);
 				}
 			}
 		);
