@@ -657,9 +657,9 @@ public class SideStampManager : MonoBehaviour {
             //数字を列の総数から割り出し
             int line = GetLineNum(m_ChangeIconNumberList[0]);
             //位置を下から何列目かで比率を出す
-            float end = 1.0f - ((float)(line - 1) / (float)(m_TotalLineNum - 1));
+            float end = (m_TotalLineNum > 1) ? 1.0f - ((float)(line - 1) / (float)(m_TotalLineNum - 1)) : 1.0f;
             //制限をかける
-            Mathf.Clamp(end, 0, 1);
+            end = Mathf.Clamp(end, 0, 1);
             while (frame < m_move_bar_frame)
             {
                 frame += Time.deltaTime;
