@@ -74,9 +74,8 @@ public class SingletonBase<T> : MonoBehaviour where T : MonoBehaviour
         {
             System.Type type = typeof(T);
             m_Instance = (T)FindObjectOfType(type);
-            return true;
         }
-        else if (m_Instance == this)
+        if (m_Instance == this)
         {
             return true;
         }
