@@ -23,6 +23,17 @@ public class StillCam : MonoBehaviour {
 
 	}
 	
+	void OnDestroy () {
+		if(null != rt){
+			if(thisCamera != null && thisCamera.targetTexture == rt){
+				thisCamera.targetTexture = null;
+			}
+			rt.Release();
+			Destroy(rt);
+			rt = null;
+		}
+	}
+
 	// Update is called once per frame
 	void Update () {
 		int x = (int)(640 * RenderTextureScale);

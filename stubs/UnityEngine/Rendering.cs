@@ -66,6 +66,7 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) { w = width; h = height; this.depth = depth; }
         public int depth { get; set; }
         public static RenderTexture active { get; set; }
+        public void Release() { }
     }
 
     public sealed class Sprite : Object
