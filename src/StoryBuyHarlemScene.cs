@@ -143,6 +143,7 @@ public class StoryBuyHarlemScene : SceneBase
 								else
 								{
 									objects.Banner.gameObject.SetActive(false);
+									loadCheck_img = true;
 								}
 
 								Core.Base.CachedMonoSingleton<LoadAssetBundle>.instance.LoadSprite(string.Format("thumb_story_000{0}", mainChara.id), (spr) => 
@@ -150,7 +151,7 @@ public class StoryBuyHarlemScene : SceneBase
 										loadCheck_thumb = true;
 										if(IsHave)
 										{
-											objects.BuyButton.Set(mst_herem.name,"Harem Episode",string.Format("{0}個", herlemShopData.money.ToString()),(money_type)herlemShopData.money_type, "購入済み",spr, 
+											objects.BuyButton.Set(mst_herem != null ? mst_herem.name : string.Empty,"Harem Episode",string.Format("{0}個", herlemShopData.money.ToString()),(money_type)herlemShopData.money_type, "購入済み",spr, 
 												()=>
 												{
 													UIPopupWindow.OpenTemplate(UIPopupWindow.Type.OK,"Harem Episode", "購入済みです");
@@ -166,7 +167,7 @@ public class StoryBuyHarlemScene : SceneBase
 										}
 										else
 										{
-											objects.BuyButton.Set(mst_herem.name,"Harem Episode",string.Format("{0}個", herlemShopData.money.ToString()),(money_type)herlemShopData.money_type, "購入",spr, ()=>
+											objects.BuyButton.Set(mst_herem != null ? mst_herem.name : string.Empty,"Harem Episode",string.Format("{0}個", herlemShopData.money.ToString()),(money_type)herlemShopData.money_type, "購入",spr, ()=>
 												{
 													BuyStory(herlemShopData,spr);
 												});
