@@ -118,7 +118,7 @@ public class StoryMissionClearScene : SceneBase
                     case EpisodeManager.eMissionType.Game:
                         pos = new Vector3(ResData.game_mission[mainChara.id - 1].posX, ResData.game_mission[mainChara.id - 1].posY, 0f);
                         Scale = System.Convert.ToSingle(ResData.game_mission[mainChara.id - 1].scale);
-                        backgroundName = ResData.talk_mission[mainChara.id - 1].background;
+                        backgroundName = ResData.game_mission[mainChara.id - 1].background;
                         break;
                     case EpisodeManager.eMissionType.Talk:
                         pos = new Vector3(ResData.talk_mission[mainChara.id - 1].posX, ResData.talk_mission[mainChara.id - 1].posY, 0f);
