@@ -113,7 +113,7 @@ public class StoryMissionEventScene : SceneBase
 				case EpisodeManager.eMissionType.Game:
 					pos = new Vector3 (Convert.ToSingle(ResData.game_mission[mainChara.id - 1].posX), Convert.ToSingle(ResData.game_mission[mainChara.id - 1].posY), 0);
 					Scale = Convert.ToSingle(ResData.game_mission[mainChara.id - 1].scale);
-					BgName = ResData.talk_mission[mainChara.id - 1].background;
+					BgName = ResData.game_mission[mainChara.id - 1].background;
 					break;
 				case EpisodeManager.eMissionType.Talk:
 					pos = new Vector3 (Convert.ToSingle(ResData.talk_mission[mainChara.id - 1].posX), Convert.ToSingle(ResData.talk_mission[mainChara.id - 1].posY), 0);
