@@ -1164,7 +1164,7 @@ public class StoryMissionScene : SceneBase
 								{
 									SetMission();
 								};
-								UseItemOther.UseItem(4, closeAction, initAction);
+								UseItemOther.UseItem(RecoveryItemId, closeAction, initAction);
 							}
 							else
 							{
