@@ -32,6 +32,9 @@ public class StoryTitleEffectCloseCmd : ICommand ,IPreCommand
 			}
 		});
 		
+		if (title == null) {
+			return;
+		}
 		UnityEngine.Object.Destroy(title.gameObject);
 	}
 	
