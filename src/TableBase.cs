@@ -38,7 +38,12 @@ public abstract class TableBase<T>
 	{
 		foreach (FieldInfo fi in fieldInfos)
 		{
-			fi.SetValue(this, rec[fi.Name]);
+			object value = rec[fi.Name];
+			if (value is DBNull)
+			{
+				value = fi.FieldType.IsValueType ? Activator.CreateInstance(fi.FieldType) : null;
+			}
+			fi.SetValue(this, value);
 		}
 	}
 
@@ -61,7 +66,7 @@ public abstract class TableBase<T>
 					}
 					else if (fi.FieldType == typeof(int))
 					{
-						if(!string.IsNullOrEmpty(data[fi.Name].ToString()))
+						if(data[fi.Name] != null && !string.IsNullOrEmpty(data[fi.Name].ToString()))
 						{
 							fi.SetValue(this, int.Parse( data[fi.Name].ToString() ));
 						}
