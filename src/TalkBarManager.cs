@@ -57,10 +57,10 @@ public class TalkBarManager : MonoBehaviour {
 		foreach (Transform child in transform) 
 			list.Add (child);
 
-		for( int i = 0; i < staminaCount; ++i )
+		for( int i = 0; i < list.Count; ++i )
 		{
 			GameObject offObj = list[i].transform.FindChild("Item_off").gameObject;
-			offObj.SetActive(false);
+			offObj.SetActive(i >= staminaCount);
 		}
 	}
 
