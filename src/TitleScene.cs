@@ -197,6 +197,8 @@ public class TitleScene : SceneBase
                                                 {
                                                     if (!setResult)
                                                     {
+                                                        NextFlag = false;
+                                                        SceneAccessoryManager.instance.HideConnecting();
                                                         return;
                                                     }
                                                     CCommon common = new CCommon();
@@ -206,11 +208,26 @@ public class TitleScene : SceneBase
                                                             {
                                                                 NextScene();
                                                             }
+                                                            else
+                                                            {
+                                                                NextFlag = false;
+                                                                SceneAccessoryManager.instance.HideConnecting();
+                                                            }
                                                         }, new NetworkTemplate.NonBasePopUp());
                                                 });
                                         });
                                 }
+                                else
+                                {
+                                    NextFlag = false;
+                                    SceneAccessoryManager.instance.HideConnecting();
+                                }
                             },new NetworkTemplate.NonBasePopUp());
+                    }
+                    else
+                    {
+                        NextFlag = false;
+                        SceneAccessoryManager.instance.HideConnecting();
                     }
                 }, new NetworkTemplate.NonBasePopUp());
             return;
@@ -253,6 +270,8 @@ public class TitleScene : SceneBase
                 else
                 {
                     Debug.LogError("RefreshUserProfile");
+                    NextFlag = false;
+                    SceneAccessoryManager.instance.HideConnecting();
                 }
             }, new NetworkTemplate.NonBasePopUp());
         }
