@@ -133,6 +133,9 @@ public class TodayFortuneManager : MonoBehaviour
                 }));
 			} else {
 				Debug.Assert(false, "Fortune Get Error!!!!");
+                Core.Base.CachedMonoSingleton<SceneManager>.instance.EndScreenEffect();
+                Core.Base.CachedMonoSingleton<Core.Scene.SceneAccessoryManager>.instance.HideConnecting();
+                BlackBG.gameObject.SetActive(false);
 		    }
 	    }, networkPopup);
     }
@@ -209,6 +212,10 @@ public class TodayFortuneManager : MonoBehaviour
                     }
                 });
             });
+        }
+        else
+        {
+            EndAction();
         }
     }
 
