@@ -357,6 +357,7 @@ public class UIHeader : UIPartsBase
         }
         else
         {
+            headerMoveFlag = true;
             iTweenCommon.MoveTo(GetComponent<RectTransform>(), new Vector2(0, 230), time, iTween.EaseType.easeInOutSine, true, iTween.LoopType.none);
             StartCoroutine(YieldFunction.WaitYieldFunction(time, () =>
             {
@@ -378,6 +379,7 @@ public class UIHeader : UIPartsBase
         }
         else
         {
+            headerMoveFlag = true;
             iTweenCommon.MoveTo(GetComponent<RectTransform>(), new Vector2(0, 0), time, iTween.EaseType.easeInOutSine, true, iTween.LoopType.none);
             StartCoroutine(YieldFunction.WaitYieldFunction(time, () =>
             {
