@@ -412,7 +412,7 @@ public class UILoginBonus : UIPartsBase {
 	private void SetRotateIcon(GameObject Chain , int Index) {
 		GameObject Posision = Chain.transform.GetChild (Index).gameObject;
 		GameObject Icon = Posision.transform.GetChild(0).gameObject;
-		Icon.transform.localRotation = new Quaternion(0 , 0 , 0 , 0);
+		Icon.transform.localRotation = Quaternion.identity;
 		Icon.transform.Rotate(0 , 0 , -this.ZPos[Index]);
 		Icon.transform.Rotate(0 , 0 , -20);
 		StartCoroutine (this.RotateIcon(Icon));
