@@ -190,7 +190,7 @@ public class UINewsText : MonoBehaviour
             button.SetButtunSprite(Core.Atlas.AtlasTable._Common.ecommon.common_btn_m_red);
         }
 
-        if (data.color.Equals("bluse"))
+        if (data.color.Equals("blue") || data.color.Equals("bluse"))
         {
             button.SetButtunSprite(Core.Atlas.AtlasTable._Common.ecommon.common_btn_m_blue);
         }
