@@ -56,6 +56,7 @@ public class UIPartsManager : Core.Base.CachedMonoSingleton<UIPartsManager> {
 	public UIEventGrobalMenu EventMenu;
 	public UIEventHeader EventHedaer;
 	public GameObject EventPopup;
+	int EventPopupId;
 
 	/// <summary>
 	/// Normal takes the plain Resources prefab; EventTypeA uses EventManager's current event and
@@ -139,7 +140,11 @@ public class UIPartsManager : Core.Base.CachedMonoSingleton<UIPartsManager> {
 				int OptionId = EventManagerTypeB.instance.CheckEventOptionMoveGrobalMenu();                   //プライオリティが高いイベント
 				bool Jadge = EventManagerTypeB.instance.CheckEvent(OptionId);//現在プライオリティが最も高いイベントが受領済みかどうか
 				if(!Jadge){
-					return LoadUIParts(parts, GrobalType.Normal);
+					UIPartsBase normalBase = LoadUIParts(parts, GrobalType.Normal);
+					if(EndAction != null){
+						EndAction(normalBase);
+					}
+					return normalBase;
 				}
 				string BResouceId = EventManagerTypeB.instance.GetEventData ().resource_name;
 				StartCoroutine(LoadEventGrobalMenu(BResouceId, () => {
@@ -439,7 +444,7 @@ public class UIPartsManager : Core.Base.CachedMonoSingleton<UIPartsManager> {
         }
         // A popup that is already loaded is reused when its Image has a sprite; a bundle is
         // consulted only otherwise.
-        if (EventPopup != null && EventPopup.gameObject != null)
+        if (EventPopup != null && EventPopup.gameObject != null && EventPopupId == Eventid)
         {
             Sprite spr = EventPopup.GetComponent<UnityEngine.UI.Image>().sprite;
             OptionPopUpImage optionobj = EventPopup.GetComponent<OptionPopUpImage>();
@@ -482,6 +487,7 @@ public class UIPartsManager : Core.Base.CachedMonoSingleton<UIPartsManager> {
         {
             SceneAccessoryManager.instance.HideConnecting();
             EventPopup = menu;
+            EventPopupId = Eventid;
             EventPopup.transform.SetParent(this.transform);
             Sprite spr = EventPopup.GetComponent<UnityEngine.UI.Image>().sprite;
             OptionPopUpImage optionobj = EventPopup.GetComponent<OptionPopUpImage>();
