@@ -234,6 +234,11 @@ public class UIPopupWindow : Core.Base.CachedMonoBehaviour
             case Type.OK_PINK:
                 popup.addOKPinkButton(pushAction: buttonOKAction);
                 break;
+
+            case Type.TITLE_RETRY:
+                popup.addCancelButton("タイトルに戻る", 250, pushAction: buttonCancelAction);
+                popup.addOKButton("リトライ", pushAction: buttonOKAction);
+                break;
         }
 
 
@@ -357,6 +362,11 @@ public class UIPopupWindow : Core.Base.CachedMonoBehaviour
 
             case Type.OK_PINK:
                 popup.addOKPinkButton(pushAction: buttonOKAction);
+                break;
+
+            case Type.TITLE_RETRY:
+                popup.addCancelButton("タイトルに戻る", 250, pushAction: buttonCancelAction);
+                popup.addOKButton("リトライ", pushAction: buttonOKAction);
                 break;
         }
     }
@@ -654,7 +664,9 @@ public class UIPopupWindow : Core.Base.CachedMonoBehaviour
         layerGameObject.GetComponent<ContentSizeFitter>().verticalFit = UnityEngine.UI.ContentSizeFitter.FitMode.Unconstrained;
         layerGameObject.transform.SetParent(this.gameObject.transform.FindChild("Button"));
 
-        string scene_name = Core.Base.CachedMonoSingleton<SceneManager>.instance.getNowScene().name;
+        string scene_name = "";
+        if (Core.Base.CachedMonoSingleton<SceneManager>.instance.getNowScene() != null)
+            scene_name = Core.Base.CachedMonoSingleton<SceneManager>.instance.getNowScene().name;
         int EventId = Core.Base.CachedMonoSingleton<SceneManager>.instance.LastEventId;
 
         if (Core.Base.MonoSingleton<TutorialManager>.instance.NowState() < TutorialManager.eTutorialSate.End)
