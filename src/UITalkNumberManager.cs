@@ -2,7 +2,7 @@
  * Shows a count clamped to 0 through 9999 with up to four digit images, using the same
  * game_num_{digit} sprite lookup and top-down place splitting as the short counter. It draws only
  * when SetCount is called: once from Start after all four digits are hidden, and then whenever
- * callers set a new value. SetCount itself only turns images on.
+ * callers set a new value. SetCount hides all four images, then turns on the ones it needs.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -39,6 +39,10 @@ public class UITalkNumberManager : MonoBehaviour
 			if (count < 0) {
 				count = 0;
 			}
+			this.place1.gameObject.SetActive(false);
+			this.place10.gameObject.SetActive(false);
+			this.place100.gameObject.SetActive(false);
+			this.place1k.gameObject.SetActive(false);
 			
 			
 			
