@@ -133,6 +133,8 @@ public class UseItemUI : PopupContentBase
 			while ( m_ObjectList.Count > 0 )
 			{
 				item_detail_obj = m_ObjectList [ 0 ].gameObject;
+				item_detail_obj.transform.SetParent ( null );
+				Destroy ( item_detail_obj );
 				m_ObjectList.Remove ( m_ObjectList [ 0 ] );
 			}
 		}
