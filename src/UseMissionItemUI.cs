@@ -175,7 +175,7 @@ public class UseMissionItemUI : PopupContentBase
 
     public void DialAdd()
     {
-        if (dial.HorizontalId + 1 >= DialMaxCount)
+        if (dial.HorizontalId + 1 > DialMaxCount)
             return;
 
         dial.AddHorizontalId(-1);
