@@ -146,9 +146,9 @@ public class UserTabManager : MonoBehaviour {
             UserItemManager.GroupSubId = NewSubGenre;
 
             //移動制御
-            for (int i = 0; i < UserItemManager.GenreIndexList.Length; i++)
+            for (int i = 0; i < TabList.Count; i++)
             {
-                if (NewGenre == UserItemManager.GenreIndexList[i])
+                if (NewButtonName == TabList[i].transform)
                 {
                     Vector3 TmpPos = ScrollItem.transform.GetComponent<RectTransform>().anchoredPosition;
                     if (TmpPos.x < i * -TabSize)
@@ -212,5 +212,6 @@ public class UserTabManager : MonoBehaviour {
         {
             GameObject.DestroyImmediate(c.gameObject);
         }
+        TabList.Clear();
     }
 }
