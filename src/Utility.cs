@@ -22,9 +22,11 @@ public static class Utility {
 		
 		// The write runs in one step on the thread running the coroutine; only its start is
 		// delayed by a frame.
-		FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write);
-		fs.Write(data, 0, data.Length);
-		fs.Close();
+		using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write))
+		{
+			fs.Write(data, 0, data.Length);
+			fs.Close();
+		}
 		
 		yield return 0;
 	}
@@ -36,8 +38,10 @@ public static class Utility {
 	/// <param name="data">Data.</param>
 	public static void SyncWriteFile(string path, byte[] data)
 	{
-		FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write);
-		fs.Write(data, 0, data.Length);
-		fs.Close();
+		using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write))
+		{
+			fs.Write(data, 0, data.Length);
+			fs.Close();
+		}
 	}
 }
