@@ -44,6 +44,7 @@ public class Vibrate : ICommand , IPreCommand{
 				}
 				});
 		
+			if (Application.platform == RuntimePlatform.Android) {
 			AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 			AndroidJavaObject vibrator= currentActivity.Call<AndroidJavaObject>("getSystemService", "vibrator");
@@ -53,6 +54,9 @@ public class Vibrate : ICommand , IPreCommand{
 			vibrator.Dispose();
 			currentActivity.Dispose();
 			unityPlayer.Dispose();
+			} else {
+				CachedMonoSingleton<ScenarioManager>.instance.StartCoroutine(TakeVibrate(l_time));
+			}
 
 			if (l_wait) {
 				CachedMonoSingleton<ScenarioManager>.instance.StartCoroutine(YieldFunction.WaitYieldFunction(l_time, () =>{

@@ -7,8 +7,12 @@ namespace UnityEngine
 {
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
+
     public static class Application
     {
+        // the build is Android's (UNITY_ANDROID)
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         internal static void RaiseLog(string condition, string stackTrace, LogType type) { var h = logMessageReceived; if (h != null) h(condition, stackTrace, type); }
