@@ -32,6 +32,10 @@ public class autonext : ICommand , IPreCommand
 			}
 		});
 
+		if (string.IsNullOrEmpty(time)) {
+			return;
+		}
+
 		float timeValue = System.Convert.ToSingle(time);
 
 		CachedMonoSingleton<ScenarioManager>.instance.StartCoroutine(YieldFunction.WaitYieldFunction(timeValue, () => {
