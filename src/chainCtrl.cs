@@ -21,7 +21,7 @@ public class chainCtrl : MonoBehaviour
 
         for (int cnt = 5; cnt < buttons.Length; cnt++)
         {
-            iTween.RotateTo(buttons[cnt], iTween.Hash("z", (((buttons[cnt].gameObject.transform.rotation.z * 180) / 3.1415927f) + (Random.Range(0, 2) * 2 - 1) * Random.Range(50, 60)), "time", 0.5f, "easetype", iTween.EaseType.easeInCubic, "islocal", true));
+            iTween.RotateTo(buttons[cnt], iTween.Hash("z", (buttons[cnt].gameObject.transform.localEulerAngles.z + (Random.Range(0, 2) * 2 - 1) * Random.Range(50, 60)), "time", 0.5f, "easetype", iTween.EaseType.easeInCubic, "islocal", true));
         }
         StartCoroutine("chainRebound1");
     }
@@ -60,7 +60,7 @@ public class chainCtrl : MonoBehaviour
 
         for (int cnt = 0; cnt < 5; cnt++)
         {
-            iTween.RotateTo(buttons[cnt], iTween.Hash("z", (((buttons[cnt].gameObject.transform.rotation.z * 180) / 3.1415927f) + (Random.Range(0, 2) * 2 - 1) * Random.Range(50, 60)), "time", 0.5f, "easetype", iTween.EaseType.easeInCubic, "islocal", true));
+            iTween.RotateTo(buttons[cnt], iTween.Hash("z", (buttons[cnt].gameObject.transform.localEulerAngles.z + (Random.Range(0, 2) * 2 - 1) * Random.Range(50, 60)), "time", 0.5f, "easetype", iTween.EaseType.easeInCubic, "islocal", true));
         }
         StartCoroutine("chainRebound2");
     }
