@@ -354,6 +354,8 @@ public class characterSelector : MonoBehaviour {
 								(bool a) => {
 									if (a == true) {
 										SerServerData();
+									} else {
+										this.StartCommit = false;
 									}
 								});
 						}
@@ -396,6 +398,9 @@ public class characterSelector : MonoBehaviour {
 							CachedMonoSingleton<SceneManager>.instance.ChangeScene(SceneList.eScene._MyPage, ChangeSceneManager.eChangeType.Fade);
 							CachedMonoSingleton<SceneAccessoryManager>.instance.HideConnecting();
 						}
+					} else {
+						CachedMonoSingleton<SceneManager>.instance.ChangeScene(SceneList.eScene._MyPage, ChangeSceneManager.eChangeType.Fade);
+						CachedMonoSingleton<SceneAccessoryManager>.instance.HideConnecting();
 					}
 				} else {
 					CachedMonoSingleton<SceneAccessoryManager>.instance.HideConnecting();
