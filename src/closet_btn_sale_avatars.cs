@@ -33,7 +33,7 @@ public class closet_btn_sale_avatars : MonoBehaviour {
             int PosCount = ((int)(ContentPos - 30) / 60);	//60は子要素の相対幅、30はそれぞれの初期値
             SelectCount = (PosCount * -1) + 1;
 
-            if (SelectCount > Status[0].value)
+            if (SelectCount >= Status[0].value)
             {
                 SelectCount = Status[0].value;
 
@@ -137,7 +137,7 @@ public class closet_btn_sale_avatars : MonoBehaviour {
                 UserItemManager.SaleItems(() =>
                 {
                     UIPopupWindow.OpenTemplate(UIPopupWindow.Type.CLOSE, "売却結果", string.Empty, SaleResualtPrefab);
-                    CachedMonoSingleton<SceneAccessoryManager>.instance.ShowConnecting();
+                    CachedMonoSingleton<SceneAccessoryManager>.instance.HideConnecting();
                 });
                 return true;
             }, null);
@@ -147,7 +147,7 @@ public class closet_btn_sale_avatars : MonoBehaviour {
             UserItemManager.SaleItems(() =>
             {
                 UIPopupWindow.OpenTemplate(UIPopupWindow.Type.CLOSE, "売却結果", string.Empty, SaleResualtPrefab);
-                CachedMonoSingleton<SceneAccessoryManager>.instance.ShowConnecting();
+                CachedMonoSingleton<SceneAccessoryManager>.instance.HideConnecting();
             });
         }
 
