@@ -39,6 +39,7 @@ public class DelText3D : ICommand , IPreCommand
 		}
 		);
 		
+		if (t3d == null) return;
 		UnityEngine.Object.Destroy(t3d.gameObject);
 
 	}
