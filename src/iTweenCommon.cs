@@ -91,7 +91,7 @@ public sealed class iTweenCommon : MonoBehaviour
         toShakeObject.transform.localScale = Vector3.one;
         iTween.ShakePosition(toShakeObject, new Vector3(amount.x, amount.y, 0), time);
 
-        var mb = toShakeObject.AddComponent<MonoBehaviour>();
+        var mb = toShakeObject.AddComponent<iTweenCommon>();
         var disposable = Observable.EveryUpdate().Subscribe(_ =>
         {
             if (rect != null && toShakeObject != null)
