@@ -92,6 +92,7 @@ public class item_btn_select : MonoBehaviour , IPointerDownHandler , IPointerUpH
 			if ( ItemListM.CheckTalkMission () && ItemListM.GetPointToClear () > 0 )
 			{
 				MissionModeFlg = true;
+				FriendlyId = ItemListM.MainCharacter;
 				DialPopMake ( ItemListM , Have , ItemListM.MainCharacter );
 			}
 			else
@@ -212,7 +213,7 @@ public class item_btn_select : MonoBehaviour , IPointerDownHandler , IPointerUpH
 		var content = UIPopupWindow.OpenTemplate ( UIPopupWindow.Type.CANCEL , "アイテム使用確認" , string.Empty , FriendlyItem ,null, new UICommonButton.ButtonAction(()=>{
 						if ( ItemListM.EndAction != null )
 						{
-							ItemListM.UpdateAction ();
+							if ( ItemListM.UpdateAction != null )	ItemListM.UpdateAction ();
 							ItemListM.EndAction ();
 						}
 			return true;} ) );
