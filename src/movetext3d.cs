@@ -60,6 +60,10 @@ public class MoveText3D : ICommand , IPreCommand
 			}
 		});
 
+		if (easeType == -1) {
+			isEnd = true;
+			return;
+		}
 		float timeVal       = Convert.ToSingle(time);
 		float sizeVal       = Convert.ToSingle(size);
 		float rotateXVal    = Convert.ToSingle(rotatex);
@@ -89,6 +93,10 @@ public class MoveText3D : ICommand , IPreCommand
 		}
 		);
 		
+		if (t3d == null) {
+			isEnd = true;
+			return;
+		}
 		iTween.MoveTo    (t3d.gameObject, iTween.Hash ("x", posXVal, "y", posYVal, "z", posZVal, "LoopType", iTween.LoopType.none, "EaseType", (iTween.EaseType)easeType, "islocal", true, "time", timeVal));
 		iTween.RotateTo  (t3d.gameObject, iTween.Hash ("x", rotateXVal, "y", rotateYVal, "z", rotateZVal, "LoopType", iTween.LoopType.none, "EaseType", (iTween.EaseType)easeType, "islocal", true, "time", timeVal));
 		iTween.ScaleTo   (t3d.gameObject, iTween.Hash ("x", sizeVal, "y", sizeVal, "z", sizeVal, "LoopType", iTween.LoopType.none, "EaseType", (iTween.EaseType)easeType, "islocal", true, "time", timeVal));
