@@ -22,6 +22,11 @@ public class room_btn_item_saleinterior : MonoBehaviour, IPointerUpHandler, IPoi
 	{
 		Init();
 
+		if (Status != null)
+		{
+			transform.gameObject.SetActive(true);
+		}
+
 
 	}
 
