@@ -218,7 +218,7 @@ public class ShopItemListManagerInterior : MonoBehaviour
 	
 	private void InfinitSLeft ()
 	{
-		while (((UnityEngine.RectTransform)ItemList.transform).anchoredPosition.x - m_diffPreFramePosiiton > -ItemScale * 2) {
+		while (((UnityEngine.RectTransform)ItemList.transform).anchoredPosition.x - m_diffPreFramePosiiton > 0 && m_currentItemNo > 0) {
 			m_diffPreFramePosiiton += ItemScale;
 			
 			int itemCount = m_instantateItemCount - 1;
