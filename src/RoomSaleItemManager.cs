@@ -190,7 +190,7 @@ public class RoomSaleItemManager : MonoBehaviour
 	//注意左側から追加する時は順序を逆にする
 	void InfinitSLeft ()
 	{
-		while (ItemList.transform.GetComponent<RectTransform>().anchoredPosition.x - m_diffPreFramePosiiton > -ItemScale * 2.0f) {
+		while (ItemList.transform.GetComponent<RectTransform>().anchoredPosition.x - m_diffPreFramePosiiton > 0 && m_currentItemNo > 0) {
 			m_diffPreFramePosiiton += ItemScale;
 			
 			int index = m_instantateItemCount - 1;
