@@ -39,11 +39,13 @@ public class ChangeFace : ICommand, IPreCommand {
 		Core.Base.CachedMonoSingleton<ScenarioManager>.instance.ScriptErrorCheck(chara != null, "[changeface]Not Found CharaName:" + charaName, (Condition) => {
 			return;
 		});
+		if (chara == null) return;
 
 		var c = chara.GetComponent<Character>();
 		Core.Base.CachedMonoSingleton<ScenarioManager>.instance.ScriptErrorCheck(c != null, "[changeface]Not Found CharaName:" + charaName, (Condition) => {
 			return;
 		});
+		if (c == null) return;
 
 		c.ChangeFace(face);
 	}
