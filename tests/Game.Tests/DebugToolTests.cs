@@ -169,6 +169,18 @@ public class DebugToolTests : IDisposable
         Assert.True(TestGame.RunUntil(() => TextOf("ItemDetail").StartsWith("id : 1101")));
     }
 
+    [Fact]
+    public void DebugAvatarEmptyIdLeavesTheButtonsUsable()
+    {
+        DebugOn();
+        Open(SceneList.eScene._DebugAvatar, "95_DebugAvatar");
+        Engine.Type("InputF", "");
+        Engine.Call("DebugAvatarFeildManager.ChangeToId");
+        Engine.Type("InputF", "1201");
+        Engine.Call("DebugAvatarFeildManager.ChangeToId");
+        Assert.True(TestGame.RunUntil(() => TextOf("ItemDetail").StartsWith("id : 1201")));
+    }
+
     // as Unity Test Tools runs an integration test: an object holding the test script comes alive, the test reports Pass or Fail
     static bool Integration<T>(Action<T> setup) where T : MonoBehaviour
     {
