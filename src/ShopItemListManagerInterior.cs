@@ -297,15 +297,16 @@ public class ShopItemListManagerInterior : MonoBehaviour
 	{
 		m_diffPreFramePosiiton = 0.0f;
 		m_currentItemNo = 0;
+		int prevSpriteCount = Mathf.Min(m_instantateItemCount * MaxIcon, ShopItemManager.AvatarStatusList.Count);
 		m_instantateItemCount = 0;
 		Dial.IsInfinityScrool = false;
 		InfinitFlag = false;
 		Dial.SetHorizontalId (0, true);
 		m_itemList.Clear ();
 		SortBase.SortReset ();
-		if (ShopItemManager.SetSpriteCount < ((m_instantateItemCount) * MaxIcon)) {
+		if (ShopItemManager.SetSpriteCount < prevSpriteCount) {
 			Core.Base.CachedMonoSingleton<Core.Scene.SceneAccessoryManager>.instance.ShowConnecting(-1);
-			while (ShopItemManager.SetSpriteCount < ((m_instantateItemCount) * MaxIcon)) {
+			while (ShopItemManager.SetSpriteCount < prevSpriteCount) {
 				yield return null;
 			}
 			Core.Base.CachedMonoSingleton<Core.Scene.SceneAccessoryManager>.instance.HideConnecting();
