@@ -106,7 +106,7 @@ public class EventStoryMissionClearManager : MonoBehaviour
                         case EpisodeManager.eMissionType.Game:
                         case EpisodeManager.eMissionType.EventGame:
                             mainScale = Convert.ToSingle(standResData.game_mission[mainChara.character_id - 1].scale);
-                            bg = standResData.talk_mission[mainChara.character_id - 1].background;
+                            bg = standResData.game_mission[mainChara.character_id - 1].background;
                             break;
                         case EpisodeManager.eMissionType.Talk:
                             BGPos = new Vector3((float)standResData.talk_mission[mainChara.character_id - 1].posX, (float)standResData.talk_mission[mainChara.character_id - 1].posY, 0f);
