@@ -140,6 +140,7 @@ public class TumuTumuManager : CachedMonoSingleton<TumuTumuManager> {
 
 	private Core.Prefab.PrefabPool m_prefabPool;
 	private Timer time = new Timer(0.1f);
+	private Timer m_EffectTime = new Timer(0.1f);
 
 	private Tumu firstBall = null;
 	private Tumu lastBall = null;
@@ -345,8 +346,8 @@ public class TumuTumuManager : CachedMonoSingleton<TumuTumuManager> {
 	{
 		if(m_LightEffectList.Count <= 0 && m_TumuLineList.Count <= 0) return;
 
-		time.Update(Time.deltaTime);
-		if(time.IsEnd())
+		m_EffectTime.Update(Time.deltaTime);
+		if(m_EffectTime.IsEnd())
 		{
 			GameObject del = null;
 			if(m_LightEffectList.Count > 0) {
@@ -686,7 +687,7 @@ public class TumuTumuManager : CachedMonoSingleton<TumuTumuManager> {
 		yield return 0;
 
 		if(GameState != eMiniGameState.GameNow) yield break;
-		yield return StartCoroutine("NearCheckUpdate");
+		StartCoroutine("NearCheckUpdate");
 	}
 
 	private IEnumerator CheckNearTumu()
@@ -720,7 +721,7 @@ public class TumuTumuManager : CachedMonoSingleton<TumuTumuManager> {
 		yield return 0;
 
 		if(GameState != eMiniGameState.GameNow) yield break;
-		yield return StartCoroutine("CheckNearTumu");
+		StartCoroutine("CheckNearTumu");
 	}
 	
 	private void OnDragStart()
@@ -845,7 +846,7 @@ public class TumuTumuManager : CachedMonoSingleton<TumuTumuManager> {
 						obj.ReturnToPool();
 						obj.rigidbody2D.velocity = Vector2.zero;
 						obj.rigidbody2D.angularVelocity = 0.0f;
-						obj.transform.localRotation = new Quaternion();
+						obj.transform.localRotation = Quaternion.identity;
 						m_MoveObj.Remove(tumu);
 
 						tumu.SetTumuState(Tumu.eTumuState.Delete);
@@ -1143,7 +1144,7 @@ public class TumuTumuManager : CachedMonoSingleton<TumuTumuManager> {
 		obj.ReturnToPool();
 		obj.rigidbody2D.velocity = Vector2.zero;
 		obj.rigidbody2D.angularVelocity = 0.0f;
-		obj.transform.localRotation = new Quaternion();
+		obj.transform.localRotation = Quaternion.identity;
 		
 		ChangeColor(obj,NormalColor);
 		m_MoveObj.Remove(tumu);
@@ -1175,7 +1176,6 @@ public class TumuTumuManager : CachedMonoSingleton<TumuTumuManager> {
 			objs[i].velocity += Mathematics.GetRoatationPosition(std_move_vec,angle)*Power;
 			objs[i].angularVelocity = UnityEngine.Random.Range(-SpwenRotatePower,SpwenRotatePower);
 		}
-		windUse = false;
 	}
 
 	private void Start_TimeUp()
