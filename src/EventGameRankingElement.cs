@@ -30,6 +30,7 @@ public class EventGameRankingElement : MonoBehaviour {
 	private bool m_LoadFlag;
 	private bool m_Player;
 	private bool m_SpriteFlag;
+	private int m_LoadGeneration;
 
 
 	public bool LOADING{
@@ -67,6 +68,7 @@ public class EventGameRankingElement : MonoBehaviour {
 		m_EndFlag = false;
 		m_LoadFlag = false;
         m_SpriteFlag = false;
+        m_LoadGeneration++;
         // 表示をなしに
         if (!m_Player)
         {
@@ -159,12 +161,13 @@ public class EventGameRankingElement : MonoBehaviour {
 					m_LoadFlag = false;
 				});
 		}else{
+			int loadGeneration = m_LoadGeneration;
 			AvatarManager.instance.LoadOthersFaceAvatarIcon (AvatarManager.eBaseType.female, m_AvaterList, null,
 				(Sprite spr) => {
 					if( _icon == null ){
 						return;
 					}
-					if( m_SpriteFlag == false ){
+					if( m_SpriteFlag == false || loadGeneration != m_LoadGeneration ){
 						return;
 					}
 					if( spr ){
