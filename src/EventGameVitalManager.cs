@@ -95,6 +95,7 @@ public class EventGameVitalManager : MonoBehaviour {
 
 			// スタミナに変化があった場合
 			if (m_PrevVital != dataGame[0]) {
+				m_PrevVital = dataGame[0];
 				SetGlass(dataGame[0]);
 			}
 		}
