@@ -6,7 +6,7 @@ using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
 
-/// <summary>The running events (issue 10), each reached from My Page's event banner: entry, story, game and shop, and the rules they rest on.</summary>
+/// <summary>The running events, each reached from My Page's event banner: entry, story, game and shop, and the rules they rest on.</summary>
 // the tests in name order: the story's ending (TheStory…) comes after its first episode, the game and the shop (An…) met its mission
 [TestCaseOrderer("EventTests+ByName", "Game.Tests")]
 public class EventTests
