@@ -49,10 +49,10 @@ public class KiraEffect : MonoBehaviour
 
     private void ShowKira()
     {
-        int num = UnityEngine.Random.Range(0,2) + 1;
-        Anime.SetInteger("kira", num);
+        int kiraNo = UnityEngine.Random.Range(0,2) + 1;
+        Anime.SetInteger("kira", kiraNo);
 
-        if (num == 1)
+        if (kiraNo == 1)
         {
             time.SetLimit(ClipTime1.length + 1.0f);
         }
