@@ -86,11 +86,11 @@ public class BeginnerItemPopup : DefaultPopupBase
 
 	private void OpenBuyPop(CIMstShop ShopData, Sprite TopImage)
 	{
-		int num = this.UserProfile.free_stone + this.UserProfile.paid_stone;
+		int ownedStone = this.UserProfile.free_stone + this.UserProfile.paid_stone;
 		BeginnerItemBuyPopup beginnerItemBuyPopup = (BeginnerItemBuyPopup)Core.Base.CachedMonoSingleton<AppManager>.instance.OpenTemplateWindow(this.BuyPop, null, null, null);
 		beginnerItemBuyPopup.SetTopImage(TopImage);
 		beginnerItemBuyPopup.SetTopText1("必要ジュエル", string.Format("{0}個", ShopData.money.ToString()));
-		beginnerItemBuyPopup.SetTopText2("所持ジュエル", string.Format("{0}個", num.ToString()));
+		beginnerItemBuyPopup.SetTopText2("所持ジュエル", string.Format("{0}個", ownedStone.ToString()));
 		beginnerItemBuyPopup.SetBottomText(string.Format("{0}を\n購入しますか？", ShopData.name));
 		beginnerItemBuyPopup.ChangeBtnMode(true);
         beginnerItemBuyPopup.SetOkAction(delegate
@@ -121,11 +121,11 @@ public class BeginnerItemPopup : DefaultPopupBase
 			if (result != null)
 			{
 				this.UpdateUserProfile();
-				int num = this.UserProfile.free_stone + this.UserProfile.paid_stone;
+				int ownedStone = this.UserProfile.free_stone + this.UserProfile.paid_stone;
 				BeginnerItemBuyPopup beginnerItemBuyPopup = (BeginnerItemBuyPopup)Core.Base.CachedMonoSingleton<AppManager>.instance.OpenTemplateWindow(this.BuyPop, null, null, null);
 				beginnerItemBuyPopup.SetTopImage(TopImage);
 				beginnerItemBuyPopup.SetTopText1("消費ジュエル", string.Format("{0}個", ShopData.money.ToString()));
-				beginnerItemBuyPopup.SetTopText2("所持ジュエル", string.Format("{0}個", num.ToString()));
+				beginnerItemBuyPopup.SetTopText2("所持ジュエル", string.Format("{0}個", ownedStone.ToString()));
 				beginnerItemBuyPopup.SetBottomText(string.Format("{0}の\n購入が完了しました。", ShopData.name));
 				beginnerItemBuyPopup.ChangeBtnMode(false);
 			}
