@@ -128,25 +128,24 @@ public class EventBuyItemUI : PopupContentBase
 				MonoSingleton<SoundManager>.instance.sePlay(SEID.touch_move, false, 0, 1f);
 				this.CalcPoint(NowPoint, RecoveryMaster.effect_value, this.dial.HorizontalId + 1, prise);
 			};
-			GameObject gameObject = GameObject.Find("Txt_Dial");
-			GameObject gameObject2 = gameObject.transform.parent.gameObject;
-			int num = 2;
+			GameObject dialTemplate = GameObject.Find("Txt_Dial");
+			GameObject dialParent = dialTemplate.transform.parent.gameObject;
+			int dialNumber = 2;
 			for (int i = 0; i < MaxCount; i++)
 			{
-				GameObject gameObject3 = UnityEngine.Object.Instantiate(gameObject) as GameObject;
-				gameObject3.transform.SetParent(gameObject2.transform);
-				gameObject3.transform.GetComponent<Text>().text = num.ToString();
-				gameObject3.transform.localScale = Vector2.one;
-				gameObject3.transform.localPosition = Vector2.zero;
-				this.m_DialList.Add(gameObject3);
-				num++;
+				GameObject dialItem = UnityEngine.Object.Instantiate(dialTemplate) as GameObject;
+				dialItem.transform.SetParent(dialParent.transform);
+				dialItem.transform.GetComponent<Text>().text = dialNumber.ToString();
+				dialItem.transform.localScale = Vector2.one;
+				dialItem.transform.localPosition = Vector2.zero;
+				this.m_DialList.Add(dialItem);
+				dialNumber++;
 			}
 			this.DialMaxCount = MaxCount;
 		}
 		else
 		{
-			bool flag = false;
-			this.Limit(flag);
+			this.Limit(false);
 			this._dial_object.SetActive(false);
 		}
 	}
@@ -173,8 +172,8 @@ public class EventBuyItemUI : PopupContentBase
 		{
 			return;
 		}
-		int num = NowPoint + AddPoint * Count;
-		this._value_text[2].text = string.Format(this.m_Unit, num);
+		int afterPoint = NowPoint + AddPoint * Count;
+		this._value_text[2].text = string.Format(this.m_Unit, afterPoint);
 		this._value_text[3].text = prise * Count + this.m_TextList[22].text;
 	}
 
@@ -184,16 +183,16 @@ public class EventBuyItemUI : PopupContentBase
 		{
 			return "0";
 		}
-		int num = this.dial.HorizontalId + 1;
-		if (num <= 0)
+		int itemNum = this.dial.HorizontalId + 1;
+		if (itemNum <= 0)
 		{
-			num = 1;
+			itemNum = 1;
 		}
-		else if (this.DialMaxCount + 1 < num)
+		else if (this.DialMaxCount + 1 < itemNum)
 		{
-			num = this.DialMaxCount + 1;
+			itemNum = this.DialMaxCount + 1;
 		}
-		return num;
+		return itemNum;
 	}
 
 	public void DialAdd()
@@ -221,12 +220,12 @@ public class EventBuyItemUI : PopupContentBase
 	{
 		if (this.m_DialList != null)
 		{
-			GameObject gameObject = null;
+			GameObject dialItem = null;
 			while (this.m_DialList.Count > 0)
 			{
-				gameObject = this.m_DialList[0].gameObject;
+				dialItem = this.m_DialList[0].gameObject;
 				this.m_DialList.Remove(this.m_DialList[0]);
-				UnityEngine.Object.Destroy(gameObject);
+				UnityEngine.Object.Destroy(dialItem);
 			}
 		}
 	}
