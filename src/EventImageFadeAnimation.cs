@@ -39,12 +39,12 @@ public class EventImageFadeAnimation : MonoBehaviour
 
 	public bool IsEnd => m_End;
 
-	public void SetUse(bool flag)
+	public void SetUse(bool isUse)
 	{
-		particle.IsUse = flag;
-		m_End = flag;
-		particle.IsUse = flag;
-		particle.gameObject.SetActive(flag);
+		particle.IsUse = isUse;
+		m_End = isUse;
+		particle.IsUse = isUse;
+		particle.gameObject.SetActive(isUse);
 	}
 
 	public void Reset()
@@ -74,11 +74,11 @@ public class EventImageFadeAnimation : MonoBehaviour
 			base.enabled = false;
 			return;
 		}
-		bool flag = true;
-		bool flag2 = true;
-		flag = HoraizonUpdate();
-		flag2 = VerticalUpdate();
-		if (flag || flag2)
+		bool horizonMoving = true;
+		bool verticalMoving = true;
+		horizonMoving = HoraizonUpdate();
+		verticalMoving = VerticalUpdate();
+		if (horizonMoving || verticalMoving)
 		{
 			myRect.anchorMin = NowPosition;
 			myRect.anchorMax = NowPosition;
