@@ -144,14 +144,14 @@ public class ShopJewelScene : SceneBase
 
 							if(null != CachedMonoSingleton<EventManager>.instance)
 							{
-								bool flag = true;
+								bool toShopScene = true;
 
 								if(CachedMonoSingleton<EventManager>.instance.CheckEvent() && CachedMonoSingleton<EventManager>.instance.PREV_SCENE_EVENT)
 								{
-									flag = false;
+									toShopScene = false;
 								}
 
-								if(flag)
+								if(toShopScene)
 								{
 									//ショップ遷移
 									CachedMonoSingleton<SceneManager>.instance.ChangeScene(SceneList.eScene._Shop, Core.Scene.ChangeSceneManager.eChangeType.Fade, SceneManager.ChangeType.CurrentNoStack, true);
