@@ -105,10 +105,10 @@ public class SelectItem : ICommand,IPreCommand
                             Hearts = new List<GameObject>();
                             for (int i = 0; i < 15; i++)
                             {
-                                var obj = GameObject.Instantiate(CachedMonoSingleton<ScenarioManager>.instance.prefab.SelectHeart) as GameObject;
-                                obj.transform.position = new Vector3(0, 0, 3000);
-                                obj.transform.localScale = Vector3.zero;
-                                Hearts.Add(obj);
+                                var heart = GameObject.Instantiate(CachedMonoSingleton<ScenarioManager>.instance.prefab.SelectHeart) as GameObject;
+                                heart.transform.position = new Vector3(0, 0, 3000);
+                                heart.transform.localScale = Vector3.zero;
+                                Hearts.Add(heart);
                             }
                         }
                         CreateSelect(command, selectTag);
@@ -178,15 +178,15 @@ public class SelectItem : ICommand,IPreCommand
                 });
 
             //ボタン生成
-            GameObject obj = GameObject.Instantiate(button) as GameObject;
-            obj.transform.SetParent(selectObj.transform);
+            GameObject buttonObj = GameObject.Instantiate(button) as GameObject;
+            buttonObj.transform.SetParent(selectObj.transform);
             //ポジション
-            obj.transform.localPosition = new Vector3(0, max - (nextSelectInterval * i), 0);
-            Button button2 = obj.GetComponent<Button>();
-            button2.onClick.AddListener(() => { this.OnClickButton(tag, jump); });
-            Transform textObj = obj.transform.FindChild("Text");
-            Text text2 = textObj.GetComponent<Text>();
-            text2.text = tag;
+            buttonObj.transform.localPosition = new Vector3(0, max - (nextSelectInterval * i), 0);
+            Button selectButton = buttonObj.GetComponent<Button>();
+            selectButton.onClick.AddListener(() => { this.OnClickButton(tag, jump); });
+            Transform textObj = buttonObj.transform.FindChild("Text");
+            Text buttonText = textObj.GetComponent<Text>();
+            buttonText.text = tag;
         }
         RectTransform rt = selectObj.AddComponent<RectTransform>();
         rt.localScale = Vector3.one;
