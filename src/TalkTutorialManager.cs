@@ -172,9 +172,9 @@ public class TalkTutorialManager : MonoBehaviour
 
 	public void TapToNext()
 	{
-		int num = (int)TalkTutorialStatus;
-		num++;
-		TalkTutorialStatus = (TalkTutorial)num;
+		int statusNo = (int)TalkTutorialStatus;
+		statusNo++;
+		TalkTutorialStatus = (TalkTutorial)statusNo;
 		switch (TalkTutorialStatus)
 		{
 		case TalkTutorial.MESSAGE_1:
@@ -224,7 +224,7 @@ public class TalkTutorialManager : MonoBehaviour
 			break;
 		case TalkTutorial.TALK_NOW:
 			TapActiveFlg = false;
-			CharaStatusChange(num, false, false);
+			CharaStatusChange(statusNo, false, false);
 			if (TalkAct != null)
 			{
 				TalkAct();
@@ -236,13 +236,13 @@ public class TalkTutorialManager : MonoBehaviour
 				TapActiveFlg = true;
 				PoUp.Mask.gameObject.SetActive(false);
 				PoUp.transform.SetParent(TalkObject.BackMaskBase.transform, false);
-				CharaStatusChange(num);
+				CharaStatusChange(statusNo);
 			}
 			CHash.Add("TALK_TUTORIAL_STATUS", 10);
 			break;
 		case TalkTutorial.TALK_RESULT_2:
 			PoUp.transform.SetParent(TalkObject.FrontMaskBase.transform, false);
-			CharaStatusChange(num, true, false);
+			CharaStatusChange(statusNo, true, false);
 			TalkObject.Yubi.GetComponent<RectTransform>().anchoredPosition = YubiPositionSideStoryBtn;
 			TalkObject.Yubi.SetActive(true);
 			YubiTween(true);
@@ -252,7 +252,7 @@ public class TalkTutorialManager : MonoBehaviour
 			break;
 		case TalkTutorial.MESSAGE_7:
 			TapActiveFlg = false;
-			CharaStatusChange(num);
+			CharaStatusChange(statusNo);
 			SheetButton.transform.SetParent(TalkObject.TapArea.transform, false);
 			SheetButton.GetComponent<Button>().onClick.AddListener(delegate
 			{
@@ -278,14 +278,14 @@ public class TalkTutorialManager : MonoBehaviour
 				TalkObject.CompSheetMaskBG.gameObject.SetActive(false);
 				CompSheet.gameObject.SetActive(true);
 				CompSheet.OpenWindow(false);
-				CharaStatusChange(num, false);
+				CharaStatusChange(statusNo, false);
 				StartCoroutine(WaitCompSheetAnime());
 			}
 			break;
 		case TalkTutorial.COMP_SHEET_2:
 			TapActiveFlg = true;
 			TalkObject.CompSheetMaskBG.gameObject.SetActive(true);
-			CharaStatusChange(num, false);
+			CharaStatusChange(statusNo, false);
 			TopManager.IconUpdate();
 			break;
 		case TalkTutorial.COMP_SHEET_3:
@@ -299,15 +299,15 @@ public class TalkTutorialManager : MonoBehaviour
 			break;
 		case TalkTutorial.MESSAGE_9:
 			CHash.Add("TALK_TUTORIAL_STATUS", 20);
-			CharaStatusChange(num);
+			CharaStatusChange(statusNo);
 			break;
 		case TalkTutorial.End:
-			CHash.Add("TALK_TUTORIAL_STATUS", num);
+			CHash.Add("TALK_TUTORIAL_STATUS", statusNo);
 			TopManager.EndTalkTutorial();
 			UnityEngine.Object.Destroy(base.gameObject);
 			break;
 		default:
-			CharaStatusChange(num);
+			CharaStatusChange(statusNo);
 			break;
 		}
 	}
