@@ -332,8 +332,8 @@ public class EventManagerTypeB : CachedMonoSingleton<EventManagerTypeB>
 		Debug.Log("CHash.Get<int> (LAST_SCENE_IS_EVENT) : " + CHash.Get<int>("LAST_SCENE_IS_EVENT"));
 		if (CHash.isExistKey("LAST_SCENE_IS_EVENT"))
 		{
-			int num = CHash.Get<int>("LAST_SCENE_IS_EVENT");
-			if (num == NowEntryEvent)
+			int LastEventId = CHash.Get<int>("LAST_SCENE_IS_EVENT");
+			if (LastEventId == NowEntryEvent)
 			{
 				return true;
 			}
@@ -492,8 +492,7 @@ public class EventManagerTypeB : CachedMonoSingleton<EventManagerTypeB>
 		{
 			return null;
 		}
-		bool flag = CommonPop.SetPopupBG(Index);
-		if (!flag)
+		if (!CommonPop.SetPopupBG(Index))
 		{
 			return null;
 		}
@@ -519,8 +518,7 @@ public class EventManagerTypeB : CachedMonoSingleton<EventManagerTypeB>
 		{
 			return null;
 		}
-		bool flag = CommonPop.SetPopupBG(Index);
-		if (!flag)
+		if (!CommonPop.SetPopupBG(Index))
 		{
 			return null;
 		}
@@ -550,13 +548,13 @@ public class EventManagerTypeB : CachedMonoSingleton<EventManagerTypeB>
 	public List<TextList> GetEventTextData(int EventId, string SceneName, int TextId = 0)
 	{
 		List<TextList> ReturnData = new List<TextList>();
-		List<EventUserStandResource.EventUserStandResourceData.SceneText> list = new List<EventUserStandResource.EventUserStandResourceData.SceneText>();
-		list = standData.scene_text.FindAll((EventUserStandResource.EventUserStandResourceData.SceneText text) => text.event_id == EventId.ToString() && text.scene_name == SceneName);
+		List<EventUserStandResource.EventUserStandResourceData.SceneText> SceneTextList = new List<EventUserStandResource.EventUserStandResourceData.SceneText>();
+		SceneTextList = standData.scene_text.FindAll((EventUserStandResource.EventUserStandResourceData.SceneText text) => text.event_id == EventId.ToString() && text.scene_name == SceneName);
 		if (TextId != 0)
 		{
-			list = list.FindAll((EventUserStandResource.EventUserStandResourceData.SceneText text) => text.text_id == TextId.ToString());
+			SceneTextList = SceneTextList.FindAll((EventUserStandResource.EventUserStandResourceData.SceneText text) => text.text_id == TextId.ToString());
 		}
-		list.ForEach(delegate(EventUserStandResource.EventUserStandResourceData.SceneText obj)
+		SceneTextList.ForEach(delegate(EventUserStandResource.EventUserStandResourceData.SceneText obj)
 		{
 			TextList textList = new TextList();
 			textList.text_id = obj.text_id;
@@ -595,16 +593,16 @@ public class EventManagerTypeB : CachedMonoSingleton<EventManagerTypeB>
 		{
 			return null;
 		}
-		GameObject obj = (GameObject)Object.Instantiate(CachedMonoSingleton<UIManager>.instance.prefab.UIMask);
-		RectTransform component = obj.GetComponent<RectTransform>();
-		component.SetParent(CachedMonoSingleton<AppManager>.instance.UI.System);
-		component.localScale = Vector3.one;
-		component.sizeDelta = new Vector2(0f, 0f);
-		component.anchoredPosition3D = Vector3.zero;
-		Image component2 = obj.GetComponent<Image>();
-		component2.CrossFadeAlpha(0f, 0f, false);
-		component2.CrossFadeAlpha(MAX_ALPHA, OPEN_SEC, false);
-		return component2;
+		GameObject MaskObj = (GameObject)Object.Instantiate(CachedMonoSingleton<UIManager>.instance.prefab.UIMask);
+		RectTransform MaskRect = MaskObj.GetComponent<RectTransform>();
+		MaskRect.SetParent(CachedMonoSingleton<AppManager>.instance.UI.System);
+		MaskRect.localScale = Vector3.one;
+		MaskRect.sizeDelta = new Vector2(0f, 0f);
+		MaskRect.anchoredPosition3D = Vector3.zero;
+		Image MaskImage = MaskObj.GetComponent<Image>();
+		MaskImage.CrossFadeAlpha(0f, 0f, false);
+		MaskImage.CrossFadeAlpha(MAX_ALPHA, OPEN_SEC, false);
+		return MaskImage;
 	}
 
 	public PopupContentBase SetContent(PopupContentBase prefab)
@@ -913,8 +911,8 @@ public class EventManagerTypeB : CachedMonoSingleton<EventManagerTypeB>
 
 	public bool LastEventSceneCancel(string NextScene)
 	{
-		string text = SceneList.GetScenePath(SceneList.eScene._EventBuySpecialItem).Replace("Scene/", string.Empty);
-		if (NextScene == text)
+		string BuySpecialItemScene = SceneList.GetScenePath(SceneList.eScene._EventBuySpecialItem).Replace("Scene/", string.Empty);
+		if (NextScene == BuySpecialItemScene)
 		{
 			return false;
 		}
@@ -927,16 +925,16 @@ public class EventManagerTypeB : CachedMonoSingleton<EventManagerTypeB>
 		{
 			return null;
 		}
-		GameObject original = Object.Instantiate(EventMenu.gameObject) as GameObject;
-		UIPartsBase component = original.GetComponent<UIPartsBase>();
-		DebugCommon.ASSERT(component != null, "UIPartsBase not attach script.");
-		component.cachedRectTransform.SetParent(CachedMonoSingleton<AppManager>.instance.UI.Scene);
-		component.cachedRectTransform.localPosition = Vector3.zero;
-		component.cachedRectTransform.localScale = Vector3.one;
-		component.cachedRectTransform.sizeDelta = Vector2.zero;
-		component.cachedRectTransform.anchoredPosition = Vector2.zero;
-		component.gameObject.SetActive(true);
-		return component;
+		GameObject MenuObj = Object.Instantiate(EventMenu.gameObject) as GameObject;
+		UIPartsBase MenuParts = MenuObj.GetComponent<UIPartsBase>();
+		DebugCommon.ASSERT(MenuParts != null, "UIPartsBase not attach script.");
+		MenuParts.cachedRectTransform.SetParent(CachedMonoSingleton<AppManager>.instance.UI.Scene);
+		MenuParts.cachedRectTransform.localPosition = Vector3.zero;
+		MenuParts.cachedRectTransform.localScale = Vector3.one;
+		MenuParts.cachedRectTransform.sizeDelta = Vector2.zero;
+		MenuParts.cachedRectTransform.anchoredPosition = Vector2.zero;
+		MenuParts.gameObject.SetActive(true);
+		return MenuParts;
 	}
 
 	public UIPartsBase CreateEventHeader()
@@ -945,16 +943,16 @@ public class EventManagerTypeB : CachedMonoSingleton<EventManagerTypeB>
 		{
 			return null;
 		}
-		GameObject obj = Object.Instantiate(EventHedaer.gameObject) as GameObject;
-		UIPartsBase component = obj.GetComponent<UIPartsBase>();
-		DebugCommon.ASSERT(component != null, "UIPartsBase not attach script.");
-		component.cachedRectTransform.SetParent(CachedMonoSingleton<AppManager>.instance.UI.Scene);
-		component.cachedRectTransform.localPosition = Vector3.zero;
-		component.cachedRectTransform.localScale = Vector3.one;
-		component.cachedRectTransform.sizeDelta = Vector2.zero;
-		component.cachedRectTransform.anchoredPosition = Vector2.zero;
-		component.gameObject.SetActive(true);
-		return component;
+		GameObject HeaderObj = Object.Instantiate(EventHedaer.gameObject) as GameObject;
+		UIPartsBase HeaderParts = HeaderObj.GetComponent<UIPartsBase>();
+		DebugCommon.ASSERT(HeaderParts != null, "UIPartsBase not attach script.");
+		HeaderParts.cachedRectTransform.SetParent(CachedMonoSingleton<AppManager>.instance.UI.Scene);
+		HeaderParts.cachedRectTransform.localPosition = Vector3.zero;
+		HeaderParts.cachedRectTransform.localScale = Vector3.one;
+		HeaderParts.cachedRectTransform.sizeDelta = Vector2.zero;
+		HeaderParts.cachedRectTransform.anchoredPosition = Vector2.zero;
+		HeaderParts.gameObject.SetActive(true);
+		return HeaderParts;
 	}
 
 	public void SetPopupImage()
