@@ -352,7 +352,7 @@ public class GachaManager : MonoBehaviour {
 		bool gacha_bonus_flg = false;
 		int bonus_id = 0;
 		int bonus_type = 0;
-		int[] num = new int[SCROLL_NUM];
+		int[] rarity_count = new int[SCROLL_NUM];
 		int rearity = 0;
 		int reward_type = 0;
 		GachaCollectionItem item = null;
@@ -362,7 +362,7 @@ public class GachaManager : MonoBehaviour {
 			item = Instantiate(collectionItem) as GachaCollectionItem;
 			rearity = Info[cnt].rarity - 1;
 			item.transform.SetParent(trans[rearity]);
-			num[rearity]++;
+			rarity_count[rearity]++;
 			// シートセット
 			gachaCollection.SetGachaItemList(rearity);
 			
@@ -390,12 +390,12 @@ public class GachaManager : MonoBehaviour {
 		for(int i_num = 0; i_num < SCROLL_NUM; i_num++)
 		{
 			NumCheck = 0;
-			NumCheck += (float)num[i_num] / (float)m_max_collection_width_num + 0.99f;
+			NumCheck += (float)rarity_count[i_num] / m_max_collection_width_num + 0.99f;
 			list_num += (int)NumCheck;
 		}
-		for(int cnt=0; cnt < num.Length; cnt++)
+		for(int cnt=0; cnt < rarity_count.Length; cnt++)
 		{	// コレクションで使用していない属性をdeleteする
-			if(num[cnt] <= 0)
+			if(rarity_count[cnt] <= 0)
 			{	//マスが0
 				gachaCollection.NonActiveRarity(cnt);
 			}
@@ -431,7 +431,7 @@ public class GachaManager : MonoBehaviour {
 	/// <param name="bonus_type">Bonus_type.</param>
 	private bool CheckBonus(int id, int type, ref int bonus_id, ref int bonus_type)
 	{
-		bool flag = false;
+		bool has_bonus = false;
 		int b_id = 0;
 		int b_type = 0;
 		List<CIMstClothing> clothInfo;
@@ -453,9 +453,9 @@ public class GachaManager : MonoBehaviour {
 		bonus_type = b_type;
 		if(bonus_id != 0)
 		{	// ボーナスがあるとき
-			flag = true;
+			has_bonus = true;
 		}
-		return flag;
+		return has_bonus;
 	}
 	
 	/// <summary>
@@ -627,19 +627,19 @@ public class GachaManager : MonoBehaviour {
 		int num_max = 0;
 		int[] full_count = new int[2];
 		int[] full_count_max = new int[2];
-		int num = get_max - 1;
+		int layout_idx = get_max - 1;
 		bool flag_avater = false;
 		bool flag_interia = false;
 		
-		if(num < 0)
+		if(layout_idx < 0)
 		{
-			num = 0;
+			layout_idx = 0;
 		}
 		string Name = string.Empty;
 		int sence = 0;
 		
 		// 座標計算
-		float size = m_prise_size[num];
+		float size = m_prise_size[layout_idx];
 		
 		string Cloth = null;
 		int num_max1 = 0;
@@ -661,7 +661,7 @@ public class GachaManager : MonoBehaviour {
 			GachaElement item = Instantiate(testPopUp) as GachaElement;
 			item.transform.SetParent(trans );
 			item.transform.localScale = new Vector3(size,size,0);
-			item.transform.localPosition = m_prise_pos[num, cnt];
+			item.transform.localPosition = m_prise_pos[layout_idx, cnt];
 			if(Name != string.Empty && cnt < Gacha.GachaGlobalValue.GACHA_RESULT_ITEM.Count)
 			{
 				item.SetInfo(Gacha.GachaGlobalValue.GACHA_RESULT_ITEM[cnt].sprite, Name, sence);
@@ -942,40 +942,40 @@ public class GachaManager : MonoBehaviour {
 		}
 	}
 	
-	private void GetNameAndSence(int type, int num, ref string name, ref int sence)
+	private void GetNameAndSence(int type, int id, ref string name, ref int sence)
 	{
 		switch(type)
 		{
 		case 1:
-			List<CIMstClothing> clothInfo = DataControllerBase.GetMasterClothing(testPopUp, "id = " + num);
+			List<CIMstClothing> clothInfo = DataControllerBase.GetMasterClothing(testPopUp, "id = " + id);
 			name = clothInfo[0].name;
 			sence = clothInfo[0].sense;
 			
 			break;
 		case 2:
-			List<CIMstFurniture> furInfo = DataControllerBase.GetMasterFurniture(testPopUp, "id = " + num);
+			List<CIMstFurniture> furInfo = DataControllerBase.GetMasterFurniture(testPopUp, "id = " + id);
 			name = furInfo[0].name;
 			sence = furInfo[0].sense;
 			break;
 		case 22:
 			
-			List<CIMstPresent> Info = DataControllerBase.GetMasterPresent(testPopUp, "present_id = " + num);
+			List<CIMstPresent> Info = DataControllerBase.GetMasterPresent(testPopUp, "present_id = " + id);
 			
 			name = Info[0].present_name;
 			sence = -1;
 			break;
 		case 3:
-			List<CIMstVoice> voiceMaster = DataControllerBase.GetMasterVoice(this,"id = "+(num).ToString());
+			List<CIMstVoice> voiceMaster = DataControllerBase.GetMasterVoice(this,"id = "+(id).ToString());
 			name = voiceMaster[0].name;
 			sence = -1;
 			break;
 		case 4:
-			List<CIMstEpisode> EpisodeMaster = DataControllerBase.GetMasterEpisode("id = "+(num).ToString());
+			List<CIMstEpisode> EpisodeMaster = DataControllerBase.GetMasterEpisode("id = "+(id).ToString());
 			name = EpisodeMaster[0].name;
 			sence = -1;
 			break;
 		case 6:
-			name = AssetBundleManager.instance.GetItemName(num,(int)REWARD_TYPE.JEVEL);
+			name = AssetBundleManager.instance.GetItemName(id,(int)REWARD_TYPE.JEVEL);
 			sence = -1;
 			break;
 		}
@@ -1312,13 +1312,13 @@ public class GachaManager : MonoBehaviour {
 		});
 	}
 	
-	private MISSION_TYPE GetMissionType(int num)
+	private MISSION_TYPE GetMissionType(int gacha_count)
 	{
 		MISSION_TYPE missionType = MISSION_TYPE.NONE;
 		
 		if(Gacha.GachaGlobalValue.GACHA_INFO.money_type == 1)
 		{
-			if(num <= 1)
+			if(gacha_count <= 1)
 			{	// 星ガチャ一回
 				missionType = MISSION_TYPE.GACHA_MISSION_ONCE_STAR;
 			}
@@ -1329,7 +1329,7 @@ public class GachaManager : MonoBehaviour {
 		}
 		else if(Gacha.GachaGlobalValue.GACHA_INFO.money_type == 2)
 		{
-			if(num <= 1)
+			if(gacha_count <= 1)
 			{	// 宝石ガチャ一回
 				missionType = MISSION_TYPE.GACHA_MISSION_ONCE_JEWEL;
 			}
@@ -1408,11 +1408,11 @@ public class GachaManager : MonoBehaviour {
 			number[cnt] = -1;	// 規定値
 		}
 		bool reload = false;
-		bool flag = false;
+		bool decided = false;
 		while(count < max)
 		{
-			flag = false;
-			while(!flag)
+			decided = false;
+			while(!decided)
 			{
 				reload = false;
 				sprite_number = UnityEngine.Random.Range(0, max_load_num);
@@ -1428,7 +1428,7 @@ public class GachaManager : MonoBehaviour {
 				{
 					number[count] = sprite_number;
 					Gacha.GachaGlobalValue.GACHA_EFFECT_SPRITE_NUMBER[count] = sprite_number;
-					flag = true;
+					decided = true;
 					count++;
 				}
 			}			
@@ -1457,11 +1457,11 @@ public class GachaManager : MonoBehaviour {
 	{
 		gachaBonus.gameObject.SetActive(true);
 		gachaBonusItem.gameObject.SetActive(true);
-		int num = gUser.Count;
+		int user_count = gUser.Count;
 		List<CIMstGachaBonus> gachaBonusInfo = DataControllerBase.GetMasterGachaBonus(this, "bonus_id = " + bonus_id.ToString());
 		for(int cnt=0; cnt < gachaBonusInfo.Count; cnt++)
 		{
-			AddBonusItem(gachaBonusInfo[cnt], cnt, num);
+			AddBonusItem(gachaBonusInfo[cnt], cnt, user_count);
 		}
 		gachaBonus.gameObject.SetActive(false);
 	}
@@ -1472,14 +1472,14 @@ public class GachaManager : MonoBehaviour {
 	private void AddBonusItem(CIMstGachaBonus bonus, int id, int user_count)
 	{
 		gachaBonus.AddBonusText(bonus.count);
-		int num = bonus.count;	// 必要回数
-		string[] sprite = new string[num];
-		string[] info = new string[num];
+		int need_count = bonus.count;	// 必要回数
+		string[] sprite = new string[need_count];
+		string[] info = new string[need_count];
 		
-		bool flag = false;
+		bool get_flag = false;
 		if(user_count >= bonus.count)
 		{
-			flag = true;
+			get_flag = true;
 		}
 		
 		for(int cnt=0; cnt< bonus.count; cnt++)
@@ -1488,7 +1488,7 @@ public class GachaManager : MonoBehaviour {
 			info[cnt] = string.Empty;
 			GetReward(bonus.present_id, ref sprite[cnt], ref info[cnt]);
 		}
-		StartCoroutine(SetBonusTexture(num, sprite, info, flag, id));
+		StartCoroutine(SetBonusTexture(need_count, sprite, info, get_flag, id));
 	}
 	
 	/// <summary>
@@ -1501,22 +1501,22 @@ public class GachaManager : MonoBehaviour {
 	private IEnumerator SetBonusTexture(int list_num, string[] spr_id, string[] info, bool get_flag, int id)
 	{
 		// 事前一覧作成
-		int num = 0;
+		int load_count = 0;
 		GachaBonusItem item = Instantiate(gachaBonusItem) as GachaBonusItem;
 		for(int i = 0; i <list_num; i++)
 		{
-			LoadAssetBundle.instance.LoadSprite(spr_id[num],
+			LoadAssetBundle.instance.LoadSprite(spr_id[load_count],
 			                                    (Sprite sprite) =>{
-				if(sprite != null && info[num] != string.Empty)
+				if(sprite != null && info[load_count] != string.Empty)
 				{
-				 	item.SetGachaBonus(sprite, get_flag, info[num]);
+				 	item.SetGachaBonus(sprite, get_flag, info[load_count]);
 					
 					gachaBonus.AddItem(item.gameObject, id);
 				}
-				num++;
+				load_count++;
 			});
 		}
-		while(num < list_num)
+		while(load_count < list_num)
 		{
 			yield return null;
 		}
