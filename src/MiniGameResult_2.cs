@@ -98,17 +98,17 @@ public class MiniGameResult_2 : MonoBehaviour
 		NUM,
 	}
 	
-	public void SetButtonAnimation(bool flag){
-		_button_animation = flag;
-		if(flag)
+	public void SetButtonAnimation(bool animate){
+		_button_animation = animate;
+		if(animate)
 			_story_button.transform.localScale = Vector3.zero;
 		else
 			_story_button.transform.localScale = Vector3.one;
 	}
 	
-	public void SetButtonActive(bool flag){
-		_story_button.gameObject.SetActive(flag);
-		if(!flag){
+	public void SetButtonActive(bool active){
+		_story_button.gameObject.SetActive(active);
+		if(!active){
 			_retry_button.transform.localPosition = new Vector3(0,_retry_button.transform.localPosition.y,_retry_button.transform.localPosition.z);
 		}
 	}
@@ -307,7 +307,7 @@ public class MiniGameResult_2 : MonoBehaviour
 	/// <param name="id"></param>
 	private void SetCharaComment(SCORE id,int rand)
 	{
-		string text = string.Empty;
+		string comment = string.Empty;
 
 		switch(m_CharacterID)
 		{
@@ -316,23 +316,23 @@ public class MiniGameResult_2 : MonoBehaviour
 			{
 			case SCORE.BAD:
 				if(rand <= 0){
-					text = "もう諦めるのか？　応援するから頑張れ";
+					comment = "もう諦めるのか？　応援するから頑張れ";
 				}else{
-					text = "魅力的な女になれよ";
+					comment = "魅力的な女になれよ";
 				}
 				break;
 			case SCORE.NORMAL:
 				if(rand <= 0){
-					text = "惜しかったな、　　あと少しだったのに";
+					comment = "惜しかったな、　　あと少しだったのに";
 				}else{
-					text = "お前の実力はこんなもんじゃないよな？";
+					comment = "お前の実力はこんなもんじゃないよな？";
 				}
 				break;
 			case SCORE.GOOD:
 				if(rand <= 0){
-					text = "まだまだできるよなもっと喜ばせてくれ";
+					comment = "まだまだできるよなもっと喜ばせてくれ";
 				}else{
-					text = "魅力的すぎて、　　何も言うことはない";
+					comment = "魅力的すぎて、　　何も言うことはない";
 				}
 				break;
 			}
@@ -342,23 +342,23 @@ public class MiniGameResult_2 : MonoBehaviour
 			{
 			case SCORE.BAD:
 				if(rand <= 0){
-					text = "良い日もあれば、　ダメな日もあるよ";
+					comment = "良い日もあれば、　ダメな日もあるよ";
 				}else{
-					text = "魅力的になれる　　素質があると思うよ";
+					comment = "魅力的になれる　　素質があると思うよ";
 				}
 				break;
 			case SCORE.NORMAL:
 				if(rand <= 0){
-					text = "諦めずに頑張って！応援してるよ♪";
+					comment = "諦めずに頑張って！応援してるよ♪";
 				}else{
-					text = "もっとうまくできる見守ってるからね";
+					comment = "もっとうまくできる見守ってるからね";
 				}
 				break;
 			case SCORE.GOOD:
 				if(rand <= 0){
-					text = "この調子で、　　　次も頑張ってね！";
+					comment = "この調子で、　　　次も頑張ってね！";
 				}else{
-					text = "魅力的すぎて、直視できないくらいだよ";
+					comment = "魅力的すぎて、直視できないくらいだよ";
 				}
 				break;
 			}
@@ -368,23 +368,23 @@ public class MiniGameResult_2 : MonoBehaviour
 			{
 			case SCORE.BAD:
 				if(rand <= 0){
-					text = "調子悪かったん？　お前らしくないな～";
+					comment = "調子悪かったん？　お前らしくないな～";
 				}else{
-					text = "ちょっと魅力が　　足らへん、魅力がな";
+					comment = "ちょっと魅力が　　足らへん、魅力がな";
 				}
 				break;
 			case SCORE.NORMAL:
 				if(rand <= 0){
-					text = "惜しいっ！次こそ、絶対大丈夫や！";
+					comment = "惜しいっ！次こそ、絶対大丈夫や！";
 				}else{
-					text = "次はもっと上を　　目指すんやで！";
+					comment = "次はもっと上を　　目指すんやで！";
 				}
 				break;
 			case SCORE.GOOD:
 				if(rand <= 0){
-					text = "この調子でますます俺を夢中にさせてな";
+					comment = "この調子でますます俺を夢中にさせてな";
 				}else{
-					text = "見つめられるだけでドキドキする";
+					comment = "見つめられるだけでドキドキする";
 				}
 				break;
 			}
@@ -394,23 +394,23 @@ public class MiniGameResult_2 : MonoBehaviour
 			{
 			case SCORE.BAD:
 				if(rand <= 0){
-					text = "気を落とさないでね頑張ればいいんだよ";
+					comment = "気を落とさないでね頑張ればいいんだよ";
 				}else{
-					text = "魅力が足りなかったかもしれないね";
+					comment = "魅力が足りなかったかもしれないね";
 				}
 				break;
 			case SCORE.NORMAL:
 				if(rand <= 0){
-					text = "あと少しだったよ　頑張ってね";
+					comment = "あと少しだったよ　頑張ってね";
 				}else{
-					text = "いつだって、　　　応援してるよ";
+					comment = "いつだって、　　　応援してるよ";
 				}
 				break;
 			case SCORE.GOOD:
 				if(rand <= 0){
-					text = "やっぱりすごいよ　応援してるね";
+					comment = "やっぱりすごいよ　応援してるね";
 				}else{
-					text = "僕を夢中にさせて、どうするつもり？";
+					comment = "僕を夢中にさせて、どうするつもり？";
 				}
 				break;
 			}
@@ -420,23 +420,23 @@ public class MiniGameResult_2 : MonoBehaviour
 			{
 			case SCORE.BAD:
 				if(rand <= 0){
-					text = "全然ダメだな。　　次は頑張れよ";
+					comment = "全然ダメだな。　　次は頑張れよ";
 				}else{
-					text = "魅力が足りてない　同じ失敗するなよ？";
+					comment = "魅力が足りてない　同じ失敗するなよ？";
 				}
 				break;
 			case SCORE.NORMAL:
 				if(rand <= 0){
-					text = "次に頑張ればいい　そうだろ？";
+					comment = "次に頑張ればいい　そうだろ？";
 				}else{
-					text = "魅力が足りてない　同じ失敗するなよ？";
+					comment = "魅力が足りてない　同じ失敗するなよ？";
 				}
 				break;
 			case SCORE.GOOD:
 				if(rand <= 0){
-					text = "お前ならできるって思ってたけどな！";
+					comment = "お前ならできるって思ってたけどな！";
 				}else{
-					text = "なんで急にそんな　綺麗になってるんだ";
+					comment = "なんで急にそんな　綺麗になってるんだ";
 				}
 				break;
 			}
@@ -444,17 +444,17 @@ public class MiniGameResult_2 : MonoBehaviour
 		}
 
 		//吹き出しのテキスト一文字の数は9文字が限界までしか表示できないのでそれ以降は改行させるための修正
-		if(text.Length <= 9)
+		if(comment.Length <= 9)
 		{
-			_chara_text[0].text = text;
+			_chara_text[0].text = comment;
 			_chara_text[1].gameObject.SetActive(false);
 
 		}else{
 
-			int nextline = text.Length - 9;//次の行の長さ
+			int nextline = comment.Length - 9;//次の行の長さ
 
-			_chara_text[0].text = text.Substring(0,9);
-			_chara_text[1].text = text.Substring(9,nextline);
+			_chara_text[0].text = comment.Substring(0,9);
+			_chara_text[1].text = comment.Substring(9,nextline);
 		}
 	}
 	
