@@ -336,7 +336,7 @@ public class PresentManager : MonoBehaviour
 
 		// ここまで来たら、一括ロードをできる見込みあり
 		// 現在位置からロード開始番号を算出
-		float num = 0;
+		float total_height = 0;
 		float now_height = 0;
 		float show_height = _scroll_bar[(int)m_State].GetComponent<Scrollbar>().value;
 		now_height = m_ListTotalHeight[(int)m_State] * (1 - show_height);
@@ -349,8 +349,8 @@ public class PresentManager : MonoBehaviour
 			// ステータスが一致したものだけイテレートで高さを求める
 			if( m_PresentItemList[i].STATUS == (int)m_State )
 			{
-				num += m_present_element_height;
-				if( now_height < num ){
+				total_height += m_present_element_height;
+				if( now_height < total_height ){
 					m_LoadNumber = i;
 					break;
 				}
@@ -629,11 +629,11 @@ public class PresentManager : MonoBehaviour
 	/// <summary>
 	/// アイテムの個数のテキストを更新する
 	/// </summary>
-	private void SetItemNumtext(int num)
+	private void SetItemNumtext(int item_num)
 	{
-		string text = string.Empty;
-		text = num.ToString() + "/" + m_max_item_num.ToString();
-		_item_num_text.text = text;
+		string num_text = string.Empty;
+		num_text = item_num.ToString() + "/" + m_max_item_num.ToString();
+		_item_num_text.text = num_text;
 	}
 
 	//----------------------------
@@ -977,7 +977,7 @@ public class PresentManager : MonoBehaviour
 		_allGetItem.gameObject.SetActive( true );
 
 		// 獲得できたプレゼントが何個あったのか
-		int num = 0;
+		int get_count = 0;
        
 		// 全受け取りかどうかを検証するフラグ
 		bool all_flag = true;
@@ -1018,7 +1018,7 @@ public class PresentManager : MonoBehaviour
 				m_GetPresentList.Add(item);
 
 				// 獲得できているので一個追加
-				num += 1;
+				get_count += 1;
 
 			}else{
 				all_flag = false;
@@ -1029,7 +1029,7 @@ public class PresentManager : MonoBehaviour
         string message = "プレゼントを受け取りました。";
 
 		// 一つも獲得できなかった場合
-		if( num <= 0 ){
+		if( get_count <= 0 ){
 			// アイテム分を拾い切れずにエラーが起こらないためにある条件
 			if( item_list.Count > 0)
 				message = "\n※BOXが一杯のため、プレゼントが\n\u3000受け取れませんでした。";
@@ -1055,7 +1055,7 @@ public class PresentManager : MonoBehaviour
 		}
 
 		// テキスト設定
-		_allGetPop.SetPopUpUI(message , num);
+		_allGetPop.SetPopUpUI(message , get_count);
 
 		// 	プレゼントポップアップを出力する。 
 		UIPopupWindow.OpenTemplate(UIPopupWindow.Type.OK_PINK,"プレゼント受け取り",
@@ -1071,7 +1071,7 @@ public class PresentManager : MonoBehaviour
                                     }
 
 									// プレゼント獲得できていたら更新をかける
-									if( num > 0 ){
+									if( get_count > 0 ){
 
                                         // ユーザー情報更新
                                         DataCommon.GetPresentCount(true, (int chk) => {
