@@ -22,14 +22,14 @@ public class MessageWait : ICommand, IPreCommand {
 		Observable
 			.EveryUpdate()
 			.Where (_ => {
-				bool flag = ScenarioManager.instance.UI.StoryMessage.isShow();
-				if(flag)
+				bool isMessageShown = ScenarioManager.instance.UI.StoryMessage.isShow();
+				if(isMessageShown)
 				{
 					ScenarioManager.instance.TapAction = delegate{
 						ScenarioManager.instance.UI.StoryMessage.Next (null); 
 					};
 				}
-				return !flag;
+				return !isMessageShown;
 			})
 			.Take(1)
 			.Subscribe (__ =>{
