@@ -44,20 +44,20 @@ public class GachaResult : PopupContentBase
 	/// </summary>
 	public void AddBoxFullText(bool flag_avater, bool flag_interia, int[] full_count, int[] full_count_max, int missionCount)
 	{
-		string text = string.Empty;
+		string infoText = string.Empty;
 		if (flag_avater)
 		{
-			text += string.Format("※アバターBOXが一杯のため、{0}個中{1}個は\nプレゼントBOXに送られました。\n", full_count_max[0], full_count[0]);
+			infoText += string.Format("※アバターBOXが一杯のため、{0}個中{1}個は\nプレゼントBOXに送られました。\n", full_count_max[0], full_count[0]);
 		}
 		if (flag_interia)
 		{
-			text += string.Format("※インテリアBOXが一杯のため、{0}個中{1}個は\nプレゼントBOXに送られました。\n", full_count_max[1], full_count[1]);
+			infoText += string.Format("※インテリアBOXが一杯のため、{0}個中{1}個は\nプレゼントBOXに送られました。\n", full_count_max[1], full_count[1]);
 		}
 		if (missionCount > 0)
 		{
-			text += string.Format("ストーリーを{0}個手に入れました。", missionCount);
+			infoText += string.Format("ストーリーを{0}個手に入れました。", missionCount);
 		}
-		_info_text.text = text;
-		_info_text.gameObject.SetActive(text.Length > 0);
+		_info_text.text = infoText;
+		_info_text.gameObject.SetActive(infoText.Length > 0);
 	}
 }
