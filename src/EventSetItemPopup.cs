@@ -75,12 +75,12 @@ public class EventSetItemPopup : PopupContentBase
 	{
 		if (this.m_TextList != null && this.m_TextList.Count > 0)
 		{
-			GameObject gameObject = null;
+			GameObject infoObject = null;
 			while (this.m_TextList.Count > 0)
 			{
-				gameObject = this.m_TextList[0].gameObject;
+				infoObject = this.m_TextList[0].gameObject;
 				this.m_TextList.Remove(this.m_TextList[0]);
-				UnityEngine.Object.Destroy(gameObject);
+				UnityEngine.Object.Destroy(infoObject);
 			}
 			this.m_TextList.Clear();
 		}
@@ -107,9 +107,7 @@ public class EventSetItemPopup : PopupContentBase
 		CUser cUser = new CUser();
 		cUser.getUserProfile(this, delegate(CIUserProfile res)
 		{
-			int num = 0;
-			num = res.paid_stone + res.free_stone;
-			this._text[1].text = string.Format("{0}個", num);
+			this._text[1].text = string.Format("{0}個", res.paid_stone + res.free_stone);
 		});
 	}
 }
