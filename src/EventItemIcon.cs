@@ -153,58 +153,58 @@ public class EventItemIcon : MonoBehaviour
 
 	public void SetText(int prise)
 	{
-		int num = 0;
-		int num2 = 0;
+		int row = 0;
+		int rowCount = 0;
 		if (this.m_PresentList != null)
 		{
-			num2 = this.m_PresentList.Count;
+			rowCount = this.m_PresentList.Count;
 		}
 		else
 		{
-			num2 = 1;
+			rowCount = 1;
 		}
-		bool flag = false;
-		if (num2 > this._info_name_text.Length)
+		bool isTruncated = false;
+		if (rowCount > this._info_name_text.Length)
 		{
-			num2 = this._info_name_text.Length;
-			flag = true;
+			rowCount = this._info_name_text.Length;
+			isTruncated = true;
 		}
 		List<CIMstReward> masterReward = new List<CIMstReward>();
 		List<CIMstItem> masterItem = new List<CIMstItem>();
 		EventItemIcon.SetItemData setItemData = null;
 		if (this.m_SetFlag)
 		{
-			while (num < num2)
+			while (row < rowCount)
 			{
-				masterReward = DataControllerBase.GetMasterReward(this, "reward_id = " + this.m_PresentList[num].reward_id);
+				masterReward = DataControllerBase.GetMasterReward(this, "reward_id = " + this.m_PresentList[row].reward_id);
 				masterItem = DataControllerBase.GetMasterItem(this, "id = " + masterReward[0].id);
-				this._info_name_text[num].text = masterItem[0].name;
+				this._info_name_text[row].text = masterItem[0].name;
 				setItemData = new EventItemIcon.SetItemData(masterItem[0].effect_type, masterItem[0].id, masterReward[0].value, masterItem[0].name);
 				this.m_DataList.Add(setItemData);
-				this._info_money_text[num].text = string.Format(this.m_TextList[11].text, masterReward[0].value);
-				num++;
+				this._info_money_text[row].text = string.Format(this.m_TextList[11].text, masterReward[0].value);
+				row++;
 			}
 		}
 		else
 		{
 			masterItem = DataControllerBase.GetMasterItem(this, "id = " + this.m_StoreInfo.id);
-			setItemData = new EventItemIcon.SetItemData(masterItem[0].effect_type, masterItem[0].id, this.m_StoreInfo.value, this._info_name_text[num].text);
-			this._info_money_text[num].text = string.Format(this.m_TextList[11].text, this.m_StoreInfo.value);
+			setItemData = new EventItemIcon.SetItemData(masterItem[0].effect_type, masterItem[0].id, this.m_StoreInfo.value, this._info_name_text[row].text);
+			this._info_money_text[row].text = string.Format(this.m_TextList[11].text, this.m_StoreInfo.value);
 			this.m_DataList.Add(setItemData);
-			num++;
+			row++;
 		}
-		if (flag)
+		if (isTruncated)
 		{
 			this._info_name_text[this._info_name_text.Length - 1].text = "…";
 			this._info_money_text[this._info_money_text.Length - 1].text = string.Empty;
 		}
-		else if (num < this._info_name_text.Length)
+		else if (row < this._info_name_text.Length)
 		{
-			while (num < this._info_name_text.Length)
+			while (row < this._info_name_text.Length)
 			{
-				UnityEngine.Object.Destroy(this._info_name_text[num].gameObject);
-				UnityEngine.Object.Destroy(this._info_money_text[num].gameObject);
-				num++;
+				UnityEngine.Object.Destroy(this._info_name_text[row].gameObject);
+				UnityEngine.Object.Destroy(this._info_money_text[row].gameObject);
+				row++;
 			}
 		}
 		this._text[0].text = string.Format("{0}個", prise);
