@@ -153,11 +153,11 @@ public class EventGameManager : EventSceneManagerBase
         cEvent = new CEvent();
 
         //スコア初期化
-        int num = 5;
-        total_score = new int[num];
-        max_count = new int[num];
-        panel_count = new int[num];
-        for (int i = 0; i < num; i++)
+        int chara_count = 5;
+        total_score = new int[chara_count];
+        max_count = new int[chara_count];
+        panel_count = new int[chara_count];
+        for (int i = 0; i < chara_count; i++)
         {
             this.total_score[i] = 0;
             this.max_count[i] = 0;
@@ -230,7 +230,7 @@ public class EventGameManager : EventSceneManagerBase
                 int store_id = 0;
                 int offset_id = 0;
                 float work = 0.0f;
-                List<CIMstGameScoreOffset> list;
+                List<CIMstGameScoreOffset> offset_list;
 
 
                 //彼氏アバター数
@@ -242,10 +242,10 @@ public class EventGameManager : EventSceneManagerBase
 
                 //オフセット
                 offset_id = 2;
-                list = DataControllerBase.GetMasterGameScoreOffset(this, "type = " + offset_id.ToString());
-                for (int count = 0; count < list.Count; count++)
+                offset_list = DataControllerBase.GetMasterGameScoreOffset(this, "type = " + offset_id.ToString());
+                for (int count = 0; count < offset_list.Count; count++)
                 {
-                    if (kare_point >= list[count].value)
+                    if (kare_point >= offset_list[count].value)
                     {
                         ++store_id;
                     }
@@ -258,7 +258,7 @@ public class EventGameManager : EventSceneManagerBase
                 {
                     --store_id;
                 }
-                work = list[store_id].offset;
+                work = offset_list[store_id].offset;
                 work = (work / EventGameManager._offset_persent);
                 value = work;
 
@@ -326,10 +326,10 @@ public class EventGameManager : EventSceneManagerBase
 
                     //オフセット
                     offset_id = 3;
-                    list = DataControllerBase.GetMasterGameScoreOffset(this, "type = " + offset_id.ToString());
-                    for (int count = 0; count < list.Count; count++)
+                    offset_list = DataControllerBase.GetMasterGameScoreOffset(this, "type = " + offset_id.ToString());
+                    for (int count = 0; count < offset_list.Count; count++)
                     {
-                        if (avatar_point > list[count].value)
+                        if (avatar_point > offset_list[count].value)
                         {
                             ++store;
                         }
@@ -342,7 +342,7 @@ public class EventGameManager : EventSceneManagerBase
                     {
                         --store;
                     }
-                    avatar_point = list[store].offset;
+                    avatar_point = offset_list[store].offset;
 
                     // 部屋センス取得
                     CRoom room = new CRoom();
@@ -353,10 +353,10 @@ public class EventGameManager : EventSceneManagerBase
 
                         //オフセット
                         offset_id = 4;
-                        list = DataControllerBase.GetMasterGameScoreOffset(this, "type = " + offset_id.ToString());
-                        for (int count = 0; count < list.Count; count++)
+                        offset_list = DataControllerBase.GetMasterGameScoreOffset(this, "type = " + offset_id.ToString());
+                        for (int count = 0; count < offset_list.Count; count++)
                         {
-                            if (inter > list[count].value)
+                            if (inter > offset_list[count].value)
                             {
                                 ++inter_store;
                             }
@@ -369,7 +369,7 @@ public class EventGameManager : EventSceneManagerBase
                         {
                             --inter_store;
                         }
-                        inter = list[inter_store].offset;
+                        inter = offset_list[inter_store].offset;
 
 
                         //オフセットを計算
