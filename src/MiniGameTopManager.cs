@@ -103,7 +103,7 @@ public class MiniGameTopManager : MonoBehaviour {
 		StartCoroutine( CheckFeverTimer() );
 		
 		// 衣装を取得
-		MonoSingleton<AvatarManager>.instance.MainAvatarCoordinate((obj) =>
+		MonoSingleton<AvatarManager>.instance.MainAvatarCoordinate((avatar) =>
 		{
             //各種リストの作成
             mEvent = new List<CIMstEvent>();
@@ -125,9 +125,9 @@ public class MiniGameTopManager : MonoBehaviour {
 			scenarioInfoList = DataControllerBase.GetMasterScenarioInfo(this,"type = " + ScenarioType);
 
 			//リストの更新
-			obj.transform.SetParent(_character.transform);
-			obj.transform.localPosition = new Vector3(0, 0, 0);
-			obj.transform.localScale = Vector3.one * 55;
+			avatar.transform.SetParent(_character.transform);
+			avatar.transform.localPosition = new Vector3(0, 0, 0);
+			avatar.transform.localScale = Vector3.one * 55;
 
 			// ロードの待ち時間を有効に設定する
 			MonoSingleton<ChangeSceneManager>.instance.ResetLoadingTimer();
@@ -445,16 +445,16 @@ public class MiniGameTopManager : MonoBehaviour {
             CachedMonoSingleton<AppManager>.instance.CreateReviewPopup(CONFIG.REVIEW_POPUP_GAME_END_ENABLE);
 
             CItem UserItem = new CItem();
-            UserItem.getUserItems(this, (List<CIUserItem> item) => {
+            UserItem.getUserItems(this, (List<CIUserItem> userItems) => {
                 int itemNum = 0;
                 int itemId = 0;
 
-                for (int i = 0; i < item.Count; i++)
+                for (int i = 0; i < userItems.Count; i++)
                 {
-                    if (item[i].effect_type == recovery_item_id)
+                    if (userItems[i].effect_type == recovery_item_id)
                     {
-                        itemId = item[i].id;
-                        itemNum = itemNum + item[i].value;
+                        itemId = userItems[i].id;
+                        itemNum = itemNum + userItems[i].value;
                     }
                 }
 
@@ -472,14 +472,14 @@ public class MiniGameTopManager : MonoBehaviour {
                             {
                                 if (result == true)
                                 {
-                                    string text = string.Format("{0}を\n{1}つ使って体力を{2}回復しました。\n残り\u3000\u3000:\u3000{3}個", item_name, itemUseNum, itemUseNum, itemNum - itemUseNum);
+                                    string message = string.Format("{0}を\n{1}つ使って体力を{2}回復しました。\n残り\u3000\u3000:\u3000{3}個", item_name, itemUseNum, itemUseNum, itemNum - itemUseNum);
                                     _pop_up.Reset();
-                                    _pop_up.SetText(text);
+                                    _pop_up.SetText(message);
                                     _pop_up.SetTextAnchor(TextAnchor.MiddleLeft);
                                     _pop_up.SetPosition(new Vector3(35.0f, 0.0f, 0.0f));
                                     _pop_up.SetHeight(150.0f);
 
-                                    UIPopupWindow.OpenTemplate(UIPopupWindow.Type.OK, "Game", text, _pop_up, delegate ()
+                                    UIPopupWindow.OpenTemplate(UIPopupWindow.Type.OK, "Game", message, _pop_up, delegate ()
                                     {
                                         modProfile = new ModUserProfile();
 
@@ -526,8 +526,8 @@ public class MiniGameTopManager : MonoBehaviour {
                     UIPopupWindow.OpenTemplate(UIPopupWindow.Type.CANCEL_OK, "Game", "体力が足りません。\n" + string.Format("{0}を購入しますか？", item_name), _pop_up, delegate()
 					{
 						//ゲーム体力回復アイテムを購入する
-						GameObject obj = Instantiate(ItemBuyBasePrefab) as GameObject;
-						BuyItemOtherScene Buy = obj.GetComponent<BuyItemOtherScene>();
+						GameObject buyObject = Instantiate(ItemBuyBasePrefab) as GameObject;
+						BuyItemOtherScene Buy = buyObject.GetComponent<BuyItemOtherScene>();
                         Buy.BuyItem(recovery_item_id, delegate () { },
 						delegate() {
                             //ゲーム体力表示ガラス更新
@@ -591,7 +591,7 @@ public class MiniGameTopManager : MonoBehaviour {
     }
 
     private void SetCharacterText() {
-        string text = string.Empty;
+        string message = string.Empty;
 
         //フィーバー中かどうかを調べてメッセージを変更する
         if (m_Fever != null)
@@ -599,50 +599,50 @@ public class MiniGameTopManager : MonoBehaviour {
             switch (charaID)
             {
                 case 1: //榛名
-                   text = ("Fever中は、俺が{0}倍で\n落ちてくる。Score獲得の\n大チャンスだな!\nがんばるお前をずっと\n見ていたい。");
+                   message = ("Fever中は、俺が{0}倍で\n落ちてくる。Score獲得の\n大チャンスだな!\nがんばるお前をずっと\n見ていたい。");
                     break;
                 case 2: //芳雄
-					text = ("Fever中って、オレが\nいつもの{0}倍になるよ。\nつなげやすくなるから、\n高得点を狙えるね!\nがんばる姿好きだよ。");
+					message = ("Fever中って、オレが\nいつもの{0}倍になるよ。\nつなげやすくなるから、\n高得点を狙えるね!\nがんばる姿好きだよ。");
                     break;
                 case 3: //キョウジ
-					text = ("今が大チャンス!Fever中は\n俺が{0}倍や!Scoreアップは\n今が狙い目!めちゃめちゃ\n応援してるからがんばりや");
+					message = ("今が大チャンス!Fever中は\n俺が{0}倍や!Scoreアップは\n今が狙い目!めちゃめちゃ\n応援してるからがんばりや");
                     break;
                 case 4: //ゆうすけ
-                    text = ("Scoreアップなら……\n今Gameするのがオススメ。\n僕が{0}倍で落ちてくるよ。\nたくさんつなげてね。\nがんばる君が好きだよ!");
+                    message = ("Scoreアップなら……\n今Gameするのがオススメ。\n僕が{0}倍で落ちてくるよ。\nたくさんつなげてね。\nがんばる君が好きだよ!");
                     break;
                 case 5: //悠太
-                    text = ("知ってるよな？\n今、Fever中ってこと。\nいつもよりオレが{0}倍だぞ\nさっさとつなげて、高得点\n狙えよ!応援してやるから");
+                    message = ("知ってるよな？\n今、Fever中ってこと。\nいつもよりオレが{0}倍だぞ\nさっさとつなげて、高得点\n狙えよ!応援してやるから");
                     break;
                 default:
                     break;
             }
             int charaFeverNum = MiniGameGlobalValue.FEVER_DETAIL.campaign.bonus_id;
             charaFeverNum = charaFeverNum / 100;
-            text = string.Format(text, charaFeverNum);
+            message = string.Format(message, charaFeverNum);
         } else
         {            
             switch (charaID)
             {
                 case 1: //榛名
-                    text = ("この服もお前の好みか？\nお前にコーディネート\nされてるコトが嬉しいって\n知ってるよな？");
+                    message = ("この服もお前の好みか？\nお前にコーディネート\nされてるコトが嬉しいって\n知ってるよな？");
                     break;
                 case 2: //芳雄
-                    text = ("いつも俺のために\nコーディネートしてくれて\nありがとう！\nホントは毎日して欲しい～");
+                    message = ("いつも俺のために\nコーディネートしてくれて\nありがとう！\nホントは毎日して欲しい～");
                     break;
                 case 3: //キョウジ
-                    text = ("その服めっちゃめちゃ\n気に入ってるねん!\nまた、違う服も選んで!\nお前のセンス最高やな!");
+                    message = ("その服めっちゃめちゃ\n気に入ってるねん!\nまた、違う服も選んで!\nお前のセンス最高やな!");
                     break;
                 case 4: //ゆうすけ
-                    text = ("僕の好みをわかってくれる\n女性は君だけだよ。\nこれからもずっと、素敵な\n服を選んで欲しいな。");
+                    message = ("僕の好みをわかってくれる\n女性は君だけだよ。\nこれからもずっと、素敵な\n服を選んで欲しいな。");
                     break;
                 case 5: //悠太
-                    text = ("お前が選ぶファッション\n嫌いじゃない。\nこれからも、俺の服だけ\n選んでればいいんだよ!");
+                    message = ("お前が選ぶファッション\n嫌いじゃない。\nこれからも、俺の服だけ\n選んでればいいんだよ!");
                     break;
                 default:
                     break;
             }
         }
-        _panel_text[(int)PANEL_UI.MESSAGE_PANEL_TEXT].text = text;
+        _panel_text[(int)PANEL_UI.MESSAGE_PANEL_TEXT].text = message;
     }
 
 	//	センス値一覧パネル
