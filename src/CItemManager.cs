@@ -589,9 +589,8 @@ public class CItemManager : MonoBehaviour
 			popup.addOKButton ("売却する", 0f, 0, () => {
 				GameObject Content = target.Find ("Content").gameObject;
 				float XPosition = Content.transform.GetComponent<RectTransform> ().anchoredPosition.x;
-				int num = (int)(XPosition - 30) / 60;
-				int num2 = num * -1 + 1;
-				int SelectCount = num2;
+				int DialStep = (int)(XPosition - 30) / 60;
+				int SelectCount = DialStep * -1 + 1;
 				if (SelectCount <= 0) {
 					SelectCount = 1;
 				} else if (SelectCount > SellMax) {
