@@ -266,12 +266,12 @@ private void Update() {
 			obj.SetActive (false); 
 		} 
 		else { 
-			int num = itemCount * 8; 
+			int itemIndex = itemCount * 8; 
 			int count = 8; 
 			
-			if ((num + 8) >= UserItemManager.InteriorStatusList.Count) 
+			if ((itemIndex + 8) >= UserItemManager.InteriorStatusList.Count) 
 			{ 
-				count = num - UserItemManager.InteriorStatusList.Count + 8; 
+				count = itemIndex - UserItemManager.InteriorStatusList.Count + 8; 
 				count = 8 - count; 
 			} 
 			
@@ -286,10 +286,10 @@ private void Update() {
 			
 			for (int i = 0; i < count; i++) 
 			{ 
-				ButtonList[i].SetStatus (UserItemManager.InteriorStatusList [num], true); 
-				UserItemManager.GetSetSpriteInterior (UserItemManager.InteriorStatusList [num].furniture_id, ButtonList [i].transform); 
+				ButtonList[i].SetStatus (UserItemManager.InteriorStatusList [itemIndex], true); 
+				UserItemManager.GetSetSpriteInterior (UserItemManager.InteriorStatusList [itemIndex].furniture_id, ButtonList [i].transform); 
 				
-				++num; 
+				++itemIndex; 
 			} 
 		} 
 	} 
@@ -545,9 +545,9 @@ private void Update() {
 			save.addOKButton ("売却する", 0, 0, delegate { 
 				var DialContent = Dial.transform.Find ("Content").gameObject; 
 				 
-				float Num = DialContent.transform.GetComponent<RectTransform >().anchoredPosition.x; 
-				int Cal = (int)(Num - 30) / 60; 
-				int SelectCount = Cal * (-1) + 1; 
+				float XPosition = DialContent.transform.GetComponent<RectTransform >().anchoredPosition.x; 
+				int DialStep = (int)(XPosition - 30) / 60; 
+				int SelectCount = DialStep * (-1) + 1; 
 				
 				if (SelectCount <= 0) { 
 					SelectCount = 1; 
