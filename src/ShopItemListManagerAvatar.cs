@@ -320,8 +320,7 @@ public class ShopItemListManagerAvatar : MonoBehaviour
 			this.m_itemList.RemoveAt(0);
 			this.m_itemList.Add(firstObj);
 
-			int num = this.m_instantateItemCount + this.m_currentItemNo;
-			var pos = ItemScale * num;
+			var pos = ItemScale * (this.m_instantateItemCount + this.m_currentItemNo);
 			firstObj.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(pos, 0);
 			this.OnUpdateItem(this.m_currentItemNo + this.m_instantateItemCount, firstObj);
 			this.m_currentItemNo++;
