@@ -479,9 +479,9 @@ public class TumuTumuManager : CachedMonoSingleton<TumuTumuManager> {
 				float percent = m_MaxPercent/images.Length;
 				percent *= ratio/m_MaxPercent;
 
-				int num = UnityEngine.Random.Range(0,100);
+				int roll = UnityEngine.Random.Range(0,100);
 
-				if(num < percent) {
+				if(roll < percent) {
 	                char_id = res.id - 1;
 				}else
 				{
@@ -1019,14 +1019,14 @@ public class TumuTumuManager : CachedMonoSingleton<TumuTumuManager> {
 	{
 		if(m_TumuLineList.Count <= 0) return;
 
-		int num = 0;
+		int count = 0;
 		for(int i=0; i<m_TumuLineList.Count; i++)
 		{
-			if(num >= stop_num) break;
+			if(count >= stop_num) break;
 			if(m_TumuLineList[i].ANIMATION == false)
 			{
-				m_TumuLineList[i].StartRemoveAnimation(num);
-				num++;
+				m_TumuLineList[i].StartRemoveAnimation(count);
+				count++;
 			}
 		}
 	}
@@ -1034,14 +1034,14 @@ public class TumuTumuManager : CachedMonoSingleton<TumuTumuManager> {
 	private void StopEffect(int stop_num)
 	{
 		if(m_LightEffectList.Count <= 0) return;
-		int num = 0;
+		int count = 0;
 		for(int i=0; i<m_LightEffectList.Count; i++)
 		{
-			if(num >= stop_num) break;
+			if(count >= stop_num) break;
 			if(m_LightEffectList[i].STOP == false)
 			{
 				m_LightEffectList[i].StopEffect();
-				num++;
+				count++;
 			}
 		}
 	}
