@@ -671,8 +671,8 @@ public class AlbumMainManager : MonoBehaviour
         List<EventCountClass> EventIdList = new List<EventCountClass>();
 
         AlbumList.ForEach(obj => {
-            int num = EventIdList.FindIndex(id => id.EventId == obj.event_id);
-            if (num == -1)
+            int EventIndex = EventIdList.FindIndex(id => id.EventId == obj.event_id);
+            if (EventIndex == -1)
             {
                 EventCountClass EventIdInfo = new EventCountClass();
                 EventIdInfo.EventId = obj.event_id;
@@ -681,7 +681,7 @@ public class AlbumMainManager : MonoBehaviour
             }
             else
             {
-                EventIdList[num].Count++;
+                EventIdList[EventIndex].Count++;
             }
         });
 
@@ -755,28 +755,28 @@ public class AlbumMainManager : MonoBehaviour
                 }
                 ScrollEvent.SetActive(true);
                 album_btn_main[] BtnMain = ScrollEvent.transform.FindChild("StillList").GetComponentsInChildren<album_btn_main>(true);
-                int num = n * 3;
-                for (int i2 = 0; i2 < 3; i2++)
+                int StillNum = n * 3;
+                for (int j = 0; j < 3; j++)
                 {
-                    if((i2 + num) < DisplayList.Count)
+                    if((j + StillNum) < DisplayList.Count)
                     {
-                        BtnMain[i2].transform.GetComponent<Image>().enabled = true;
-                        BtnMain[i2].transform.GetComponent<Button>().enabled = true;
-                        BtnMain[i2].SetStatus(DisplayList[n * 3 + i2], true);
-                        SetImage(BtnMain[i2].transform.GetComponent<Image>(), DisplayList[n * 3 + i2].id);
+                        BtnMain[j].transform.GetComponent<Image>().enabled = true;
+                        BtnMain[j].transform.GetComponent<Button>().enabled = true;
+                        BtnMain[j].SetStatus(DisplayList[n * 3 + j], true);
+                        SetImage(BtnMain[j].transform.GetComponent<Image>(), DisplayList[n * 3 + j].id);
                     }
                     else
                     {
-                        BtnMain[i2].transform.GetComponent<Image>().enabled = false;
-                        BtnMain[i2].transform.GetComponent<Button>().enabled = false;
+                        BtnMain[j].transform.GetComponent<Image>().enabled = false;
+                        BtnMain[j].transform.GetComponent<Button>().enabled = false;
                     }
                 }
 
             }
 
-            for (int i4 = count; i4 < ScrollItemBase.transform.childCount; i4++)
+            for (int n = count; n < ScrollItemBase.transform.childCount; n++)
             {
-                ScrollItemBase.transform.GetChild(i4).gameObject.SetActive(false);
+                ScrollItemBase.transform.GetChild(n).gameObject.SetActive(false);
             }
             yield return null;
         }
@@ -811,8 +811,8 @@ public class AlbumMainManager : MonoBehaviour
         List<EventCountClass> EventIdList = new List<EventCountClass>();
 
         AlbumList.ForEach(obj => {
-            int num = EventIdList.FindIndex(id => id.EventId == obj.event_id);
-            if (num == -1)
+            int EventIndex = EventIdList.FindIndex(id => id.EventId == obj.event_id);
+            if (EventIndex == -1)
             {
                 EventCountClass EventIdInfo = new EventCountClass();
                 EventIdInfo.EventId = obj.event_id;
@@ -821,7 +821,7 @@ public class AlbumMainManager : MonoBehaviour
             }
             else
             {
-                EventIdList[num].Count++;
+                EventIdList[EventIndex].Count++;
             }
         });
 
@@ -892,30 +892,30 @@ public class AlbumMainManager : MonoBehaviour
                 }
                 ScrollEvent.SetActive(true);
                 album_btn_main[] BtnMain = ScrollEvent.transform.GetComponentsInChildren<album_btn_main>(true);
-                int num = n * 2;
-                for (int i2 = 0; i2 < 2; i2++)
+                int StillNum = n * 2;
+                for (int j = 0; j < 2; j++)
                 {
-                    if ((i2 + num) < DisplayList.Count)
+                    if ((j + StillNum) < DisplayList.Count)
                     {
-                        BtnMain[i2].SetStatus(DisplayList[n * 2 + i2], true);
-                        BtnMain[i2].transform.GetComponent<Image>().enabled = true;
-                        BtnMain[i2].transform.GetComponent<Button>().enabled = true;
-                        BtnMain[i2].transform.FindChild("StoryTitle").GetComponent<Text>().enabled = true;
-                        BtnMain[i2].transform.FindChild("StoryTitle").GetComponent<Text>().text = DisplayList[n * 2 + i2].name;
+                        BtnMain[j].SetStatus(DisplayList[n * 2 + j], true);
+                        BtnMain[j].transform.GetComponent<Image>().enabled = true;
+                        BtnMain[j].transform.GetComponent<Button>().enabled = true;
+                        BtnMain[j].transform.FindChild("StoryTitle").GetComponent<Text>().enabled = true;
+                        BtnMain[j].transform.FindChild("StoryTitle").GetComponent<Text>().text = DisplayList[n * 2 + j].name;
 
                     }
                     else
                     {
-                        BtnMain[i2].transform.GetComponent<Image>().enabled = false;
-                        BtnMain[i2].transform.GetComponent<Button>().enabled = false;
-                        BtnMain[i2].transform.FindChild("StoryTitle").GetComponent<Text>().enabled = false;
+                        BtnMain[j].transform.GetComponent<Image>().enabled = false;
+                        BtnMain[j].transform.GetComponent<Button>().enabled = false;
+                        BtnMain[j].transform.FindChild("StoryTitle").GetComponent<Text>().enabled = false;
                     }
                 }
             }
 
-            for (int i4 = count; i4 < ScrollItemBase.transform.childCount; i4++)
+            for (int n = count; n < ScrollItemBase.transform.childCount; n++)
             {
-                ScrollItemBase.transform.GetChild(i4).gameObject.SetActive(false);
+                ScrollItemBase.transform.GetChild(n).gameObject.SetActive(false);
             }
             yield return null;
         }
@@ -951,8 +951,8 @@ public class AlbumMainManager : MonoBehaviour
 
         AlbumList.ForEach(obj =>
         {
-            int num = EventIdList.FindIndex(id => id.EventId == obj.event_id);
-            if (num == -1)
+            int EventIndex = EventIdList.FindIndex(id => id.EventId == obj.event_id);
+            if (EventIndex == -1)
             {
                 EventCountClass EventIdInfo = new EventCountClass();
                 EventIdInfo.EventId = obj.event_id;
@@ -961,7 +961,7 @@ public class AlbumMainManager : MonoBehaviour
             }
             else
             {
-                EventIdList[num].Count++;
+                EventIdList[EventIndex].Count++;
             }
         });
 
@@ -1031,9 +1031,9 @@ public class AlbumMainManager : MonoBehaviour
                 ScrollEvent.transform.FindChild("Txt_Voice").GetComponent<Text>().text = DisplayList[n].name;
             }
 
-            for (int i4 = count; i4 < ScrollItemBase.transform.childCount; i4++)
+            for (int n = count; n < ScrollItemBase.transform.childCount; n++)
             {
-                ScrollItemBase.transform.GetChild(i4).gameObject.SetActive(false);
+                ScrollItemBase.transform.GetChild(n).gameObject.SetActive(false);
             }
             yield return null;
         }
