@@ -80,12 +80,12 @@ public class AvatarManager : MonoSingleton<AvatarManager>
 
 	public void LoadBase(eBaseType type, Action<GameObject> loadAction = null)
 	{
-		CachedMonoSingleton<AssetBundleManager>.instance.LoadAvatarBase(type.ToString(), delegate(GameObject obj)
+		CachedMonoSingleton<AssetBundleManager>.instance.LoadAvatarBase(type.ToString(), delegate(GameObject avatarBase)
 		{
-			obj.AddComponent<AvatarInfo>();
+			avatarBase.AddComponent<AvatarInfo>();
 			if (loadAction != null)
 			{
-				loadAction(obj);
+				loadAction(avatarBase);
 			}
 		});
 	}
@@ -203,18 +203,18 @@ public class AvatarManager : MonoSingleton<AvatarManager>
 
 	private List<Transform> AllChild(Transform child)
 	{
-		List<Transform> list = new List<Transform>();
+		List<Transform> children = new List<Transform>();
 		int childCount = child.childCount;
 		for (int i = 0; i < childCount; i++)
 		{
-			Transform child2 = child.GetChild(i);
-			list.Add(child2);
-			if (child2.childCount != 0)
+			Transform subChild = child.GetChild(i);
+			children.Add(subChild);
+			if (subChild.childCount != 0)
 			{
-				list.AddRange(AllChild(child2));
+				children.AddRange(AllChild(subChild));
 			}
 		}
-		return list;
+		return children;
 	}
 
 	public void MyAvatarCoordinate(Action<GameObject> loadEndAction = null, Action<int, Sprite> loadAvatarBG = null, List<int> RemoveAvatarTypeList = null)
@@ -222,32 +222,32 @@ public class AvatarManager : MonoSingleton<AvatarManager>
 		CCloset cloClothing = new CCloset();
 		int AvatarBGId = 0;
 		List<string> AvatarItemList = new List<string>();
-		standData.default_clothing.FindAll((UserStandResource.UserStandResourceData.DefaultClothing a) => a.sex == "female" && a.type != 2.ToString()).ForEach(delegate(UserStandResource.UserStandResourceData.DefaultClothing obj)
+		standData.default_clothing.FindAll((UserStandResource.UserStandResourceData.DefaultClothing a) => a.sex == "female" && a.type != 2.ToString()).ForEach(delegate(UserStandResource.UserStandResourceData.DefaultClothing clothing)
 		{
-			AvatarItemList.Add(obj.id.ToString());
+			AvatarItemList.Add(clothing.id.ToString());
 		});
 		cloClothing.GetClothingList(this, 2, 0, 1, 1, delegate(List<CIUserClothing> result)
 		{
-			result.ForEach(delegate(CIUserClothing obj)
+			result.ForEach(delegate(CIUserClothing clothing)
 			{
-				if (obj.group_id == 2)
+				if (clothing.group_id == 2)
 				{
-					AvatarBGId = obj.id;
+					AvatarBGId = clothing.id;
 				}
 				else if (RemoveAvatarTypeList != null)
 				{
-					if (RemoveAvatarTypeList.FindIndex((int item) => item == obj.type) != -1)
+					if (RemoveAvatarTypeList.FindIndex((int item) => item == clothing.type) != -1)
 					{
-						Debug.Log("remove  : " + obj.name + " : " + obj.type);
+						Debug.Log("remove  : " + clothing.name + " : " + clothing.type);
 					}
 					else
 					{
-						AvatarItemList.Add(obj.id.ToString());
+						AvatarItemList.Add(clothing.id.ToString());
 					}
 				}
 				else
 				{
-					AvatarItemList.Add(obj.id.ToString());
+					AvatarItemList.Add(clothing.id.ToString());
 				}
 			});
 			LoadAvatarCoordinate(eBaseType.female, AvatarItemList, loadEndAction);
@@ -270,18 +270,18 @@ public class AvatarManager : MonoSingleton<AvatarManager>
 	{
 		CUser cUser = new CUser();
 		List<string> AvatarItemList = new List<string>();
-		standData.default_clothing.FindAll((UserStandResource.UserStandResourceData.DefaultClothing a) => a.sex == "male").ForEach(delegate(UserStandResource.UserStandResourceData.DefaultClothing obj)
+		standData.default_clothing.FindAll((UserStandResource.UserStandResourceData.DefaultClothing a) => a.sex == "male").ForEach(delegate(UserStandResource.UserStandResourceData.DefaultClothing clothing)
 		{
-			AvatarItemList.Add(obj.id.ToString());
+			AvatarItemList.Add(clothing.id.ToString());
 		});
 		cUser.getMainCharacter(this, delegate(CIUserCharacter MainCharacter)
 		{
 			CCloset cCloset = new CCloset();
 			cCloset.GetClothingList(this, 2, 0, 2, 1, delegate(List<CIUserClothing> Clothing)
 			{
-				Clothing.ForEach(delegate(CIUserClothing obj)
+				Clothing.ForEach(delegate(CIUserClothing clothing)
 				{
-					AvatarItemList.Add(obj.id.ToString());
+					AvatarItemList.Add(clothing.id.ToString());
 				});
 				if (MainCharacter != null)
 				{
@@ -297,16 +297,16 @@ public class AvatarManager : MonoSingleton<AvatarManager>
 	{
 		CUser cUser = new CUser();
 		List<string> AvatarItemList = new List<string>();
-		standData.default_clothing.FindAll((UserStandResource.UserStandResourceData.DefaultClothing a) => a.sex == "male").ForEach(delegate(UserStandResource.UserStandResourceData.DefaultClothing obj)
+		standData.default_clothing.FindAll((UserStandResource.UserStandResourceData.DefaultClothing a) => a.sex == "male").ForEach(delegate(UserStandResource.UserStandResourceData.DefaultClothing clothing)
 		{
-			AvatarItemList.Add(obj.id.ToString());
+			AvatarItemList.Add(clothing.id.ToString());
 		});
 		CCloset cCloset = new CCloset();
 		cCloset.GetClothingList(this, 2, 0, 2, 1, delegate(List<CIUserClothing> Clothing)
 		{
-			Clothing.ForEach(delegate(CIUserClothing obj)
+			Clothing.ForEach(delegate(CIUserClothing clothing)
 			{
-				AvatarItemList.Add(obj.id.ToString());
+				AvatarItemList.Add(clothing.id.ToString());
 			});
 			List<CIMstCharacter> masterCharacter = DataControllerBase.GetMasterCharacter(this, null);
 			CIMstCharacter cIMstCharacter = masterCharacter.Find((CIMstCharacter chara) => chara.id == character_id);
@@ -326,9 +326,9 @@ public class AvatarManager : MonoSingleton<AvatarManager>
 			if (coordinate.Count > 0)
 			{
 				List<Transform> trs = AllChild(gameObj.transform);
-				foreach (Transform item2 in trs)
+				foreach (Transform tr in trs)
 				{
-					item2.gameObject.layer = 10;
+					tr.gameObject.layer = 10;
 				}
 				int LoadEndCoordinateCount = 0;
 				Action action = delegate
@@ -336,9 +336,9 @@ public class AvatarManager : MonoSingleton<AvatarManager>
 					LoadEndCoordinateCount++;
 					if (LoadEndCoordinateCount >= coordinate.Count)
 					{
-						foreach (Transform item3 in trs)
+						foreach (Transform tr in trs)
 						{
-							item3.gameObject.layer = 0;
+							tr.gameObject.layer = 0;
 						}
 						if (loadEndAction != null)
 						{
@@ -346,9 +346,9 @@ public class AvatarManager : MonoSingleton<AvatarManager>
 						}
 					}
 				};
-				foreach (string item in coordinate)
+				foreach (string coordinateName in coordinate)
 				{
-					ChangeAvatar(item, type, gameObj, action);
+					ChangeAvatar(coordinateName, type, gameObj, action);
 				}
 			}
 			else if (loadEndAction != null)
@@ -360,8 +360,8 @@ public class AvatarManager : MonoSingleton<AvatarManager>
 
 	public void LoadMyFaceAvatarIcon(eBaseType type, Action<Sprite> action = null)
 	{
-		int num = (int)type;
-		num++;
+		int sex = (int)type;
+		sex++;
 		List<string> AvatarItemList = new List<string>();
 		if (type == eBaseType.male)
 		{
@@ -373,31 +373,31 @@ public class AvatarManager : MonoSingleton<AvatarManager>
 					AvatarItemList.Add(MainCharacter.default_clothing_id.ToString());
 				}
 			});
-			standData.default_clothing.FindAll((UserStandResource.UserStandResourceData.DefaultClothing a) => a.sex == "male").ForEach(delegate(UserStandResource.UserStandResourceData.DefaultClothing obj)
+			standData.default_clothing.FindAll((UserStandResource.UserStandResourceData.DefaultClothing a) => a.sex == "male").ForEach(delegate(UserStandResource.UserStandResourceData.DefaultClothing clothing)
 			{
-				AvatarItemList.Add(obj.id.ToString());
+				AvatarItemList.Add(clothing.id.ToString());
 			});
 		}
 		else
 		{
-			standData.default_clothing.FindAll((UserStandResource.UserStandResourceData.DefaultClothing a) => a.sex == "female" && a.type != 2.ToString()).ForEach(delegate(UserStandResource.UserStandResourceData.DefaultClothing obj)
+			standData.default_clothing.FindAll((UserStandResource.UserStandResourceData.DefaultClothing a) => a.sex == "female" && a.type != 2.ToString()).ForEach(delegate(UserStandResource.UserStandResourceData.DefaultClothing clothing)
 			{
-				AvatarItemList.Add(obj.id.ToString());
+				AvatarItemList.Add(clothing.id.ToString());
 			});
 		}
 		CCloset cloClothing = new CCloset();
 		int AvatarBGId = 0;
-		cloClothing.GetClothingList(this, 2, 0, num, 1, delegate(List<CIUserClothing> result)
+		cloClothing.GetClothingList(this, 2, 0, sex, 1, delegate(List<CIUserClothing> result)
 		{
-			result.ForEach(delegate(CIUserClothing obj)
+			result.ForEach(delegate(CIUserClothing clothing)
 			{
-				if (obj.group_id != 2)
+				if (clothing.group_id != 2)
 				{
-					AvatarItemList.Add(obj.id.ToString());
+					AvatarItemList.Add(clothing.id.ToString());
 				}
 				else
 				{
-					AvatarBGId = obj.id;
+					AvatarBGId = clothing.id;
 				}
 			});
 			if (type == eBaseType.male)
@@ -457,9 +457,9 @@ public class AvatarManager : MonoSingleton<AvatarManager>
 	public void LoadOthersFaceAvatarIcon(eBaseType type, List<string> ItemList, string BGId, Action<Sprite> action, bool SpriteCutFlg = true)
 	{
 		List<string> AvatarItemList = new List<string>();
-		standData.default_clothing.FindAll((UserStandResource.UserStandResourceData.DefaultClothing a) => a.sex == "female" && a.type != 2.ToString()).ForEach(delegate(UserStandResource.UserStandResourceData.DefaultClothing obj)
+		standData.default_clothing.FindAll((UserStandResource.UserStandResourceData.DefaultClothing a) => a.sex == "female" && a.type != 2.ToString()).ForEach(delegate(UserStandResource.UserStandResourceData.DefaultClothing clothing)
 		{
-			AvatarItemList.Add(obj.id.ToString());
+			AvatarItemList.Add(clothing.id.ToString());
 		});
 		AvatarItemList.AddRange(ItemList);
 		if (BGId == null)
@@ -502,15 +502,15 @@ public class AvatarManager : MonoSingleton<AvatarManager>
 		}
 		string sceneName = CachedMonoSingleton<SceneManager>.instance.getNowScene().name;
 		List<string> prefabOrder = new List<string>();
-		request.coordinate.ForEach(delegate(string obj)
+		request.coordinate.ForEach(delegate(string coordinateName)
 		{
-			prefabOrder.Add(obj);
+			prefabOrder.Add(coordinateName);
 		});
 		prefabOrder.Sort((string a, string b) => Convert.ToInt32(a).CompareTo(Convert.ToInt32(b)));
 		string AvatarCode = request.baseType.ToString() + "_";
-		foreach (string item in prefabOrder)
+		foreach (string coordinateName in prefabOrder)
 		{
-			AvatarCode = AvatarCode + item + "_";
+			AvatarCode = AvatarCode + coordinateName + "_";
 		}
 		AvatarCode += request.bg;
 		AvatarCode = AvatarCode.Substring(0, AvatarCode.Length);
@@ -639,16 +639,16 @@ public class AvatarManager : MonoSingleton<AvatarManager>
 		});
 		while (LoadEnd)
 		{
-			bool flag = false;
+			bool sceneChanged = false;
 			if (CachedMonoSingleton<SceneManager>.instance.getNowScene() == null)
 			{
-				flag = true;
+				sceneChanged = true;
 			}
 			else if (sceneName != CachedMonoSingleton<SceneManager>.instance.getNowScene().name)
 			{
-				flag = true;
+				sceneChanged = true;
 			}
-			if (flag)
+			if (sceneChanged)
 			{
 				if (baseLoad != null)
 				{
@@ -678,26 +678,26 @@ public class AvatarManager : MonoSingleton<AvatarManager>
 	public bool CheckAvatarFace(List<string> NameList, string BGId, eBaseType type, bool OriginalFlg)
 	{
 		List<string> AvatarItemList = new List<string>();
-		standData.default_clothing.FindAll((UserStandResource.UserStandResourceData.DefaultClothing a) => a.sex == "female" && a.type != 2.ToString()).ForEach(delegate(UserStandResource.UserStandResourceData.DefaultClothing obj)
+		standData.default_clothing.FindAll((UserStandResource.UserStandResourceData.DefaultClothing a) => a.sex == "female" && a.type != 2.ToString()).ForEach(delegate(UserStandResource.UserStandResourceData.DefaultClothing clothing)
 		{
-			AvatarItemList.Add(obj.id.ToString());
+			AvatarItemList.Add(clothing.id.ToString());
 		});
 		AvatarItemList.AddRange(NameList);
 		AvatarItemList.Sort((string a, string b) => Convert.ToInt32(a).CompareTo(Convert.ToInt32(b)));
-		string text = type.ToString() + "_";
+		string avatarCode = type.ToString() + "_";
 		foreach (string AvatarItem in AvatarItemList)
 		{
-			text = text + AvatarItem + "_";
+			avatarCode = avatarCode + AvatarItem + "_";
 		}
-		text += BGId;
-		text = text.Substring(0, text.Length);
+		avatarCode += BGId;
+		avatarCode = avatarCode.Substring(0, avatarCode.Length);
 		if (OriginalFlg)
 		{
-			text = "Original_" + text;
+			avatarCode = "Original_" + avatarCode;
 		}
-		string text2 = text + ".png";
-		string text3 = StartCore.main.cachePath + text2;
-		if (File.Exists(text3))
+		string fileName = avatarCode + ".png";
+		string path = StartCore.main.cachePath + fileName;
+		if (File.Exists(path))
 		{
 			return true;
 		}
