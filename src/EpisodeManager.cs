@@ -1052,8 +1052,8 @@ public class EpisodeManager : Core.Base.MonoSingleton<EpisodeManager>
 	{
 		CUser cUser = new CUser ();
 		cUser.getUserProfile (this, (profile) => {
-			var item = DataCommon.getStoryCurrentData(profile.story_vitality, profile.story_vitality_update);
-			if (item <= 0)
+			var vitality = DataCommon.getStoryCurrentData(profile.story_vitality, profile.story_vitality_update);
+			if (vitality <= 0)
 			{
 				result.Invoke(false);
 			} else {
@@ -1078,8 +1078,8 @@ public class EpisodeManager : Core.Base.MonoSingleton<EpisodeManager>
 				Debug.Log("読み放題コースには入っていない");
 				CUser cUser = new CUser ();
 				cUser.getUserProfile (this, (profile) => {
-					var item = DataCommon.getStoryCurrentData(profile.story_vitality, profile.story_vitality_update);
-					if (item <= 0)
+					var vitality = DataCommon.getStoryCurrentData(profile.story_vitality, profile.story_vitality_update);
+					if (vitality <= 0)
 					{
 						result.Invoke(false);
 					} else {
@@ -1099,15 +1099,15 @@ public class EpisodeManager : Core.Base.MonoSingleton<EpisodeManager>
 		cUser.getUserProfile (this, (profile) => {
 			cItem.getUserItems (this, (itemResult) => {
 				CachedMonoSingleton<AppManager>.instance.CreateReviewPopup(CONFIG.REVIEW_POPUP_EPISODE_END_ENABLE);
-				int num = profile.free_ticket + profile.paid_ticket;
-				if(num <= 0) {
+				int ticketCount = profile.free_ticket + profile.paid_ticket;
+				if(ticketCount <= 0) {
 					UIPopupWindow.OpenTemplate(UIPopupWindow.Type.NO_YES, "ストーリー", "ストーリーチケットがありません。\nショップへ行きますか？",null, new UICommonButton.ButtonAction ( ()=> {
 						CachedMonoSingleton<UIPartsManager>.instance.DestroyUIParts (UIPartsList.eUIParts.UIGrobalMenu, true);
 						CachedMonoSingleton<SceneManager>.instance.ChangeScene (SceneList.eScene._ShopStoryTicket, ChangeSceneManager.eChangeType.Fade, SceneManager.ChangeType.ALLDestory);
 						return true;
 					}),buttonCancelAction);
 				} else {
-					MonoSingleton<UseItemManager>.instance.OpenItemUsePopupSimple("ストーリー", "ストーリーチケットを\n使用しますか？",Constants.ITEM_EFECT_TYPE.RECOVER_STORY_VITALITY,num, 0, (useNum) => {
+					MonoSingleton<UseItemManager>.instance.OpenItemUsePopupSimple("ストーリー", "ストーリーチケットを\n使用しますか？",Constants.ITEM_EFECT_TYPE.RECOVER_STORY_VITALITY,ticketCount, 0, (useNum) => {
 						cItem.useItem(this, 8, Constants.ITEM_EFECT_TYPE.RECOVER_STORY_VITALITY, useNum, profile.main_character_id, (useItemResult) => {
 							if (useItemResult )
 							{
@@ -1178,13 +1178,13 @@ public class EpisodeManager : Core.Base.MonoSingleton<EpisodeManager>
 			resultList = result;
 		});
 		var TalkDetailList = new List<CIMstTalkDetail>();
-		resultList.ForEach ((obj) => {
-			GetTalkDetail(obj, (result) => {
+		resultList.ForEach ((talk) => {
+			GetTalkDetail(talk, (result) => {
 				TalkDetailList.AddRange(result);
 			});
 		});
-		TalkDetailList.ForEach ((obj) => {
-			CheckSideStory(obj,cAlbum , cTalk,MainCharacter, (result) => {
+		TalkDetailList.ForEach ((talkDetail) => {
+			CheckSideStory(talkDetail,cAlbum , cTalk,MainCharacter, (result) => {
 				SideStoryIdList.AddRange(result);
 			});
 		});
@@ -1201,10 +1201,10 @@ public class EpisodeManager : Core.Base.MonoSingleton<EpisodeManager>
 		}
 	}
 	
-	private void GetTalkDetail(CIMstTalk obj ,Action<List<CIMstTalkDetail>> Detailresult) {
-			string SQL = "talk_id = " + obj.talk_id + " and side_episode_id <> 0";
-			var talk2 = DataControllerBase.GetMasterTalkDetail (this, SQL);
-			Detailresult.Invoke(talk2);
+	private void GetTalkDetail(CIMstTalk talk ,Action<List<CIMstTalkDetail>> Detailresult) {
+			string SQL = "talk_id = " + talk.talk_id + " and side_episode_id <> 0";
+			var talkDetails = DataControllerBase.GetMasterTalkDetail (this, SQL);
+			Detailresult.Invoke(talkDetails);
 	}
 
 	private void CheckSideStory(CIMstTalkDetail TalkDetail , CAlbum cAlbum , CTalk cTalk ,int MainCharacter ,Action<List<SideStoryData>> Checkresult) {
