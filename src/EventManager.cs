@@ -238,7 +238,7 @@ public class EventManager : CachedMonoSingleton<EventManager>
 
         int Num = 0;
         CEvent cEvent = new CEvent();
-        List<CIMstEpisode> list = new List<CIMstEpisode>();
+        List<CIMstEpisode> episodes = new List<CIMstEpisode>();
 
         cEvent.GetEventEpisodeList(
             this,
@@ -247,10 +247,10 @@ public class EventManager : CachedMonoSingleton<EventManager>
             NowEntryEvent,
             resultList =>
             {
-                list = resultList;
+                episodes = resultList;
             });
 
-        Num = list.Count;
+        Num = episodes.Count;
         return Num;
     }
 
@@ -364,12 +364,12 @@ public class EventManager : CachedMonoSingleton<EventManager>
         int MaxId = 0;
 
         // 複数イベントがあったら一番新しいものをEventDataから持ってくる
-        EventList.ForEach(obj =>
+        EventList.ForEach(mstEvent =>
         {
-            if (Mathematics.CheckDate(obj.date_from, obj.date_to) && obj.id > MaxId)
+            if (Mathematics.CheckDate(mstEvent.date_from, mstEvent.date_to) && mstEvent.id > MaxId)
             {
-                MaxId = obj.id;
-                EventData = obj;
+                MaxId = mstEvent.id;
+                EventData = mstEvent;
             }
         });
 
@@ -860,7 +860,7 @@ public class EventManager : CachedMonoSingleton<EventManager>
     /// <returns></returns>
     public bool CheckLastEpisode()
     {
-        bool flag = false;
+        bool isLastEpisode = false;
 
         CEvent cEvent = new CEvent();
         cEvent.GetEventMainCharacter(
@@ -872,11 +872,11 @@ public class EventManager : CachedMonoSingleton<EventManager>
                 {
                     if (mainChara.story_progress >= GetEpisodeNum())
                     {
-                        flag = true;
+                        isLastEpisode = true;
                     }
                 }
             });
-        return flag;
+        return isLastEpisode;
     }
 
     /// <summary>
@@ -1552,9 +1552,9 @@ public class EventManager : CachedMonoSingleton<EventManager>
     /// </summary>
     public void EventPopupAllDestroy()
     {
-        PopupList.ForEach(obj =>
+        PopupList.ForEach(popup =>
         {
-            StartCoroutine(CloseAnimation(obj));
+            StartCoroutine(CloseAnimation(popup));
         });
     }
     #endregion
