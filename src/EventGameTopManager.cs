@@ -318,11 +318,11 @@ public class EventGameTopManager : EventSceneManagerBase
         StartCoroutine(CheckFeverTimer());
         MonoSingleton<AvatarManager>.instance.KareAvatarCoordinate(
             CachedMonoSingleton<EventManager>.instance.GetMainCharacterID(),
-            obj2 => {
+            kareAvatar => {
                 cEvent = new CEvent();
-                obj2.transform.SetParent(_character.transform);
-                obj2.transform.localPosition = Vector3.zero;
-                obj2.transform.localScale = Vector3.one * 55;
+                kareAvatar.transform.SetParent(_character.transform);
+                kareAvatar.transform.localPosition = Vector3.zero;
+                kareAvatar.transform.localScale = Vector3.one * 55;
                 CommonUtils.SetLayerRecursively(_character, 5);
                 MonoSingleton<Core.Scene.ChangeSceneManager>.instance.ResetLoadingTimer();
                 cEvent.GetEventMainCharacter(
@@ -603,19 +603,19 @@ public class EventGameTopManager : EventSceneManagerBase
             var mstItemLists = DataControllerBase.GetMasterItem(this, "effect_type = " + recovery_item_id);
             var item_name = mstItemLists[0].name;
             // 回復アイテム所持数
-            CItem cItem2 = new CItem();
-            cItem2.getUserItems(
+            CItem cItem = new CItem();
+            cItem.getUserItems(
                 this,
-                item =>
+                userItems =>
                 {
                     int itemNum = 0;
                     int itemId = 0; //回復アイテムID
-                    for (int i = 0; i < item.Count; i++)
+                    for (int i = 0; i < userItems.Count; i++)
                     {
-                        if (item[i].effect_type == recovery_item_id)
+                        if (userItems[i].effect_type == recovery_item_id)
                         {
-                            itemId = item[i].id;
-                            itemNum += item[i].value;
+                            itemId = userItems[i].id;
+                            itemNum += userItems[i].value;
                         }
                     }
 
@@ -824,7 +824,7 @@ public class EventGameTopManager : EventSceneManagerBase
     /// </summary>
     private void SetCharacterText() {
         int rand_text_id = 0;
-        string text = string.Empty;
+        string characterText = string.Empty;
         if (m_Fever != null)
         {
             rand_text_id = (int)TEXT_ID.CHARA_FEVER_TEXT1 + (CachedMonoSingleton<EventManager>.instance.GetMainCharacterID() - 1);
@@ -834,14 +834,14 @@ public class EventGameTopManager : EventSceneManagerBase
             {
                 Id = 0;
             }
-            text = string.Format(m_TextList[rand_text_id].text, Id);
+            characterText = string.Format(m_TextList[rand_text_id].text, Id);
         }
         else
         {
             rand_text_id = (int)TEXT_ID.CHARA_TEXT1 + (CachedMonoSingleton<EventManager>.instance.GetMainCharacterID() - 1);
-            text = m_TextList[rand_text_id].text;
+            characterText = m_TextList[rand_text_id].text;
         }
-        _panel_text[(int)PANEL_UI.MESSAGE_PANEL_TEXT].text = text;
+        _panel_text[(int)PANEL_UI.MESSAGE_PANEL_TEXT].text = characterText;
     }
 
     private void SetInfoPanle(int wearSense, int avatarSense, int interiorSense) {
