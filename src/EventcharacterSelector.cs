@@ -70,14 +70,14 @@ public class EventcharacterSelector : EventSceneManagerBase
 		InitText();
 		MessageImage = CachedMonoSingleton<SceneManager>.instance.getNowScene().UICanvas.transform.FindChild("MesPanel").GetComponent<Image>();
 		MessageText = CachedMonoSingleton<SceneManager>.instance.getNowScene().UICanvas.transform.FindChild("MesPanel/Text").GetComponent<RectTransform>();
-		Text component = CachedMonoSingleton<SceneManager>.instance.getNowScene().UICanvas.transform.FindChild("MesPanel/Text").GetComponent<Text>();
-		component.text = m_TextList[0].text;
+		Text messageLabel = CachedMonoSingleton<SceneManager>.instance.getNowScene().UICanvas.transform.FindChild("MesPanel/Text").GetComponent<Text>();
+		messageLabel.text = m_TextList[0].text;
 		resData = UserStandResource.GetUserStandData();
 		stillDatas = new int[5] { 3, 2, 0, 1, 4 };
-		int[] array = new int[5] { 4, 3, 1, 2, 5 };
+		int[] characterIds = new int[5] { 4, 3, 1, 2, 5 };
 		for (int i = 0; i < 5; i++)
 		{
-			int CharacterId = array[i];
+			int CharacterId = characterIds[i];
 			rects[i].GetComponent<Button>().onClick.AddListener(delegate
 			{
 				MonoSingleton<SoundManager>.instance.sePlay(SEID.BUTTON_OK);
@@ -89,13 +89,13 @@ public class EventcharacterSelector : EventSceneManagerBase
 
 	private void loadCharaData()
 	{
-		float num = CachedMonoSingleton<SceneManager>.instance.getNowScene().UICanvas.sizeDelta.x * 0.01f;
-		float num2 = num / 2f;
-		float num3 = num / 5f;
-		Debug.Log(num + " : " + num2 + " : " + num3);
+		float canvasWidth = CachedMonoSingleton<SceneManager>.instance.getNowScene().UICanvas.sizeDelta.x * 0.01f;
+		float halfWidth = canvasWidth / 2f;
+		float slotWidth = canvasWidth / 5f;
+		Debug.Log(canvasWidth + " : " + halfWidth + " : " + slotWidth);
 		for (int i = 0; i < 5; i++)
 		{
-			charaPos[i, 0] += 0f - num2 + (float)i * num3 + num3 * 0.5f;
+			charaPos[i, 0] += 0f - halfWidth + i * slotWidth + slotWidth * 0.5f;
 			charaImgs[i].transform.localPosition = new Vector3(charaPos[i, 0], charaPos[i, 1], charaImgs[i].transform.localPosition.z);
 			Debug.Log("chara i : " + i + " : " + charaImgs[i].transform.localPosition);
 			switch (i)
@@ -103,10 +103,10 @@ public class EventcharacterSelector : EventSceneManagerBase
 			case 0:
 			case 1:
 			case 2:
-				charaPos[i, 2] = 0f - num2 + num3 * 1f;
+				charaPos[i, 2] = 0f - halfWidth + slotWidth * 1f;
 				break;
 			default:
-				charaPos[i, 2] = num2 - num3 * 1f;
+				charaPos[i, 2] = halfWidth - slotWidth * 1f;
 				break;
 			}
 		}
