@@ -63,8 +63,8 @@ public class GachaUIManager : MonoBehaviour
 		}
 		else
 		{
-			int num = Mathf.Max(count, 1);
-			target.SetGachaButtonInfo(string.Format("{0}回", num), cost_sprite, cost * num, num, 0, first_cost);
+			int draw_count = Mathf.Max(count, 1);
+			target.SetGachaButtonInfo(string.Format("{0}回", draw_count), cost_sprite, cost * draw_count, draw_count, 0, first_cost);
 		}
 	}
 
