@@ -76,22 +76,22 @@ public class UIInvite : PopupContentBase
         });
 
         BtnLine.onClick.AddListener(()=> {
-            string text = string.Format("「運命の恋をしたオトナたち」で恋愛ゲームを楽しもう！\n" +
+            string shareText = string.Format("「運命の恋をしたオトナたち」で恋愛ゲームを楽しもう！\n" +
                      "山田太郎さん、鈴木次郎さんなど豪華声優陣の甘いボイスが聞ける！\n" +
                      "招待コード入力でジュエルがもらえるよ！→【{0}】\n" +
                      "Android：https://play.google.com/store/apps/details?id=com.example.DatingSimulation\n" +
                      "iOS：https://itunes.apple.com/jp/app/yun-mingno-lianwoshitaotonatachi/id1026408494?l=ja&ls=1&mt=8\n", InvitationConde);
-            Debug.Log(text);
-            string url = "http://line.me/R/msg/text/?"+WWW.EscapeURL(text);
+            Debug.Log(shareText);
+            string url = "http://line.me/R/msg/text/?"+WWW.EscapeURL(shareText);
             Application.OpenURL(url);
         });
 
         BtnTwitter.onClick.AddListener(()=> {
-            string text = string.Format("「運命の恋をしたオトナたち」で恋愛してね。招待コード入力でジュエルがもらえるよ！→【{0}】\n" +
+            string shareText = string.Format("「運命の恋をしたオトナたち」で恋愛してね。招待コード入力でジュエルがもらえるよ！→【{0}】\n" +
                      "Android：https://play.google.com/store/apps/details?id=com.example.DatingSimulation\n" +
                      "iOS：https://itunes.apple.com/jp/app/yun-mingno-lianwoshitaotonatachi/id1026408494?l=ja&ls=1&mt=8", InvitationConde);
-            Debug.Log(text);
-            string url = "http://twitter.com/intent/tweet?text="+WWW.EscapeURL(text);
+            Debug.Log(shareText);
+            string url = "http://twitter.com/intent/tweet?text="+WWW.EscapeURL(shareText);
             Application.OpenURL(url);
         });
 
