@@ -165,7 +165,7 @@ public class MiniGameRanking : MonoBehaviour {
 	}
 	
 	// シーン切り替えまでの待ち
-	IEnumerator WaitSceneChange( bool flag ) {
+	IEnumerator WaitSceneChange( bool isThisWeek ) {
 		m_StopFlag		= true;
 		m_PushFlag		= true;
 
@@ -181,7 +181,7 @@ public class MiniGameRanking : MonoBehaviour {
 		}
 
 		int i = 0;
-		if( flag ) {
+		if( isThisWeek ) {
 			while( i < rankItemsList.Count ) {
 				if( !rankItemsList[i].LOADING ) i++;
 				yield return null;
@@ -193,13 +193,13 @@ public class MiniGameRanking : MonoBehaviour {
 				yield return null;
 			}
 		}
-		ReleasePlayerList( flag );
+		ReleasePlayerList( isThisWeek );
 
 		while( m_LoadingList.Count > 0 ) yield return null;
 
 		AvatarManager.instance.StopLoadOtherFaceAvatarIcon();
 
-		if( flag ) {
+		if( isThisWeek ) {
 			AppManager.instance.menu_btn_game();	//戻る
 		}
 		else {
@@ -210,7 +210,7 @@ public class MiniGameRanking : MonoBehaviour {
 	//----------------------------------------------------------------------
 	//各週のランキング情報から、指定ページの情報を復元する
 	//----------------------------------------------------------------------
-	private void SetPlayerIcon( bool flag, int page ) {
+	private void SetPlayerIcon( bool isThisWeek, int page ) {
 
 		m_PushFlag = true;
 
@@ -227,7 +227,7 @@ public class MiniGameRanking : MonoBehaviour {
 			}
 		};
 
-		if( flag ) {
+		if( isThisWeek ) {
 			lastRankList		= null;
 
 			m_NoRankingStr	= null;
@@ -533,11 +533,11 @@ public class MiniGameRanking : MonoBehaviour {
 		}
 	}
 
-	void ReleasePlayerList( bool flag ) {
+	void ReleasePlayerList( bool isThisWeek ) {
 
 		AvatarManager.instance.StopLoadOtherFaceAvatarIcon();
 
-		if( flag ) {
+		if( isThisWeek ) {
 			//0(自分)は読み直しの必要はなし
 			for( int i=1; i<rankItemsList.Count; ++i ) {
 				rankItemsList[i].Reset();
@@ -639,13 +639,13 @@ public class MiniGameRanking : MonoBehaviour {
 
 		m_NowPage --;
 
-		bool flag = false;
+		bool isThisWeek = false;
 		switch( m_IsLastWeek ) {
-		case WEEK.THIS:	flag = true;	break;
-		case WEEK.LAST:	flag = false;	break;
+		case WEEK.THIS:	isThisWeek = true;	break;
+		case WEEK.LAST:	isThisWeek = false;	break;
 		}
 
-		StartCoroutine( WaitLoading( flag, BOTTUON_TYPE.PREV ) );
+		StartCoroutine( WaitLoading( isThisWeek, BOTTUON_TYPE.PREV ) );
 	}
 
 	//----------------------------------------------------------------------
@@ -664,19 +664,19 @@ public class MiniGameRanking : MonoBehaviour {
 		}
 		m_NowPage ++;
 
-		bool flag = false;
+		bool isThisWeek = false;
 		switch( m_IsLastWeek ) {
-		case WEEK.THIS:	flag = true;	break;
-		case WEEK.LAST:	flag = false;	break;
+		case WEEK.THIS:	isThisWeek = true;	break;
+		case WEEK.LAST:	isThisWeek = false;	break;
 		}
 
-		StartCoroutine( WaitLoading( flag, BOTTUON_TYPE.NEXT ) );
+		StartCoroutine( WaitLoading( isThisWeek, BOTTUON_TYPE.NEXT ) );
 	}
 
 	//----------------------------------------------------------------------
 	//通信中は情報更新を待つ。
 	//----------------------------------------------------------------------
-	IEnumerator WaitLoading( bool flag, BOTTUON_TYPE type ) {
+	IEnumerator WaitLoading( bool isThisWeek, BOTTUON_TYPE type ) {
 
 		m_StopFlag		= true;
 		m_PushFlag		= true;
@@ -690,7 +690,7 @@ public class MiniGameRanking : MonoBehaviour {
 		}
 
 		int i = 0;
-		if( flag ) {
+		if( isThisWeek ) {
 			while( i < rankItemsList.Count ) {
 				if( !rankItemsList[i].LOADING ) i++;
 				yield return null;
@@ -702,7 +702,7 @@ public class MiniGameRanking : MonoBehaviour {
 				yield return null;
 			}
 		}
-		ReleasePlayerList( flag );
+		ReleasePlayerList( isThisWeek );
 
 		while( m_LoadingList.Count > 0 ) yield return null;
 
@@ -711,7 +711,7 @@ public class MiniGameRanking : MonoBehaviour {
 		sBar1.SetActive( false );
 		sBar2.SetActive( false );
 
-		SetPlayerIcon( flag, m_NowPage );
+		SetPlayerIcon( isThisWeek, m_NowPage );
 
 		switch( type )
 		{
@@ -799,10 +799,10 @@ public class MiniGameRanking : MonoBehaviour {
 
 	//ページ数を表示
 	private void SetPageText() {
-		string text = string.Empty;
+		string pageText = string.Empty;
 
-		text = m_NowPage.ToString() + " / " + m_MaxPage.ToString();
-		m_PageText.text = text;
+		pageText = m_NowPage.ToString() + " / " + m_MaxPage.ToString();
+		m_PageText.text = pageText;
 	}
 
 	//----------------------------------------------------------------------
