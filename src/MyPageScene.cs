@@ -894,14 +894,14 @@ public class MyPageScene : SceneBase
     {
         CachedMonoSingleton<AssetBundleManager>.instance.LoadStill(
             data,
-            (GameObject obj) =>
+            (GameObject still) =>
             {
                 IsStillLoadFlag = true;
 
                 ChangeSceneManager.instance.ResetLoadingTimer();
                 if (!CheckScene())
                 {
-                    Destroy(obj);
+                    Destroy(still);
                     return;
                 }
                 NomalBG.gameObject.SetActive(false);
@@ -911,10 +911,10 @@ public class MyPageScene : SceneBase
                 }
                 DelGameMainObj();
                 stillCanvas.gameObject.SetActive(true);
-                obj.transform.SetParent(BGLayer);
-                obj.transform.localPosition = Vector3.zero;
-                obj.transform.localScale = Vector3.one;
-                stillCanvas.SetStill(obj);
+                still.transform.SetParent(BGLayer);
+                still.transform.localPosition = Vector3.zero;
+                still.transform.localScale = Vector3.one;
+                stillCanvas.SetStill(still);
                 stillCanvas.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -100);
                 if (endAction != null)
                 {
@@ -925,7 +925,7 @@ public class MyPageScene : SceneBase
     }
     void LoadNormalPic(UserStandResource.UserStandResourceData.NormalMypage data, Action endAction = null)
     {
-        CachedMonoSingleton<AssetBundleManager>.instance.LoadCharacter(data.character, (Character obj) =>
+        CachedMonoSingleton<AssetBundleManager>.instance.LoadCharacter(data.character, (Character chara) =>
         {
             ChangeSceneManager.instance.ResetLoadingTimer();
             LoadAssetBundle.instance.LoadSprite(data.background, (Sprite bg) =>
@@ -933,11 +933,11 @@ public class MyPageScene : SceneBase
                 ChangeSceneManager.instance.ResetLoadingTimer();
                 if (!CheckScene())
                 {
-                    Destroy(obj.gameObject);
+                    Destroy(chara.gameObject);
                     return;
                 }
                 DelGameMainObj();
-                obj.ChangeFace(data.face);
+                chara.ChangeFace(data.face);
                 NomalBG.SetActive(true);
                 NomalBG.GetComponent<SpriteRenderer>().sprite = bg;
                 NomalBG.GetComponent<SpriteSizeToCam>().SetImageSize();
@@ -945,8 +945,8 @@ public class MyPageScene : SceneBase
                 {
                     AvatarBG.SetActive(false);
                 }
-                obj.transform.SetParent(BGLayer);
-                PicObj = obj.gameObject;
+                chara.transform.SetParent(BGLayer);
+                PicObj = chara.gameObject;
                 SetPicSizeAndPos();
                 if (endAction != null)
                 {
@@ -979,9 +979,9 @@ public class MyPageScene : SceneBase
         var AvatarItemList = new List<string>();
         Closet.GetClothingList(this, 2, 0, 0, 1, (List<CIUserClothing> result) =>
             {
-                result.ForEach((obj) =>
+                result.ForEach((clothing) =>
                     {
-                        AvatarItemList.Add(obj.id.ToString());
+                        AvatarItemList.Add(clothing.id.ToString());
                     });
             });
 
@@ -1027,10 +1027,10 @@ public class MyPageScene : SceneBase
             int Layer = 11;
             bool isAvatarEnd = false;
             bool isBGEnd = false;
-            AvatarManager.instance.MyAvatarCoordinate((obj) =>
+            AvatarManager.instance.MyAvatarCoordinate((avatar) =>
             {
                 ChangeSceneManager.instance.ResetLoadingTimer();
-                foreach (var child in AllChild(obj.transform))
+                foreach (var child in AllChild(avatar.transform))
                 {
                     ChangeSceneManager.instance.ResetLoadingTimer();
                     child.gameObject.layer = Layer;
@@ -1038,13 +1038,13 @@ public class MyPageScene : SceneBase
                 ChangeSceneManager.instance.ResetLoadingTimer();
                 if (!CheckScene())
                 {
-                    Destroy(obj);
+                    Destroy(avatar);
                     return;
                 }
-                obj.transform.SetParent(BGLayer);
-                obj.transform.localPosition = new Vector3(-1f, 0.5f, 0);
-                obj.transform.localScale = Vector3.one * AVATAR_SCALE_PERCENT;
-                obj.GetComponent<Animator>().SetBool("IsWalk", false);
+                avatar.transform.SetParent(BGLayer);
+                avatar.transform.localPosition = new Vector3(-1f, 0.5f, 0);
+                avatar.transform.localScale = Vector3.one * AVATAR_SCALE_PERCENT;
+                avatar.GetComponent<Animator>().SetBool("IsWalk", false);
                 AvatarManager.instance.MainAvatarCoordinate((maleobj) =>
                 {
                     ChangeSceneManager.instance.ResetLoadingTimer();
@@ -1171,9 +1171,9 @@ public class MyPageScene : SceneBase
     private List<Transform> AllChild(Transform child)
     {
         List<Transform> childList = new List<Transform>();
-        int num = child.childCount;
+        int childCount = child.childCount;
 
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < childCount; i++)
         {
             Transform childtemp = child.GetChild(i);
             childList.Add(childtemp);
@@ -1438,7 +1438,7 @@ public class MyPageScene : SceneBase
         });
     }
 
-    void OnDrag(Vector2 obj)
+    void OnDrag(Vector2 dragDelta)
     {
         //ここのドラッグイベントで弾く　因果関係がよくわからない。
         if (CachedMonoSingleton<UIPartsManager>.instance.IsLoadUIParts(UIPartsList.eUIParts.UIGrobalMenu) ||
@@ -1455,18 +1455,18 @@ public class MyPageScene : SceneBase
             case eMyPageBg.StandingPicture:
                 iTween.Stop(BGLayer.gameObject);
                 iTween.Stop(NomalBG.gameObject);
-                BGLayer.gameObject.transform.localPosition -= new Vector3(obj.x * -0.01f, 0, 0);
-                NomalBG.gameObject.transform.localPosition -= new Vector3(obj.x * -0.01f, 0, 0);
+                BGLayer.gameObject.transform.localPosition -= new Vector3(dragDelta.x * -0.01f, 0, 0);
+                NomalBG.gameObject.transform.localPosition -= new Vector3(dragDelta.x * -0.01f, 0, 0);
                 break;
             case eMyPageBg.Avatar:
                 iTween.Stop(BGLayer.gameObject);
                 iTween.Stop(AvatarBG.gameObject);
-                BGLayer.gameObject.transform.localPosition -= new Vector3(obj.x * -0.01f, 0, 0);
-                AvatarBG.gameObject.transform.localPosition -= new Vector3(obj.x * -0.01f, 0, 0);
+                BGLayer.gameObject.transform.localPosition -= new Vector3(dragDelta.x * -0.01f, 0, 0);
+                AvatarBG.gameObject.transform.localPosition -= new Vector3(dragDelta.x * -0.01f, 0, 0);
                 break;
             case eMyPageBg.Still:
                 iTween.Stop(stillCanvas.gameObject);
-                stillCanvas.GetComponent<RectTransform>().anchoredPosition -= new Vector2(obj.x * -1f, 0);
+                stillCanvas.GetComponent<RectTransform>().anchoredPosition -= new Vector2(dragDelta.x * -1f, 0);
                 break;
         }
     }
@@ -1553,11 +1553,11 @@ public class MyPageScene : SceneBase
 
     void LoadEndPic(UserStandResource.UserStandResourceData.EndingMypage data, Action endAction = null)
     {
-        CachedMonoSingleton<AssetBundleManager>.instance.LoadCharacter(data.character1, (Character obj) =>
+        CachedMonoSingleton<AssetBundleManager>.instance.LoadCharacter(data.character1, (Character chara) =>
         {
             if (!CheckScene())
             {
-                Destroy(obj.gameObject);
+                Destroy(chara.gameObject);
                 return;
             }
             DelGameMainObj();
@@ -1570,9 +1570,9 @@ public class MyPageScene : SceneBase
                 {
                     AvatarBG.SetActive(false);
                 }
-                obj.transform.SetParent(BGLayer);
+                chara.transform.SetParent(BGLayer);
 
-                PicObj = obj.gameObject;
+                PicObj = chara.gameObject;
                 SetPicSizeAndPos();
 
                 if (endAction != null)
