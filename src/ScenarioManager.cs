@@ -373,14 +373,14 @@ public class ScenarioManager : CachedMonoSingleton<ScenarioManager> {
         m_scenarios = new String[baseList.Count];
         m_scenarios = baseList.ToArray();
 
-        var str = string.Empty;
+        var allLines = string.Empty;
 
         foreach (var r in m_scenarios)
         {
-            str += r + "\n";
+            allLines += r + "\n";
         }
         ChkPreResource();
-        Debug.Log(str);
+        Debug.Log(allLines);
     }
 
     private struct ResourceListData
@@ -392,9 +392,9 @@ public class ScenarioManager : CachedMonoSingleton<ScenarioManager> {
     private void ChkPreResource()
     {
         ResourceList = new List<ResourceListData>();
-        for (int num = 0; num < m_scenarios.Length; num++)
+        for (int scenarioIndex = 0; scenarioIndex < m_scenarios.Length; scenarioIndex++)
         {
-            string Kaisekiline = ((num != 0) ? "@" : string.Empty) + m_scenarios[num];
+            string Kaisekiline = ((scenarioIndex != 0) ? "@" : string.Empty) + m_scenarios[scenarioIndex];
             StringReader Kaiseki = new StringReader(Kaisekiline);
             StringBuilder Str = new StringBuilder();
 
@@ -419,7 +419,7 @@ public class ScenarioManager : CachedMonoSingleton<ScenarioManager> {
                     {
                         var fileName = dic[_ASSETBUNDLE_RESOURCE_TAG];
                         var resourceData = new ResourceListData();
-                        resourceData.Num = num;
+                        resourceData.Num = scenarioIndex;
                         resourceData.FileName = fileName;
                         ResourceList.Add(resourceData);
                     }
@@ -437,10 +437,10 @@ public class ScenarioManager : CachedMonoSingleton<ScenarioManager> {
         var prmScenarios = txt.Split(new string[] { "@" }, StringSplitOptions.None);
         var loadFileList = new List<string>();
 
-        for (int num = 0; num < prmScenarios.Length; num++)
+        for (int scenarioIndex = 0; scenarioIndex < prmScenarios.Length; scenarioIndex++)
         {
-            string Kaisekiline = ((num != 0) ? "@" : string.Empty) + prmScenarios[num];
-            m_commandController.CommandAnalytics(prmScenarios[num]);
+            string Kaisekiline = ((scenarioIndex != 0) ? "@" : string.Empty) + prmScenarios[scenarioIndex];
+            m_commandController.CommandAnalytics(prmScenarios[scenarioIndex]);
             StringReader Kaiseki = new StringReader(Kaisekiline);
             StringBuilder Str = new StringBuilder();
 
@@ -526,30 +526,30 @@ public class ScenarioManager : CachedMonoSingleton<ScenarioManager> {
 		StringReader sourceReader = new StringReader(line);
 		StringBuilder stringBuilder = new StringBuilder();
 
-		string str = string.Empty;
-		while ((str = sourceReader.ReadLine()) != null)
+		string sourceLine = string.Empty;
+		while ((sourceLine = sourceReader.ReadLine()) != null)
 		{
-			int slashindex = str.IndexOf("//");
+			int slashindex = sourceLine.IndexOf("//");
 			if(slashindex != -1)
 			{
-				str = str.Substring(0, slashindex);
+				sourceLine = sourceLine.Substring(0, slashindex);
 			}
-			int Jump = str.IndexOf (_JUMP_TAG);
+			int Jump = sourceLine.IndexOf (_JUMP_TAG);
 			if (Jump != -1) {
-				str = str.Substring (0, Jump);
+				sourceLine = sourceLine.Substring (0, Jump);
 			}
-			if(string.IsNullOrEmpty(str))
+			if(string.IsNullOrEmpty(sourceLine))
 			{
 				continue;
 			}
-			if(str[0] == '@')
+			if(sourceLine[0] == '@')
 			{
-				if(m_commandController.LoadCommand(str))
+				if(m_commandController.LoadCommand(sourceLine))
 				{
 					continue;
 				}
 			}
-			stringBuilder.AppendLine(str);
+			stringBuilder.AppendLine(sourceLine);
 		}
 		return stringBuilder.ToString();
 	}
