@@ -236,10 +236,10 @@ public class ShopItemListManagerInterior : MonoBehaviour
 		}
 	}
 	
-	private void OnUpdateItem (int itemCount, GameObject obj)
+	private void OnUpdateItem (int itemCount, GameObject itemObject)
 	{
 		if (itemCount < 0 || itemCount >= Max) {
-			obj.SetActive (false);
+			itemObject.SetActive (false);
 		} else {
 			int Num = itemCount * 4;
 			int LimitNum = 4;
@@ -247,15 +247,15 @@ public class ShopItemListManagerInterior : MonoBehaviour
 				LimitNum = Num - ShopItemManager.AvatarStatusList.Count + 4;
 				LimitNum = 4 - LimitNum;
 			}
-			obj.SetActive (true);
-			var item = obj.GetComponentsInChildren<shop_btn_itemicon_interior> (true);
-			for (int i = 0; i < item.Length; i++) {
-				item [i].Init ();
+			itemObject.SetActive (true);
+			var buttons = itemObject.GetComponentsInChildren<shop_btn_itemicon_interior> (true);
+			for (int i = 0; i < buttons.Length; i++) {
+				buttons [i].Init ();
 							
 			}
 			for (int s = 0; s < LimitNum; s++) {
-				SetImage (ShopItemManager.AvatarStatusList [Num], item [s]);
-				ShopItemManager.GetSetSpriteInterior (ShopItemManager.AvatarStatusList [Num].id, item [s].transform.FindChild ("ItemIcon"));
+				SetImage (ShopItemManager.AvatarStatusList [Num], buttons [s]);
+				ShopItemManager.GetSetSpriteInterior (ShopItemManager.AvatarStatusList [Num].id, buttons [s].transform.FindChild ("ItemIcon"));
 				Num++;
 			}
 		}
@@ -387,11 +387,11 @@ public class ShopItemListManagerInterior : MonoBehaviour
 		}
 		Debug.Log (ButtonList.Length + " : " + LimitCount);
 		for (int i = 0; i < MaxIcon; i++) {
-			int num = i + (ObjectCount - 1) * MaxIcon;
+			int statusIndex = i + (ObjectCount - 1) * MaxIcon;
 			ButtonList [i].Init ();
 			if (i < LimitCount) {
-				SetImage (ShopItemManager.AvatarStatusList [num], ButtonList [i]);
-				ShopItemManager.GetSetSpriteInterior (ShopItemManager.AvatarStatusList [num].id, ButtonList [i].transform.FindChild ("ItemIcon"));				
+				SetImage (ShopItemManager.AvatarStatusList [statusIndex], ButtonList [i]);
+				ShopItemManager.GetSetSpriteInterior (ShopItemManager.AvatarStatusList [statusIndex].id, ButtonList [i].transform.FindChild ("ItemIcon"));				
 			}
 		}
 		yield return null;
