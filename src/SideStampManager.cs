@@ -417,14 +417,14 @@ public class SideStampManager : MonoBehaviour {
        _scroll_bar.GetComponent<Scrollbar>().value = 1.0f;
     }
     //開閉アニメーション
-    private IEnumerator OCWindow(bool flag)
+    private IEnumerator OCWindow(bool isOpen)
     {
         //エフェクトがあれば表示する
         if(m_ChangeIconNumberList.Count > 0)
         {
             // GET_ANIMATION turns true at the start of the opening turn when effects are pending,
             // before the effect itself starts.
-            if(flag)
+            if(isOpen)
             {
                 m_EffectFlag = true;
             }
@@ -446,7 +446,7 @@ public class SideStampManager : MonoBehaviour {
                 frame = m_scaling_frame;
             }
             rate = frame / m_scaling_frame;
-            if(flag)
+            if(isOpen)
             {
                 angle = Mathf.Lerp(start, 0, rate);
             }
@@ -458,7 +458,7 @@ public class SideStampManager : MonoBehaviour {
             yield return null;
         }
         //消失時は消す
-        if (!flag)
+        if (!isOpen)
         {
             //変更値があれば０にする
             if (m_ChangeIconNumberList.Count > 0)
@@ -481,7 +481,7 @@ public class SideStampManager : MonoBehaviour {
             if (m_ChangeIconNumberList.Count > 0)
             {
                 //演出開始
-                if(flag)
+                if(isOpen)
                 {
                     StartGetEffect();
                 }
@@ -577,16 +577,16 @@ public class SideStampManager : MonoBehaviour {
         {
             return true;
         }
-        bool flag = true;
+        bool isOwned = true;
         for (int i = 0; i < m_ChangeIconNumberList.Count; i++) 
         {
             if (m_ChangeIconNumberList[i] == number)
             {
-                flag = false;
+                isOwned = false;
                 break;
             }
         }
-        return flag;
+        return isOwned;
     }
     //追加してほしいモードの取得処理
     public void CheckGetEffect()
@@ -625,9 +625,9 @@ public class SideStampManager : MonoBehaviour {
         // Covers the screen and disables every button, the final panel included, for the whole
         // effect; GetEffectUpdate restores both at its end.
         _mask.gameObject.SetActive(true);
-        foreach (var list in m_ObjectList) 
+        foreach (var storyButton in m_ObjectList) 
         {
-            list.ChangeTouchState(false);
+            storyButton.ChangeTouchState(false);
         }
         StartCoroutine(GetEffectUpdate());
     }
@@ -712,9 +712,9 @@ public class SideStampManager : MonoBehaviour {
         //完成度計算
         CheckComplete();
         //ボタンの押下を可能に
-        foreach(var list in m_ObjectList)
+        foreach(var storyButton in m_ObjectList)
         {
-            list.ChangeTouchState(true);
+            storyButton.ChangeTouchState(true);
         }
         //演出完了
         m_EffectFlag = false;
@@ -728,8 +728,7 @@ public class SideStampManager : MonoBehaviour {
     {
         //行数
         float num_f = (float)number / (float)_list.GetComponent<GridLayoutGroup>().constraintCount +1.0f;
-        int num = (int)num_f;
-        return num;
+        return (int)num_f;
     }
 
     /// <summary>
@@ -752,11 +751,11 @@ public class SideStampManager : MonoBehaviour {
     public void OpenPopup(bool have, int episode_id)
     {
         //ボタンの押下を不可に
-        foreach (var list in m_ObjectList)
+        foreach (var storyButton in m_ObjectList)
         {
             // Buttons stay untouchable until a popup button restores them. Only the close buttons
             // do so; the read button starts the album instead.
-            list.ChangeTouchState(false);
+            storyButton.ChangeTouchState(false);
         }
         //ポップアップを開く
         List<CIMstEpisode> masterEpisode = DataControllerBase.GetMasterEpisode("id =" + episode_id);
@@ -796,9 +795,9 @@ public class SideStampManager : MonoBehaviour {
             //閉じるボタンはいつもの青い奴
             popup.addButton("閉じる", Core.Atlas.AtlasTable._Common.ecommon.common_btn_m_blue, m_button_width, 0, () => {
                 //ボタンの押下を可能に
-                foreach (var list in m_ObjectList)
+                foreach (var storyButton in m_ObjectList)
                 {
-                    list.ChangeTouchState(true);
+                    storyButton.ChangeTouchState(true);
                 }
                 return true; }
             );
@@ -819,9 +818,9 @@ public class SideStampManager : MonoBehaviour {
             popup.addButton("閉じる", Core.Atlas.AtlasTable._Common.ecommon.common_btn_m_blue, m_button_width, 0, () =>
             {
                 //ボタンの押下を可能に
-                foreach (var list in m_ObjectList)
+                foreach (var storyButton in m_ObjectList)
                 {
-                    list.ChangeTouchState(true);
+                    storyButton.ChangeTouchState(true);
                 }
                 return true;
             }
