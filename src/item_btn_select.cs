@@ -111,16 +111,16 @@ public class item_btn_select : MonoBehaviour , IPointerDownHandler , IPointerUpH
 				RectTransform StatusBase = FriendlyItem.transform.FindChild ( "StatusBase" ).GetComponent<RectTransform>();
 				GameObject Status = StatusBase.transform.FindChild ( "Status" ).gameObject;
 
-				ItemListM.TalkPointList.ForEach ( (obj) =>
+				ItemListM.TalkPointList.ForEach ( (talkPoint) =>
 				{
 					GameObject StatusobjB = Instantiate ( Status ) as GameObject;
-					StatusobjB.transform.FindChild ( "FriendlyPoint" ).GetComponent<Text> ().text = obj.talk_point.ToString ();
-					StatusobjB.transform.FindChild ( "Name" ).GetComponent<Text> ().text = ItemListM.CharacterNameList [ obj.character_id ];
+					StatusobjB.transform.FindChild ( "FriendlyPoint" ).GetComponent<Text> ().text = talkPoint.talk_point.ToString ();
+					StatusobjB.transform.FindChild ( "Name" ).GetComponent<Text> ().text = ItemListM.CharacterNameList [ talkPoint.character_id ];
 					StatusobjB.transform.SetParent( StatusBase, false);
 					StatusobjB.transform.FindChild ( "Icon/Mission" ).gameObject.SetActive ( false );
 					StatusobjB.transform.FindChild ( "Icon/AttentionMark" ).gameObject.SetActive ( false );
 
-					if ( ItemListM.MainCharacter == obj.character_id && ItemListM.CheckTalkMission())
+					if ( ItemListM.MainCharacter == talkPoint.character_id && ItemListM.CheckTalkMission())
 					{
 						StatusobjB.transform.FindChild ( "Icon/Mission" ).gameObject.SetActive ( true );
 						int missioncount = ItemListM.GetPointToClear ();
@@ -132,12 +132,12 @@ public class item_btn_select : MonoBehaviour , IPointerDownHandler , IPointerUpH
 						}
 					}
 
-					if ( ItemListM.CheckSideStoryId ( obj.character_id ) )
+					if ( ItemListM.CheckSideStoryId ( talkPoint.character_id ) )
 					{
 						StatusobjB.transform.FindChild ( "Icon/AttentionMark" ).gameObject.SetActive ( true );
 					}
 
-					ItemListM.GetCharacterIcon( StatusobjB.transform.FindChild ( "Icon/Face" ).GetComponent<Image> () , obj.character_id);
+					ItemListM.GetCharacterIcon( StatusobjB.transform.FindChild ( "Icon/Face" ).GetComponent<Image> () , talkPoint.character_id);
 				});
 
 				DestroyImmediate ( Status );
@@ -379,17 +379,17 @@ public class item_btn_select : MonoBehaviour , IPointerDownHandler , IPointerUpH
 		RectTransform RectC = DialBase.transform.GetComponent<RectTransform>();
 		float StartPos = RectC.anchoredPosition.x;
 		int CurrentId = ( (int)StartPos - 30 ) / 60;
-		int num = CurrentId * -1 + 1;
-		if ( num > Limit ) num = Limit;
-		else if ( num > ItemStatus.value )	num = ItemStatus.value;
-		else if ( num <= 0 ) num = 1;
-		return num;
+		int dialNum = CurrentId * -1 + 1;
+		if ( dialNum > Limit ) dialNum = Limit;
+		else if ( dialNum > ItemStatus.value )	dialNum = ItemStatus.value;
+		else if ( dialNum <= 0 ) dialNum = 1;
+		return dialNum;
 	}
 
 	void AddItemTypeText( UseItemUI popup , int effect_type )
 	{
 		int point = 0;
-		string text = string.Empty;
+		string title = string.Empty;
 		switch ( effect_type )
 		{
 			case ( int )ITEM_TYPE.STORY_VITA:
@@ -400,24 +400,24 @@ public class item_btn_select : MonoBehaviour , IPointerDownHandler , IPointerUpH
 			break;
 			case ( int )ITEM_TYPE.CHARA_POINT:
 				point = 0;
-				text = string.Empty;
+				title = string.Empty;
 				// 必要な親密度
 				if ( ItemListM.CheckSideStoryId ( FriendlyId ) )
 				{
 					point = ItemListM.GetRestSideStoryPoint ( FriendlyId );
-					text = "カレ目線ストーリーに\n必要な親密度".Replace ( "\n" , string.Empty );
-					popup.AddParam ( text , point.ToString () );
+					title = "カレ目線ストーリーに\n必要な親密度".Replace ( "\n" , string.Empty );
+					popup.AddParam ( title , point.ToString () );
 				}
 				if ( MissionModeFlg )
 				{
-					text = string.Format ( "Missionに必要な{0}" , "親密度" );
+					title = string.Format ( "Missionに必要な{0}" , "親密度" );
 					point = ItemListM.GetPointTalkMission ();
-					popup.AddParam ( text , point.ToString () );
+					popup.AddParam ( title , point.ToString () );
 				}
 				// 使用後の親密度
-				text = string.Format ( "使用後の{0}" , "親密度" );
+				title = string.Format ( "使用後の{0}" , "親密度" );
 				point = ItemStatus.effect_value + Status;
-				popup.AddParam ( text , point.ToString () ,true ,  true);
+				popup.AddParam ( title , point.ToString () ,true ,  true);
 			break;
 			case ( int )ITEM_TYPE.CHOCO:
 			break;
@@ -445,9 +445,9 @@ public class item_btn_select : MonoBehaviour , IPointerDownHandler , IPointerUpH
 			case ( int )ITEM_TYPE.LOVE_POINT:
 			break;
 			case ( int )ITEM_TYPE.CHARA_POINT:
-				int num = GetDialNum ( Limit );
-				num = Status + ( Limit * item.effect_value );
-				ItemRetType = num.ToString ();
+				int pointAfterUse = GetDialNum ( Limit );
+				pointAfterUse = Status + ( Limit * item.effect_value );
+				ItemRetType = pointAfterUse.ToString ();
 			break;
 			case ( int )ITEM_TYPE.CHOCO:
 			break;
