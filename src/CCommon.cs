@@ -159,7 +159,6 @@ public class CCommon : DataControllerBase
             OnSystemInitAction = null;
             
             string sendData = string.Empty;
-            var failed = false;
             var failRet = ret;
             
             var ret2 = JsonMapper.ToObject(mstListJson);
@@ -320,8 +319,8 @@ public class CCommon : DataControllerBase
                 {
                     var func = funcList[funcIndex];
                     func.DynamicInvoke();
-                    if (failed) { ret = failRet; }
-                    else if (ret.m_State != API_RESPONSE_CODE.NONE) { failed = true; failRet = ret; }
+                    if (failRet.m_State != API_RESPONSE_CODE.NONE) { ret = failRet; }
+                    else { failRet = ret; }
                     uiProgress((uiProgressOne * (funcIndex + 1)));
                     OnSystemInitAction -= (func as SystemInitAction);
                 }
@@ -359,7 +358,6 @@ public class CCommon : DataControllerBase
             
             OnSystemInitAction = null;
             
-            var failed = false;
             var failRet = ret;
             // ユーザデータ更新
             OnSystemInitAction += () => { mes += "\nrefreshUserProfile():" + TimeCheck(()=>{refreshUserProfile();}); };
@@ -392,8 +390,8 @@ public class CCommon : DataControllerBase
                 {
                     var func = funcList[funcIndex];
                     func.DynamicInvoke();
-                    if (failed) { ret = failRet; }
-                    else if (ret.m_State != API_RESPONSE_CODE.NONE) { failed = true; failRet = ret; }
+                    if (failRet.m_State != API_RESPONSE_CODE.NONE) { ret = failRet; }
+                    else { failRet = ret; }
                     uiProgress((uiProgressOne * (funcIndex + 1)));
                     OnSystemInitAction -= (func as SystemInitAction);
                 }
