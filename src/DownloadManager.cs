@@ -163,7 +163,6 @@ public class DownloadManager
         using (FileStream fs = new FileStream(StartCore.main.dataPath + data.fileName, FileMode.Create, FileAccess.Write))
         {
             fs.Write(bytes, 0, bytes.Length);
-            fs.Close();
         }
 
         yield return 0;

@@ -25,7 +25,6 @@ public static class Utility {
 		using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write))
 		{
 			fs.Write(data, 0, data.Length);
-			fs.Close();
 		}
 		
 		yield return 0;
@@ -41,7 +40,6 @@ public static class Utility {
 		using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write))
 		{
 			fs.Write(data, 0, data.Length);
-			fs.Close();
 		}
 	}
 }
