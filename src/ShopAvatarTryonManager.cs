@@ -652,7 +652,6 @@ public class ShopAvatarTryonManager : MonoBehaviour
 	}
 
     private void ResetAvatar() {   
-		this.ChangeCount = 0;
     	ResetAvatarFemale();
     	ResetAvatarMale();
 		// 試着をリセットする
@@ -878,7 +877,6 @@ public class ShopAvatarTryonManager : MonoBehaviour
 	
 	private int HaveCount = 0;
 
-	private int ChangeCount = 0;
 	private Dictionary<GameObject, int> ChangeCounts = new Dictionary<GameObject, int>();
 	#endregion
 }
