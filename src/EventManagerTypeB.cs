@@ -729,7 +729,7 @@ public class EventManagerTypeB : CachedMonoSingleton<EventManagerTypeB>
 					Object.Destroy(popup.Mask.gameObject);
 				}
 				Object.DestroyImmediate(popup.EventPopupContent.gameObject);
-				PopupList.RemoveAll((EventPopupClass obj) => obj == popup);
+				PopupList.Remove(popup);
 				popup.MovingFlg = false;
 				yield break;
 			}
