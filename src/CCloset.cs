@@ -125,8 +125,8 @@ public class CCloset : DataControllerBase {
 					int totalItem = item.sense * obj.value;
 					totalSense += totalItem;
 					totalSetSense += item.sense;
+					totalCount += obj.value;
 				}
-				totalCount += obj.value;
 			}
 			else
 			{
