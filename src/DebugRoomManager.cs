@@ -443,6 +443,7 @@ public class DebugRoomManager : Core.Base.CachedMonoSingleton<DebugRoomManager> 
 
 	// ゲームシーンの非同期処理
 	private IEnumerator LoadRoomScene(){
+		standData = UserStandResource.GetUserStandData();
 
 		// ローディング終了フラグ
 		bool isLoaded = true;
