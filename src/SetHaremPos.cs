@@ -37,10 +37,10 @@ public class SetHaremPos : ICommand, IPreCommand{
 	/// <param name="command"></param>
 	public void Command(Dictionary<string, string> command)
 	{
-		var tmp_Cx = CommandController.GetCommand("x", command, string.Empty);
-		var tmp_Cy = CommandController.GetCommand("y", command, string.Empty);
-		var tmp_Cz = CommandController.GetCommand("z", command, string.Empty);
-		var tmp_radius = CommandController.GetCommand("radius", command, string.Empty);
+		var tmp_Cx = CommandController.GetCommand("x", command, "0");
+		var tmp_Cy = CommandController.GetCommand("y", command, "0");
+		var tmp_Cz = CommandController.GetCommand("z", command, "0");
+		var tmp_radius = CommandController.GetCommand("radius", command, "1");
 		var tmp_ratio = CommandController.GetCommand("aspect_ratio", command, "1.0");
 		var tmp_voiceIDrmn = CommandController.GetCommand("voiceID_range_min", command, "-1");
 		var tmp_voiceIDrmx = CommandController.GetCommand("voiceID_range_max", command, "-1");
