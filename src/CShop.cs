@@ -282,13 +282,13 @@ public class CShop : DataControllerBase {
 		}
 		
 		string strJson = convertToJson(retlist);
+		var typeList = new ArrayList();
 		runAsync(ui, (strJson, uiProgress, rIndex) => {
 			////////////////////////////////////////
 			// 購入（一部庫金）処理
 			APIShop apiShop = new APIShop();
 			apiShop.SendJson = strJson;
 			
-			var typeList = new ArrayList();
 
 			if(rIndex == 0) {
 				if(apiShop.Buy()) {
