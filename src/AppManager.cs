@@ -1372,12 +1372,12 @@ public class AppManager : CachedMonoSingleton<AppManager>
             config = new CIMstConfig();
             return false;
         }
+        config_list = config_list.FindAll(a => a.key == find_key);
         if(config_list.Count <= 0)
         {
             config = new CIMstConfig();
             return false;
         }
-        config_list = config_list.FindAll(a => a.key == find_key);
         config = config_list[0];
         bool ret = true;
 
@@ -1410,12 +1410,12 @@ public class AppManager : CachedMonoSingleton<AppManager>
             config = new CIMstConfig();
             return false;
         }
+        config_list = config_list.FindAll(a => a.key == find_key);
         if(config_list.Count <= 0)
         {
             config = new CIMstConfig();
             return false;
         }
-        config_list = config_list.FindAll(a => a.key == find_key);
         config = config_list[0];
         bool ret = true;
 
