@@ -388,7 +388,7 @@ public class MiniGameManager : MonoBehaviour
             _blue_panel[i].StartAnimation();
         }
         yield return new WaitForSeconds(wait);
-        if (MiniGameGlobalValue.FEVER_DETAIL.campaign.type == 1)
+        if (MiniGameGlobalValue.FEVER_DETAIL != null && MiniGameGlobalValue.FEVER_DETAIL.campaign.type == 1)
         {
             result_2.SetFeverAnimation();
         }

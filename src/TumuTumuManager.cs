@@ -214,7 +214,7 @@ public class TumuTumuManager : CachedMonoSingleton<TumuTumuManager> {
 		            //RectTransformを取得
 		            m_CanvasTransform = canvas.GetComponent<RectTransform>();
 
-		            if (MiniGameGlobalValue.FEVER_DETAIL.campaign.type == (int)CimlGlobalParams.CAMPAIGN_TYPE.GAME_FEVER)
+		            if (MiniGameGlobalValue.FEVER_DETAIL != null && MiniGameGlobalValue.FEVER_DETAIL.campaign.type == (int)CimlGlobalParams.CAMPAIGN_TYPE.GAME_FEVER)
 		            {
 		                if (_fever_font != null)
 		                {
@@ -567,6 +567,14 @@ public class TumuTumuManager : CachedMonoSingleton<TumuTumuManager> {
 								}
 							});
 		                    
+		                }
+		                else
+		                {
+		                    UIPopupWindow.OpenTemplate(UIPopupWindow.Type.OK, "通信エラー", "通信エラーが発生しました。\nタイトルに戻ります。", null, new UICommonButton.ButtonAction(()=>
+		                    {
+		                        SceneManager.instance.ChangeScene(SceneList.eScene._Title, ChangeSceneManager.eChangeType.Fade, SceneManager.ChangeType.ALLDestory);
+		                        return true;
+		                    }));
 		                }
 		            }, null);
 		        });

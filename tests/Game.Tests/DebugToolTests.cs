@@ -82,6 +82,25 @@ public class DebugToolTests : IDisposable
     }
 
     [Fact]
+    public void MiniGameOpenedFromTheListPlaysAndItsFailedSaveGoesToTheTitle()
+    {
+        DebugOn();
+        MiniGameGlobalValue.FEVER_DETAIL = null; // as at start: the mini game's top, which sets it, not passed
+        Open(SceneList.eScene._MiniGame, "10_MiniGame");
+        Assert.True(TestGame.RunUntil(() => TumuTumuManager.instance.GameState == TumuTumuManager.eMiniGameState.GameNow));
+        // no game key from the top: the pause's way back saves with none, and the server refuses it
+        Engine.Call("TumuTumuManager.SetPause");
+        Tap("BackToTop");
+        Tap("はい");
+        Assert.True(TestGame.RunUntil(() => Shows("unknown or used game key") && Shows("通信エラー")));
+        Tap("OK#2"); // the newer window's (通信エラー)
+        Assert.True(TestGame.RunUntil(() => TestGame.Scene() == "01_Title" && !SceneManager.instance.IsChange));
+        Tap("OK", 300);
+        Engine.Call("TitleScene.Next");
+        Assert.True(TestGame.RunUntil(() => TestGame.Scene() == "02_MyPage" && !SceneManager.instance.IsChange));
+    }
+
+    [Fact]
     public void DebugPanelShowsFpsSharesTheLogAndTestsALocalNotification()
     {
         Panel();
