@@ -289,7 +289,6 @@ public class CShop : DataControllerBase {
 			APIShop apiShop = new APIShop();
 			apiShop.SendJson = strJson;
 			
-
 			if(rIndex == 0) {
 				if(apiShop.Buy()) {
 
