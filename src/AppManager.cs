@@ -996,7 +996,8 @@ public class AppManager : CachedMonoSingleton<AppManager>
                                 var splArray = (string[])retunData;
                                 myPlageCtrl.setUserName(this,splArray[1],splArray[0],_ =>
                                 {
-                                    UIPopupWindow.OpenTemplate(UIPopupWindow.Type.OK, "登録完了", "ユーザー情報の登録が完了いたしました!");
+                                    if(res && _)
+                                        UIPopupWindow.OpenTemplate(UIPopupWindow.Type.OK, "登録完了", "ユーザー情報の登録が完了いたしました!");
                                 });
                             });
                         }
@@ -1010,7 +1011,8 @@ public class AppManager : CachedMonoSingleton<AppManager>
                         var splArray = (string[])retunData;
                         myPlageCtrl.setUserName(this,splArray[1],splArray[0],_ =>
                         {
-                            UIPopupWindow.OpenTemplate(UIPopupWindow.Type.OK, "登録完了", "ユーザー情報の登録が\n完了いたしました!");
+                            if(_)
+                                UIPopupWindow.OpenTemplate(UIPopupWindow.Type.OK, "登録完了", "ユーザー情報の登録が\n完了いたしました!");
                         });
                     }
                 }
@@ -1322,7 +1324,7 @@ public class AppManager : CachedMonoSingleton<AppManager>
     {
 
         // シーンチェック
-        if(scene_id != CONFIG.INVALID
+        if(scene_id != CONFIG.REVIEW_POPUP_EPISODE_END_ENABLE
            && scene_id != CONFIG.REVIEW_POPUP_GAME_END_ENABLE
            && scene_id != CONFIG.REVIEW_POPUP_TALK_END_ENABLE)
         {
@@ -1713,11 +1715,11 @@ public class AppManager : CachedMonoSingleton<AppManager>
 
                 popup.content.GetComponent<RectTransform>().localRotation =  Quaternion.AngleAxis(90 * (1 - rate), new Vector3(0.0f, 1.0f, 0.0f));
 
+                popup.moving = false;
                 yield break;
             }
 
 
-            popup.moving = false;
             popup.content.GetComponent<RectTransform>().localRotation =  Quaternion.AngleAxis(90 * (1 - rate), new Vector3(0.0f, 1.0f, 0.0f));
 
             yield return null;

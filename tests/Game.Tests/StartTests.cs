@@ -54,8 +54,21 @@ public class StartTests
         string screen = Engine.ScreenText();
         Assert.Contains("\"" + TestGame.LastName + "\"", screen);
         Assert.Contains("\"" + TestGame.FirstName + "\"", screen);
-        TestGame.Tap("キャンセル");
+        // a name the server refuses (a blank of another width, which the window lets through) is not reported as registered
+        Engine.Type("FirstNameBase", "\u2003");
+        TestGame.Tap("CommonWindow(Clone)/OK", 200);
+        Assert.DoesNotContain("登録完了", Engine.ScreenText());
+        AppManager.instance.ClearSystemUI();
         TestGame.Tap("close");
+        // the daily missions' window, opened right after a long frame (a third of a second), still closes
+        Time.timeScale = 10;
+        Engine.RunFrames(1);
+        TestGame.Tap("DailyMissionIcon", 0);
+        bool opened = TestGame.RunUntil(() => Engine.ScreenText().Contains("CloseButton"), 300);
+        Time.timeScale = 1;
+        Assert.True(opened);
+        TestGame.Tap("CloseButton", 60);
+        Assert.DoesNotContain("CloseButton", Engine.ScreenText());
     }
 
     [Fact]
