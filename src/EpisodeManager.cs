@@ -673,7 +673,7 @@ public class EpisodeManager : Core.Base.MonoSingleton<EpisodeManager>
 							m_Episode.getEndingStory(this, (nextEpisode) => {
 								isStartScenario = false;
 								CachedMonoSingleton<SceneAccessoryManager>.instance.HideConnecting ();
-								if(nextEpisode.episode_id != 0) {
+								if(nextEpisode != null && nextEpisode.episode_id != 0) {
 									StartAlbum(nextEpisode.episode_id, SceneList.eScene._MyPage);
 								} else {
 									isStartScenario = false;
